@@ -4,13 +4,8 @@ using ADODB;
 
 namespace checkras
 {
-	internal static class ExtractData
+	internal static partial class ExtractData
 	{
-		private static string sqlText(string value)
-		{
-			return value?.Replace("'", "''");
-		}
-
 		private static bool computeIneff(Connection mCon)
 		{
 			//INPUT

@@ -1233,9 +1233,5 @@ namespace checkras
         /// </summary>
         /// <param name="value">Text value</param>
         /// <returns>Escaped text, or null when the value is null</returns>
-        private static string escapeSqlText(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

@@ -1,5 +1,6 @@
 #define DEBUG
 using System;
+using System.Collections;
 using System.IO;
 using System.Diagnostics;
 using ADODB;
@@ -8,6 +9,59 @@ namespace checkras
 {
   static partial class ExtractData
   {
+    //the profiles of the checked plan: the same list as Program.profileList
+    public static ArrayList profileList
+    {
+      get { return Program.profileList; }
+      set { Program.profileList = value; }
+    }
+    //"profile;frequency" for each profile given a frequency
+    public static ArrayList multipleProfileList = new ArrayList();
+    //name of the floodway profile, "" when there is none
+    public static string profileFW = "";
+    //profile number -> true when the plan file encroaches that profile
+    public static System.Collections.Generic.Dictionary<int, bool> profileStatus = new System.Collections.Generic.Dictionary<int, bool>();
+    //"English Units" or "SI Units"
+    public static string unitName = "English Units";
+    //set by intersectionPointCalc and generalFormLineCalc
+    private static float intersectX, intersectY;
+    private static double LineA, LineB, LineC, FirstLineA, FirstLineB, FirstLineC, SecondLineA, SecondLineB, SecondLineC;
+
+    //ground elevation of a section (list of Point3: x station, High elevation) at a station, -9999 outside it
+    private static float groundAt(ArrayList points, float station)
+    {
+      for (int i = 1; i < points.Count; i++)
+      {
+        Point3 p1 = (Point3)points[i - 1];
+        Point3 p2 = (Point3)points[i];
+        if (station >= p1.x && station <= p2.x)
+        {
+          return interplate(p1.x, p2.x, p1.High, p2.High, station);
+        }
+      }
+      return -9999;
+    }
+
+    //lowest ground elevation under a blocked obstruction from staL to staR
+    private static float getGrElev(ArrayList points, float staL, float staR)
+    {
+      float grElev = Math.Max(groundAt(points, staL), groundAt(points, staR));
+      foreach (Point3 p in points)
+      {
+        if (p.x >= staL && p.x <= staR && (grElev == -9999 || p.High < grElev))
+        {
+          grElev = p.High;
+        }
+      }
+      return grElev;
+    }
+
+    //"elevL|elevR": ground elevations at the left and right ineffective flow stations
+    private static string getGrElevForIneff(ArrayList points, float staL, float staR)
+    {
+      return groundAt(points, staL) + "|" + groundAt(points, staR);
+    }
+
     /// <summary>
     /// calculate the intersection point of two lines given in general form (a*x + b*y = c);
     /// the result is stored in intersectX/intersectY, -9999 when the lines are parallel
@@ -27,7 +81,7 @@ namespace checkras
 
       if (determinant != 0)
       {
-        intersectX = Convert.ToSingle((b2 * c1 - b1 * c2) / determinant);
+        intersectX = Convert.ToSingle((b1 * c2 - b2 * c1) / determinant);
         intersectY = Convert.ToSingle((a2 * c1 - a1 * c2) / determinant);
       }
     }

@@ -6,7 +6,7 @@ using ADODB;
 using System.Windows;
 
 namespace checkras {
-    static class ExtractData {
+    static partial class ExtractData {
         public static string profileNA { get; set; }
         private static bool createNTtable(Connection mCon) {
             try {

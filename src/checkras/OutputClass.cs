@@ -48,6 +48,14 @@ namespace checkras
         public float Value4 { set; get; }
     }
 
+    public class point4Class
+    {
+        public float abutmentStaLeftUp { set; get; }
+        public float abutmentStaRightUp { set; get; }
+        public float abutmentStaLeftDn { set; get; }
+        public float abutmentStaRightDn { set; get; }
+    }
+
     public class Points2
     {
         public Point2 FirstPoint { set; get; }
@@ -297,7 +305,7 @@ namespace checkras
                         pdfDoc.SetMargins(50, 50, 50, 50);
 
                         // set page size
-                        pdfDoc.SetPageSize(new iTextSharp.text.Rectangle(PageSize.LETTER.Width, PageSize.LETTER.Height));
+                        pdfDoc.SetPageSize(new iTextSharp.text.Rectangle(PageSize.Letter.Width, PageSize.Letter.Height));
 
                         //Define some metadata before opening the document.
                         //These will appear in the File Properties.

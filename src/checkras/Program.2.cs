@@ -110,10 +110,10 @@ namespace checkras
                     tmpRec.MoveFirst();
                     while (!tmpRec.EOF)
                     {
-                        messageId = tmpRec.Fields["messageid"].Value;
+                        messageId = (string)tmpRec.Fields["messageid"].Value;
                         if (tmpRec.Fields["message"].Value != DBNull.Value)
                         {
-                            messageStr = tmpRec.Fields["message"].Value;
+                            messageStr = (string)tmpRec.Fields["message"].Value;
                             msg = new messageClass();
                             msg.messageid = messageId;
                             msg.message = messageStr;
@@ -157,18 +157,18 @@ namespace checkras
                         secnum = -9999;
 
 
-                        river = ntRec.Fields["river"].Value;
-                        reach = ntRec.Fields["reach"].Value;
+                        river = (string)ntRec.Fields["river"].Value;
+                        reach = (string)ntRec.Fields["reach"].Value;
                         rs = Convert.ToString(ntRec.Fields["rs"].Value);
                         if (ntRec.Fields["struc"].Value != DBNull.Value)
                         {
-                            struc = ntRec.Fields["struc"].Value;
+                            struc = (string)ntRec.Fields["struc"].Value;
                         }
 
                         rss = river + "=" + reach + "=" + rs + "=" + struc;
                         if (ntRec.Fields["nLob"].Value != DBNull.Value)
                         {
-                            nlob = ntRec.Fields["nLob"].Value;
+                            nlob = (float)ntRec.Fields["nLob"].Value;
                             rsLob = nlob.ToString();
 
                             if (minnlob <= nlob)
@@ -188,7 +188,7 @@ namespace checkras
 
                         if (ntRec.Fields["nChl"].Value != DBNull.Value)
                         {
-                            nCh = ntRec.Fields["nChl"].Value;
+                            nCh = (float)ntRec.Fields["nChl"].Value;
                             rsChl = nCh.ToString();
 
                             if (minnCh <= nCh)
@@ -206,7 +206,7 @@ namespace checkras
                         }
                         if (ntRec.Fields["nRob"].Value != DBNull.Value)
                         {
-                            nrob = ntRec.Fields["nRob"].Value;
+                            nrob = (float)ntRec.Fields["nRob"].Value;
                             rsRob = nrob.ToString();
 
                             if (minnrob <= nrob)
@@ -224,7 +224,7 @@ namespace checkras
                         }
                         if (ntRec.Fields["cntr"].Value != DBNull.Value)
                         {
-                            cc = ntRec.Fields["cntr"].Value;
+                            cc = (float)ntRec.Fields["cntr"].Value;
                             rsCc = cc.ToString();
                             if (minnCc <= cc)
                             {
@@ -241,7 +241,7 @@ namespace checkras
                         }
                         if (ntRec.Fields["exp"].Value != DBNull.Value)
                         {
-                            ce = ntRec.Fields["exp"].Value;
+                            ce = (float)ntRec.Fields["exp"].Value;
                             rsCe = ce.ToString();
                             if (minnCe <= ce)
                             {
@@ -604,10 +604,10 @@ namespace checkras
                     verticalNValueRec.MoveFirst();
                     while (!verticalNValueRec.EOF)
                     {
-                        river = verticalNValueRec.Fields["river"].Value;
-                        reach = verticalNValueRec.Fields["reach"].Value;
+                        river = (string)verticalNValueRec.Fields["river"].Value;
+                        reach = (string)verticalNValueRec.Fields["reach"].Value;
                         rs = Convert.ToString(verticalNValueRec.Fields["rs"].Value);
-                        struc = verticalNValueRec.Fields["struc"].Value;
+                        struc = (string)verticalNValueRec.Fields["struc"].Value;
                         oddEven = Convert.ToInt32(verticalNValueRec.Fields["oddeven"].Value) % 2;
                         if (struc != "MultiOpen")
                         {
@@ -638,10 +638,10 @@ namespace checkras
                                 ntRec.MoveFirst();
                                 while (!ntRec.EOF)
                                 {
-                                    prevStruc = ntRec.Fields["rs"].Value;
+                                    prevStruc = (float)ntRec.Fields["rs"].Value;
                                     if (ntRec.Fields["struc"].Value != DBNull.Value)
                                     {
-                                        crossSecStr = ntRec.Fields["struc"].Value;
+                                        crossSecStr = (string)ntRec.Fields["struc"].Value;
                                     }
                                     else
                                     {
@@ -649,7 +649,7 @@ namespace checkras
                                     }
                                     if (ntRec.Fields["nchl"].Value != DBNull.Value)
                                     {
-                                        chl = ntRec.Fields["nchl"].Value;
+                                        chl = (float)ntRec.Fields["nchl"].Value;
                                     }
                                     else
                                     {
@@ -846,12 +846,12 @@ namespace checkras
                         while (!ntRec.EOF)
                         {
                             struc = "";
-                            river = ntRec.Fields["river"].Value;
-                            reach = ntRec.Fields["reach"].Value;
-                            rsValue = ntRec.Fields["rs"].Value;
+                            river = (string)ntRec.Fields["river"].Value;
+                            reach = (string)ntRec.Fields["reach"].Value;
+                            rsValue = (float)ntRec.Fields["rs"].Value;
                             if (ntRec.Fields["struc"].Value != DBNull.Value)
                             {
-                                struc = ntRec.Fields["struc"].Value;
+                                struc = (string)ntRec.Fields["struc"].Value;
                             }
                             if (struc == "")
                             {

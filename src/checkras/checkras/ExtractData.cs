@@ -4,7 +4,6 @@ using System.Collections;
 using System.Security.Cryptography;
 using ADODB;
 
-using static checkras.markras.markras.Starvars;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
 

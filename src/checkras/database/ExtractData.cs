@@ -2,20 +2,13 @@ using ADODB;
 using System;
 using System.Windows.Forms;
 using Microsoft.Win32;
-using checkras.sdf;
 using System.Diagnostics;
-using RASBurnbackLib;
 using System.Data.OleDb;
 
 namespace checkras
 {
     static partial class ExtractData
     {
-         static private string quoteSql(string value)
-        {
-            return value == null ? value : value.Replace("'", "''");
-        }
-
          static private bool computeMinStation(ADODB.Connection mCon)
         {
             try
