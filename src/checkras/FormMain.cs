@@ -1,9 +1,12 @@
 using System;
+using System.Collections;
+using System.Drawing;
+using System.IO;
 using System.Windows.Forms;
 
 namespace checkras
 {
-    //the program's main window
+    //the program's main window: the user opens a HEC-RAS project, chooses its plan and profiles
     public class FormMain : Form
     {
         //files of the checked HEC-RAS project, named in the pdf report
@@ -11,12 +14,280 @@ namespace checkras
         public static string curPlanFile = "";
         public static string curGeomFile = "";
         public static string curFlowFile = "";
+        //unit number that strucCheck takes: 1 English Units, 2 SI Units
+        public static int curUnit = 1;
+        //plan files the project lists, their titles, and the project's current plan
+        public static ArrayList planFiles = new ArrayList();
+        public static ArrayList planTitles = new ArrayList();
+        public static int currentPlan = 0;
+        //natural profile and its frequency, and floodway profile, that the checks take
+        public static string profileNA = "";
+        public static string frequencyNA = "1%-annual-chance";
+        public static string profileFW = "";
+
+        //the frequencies a profile may be given, most frequent first
+        public static readonly string[] frequencies = { "50%-annual-chance", "10%-annual-chance", "4%-annual-chance",
+            "2%-annual-chance", "1%-annual-chance", "0.2%-annual-chance" };
+
+        private TextBox txtProject = new TextBox();
+        private ComboBox cboPlan = new ComboBox();
+        private Label lblUnits = new Label();
+        private DataGridView gridProfiles = new DataGridView();
+        private TextBox txtSurcharge = new TextBox();
+        private StatusStrip statusStrip = new StatusStrip();
+        private ToolStripProgressBar toolStripProgressBar1 = new ToolStripProgressBar();
+        private ToolStripStatusLabel lblStatus = new ToolStripStatusLabel();
 
         public FormMain()
         {
+            Program.userDataPath = Program.getUserFolder();
+            Program.messageStatusList = new System.Collections.Generic.List<string>();
+            Program.createSystemDatabase();
+
             Text = "cHECk-RAS";
             Width = 900;
-            Height = 600;
+            Height = 640;
+
+            Label lblProject = new Label { Text = "HEC-RAS project:", Location = new Point(10, 14), AutoSize = true };
+            txtProject.SetBounds(120, 10, 560, 24);
+            Button btnBrowse = new Button { Text = "Browse...", Location = new Point(690, 9), Width = 80 };
+            Button btnOpen = new Button { Text = "Open", Location = new Point(780, 9), Width = 80 };
+            Label lblPlan = new Label { Text = "Plan:", Location = new Point(10, 48), AutoSize = true };
+            cboPlan.SetBounds(120, 44, 400, 24);
+            cboPlan.DropDownStyle = ComboBoxStyle.DropDownList;
+            lblUnits.SetBounds(540, 48, 200, 24);
+            Label lblSurcharge = new Label { Text = "Allowed floodway surcharge:", Location = new Point(10, 82), AutoSize = true };
+            txtSurcharge.SetBounds(190, 78, 60, 24);
+            txtSurcharge.Text = "1.0";
+
+            gridProfiles.SetBounds(10, 112, 500, 160);
+            gridProfiles.AllowUserToAddRows = false;
+            gridProfiles.RowHeadersVisible = false;
+            gridProfiles.Columns.Add(new DataGridViewTextBoxColumn { Name = "profile", HeaderText = "Profile", ReadOnly = true, Width = 200 });
+            DataGridViewComboBoxColumn colFrequency = new DataGridViewComboBoxColumn { Name = "frequency", HeaderText = "Frequency", Width = 260 };
+            colFrequency.Items.Add("");
+            colFrequency.Items.Add("Floodway");
+            colFrequency.Items.AddRange(frequencies);
+            gridProfiles.Columns.Add(colFrequency);
+
+            statusStrip.Items.Add(toolStripProgressBar1);
+            statusStrip.Items.Add(lblStatus);
+
+            Controls.AddRange(new Control[] { lblProject, txtProject, btnBrowse, btnOpen, lblPlan, cboPlan, lblUnits,
+                lblSurcharge, txtSurcharge, gridProfiles, statusStrip });
+
+            btnBrowse.Click += delegate
+            {
+                OpenFileDialog dlg = new OpenFileDialog { Filter = "HEC-RAS project (*.prj)|*.prj" };
+                if (dlg.ShowDialog(this) == DialogResult.OK)
+                {
+                    txtProject.Text = dlg.FileName;
+                    openProjectFile();
+                }
+            };
+            btnOpen.Click += delegate { openProjectFile(); };
+            cboPlan.SelectedIndexChanged += delegate { showPlan(); };
+        }
+
+        private void openProjectFile()
+        {
+            cboPlan.Items.Clear();
+            gridProfiles.Rows.Clear();
+            if (!openProject(txtProject.Text.Trim()))
+            {
+                return;
+            }
+            lblUnits.Text = ExtractData.unitName;
+            cboPlan.Items.AddRange(planTitles.ToArray());
+            if (cboPlan.Items.Count > 0)
+            {
+                cboPlan.SelectedIndex = currentPlan;
+            }
+        }
+
+        private void showPlan()
+        {
+            gridProfiles.Rows.Clear();
+            if (cboPlan.SelectedIndex < 0 || !openPlan((string)planFiles[cboPlan.SelectedIndex]))
+            {
+                return;
+            }
+            foreach (string profile in Program.profileList)
+            {
+                gridProfiles.Rows.Add(profile, "");
+            }
+        }
+
+        //frequencies the user gave the profiles, in profile order
+        private string[] chosenFrequencies()
+        {
+            string[] chosen = new string[gridProfiles.Rows.Count];
+            for (int i = 0; i < chosen.Length; i++)
+            {
+                chosen[i] = Convert.ToString(gridProfiles.Rows[i].Cells["frequency"].Value);
+            }
+            return chosen;
+        }
+
+        //reads the project file: units, plans and current plan
+        public static bool openProject(string prjFile)
+        {
+            if (prjFile == "" || !File.Exists(prjFile))
+            {
+                MessageBox.Show("The HEC-RAS project file " + (prjFile == "" ? "is not given." : prjFile + " is not there."), "cHECk-RAS");
+                return false;
+            }
+            try
+            {
+                curProjectFile = prjFile;
+                planFiles = new ArrayList();
+                planTitles = new ArrayList();
+                currentPlan = 0;
+                string current = "";
+                foreach (string line in File.ReadAllLines(prjFile))
+                {
+                    if (line.Trim() == "English Units" || line.Trim() == "SI Units")
+                    {
+                        ExtractData.unitName = line.Trim();
+                        curUnit = line.Trim() == "English Units" ? 1 : 2;
+                    }
+                    else if (line.StartsWith("Current Plan="))
+                    {
+                        current = line.Substring(13).Trim();
+                    }
+                    else if (line.StartsWith("Plan File="))
+                    {
+                        string planFile = Path.ChangeExtension(prjFile, line.Substring(10).Trim());
+                        string title = Path.GetFileName(planFile);
+                        if (File.Exists(planFile))
+                        {
+                            foreach (string planLine in File.ReadAllLines(planFile))
+                            {
+                                if (planLine.StartsWith("Plan Title="))
+                                {
+                                    title = planLine.Substring(11).Trim();
+                                }
+                            }
+                        }
+                        planFiles.Add(planFile);
+                        planTitles.Add(title);
+                    }
+                }
+                for (int i = 0; i < planFiles.Count; i++)
+                {
+                    if (Path.GetExtension((string)planFiles[i]).TrimStart('.') == current)
+                    {
+                        currentPlan = i;
+                    }
+                }
+                return true;
+            }
+            catch (Exception ex)
+            {
+                Program.writeToErrorLog(ex.Message, ex.StackTrace, "openProject()");
+                MessageBox.Show("The HEC-RAS project file " + prjFile + " cannot be read.", "cHECk-RAS");
+                return false;
+            }
+        }
+
+        //reads the plan file's geometry and flow files, and the flow file's profiles
+        public static bool openPlan(string planFile)
+        {
+            try
+            {
+                if (!File.Exists(planFile))
+                {
+                    MessageBox.Show("The plan file " + planFile + " is not there.", "cHECk-RAS");
+                    return false;
+                }
+                curPlanFile = planFile;
+                curGeomFile = "";
+                curFlowFile = "";
+                foreach (string line in File.ReadAllLines(planFile))
+                {
+                    if (line.StartsWith("Geom File="))
+                    {
+                        curGeomFile = Path.ChangeExtension(planFile, line.Substring(10).Trim());
+                    }
+                    else if (line.StartsWith("Flow File="))
+                    {
+                        curFlowFile = Path.ChangeExtension(planFile, line.Substring(10).Trim());
+                    }
+                }
+                foreach (string file in new string[] { curGeomFile, curFlowFile })
+                {
+                    if (file == "" || !File.Exists(file))
+                    {
+                        MessageBox.Show("The geometry or flow file " + file + " that the plan names is not there.", "cHECk-RAS");
+                        return false;
+                    }
+                }
+                Program.profileList = new ArrayList();
+                foreach (string line in File.ReadAllLines(curFlowFile))
+                {
+                    if (line.StartsWith("Profile Names="))
+                    {
+                        Program.profileList.AddRange(line.Substring(14).Split(','));
+                    }
+                }
+                return true;
+            }
+            catch (Exception ex)
+            {
+                Program.writeToErrorLog(ex.Message, ex.StackTrace, "openPlan()");
+                MessageBox.Show("The plan file " + planFile + " cannot be read.", "cHECk-RAS");
+                return false;
+            }
+        }
+
+        //gives each profile of Program.profileList its frequency ("" for none) and sets what the checks read
+        public static bool setFrequencies(string[] chosen)
+        {
+            ExtractData.multipleProfileList = new ArrayList();
+            ExtractData.profileFW = "";
+            profileFW = "";
+            profileNA = "";
+            Program.lowestFrequency = "";
+            Program.highestFrequency = "";
+            int lowest = -1, highest = frequencies.Length;
+            for (int i = 0; i < Program.profileList.Count; i++)
+            {
+                string profile = (string)Program.profileList[i];
+                string frequency = chosen[i] ?? "";
+                if (frequency == "")
+                {
+                    continue;
+                }
+                ExtractData.multipleProfileList.Add(profile + ";" + frequency);
+                if (frequency == "Floodway")
+                {
+                    profileFW = profile;
+                    ExtractData.profileFW = profile;
+                    continue;
+                }
+                int order = Array.IndexOf(frequencies, frequency);
+                if (order > lowest)
+                {
+                    lowest = order;
+                    Program.lowestFrequency = frequency;
+                }
+                if (order < highest)
+                {
+                    highest = order;
+                    Program.highestFrequency = frequency;
+                }
+                if (frequency == frequencyNA)
+                {
+                    profileNA = profile;
+                }
+            }
+            Program.onlyOneFrequency = frequencyNA;
+            if (profileNA == "")
+            {
+                MessageBox.Show("Give one profile the 1%-annual-chance frequency.", "cHECk-RAS");
+                return false;
+            }
+            return true;
         }
     }
 }

@@ -988,12 +988,12 @@ namespace checkras
                         System.IO.Directory.CreateDirectory(logPath);
                     }
 
-                    System.IO.FileStream fs = new System.IO.FileStream(userDataPath + @"\logs\" + @"errlog.txt", System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.ReadWrite);
+                    System.IO.FileStream fs = new System.IO.FileStream(logPath + System.IO.Path.DirectorySeparatorChar + "errlog.txt", System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.ReadWrite);
                     System.IO.StreamWriter m_streamWriter = new System.IO.StreamWriter(fs);
                     m_streamWriter.Close();
                     fs.Close();
 
-                    System.IO.FileStream fs2 = new System.IO.FileStream(userDataPath + @"\logs\" + @"errlog.txt", System.IO.FileMode.Append, System.IO.FileAccess.Write);
+                    System.IO.FileStream fs2 = new System.IO.FileStream(logPath + System.IO.Path.DirectorySeparatorChar + "errlog.txt", System.IO.FileMode.Append, System.IO.FileAccess.Write);
                     System.IO.StreamWriter m_streamWriter2 = new System.IO.StreamWriter(fs2);
                     m_streamWriter2.WriteLine("");
                     m_streamWriter2.WriteLine("=====================================================================");

@@ -289,12 +289,19 @@ namespace ADODB
     // Jet's ways that SQLite does not share: its SQL forms, its value types and its LEFT function.
     static class Jet
     {
+        // Translates the SQL outside its 'quoted' texts.
         internal static string translate(string sql)
         {
-            sql = Regex.Replace(sql, @"^\s*delete\s+(\w+\.)?\*\s+from\b", "DELETE FROM", RegexOptions.IgnoreCase);
-            sql = Regex.Replace(sql, @"\bleft\s*\(", "JETLEFT(", RegexOptions.IgnoreCase);
-            sql = Regex.Replace(sql, @"\blen\s*\(", "length(", RegexOptions.IgnoreCase);
-            return sql;
+            string[] parts = Regex.Split(sql, @"('(?:[^']|'')*')");
+            for (int i = 0; i < parts.Length; i += 2)
+            {
+                if (i == 0) parts[i] = Regex.Replace(parts[i], @"^\s*delete\s+(\w+\.)?\*\s+from\b", "DELETE FROM", RegexOptions.IgnoreCase);
+                parts[i] = Regex.Replace(parts[i], @"\bleft\s*\(", "JETLEFT(", RegexOptions.IgnoreCase);
+                parts[i] = Regex.Replace(parts[i], @"\blen\s*\(", "length(", RegexOptions.IgnoreCase);
+                // Jet takes a keyword after "table." as a column name; SQLite wants it in brackets
+                parts[i] = Regex.Replace(parts[i], @"\b([A-Za-z_]\w*)\.([A-Za-z_]\w*)\b", "$1.[$2]");
+            }
+            return string.Concat(parts);
         }
 
         internal static SqliteCommand command(SqliteConnection db, string sql, List<object> values)
