@@ -31,10 +31,10 @@ namespace checkras
             mCon.Open(Program.connectionString(curDbPath), "", "", 0);
             Func<bool>[] steps = {
                 () => readPlanFile(mCon, planFile), () => readFlowFile(mCon, flowFile), () => readHecrasOutput(mCon, outputTable(planFile)),
-                () => createStrucOrder(mCon), () => computeMinStation(mCon), () => updateBankStation(mCon), () => computeBankStaSlope(mCon),
-                () => createStructureTable(mCon), () => groupingStructure(mCon), () => createMultipleStructureTable(mCon),
-                () => computeAbutment(mCon), () => computeMnTpRdForMultipleStructure(mCon), () => computeIneff(mCon),
-                () => computeIneffForMultipleStruc(mCon), () => updateCulvert(sysCon, mCon), () => updateInlineWeir(mCon),
+                () => createStrucOrder(mCon), () => updateBankStation(mCon), () => computeMinStation(mCon), () => computeBankStaSlope(mCon),
+                () => computeAbutment(mCon), () => updateCulvert(sysCon, mCon), () => createStructureTable(mCon), () => groupingStructure(mCon),
+                () => createMultipleStructureTable(mCon), () => computeMnTpRdForMultipleStructure(mCon), () => computeIneff(mCon),
+                () => computeIneffForMultipleStruc(mCon), () => updateInlineWeir(mCon),
                 () => computeBrCcCe(mCon), () => createXStable(mCon), () => finalUpdate(mCon), () => createNTtable(mCon),
                 () => createVerticalNTtable(mCon), () => createFWtable(mCon), () => createMultipleProfileTable(mCon) };
             bool done = true;
@@ -210,7 +210,7 @@ namespace checkras
             Recordset rsEnd = new RecordsetClass();
             bool upOnly = (int)rsBc.Fields["dnType"].Value == 0 && (int)rsBc.Fields["upType"].Value != 0;
             rsEnd.Open("Select " + (upOnly ? "max" : "min") + "(rs) as endRs From cs Where river='" + sqlQuote((string)rsBc.Fields["river"].Value)
-                + "' And reach='" + sqlQuote((string)rsBc.Fields["reach"].Value) + "' And struc is Null", mCon, CursorTypeEnum.adOpenStatic, LockTypeEnum.adLockReadOnly, 0);
+                + "' And reach='" + sqlQuote((string)rsBc.Fields["reach"].Value) + "' And (struc is Null Or struc='')", mCon, CursorTypeEnum.adOpenStatic, LockTypeEnum.adLockReadOnly, 0);
             if (rsEnd.Fields["endRs"].Value != DBNull.Value)
             {
                 rsBc.Fields["rs"].Value = Convert.ToSingle(rsEnd.Fields["endRs"].Value);
@@ -243,7 +243,7 @@ namespace checkras
                     {
                         string column = header[c].Trim();
                         string cell = cells[c].Trim();
-                        if (cell == "")
+                        if (cell == "" && column != "Struc")
                         {
                             continue;
                         }

@@ -240,6 +240,38 @@ namespace checkras
             }
         }
 
+        //the project database of a plan: Sample.p01 -> Sample.p01.mdb
+        public static string projectDbFile(string planFile)
+        {
+            return planFile + ".mdb";
+        }
+
+        //Run: loads the chosen plan into its project database, runs the checks into the report,
+        //and carries the user's comments and flags over from the previous run
+        public static bool runPlan(string curDbPath, float aSurcharge, ToolStripProgressBar toolStripProgressBar1)
+        {
+            ADODB.Connection sysCon = new ADODB.ConnectionClass();
+            sysCon.Open(Program.connectionString(Program.sysDbFile), "", "", 0);
+            bool done = ExtractData.loadPlan(curGeomFile, curPlanFile, curFlowFile, curDbPath, sysCon, toolStripProgressBar1);
+            if (done)
+            {
+                object ra;
+                ADODB.Connection mCon = new ADODB.ConnectionClass();
+                mCon.Open(Program.connectionString(curDbPath), "", "", 0);
+                mCon.Execute("Delete * From report", out ra, 0);
+                Program.messageStatusList.Clear();
+                done = Program.xsCheck(sysCon, mCon, profileNA, frequencyNA)
+                    && Program.ntCheck(sysCon, mCon)
+                    && Program.strucCheck(sysCon, mCon, profileNA, profileFW, curUnit)
+                    && (profileFW == "" || Program.fwCheck(sysCon, mCon, profileFW, profileNA, aSurcharge))
+                    && (ExtractData.multipleProfileList.Count <= 1 || Program.multipleProfileCheck(sysCon, mCon, ExtractData.multipleProfileList))
+                    && Program.updateReportTable(mCon);
+                mCon.Close();
+            }
+            sysCon.Close();
+            return done;
+        }
+
         //gives each profile of Program.profileList its frequency ("" for none) and sets what the checks read
         public static bool setFrequencies(string[] chosen)
         {
