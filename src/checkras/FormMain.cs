@@ -34,6 +34,9 @@ namespace checkras
         private Label lblUnits = new Label();
         private DataGridView gridProfiles = new DataGridView();
         private TextBox txtSurcharge = new TextBox();
+        private DataGridView gridReport = new DataGridView();
+        private CheckBox chkHelpLinks = new CheckBox();
+        private bool showingReport = false;
         private StatusStrip statusStrip = new StatusStrip();
         private ToolStripProgressBar toolStripProgressBar1 = new ToolStripProgressBar();
         private ToolStripStatusLabel lblStatus = new ToolStripStatusLabel();
@@ -70,11 +73,44 @@ namespace checkras
             colFrequency.Items.AddRange(frequencies);
             gridProfiles.Columns.Add(colFrequency);
 
+            Button btnRun = new Button { Text = "Run", Location = new Point(530, 112), Width = 100 };
+            Button btnPdf = new Button { Text = "PDF report", Location = new Point(530, 146), Width = 100 };
+            chkHelpLinks.SetBounds(530, 180, 200, 24);
+            chkHelpLinks.Text = "Help links in the PDF";
+
+            gridReport.SetBounds(10, 282, 860, 280);
+            gridReport.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+            gridReport.AllowUserToAddRows = false;
+            gridReport.AllowUserToDeleteRows = false;
+            gridReport.RowHeadersVisible = false;
+            foreach (string column in new string[] { "id", "river", "reach", "rs", "struc", "checkType", "messageId", "message", "comments" })
+            {
+                gridReport.Columns.Add(new DataGridViewTextBoxColumn { Name = column, HeaderText = column, ReadOnly = column != "comments" });
+            }
+            gridReport.Columns.Add(new DataGridViewCheckBoxColumn { Name = "flag", HeaderText = "flag" });
+            gridReport.Columns["id"].Visible = false;
+            gridReport.Columns["message"].Width = 300;
+            gridReport.CellValueChanged += delegate (object sender, DataGridViewCellEventArgs e)
+            {
+                if (!showingReport && e.RowIndex >= 0 && (gridReport.Columns[e.ColumnIndex].Name == "comments" || gridReport.Columns[e.ColumnIndex].Name == "flag"))
+                {
+                    DataGridViewRow row = gridReport.Rows[e.RowIndex];
+                    saveComment(projectDbFile(curPlanFile), Convert.ToInt32(row.Cells["id"].Value), Convert.ToString(row.Cells["comments"].Value), Convert.ToBoolean(row.Cells["flag"].Value));
+                }
+            };
+            gridReport.CurrentCellDirtyStateChanged += delegate
+            {
+                if (gridReport.CurrentCell is DataGridViewCheckBoxCell)
+                {
+                    gridReport.CommitEdit(DataGridViewDataErrorContexts.Commit);
+                }
+            };
+
             statusStrip.Items.Add(toolStripProgressBar1);
             statusStrip.Items.Add(lblStatus);
 
             Controls.AddRange(new Control[] { lblProject, txtProject, btnBrowse, btnOpen, lblPlan, cboPlan, lblUnits,
-                lblSurcharge, txtSurcharge, gridProfiles, statusStrip });
+                lblSurcharge, txtSurcharge, gridProfiles, btnRun, btnPdf, chkHelpLinks, gridReport, statusStrip });
 
             btnBrowse.Click += delegate
             {
@@ -87,6 +123,118 @@ namespace checkras
             };
             btnOpen.Click += delegate { openProjectFile(); };
             cboPlan.SelectedIndexChanged += delegate { showPlan(); };
+            btnRun.Click += delegate { run(); };
+            btnPdf.Click += delegate { printPdf(); };
+        }
+
+        private void run()
+        {
+            float surcharge;
+            if (cboPlan.SelectedIndex < 0)
+            {
+                MessageBox.Show("Open a HEC-RAS project and choose a plan first.", "cHECk-RAS");
+                return;
+            }
+            if (!float.TryParse(txtSurcharge.Text, out surcharge))
+            {
+                MessageBox.Show("The allowed floodway surcharge must be a number.", "cHECk-RAS");
+                return;
+            }
+            if (Program.IsProcessOpen("ras"))
+            {
+                MessageBox.Show("HEC-RAS is running: save the project and close HEC-RAS before checking it.", "cHECk-RAS");
+                return;
+            }
+            if (!openPlan(curPlanFile) || !setFrequencies(chosenFrequencies()))
+            {
+                return;
+            }
+            if (!File.Exists(ExtractData.outputTable(curPlanFile)))
+            {
+                MessageBox.Show("The computed results " + ExtractData.outputTable(curPlanFile) + " are not there: run the plan in HEC-RAS first.", "cHECk-RAS");
+                return;
+            }
+            Cursor = Cursors.WaitCursor;
+            lblStatus.Text = "Checking " + Path.GetFileName(curPlanFile) + "...";
+            bool done = runPlan(projectDbFile(curPlanFile), surcharge, toolStripProgressBar1);
+            Cursor = Cursors.Default;
+            lblStatus.Text = done ? "Checked " + Path.GetFileName(curPlanFile) : "";
+            if (!done)
+            {
+                MessageBox.Show("The check did not finish; the error log in " + Program.userDataPath + " says why.", "cHECk-RAS");
+            }
+            showReport();
+        }
+
+        //shows the report of the chosen plan's project database, when it has been run before
+        private void showReport()
+        {
+            gridReport.Rows.Clear();
+            string dbFile = projectDbFile(curPlanFile);
+            if (!File.Exists(dbFile))
+            {
+                return;
+            }
+            ADODB.Connection mCon = new ADODB.ConnectionClass();
+            ADODB.Recordset rs = new ADODB.RecordsetClass();
+            mCon.Open(Program.connectionString(dbFile), "", "", 0);
+            rs.Open("Select * From report Order By id", mCon, ADODB.CursorTypeEnum.adOpenStatic, ADODB.LockTypeEnum.adLockReadOnly, 0);
+            showingReport = true;
+            while (!rs.EOF)
+            {
+                object[] values = new object[gridReport.Columns.Count];
+                for (int i = 0; i < values.Length; i++)
+                {
+                    values[i] = rs.Fields[gridReport.Columns[i].Name].Value;
+                }
+                gridReport.Rows.Add(values);
+                rs.MoveNext();
+            }
+            showingReport = false;
+            rs.Close();
+            mCon.Close();
+        }
+
+        //saves a comment and flag of a report row; report_old gets them too, so that the next run carries them over
+        public static void saveComment(string curDbPath, int id, string comments, bool flag)
+        {
+            try
+            {
+                object ra;
+                ADODB.Connection mCon = new ADODB.ConnectionClass();
+                mCon.Open(Program.connectionString(curDbPath), "", "", 0);
+                mCon.Execute("Update report Set comments='" + comments.Replace("'", "''") + "',flag=" + flag + " Where id=" + id, out ra, 0);
+                mCon.Execute("Update report_old Set comments='" + comments.Replace("'", "''") + "',flag=" + flag
+                    + " Where Exists (Select * From report Where report.id=" + id + " And report.river=report_old.river And report.reach=report_old.reach"
+                    + " And report.rs=report_old.rs And report.messageId=report_old.messageId)", out ra, 0);
+                mCon.Close();
+            }
+            catch (Exception ex)
+            {
+                Program.writeToErrorLog(ex.Message, ex.StackTrace, "saveComment()");
+            }
+        }
+
+        private void printPdf()
+        {
+            if (!File.Exists(projectDbFile(curPlanFile)))
+            {
+                MessageBox.Show("Run the check of this plan first.", "cHECk-RAS");
+                return;
+            }
+            SaveFileDialog dlg = new SaveFileDialog { Filter = "PDF (*.pdf)|*.pdf", FileName = Path.GetFileNameWithoutExtension(curPlanFile) + ".pdf" };
+            if (dlg.ShowDialog(this) != DialogResult.OK)
+            {
+                return;
+            }
+            if (PdfReportGenerator.createPdf(dlg.FileName, projectDbFile(curPlanFile), Program.connectionString(Program.sysDbFile), chkHelpLinks.Checked))
+            {
+                lblStatus.Text = "PDF report written: " + dlg.FileName;
+            }
+            else
+            {
+                MessageBox.Show("The PDF report could not be written; the error log in " + Program.userDataPath + " says why.", "cHECk-RAS");
+            }
         }
 
         private void openProjectFile()
@@ -116,6 +264,7 @@ namespace checkras
             {
                 gridProfiles.Rows.Add(profile, "");
             }
+            showReport();
         }
 
         //frequencies the user gave the profiles, in profile order
