@@ -226,8 +226,8 @@ namespace checkras {
 
                                     rsMain.AddNew(r, r);
 
-                                    rsMain.Fields["River"].Value = river_s;
-                                    rsMain.Fields["Reach"].Value = reach_s;
+                                    rsMain.Fields["River"].Value = hash_p.Split('=')[0];
+                                    rsMain.Fields["Reach"].Value = hash_p.Split('=')[1];
                                     rsMain.Fields["RS"].Value = rs_f_p;
                                     rsMain.Fields["struc"].Value = struc_s_p;
                                     rsMain.Fields["exp"].Value = exp_f;
@@ -747,8 +747,8 @@ namespace checkras {
 
                                     rsMain.AddNew(r, r);
 
-                                    rsMain.Fields["River"].Value = river_s;
-                                    rsMain.Fields["Reach"].Value = reach_s;
+                                    rsMain.Fields["River"].Value = hash_p.Split('=')[0];
+                                    rsMain.Fields["Reach"].Value = hash_p.Split('=')[1];
                                     rsMain.Fields["RS"].Value = rs_f_p;
                                     rsMain.Fields["struc"].Value = struc_s_p;
                                     rsMain.Fields["exp"].Value = exp_f;
