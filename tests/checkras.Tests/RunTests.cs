@@ -25,4 +25,24 @@ public class RunTests
             Assert.True(System.Convert.ToInt32(Sample.query(db, "Select count(*) From " + table)) > 0, table + " is empty");
         }
     }
+
+    [Fact]
+    public void aSecondRunKeepsTheUsersCommentAndFlag()
+    {
+        Sample sample = new Sample();
+        string db = runSample(sample);
+        int id = System.Convert.ToInt32(Sample.query(db, "Select min(id) From report Where messageId='NT RC 05'"));
+        FormMain.saveComment(db, id, "n from the field survey", true);
+        object ra;
+        ADODB.Connection con = new ADODB.ConnectionClass();
+        con.Open(Program.connectionString(db), "", "", 0);
+        con.Execute("INSERT INTO report_old (river, reach, rs, messageId, message, comments) VALUES ('Sample Creek','Lower',900,'XS OLD 01','gone','old')", out ra, 0);
+        con.Close();
+
+        Assert.True(FormMain.runPlan(db, 1.0f, new ToolStripProgressBar()));
+        Assert.Equal("n from the field survey", Sample.query(db, "Select comments From report Where messageId='NT RC 05'"));
+        Assert.Equal(true, Sample.query(db, "Select flag From report Where messageId='NT RC 05'"));
+        Assert.Equal(1, Sample.query(db, "Select count(*) From report Where comments <> ''"));
+        Assert.Equal(0, Sample.query(db, "Select count(*) From report_old Where messageId='XS OLD 01'"));
+    }
 }
