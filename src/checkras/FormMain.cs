@@ -89,7 +89,9 @@ namespace checkras
             }
             gridReport.Columns.Add(new DataGridViewCheckBoxColumn { Name = "flag", HeaderText = "flag" });
             gridReport.Columns["id"].Visible = false;
-            gridReport.Columns["message"].Width = 300;
+            gridReport.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
+            gridReport.Columns["message"].FillWeight = 400;
+            gridReport.Columns["comments"].FillWeight = 200;
             gridReport.CellValueChanged += delegate (object sender, DataGridViewCellEventArgs e)
             {
                 if (!showingReport && e.RowIndex >= 0 && (gridReport.Columns[e.ColumnIndex].Name == "comments" || gridReport.Columns[e.ColumnIndex].Name == "flag"))
@@ -98,11 +100,11 @@ namespace checkras
                     saveComment(projectDbFile(curPlanFile), Convert.ToInt32(row.Cells["id"].Value), Convert.ToString(row.Cells["comments"].Value), Convert.ToBoolean(row.Cells["flag"].Value));
                 }
             };
-            gridReport.CurrentCellDirtyStateChanged += delegate
+            gridReport.CellContentClick += delegate (object sender, DataGridViewCellEventArgs e)
             {
-                if (gridReport.CurrentCell is DataGridViewCheckBoxCell)
+                if (e.RowIndex >= 0 && gridReport.Columns[e.ColumnIndex].Name == "flag")
                 {
-                    gridReport.CommitEdit(DataGridViewDataErrorContexts.Commit);
+                    gridReport.EndEdit();
                 }
             };
 
