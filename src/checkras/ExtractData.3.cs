@@ -242,7 +242,7 @@ namespace checkras
 
           //fill staLob_elv, staRob_elv   
 
-          strSQLFW = "Select * From fw where profile='" + sqlQuote(Convert.ToString(profileList[0])) + "'";
+          strSQLFW = "Select * From fw";
           rsFW.Open(strSQLFW, mCon, CursorTypeEnum.adOpenDynamic, LockTypeEnum.adLockBatchOptimistic, 0);
           if (!rsFW.EOF && !rsFW.BOF)
           {

@@ -1422,7 +1422,7 @@ namespace checkras
                                             reportStr = msgStr;
                                             updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
                                         }
-                                        if (slopeLeft[1] == 1 && robElev[0] < wsel[0])
+                                        if (slopeRight[1] == 1 && robElev[0] < wsel[0])
                                         {
                                             msgStrIndex = "FW FW 03R";
                                             msgStr = getMessage(messageArray, msgStrIndex);
