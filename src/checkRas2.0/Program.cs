@@ -657,7 +657,7 @@ namespace checkras
                         xs_xsrs = (float)rsXs.Fields["rs"].Value;
 
                         sql = "Select * From xs Where river='" + escapeSqlText(xs_riv) + "' And reach='" + escapeSqlText(xs_reach) + "' And Rs=" + xs_xsrs +
-                        " And (ineffGrElevL - wsel) > 0  And frequency <> 'Floodway' Order By wsel";
+                        " And (wsel - ineffGrElevL) > 0  And frequency <> 'Floodway' Order By wsel";
 
                         rsXsCheck.Open(sql, mCon, ADODB.CursorTypeEnum.adOpenDynamic, ADODB.LockTypeEnum.adLockBatchOptimistic, 0);
                         if (!(rsXsCheck.EOF) & !(rsXsCheck.BOF))
@@ -776,7 +776,7 @@ namespace checkras
                         }
                         rsXsCheck.Close();
                         sql = "Select * From xs Where river='" + escapeSqlText(xs_riv) + "' And reach='" + escapeSqlText(xs_reach) + "' And Rs=" + xs_xsrs +
-                        " And (ineffGrElevR - wsel) > 0  And frequency <> 'Floodway' Order By wsel";
+                        " And (wsel - ineffGrElevR) > 0  And frequency <> 'Floodway' Order By wsel";
 
                         rsXsCheck.Open(sql, mCon, ADODB.CursorTypeEnum.adOpenDynamic, ADODB.LockTypeEnum.adLockBatchOptimistic, 0);
                         if (!(rsXsCheck.EOF) & !(rsXsCheck.BOF))
@@ -1395,7 +1395,7 @@ namespace checkras
                         {
                             foreach (lateralWeirClass weirItem in lateralWeirNames)
                             {
-                                if (hld1 == weirItem.river && xs_riv == weirItem.river && hld2 == weirItem.reach & xs_reach == weirItem.reach && oldValue >= weirItem.station && xs_xsrs <= weirItem.station)
+                                if (hld1 == weirItem.river && xs_riv == weirItem.river && hld2 == weirItem.reach & xs_reach == weirItem.reach && oldValue >= weirItem.RiverStation && xs_xsrs <= weirItem.RiverStation)
                                 {
                                     reportMessage = reportMessage + "<tr>";
 

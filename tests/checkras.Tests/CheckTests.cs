@@ -34,9 +34,9 @@ public class CheckTests : IClassFixture<SampleRun>
     }
 
     [Fact]
-    public void xsCheckReportsTheInternalWaterSurfaceChange()
+    public void xsCheckReportsTheIneffectiveAreaUnderTheWaterSurface()
     {
-        assertReported("XS CHECK", "XS JT 02", "Confluence");
+        assertReported("XS CHECK", "XS IF 01L", "ground elevation (103)");
     }
 
     [Fact]
