@@ -671,7 +671,7 @@ namespace checkras
                             } //for i
                             topElev = topCross;
                         } // next hp
-                        if (!addRiverFlag && prevStruc != "" && mainPointArray.Count > 0)
+                        if (!addRiverFlag && prevStruc != "" && prevStruc != "InlineWeir" && mainPointArray.Count > 0)
                         {
                             foreach (Point3 ptr in mainPointArray)
                             {

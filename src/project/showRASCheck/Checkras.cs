@@ -39,7 +39,7 @@ namespace checkras
 					string message = "";
 					string title = "STRUCTURE CHECK";
 
-					string strucName = "";
+					string strucName = o.struc2;
 					string typeFlow = "";
 
 					string strucName0 = "";
@@ -129,7 +129,7 @@ namespace checkras
 								updateReportRecord(reportRec, oMissing, river, reach, rs.ToString(), strucName, title, messID, message);
 							}
 							
-						} else if (typeFlow == "Low And Weir Flow") {
+						} else if (typeFlow == "Low and Weir Flow") {
 							if (egel3 > mntprd && egel3 < mxlocdu) {
 
 								messID = "CV LW 01";
@@ -556,7 +556,7 @@ namespace checkras
 									updateReportRecord(reportRec, oMissing,  river, reach, rs.ToString(), strucName, title, messID, message);						}
 							
 							// ---------- Low and Weir
-							if (egel3 > mntprd && egel3 < mxlocdu && typeFlow == "Low And Weir Flow") {
+							if (egel3 > mntprd && egel3 < mxlocdu && typeFlow == "Low and Weir Flow") {
 								messID = "BR LW 01";
 								message = getMessage(messageArrayList, messID).Replace("$strucname$",strucName0).Replace("$profilename$",prof).Replace("$egel3$",egel3.ToString()).Replace("$minelweirflow$",mntprd.ToString()).Replace("$mxlocdu$",mxlocdu.ToString());
 								
