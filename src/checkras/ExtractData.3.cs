@@ -42,15 +42,23 @@ namespace checkras
       return -9999;
     }
 
-    //lowest ground elevation under a blocked obstruction from staL to staR
+    //lowest ground elevation under a blocked obstruction from staL to staR, -9999 when the section has none there
     private static float getGrElev(ArrayList points, float staL, float staR)
     {
-      float grElev = Math.Max(groundAt(points, staL), groundAt(points, staR));
+      ArrayList ground = new ArrayList { groundAt(points, staL), groundAt(points, staR) };
       foreach (Point3 p in points)
       {
-        if (p.x >= staL && p.x <= staR && (grElev == -9999 || p.High < grElev))
+        if (p.x >= staL && p.x <= staR)
         {
-          grElev = p.High;
+          ground.Add(p.High);
+        }
+      }
+      float grElev = -9999;
+      foreach (float elev in ground)
+      {
+        if (elev != -9999 && (grElev == -9999 || elev < grElev))
+        {
+          grElev = elev;
         }
       }
       return grElev;

@@ -4,12 +4,18 @@ using Xunit;
 
 public class RunTests
 {
-    //opens the sample project as the window does and runs its plan into a new project database
-    public static string runSample(Sample sample)
+    //opens the sample project as the window does, its profiles given their frequencies
+    static void openSample(Sample sample)
     {
         Assert.True(FormMain.openProject(sample.file("Sample.prj")));
         Assert.True(FormMain.openPlan((string)FormMain.planFiles[FormMain.currentPlan]));
         Assert.True(FormMain.setFrequencies(new[] { "10%-annual-chance", "1%-annual-chance", "Floodway" }));
+    }
+
+    //runs the sample's plan into a new project database
+    public static string runSample(Sample sample)
+    {
+        openSample(sample);
         string db = FormMain.projectDbFile(FormMain.curPlanFile);
         Assert.True(FormMain.runPlan(db, 1.0f, new ToolStripProgressBar()));
         return db;
@@ -24,6 +30,20 @@ public class RunTests
         {
             Assert.True(System.Convert.ToInt32(Sample.query(db, "Select count(*) From " + table)) > 0, table + " is empty");
         }
+        //the blocked obstruction at Lower 900 (stations 420 to 480) stands on the ground at 420, interpolated
+        Assert.Equal(96.95f, (float)Sample.query(db, "Select grelev From BLOCKOPT Where rs=900"), 2);
+        //the last section of a reach keeps its reach in the n table
+        Assert.Equal("Lower", Sample.query(db, "Select reach From nt Where rs=900"));
+    }
+
+    [Fact]
+    public void runWithoutTheResultsTableStopsAndLogsWhy()
+    {
+        Sample sample = new Sample();
+        System.IO.File.Delete(sample.file("Sample.O01.csv"));
+        openSample(sample);
+        Assert.False(FormMain.runPlan(FormMain.projectDbFile(FormMain.curPlanFile), 1.0f, new ToolStripProgressBar()));
+        Assert.Contains("readHecrasOutput()", System.IO.File.ReadAllText(sample.file(System.IO.Path.Combine("logs", "errlog.txt"))));
     }
 
     [Fact]
