@@ -60,8 +60,9 @@ public class CheckTests : IClassFixture<SampleRun>
     }
 
     [Fact]
-    public void multipleProfileCheckReportsTheProfiles()
+    public void multipleProfileCheckReportsTheRarerProfileBelowTheCommonerOne()
     {
-        assertReported("MPCHECK", "MP SW 01DD", "Sample Creek");
+        assertReported("MPCHECK", "MP WS 01", "(105.01)");
+        Assert.Equal(600f, Sample.query(db, "Select rs From report Where messageId='MP WS 01'"));
     }
 }
