@@ -6,7 +6,8 @@ using System.Windows.Forms;
 
 namespace checkras
 {
-    //the program's main window: the user opens a HEC-RAS project, chooses its plan and profiles
+    //the program's main window: the user opens a HEC-RAS project, chooses its plan and profiles, runs the
+    //checks, reviews the report with comments and flags, and prints it to PDF
     public class FormMain : Form
     {
         //files of the checked HEC-RAS project, named in the pdf report
