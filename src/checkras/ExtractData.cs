@@ -393,7 +393,7 @@ namespace checkras
                         hasTable = false;
                         hasReclacedXS = false;
 
-                        if (!addMannFlag && numMans > 0)
+                        if (!addMannFlag && numMans > 0 && pStruc != "")
                         {
                             addMannFlag = true;
                             for (i = 0; i < numMans; i++)
