@@ -13,7 +13,6 @@ namespace checkras
     public static ArrayList profileList
     {
       get { return Program.profileList; }
-      set { Program.profileList = value; }
     }
     //"profile;frequency" for each profile given a frequency
     public static ArrayList multipleProfileList = new ArrayList();

@@ -21,10 +21,9 @@ namespace checkras
         public static ArrayList planFiles = new ArrayList();
         public static ArrayList planTitles = new ArrayList();
         public static int currentPlan = 0;
-        //natural profile and its frequency, and floodway profile, that the checks take
+        //natural profile and its frequency that the checks take (the floodway profile is ExtractData.profileFW)
         public static string profileNA = "";
         public static string frequencyNA = "1%-annual-chance";
-        public static string profileFW = "";
 
         //the frequencies a profile may be given, most frequent first
         public static readonly string[] frequencies = { "50%-annual-chance", "10%-annual-chance", "4%-annual-chance",
@@ -414,8 +413,8 @@ namespace checkras
                 Program.messageStatusList.Clear();
                 done = Program.xsCheck(sysCon, mCon, profileNA, frequencyNA)
                     && Program.ntCheck(sysCon, mCon)
-                    && Program.strucCheck(sysCon, mCon, profileNA, profileFW, curUnit)
-                    && (profileFW == "" || Program.fwCheck(sysCon, mCon, profileFW, profileNA, aSurcharge))
+                    && Program.strucCheck(sysCon, mCon, profileNA, ExtractData.profileFW, curUnit)
+                    && (ExtractData.profileFW == "" || Program.fwCheck(sysCon, mCon, ExtractData.profileFW, profileNA, aSurcharge))
                     && (ExtractData.multipleProfileList.Count <= 1 || Program.multipleProfileCheck(sysCon, mCon, ExtractData.multipleProfileList))
                     && Program.updateReportTable(mCon);
                 mCon.Close();
@@ -429,7 +428,6 @@ namespace checkras
         {
             ExtractData.multipleProfileList = new ArrayList();
             ExtractData.profileFW = "";
-            profileFW = "";
             profileNA = "";
             Program.lowestFrequency = "";
             Program.highestFrequency = "";
@@ -445,7 +443,6 @@ namespace checkras
                 ExtractData.multipleProfileList.Add(profile + ";" + frequency);
                 if (frequency == "Floodway")
                 {
-                    profileFW = profile;
                     ExtractData.profileFW = profile;
                     continue;
                 }
