@@ -21,8 +21,7 @@ namespace checkras
         public static ArrayList planFiles = new ArrayList();
         public static ArrayList planTitles = new ArrayList();
         public static int currentPlan = 0;
-        //natural profile and its frequency that the checks take (the floodway profile is ExtractData.profileFW)
-        public static string profileNA = "";
+        //frequency of the natural profile that the checks take (the profiles are ExtractData.profileNA and ExtractData.profileFW)
         public static string frequencyNA = "1%-annual-chance";
 
         //the frequencies a profile may be given, most frequent first
@@ -411,10 +410,10 @@ namespace checkras
                 mCon.Open(Program.connectionString(curDbPath), "", "", 0);
                 mCon.Execute("Delete * From report", out ra, 0);
                 Program.messageStatusList.Clear();
-                done = Program.xsCheck(sysCon, mCon, profileNA, frequencyNA)
+                done = Program.xsCheck(sysCon, mCon, ExtractData.profileNA, frequencyNA)
                     && Program.ntCheck(sysCon, mCon)
-                    && Program.strucCheck(sysCon, mCon, profileNA, ExtractData.profileFW, curUnit)
-                    && (ExtractData.profileFW == "" || Program.fwCheck(sysCon, mCon, ExtractData.profileFW, profileNA, aSurcharge))
+                    && Program.strucCheck(sysCon, mCon, ExtractData.profileNA, ExtractData.profileFW, curUnit)
+                    && (ExtractData.profileFW == "" || Program.fwCheck(sysCon, mCon, ExtractData.profileFW, ExtractData.profileNA, aSurcharge))
                     && (ExtractData.multipleProfileList.Count <= 1 || Program.multipleProfileCheck(sysCon, mCon, ExtractData.multipleProfileList))
                     && Program.updateReportTable(mCon);
                 mCon.Close();
@@ -428,7 +427,7 @@ namespace checkras
         {
             ExtractData.multipleProfileList = new ArrayList();
             ExtractData.profileFW = "";
-            profileNA = "";
+            ExtractData.profileNA = "";
             Program.lowestFrequency = "";
             Program.highestFrequency = "";
             int lowest = -1, highest = frequencies.Length;
@@ -459,11 +458,11 @@ namespace checkras
                 }
                 if (frequency == frequencyNA)
                 {
-                    profileNA = profile;
+                    ExtractData.profileNA = profile;
                 }
             }
             Program.onlyOneFrequency = frequencyNA;
-            if (profileNA == "")
+            if (ExtractData.profileNA == "")
             {
                 MessageBox.Show("Give one profile the 1%-annual-chance frequency.", "cHECk-RAS");
                 return false;

@@ -37,6 +37,20 @@ public class RunTests
     }
 
     [Fact]
+    public void runGivesAPipeArchCulvertTheTablesAreaAndAnEllipseItsOwn()
+    {
+        Sample sample = new Sample();
+        //beside the box culvert's barrels, a 5.5 ft pipe arch (66 in, between 63 in: 32.1 and 67 in: 37.0 in pipearch) and a 4 ft by 6 ft ellipse
+        string box = "Culvert=2,6,20,40,.013,.5,1,8,1,96.8,230,96.4,230,Culvert #1      ,0,80";
+        string geometry = System.IO.File.ReadAllText(sample.file("Sample.g01"));
+        System.IO.File.WriteAllText(sample.file("Sample.g01"), geometry.Replace(box, box.Replace("=2,6,20,", "=3,5.5,7.5,") + "\nCulvert Bottom n=.013\n"
+            + box.Replace("=2,6,20,", "=4,4,6,") + "\nCulvert Bottom n=.013\n" + box));
+        string db = runSample(sample);
+        Assert.Equal(35.775f, (float)Sample.query(db, "Select area From CULVERT Where culvertType='Pipe Arch'"), 3);
+        Assert.Equal(18.85f, (float)Sample.query(db, "Select area From CULVERT Where culvertType='Ellipse'"), 2);
+    }
+
+    [Fact]
     public void runWithoutTheResultsTableStopsAndLogsWhy()
     {
         Sample sample = new Sample();

@@ -21,7 +21,7 @@ public class WindowTests
         Assert.True(FormMain.setFrequencies(new[] { "10%-annual-chance", "1%-annual-chance", "Floodway" }));
         Assert.Equal(new object[] { "10yr;10%-annual-chance", "100yr;1%-annual-chance", "Floodway;Floodway" }, ExtractData.multipleProfileList.ToArray());
         Assert.Equal("Floodway", ExtractData.profileFW);
-        Assert.Equal("100yr", FormMain.profileNA);
+        Assert.Equal("100yr", ExtractData.profileNA);
         Assert.Equal("1%-annual-chance", Program.lowestFrequency);
         Assert.Equal("10%-annual-chance", Program.highestFrequency);
     }

@@ -347,7 +347,7 @@ namespace checkras
                                 break;
 
                             case "Ellipse":
-                                area = numOfCulvert * pi * rise * span;
+                                area = numOfCulvert * pi * rise * span / 4;
                                 break;
 
                             case "Semi-Circle":
@@ -368,7 +368,7 @@ namespace checkras
                                     nby += 1;
 
                                     arr_rise = (float)rs1.Fields["rise"].Value;
-                                    arr_area = (float)rs1.Fields["rise"].Value;
+                                    arr_area = (float)rs1.Fields["area"].Value;
                                     if (nby == 1 && rise1 < arr_rise)
                                     {
                                         area = arr_area;  // Least area
