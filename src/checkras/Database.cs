@@ -33,10 +33,6 @@ namespace checkras
                 {
                     text = Regex.Replace(reader.ReadToEnd(), @"^--.*$", "", RegexOptions.Multiline);
                 }
-                if (File.Exists(dbFile))
-                {
-                    File.Delete(dbFile);
-                }
                 object ra;
                 ADODB.Connection con = new ADODB.ConnectionClass();
                 con.Open(connectionString(dbFile), "", "", 0);

@@ -29,24 +29,13 @@ namespace checkras
             }
             Connection mCon = new ConnectionClass();
             mCon.Open(Program.connectionString(curDbPath), "", "", 0);
-            Func<bool>[] steps = {
-                () => readPlanFile(mCon, planFile), () => readFlowFile(mCon, flowFile), () => readHecrasOutput(mCon, outputTable(planFile)),
-                () => createStrucOrder(mCon), () => updateBankStation(mCon), () => computeMinStation(mCon), () => computeBankStaSlope(mCon),
-                () => computeAbutment(mCon), () => updateCulvert(sysCon, mCon), () => createStructureTable(mCon), () => groupingStructure(mCon),
-                () => createMultipleStructureTable(mCon), () => computeMnTpRdForMultipleStructure(mCon), () => computeIneff(mCon),
-                () => computeIneffForMultipleStruc(mCon), () => updateInlineWeir(mCon),
-                () => computeBrCcCe(mCon), () => createXStable(mCon), () => finalUpdate(mCon), () => createNTtable(mCon),
-                () => createVerticalNTtable(mCon), () => createFWtable(mCon), () => createMultipleProfileTable(mCon) };
-            bool done = true;
-            foreach (Func<bool> step in steps)
-            {
-                Application.DoEvents();
-                if (!step())
-                {
-                    done = false;
-                    break;
-                }
-            }
+            bool done = readPlanFile(mCon, planFile) && readFlowFile(mCon, flowFile) && readHecrasOutput(mCon, outputTable(planFile))
+                && createStrucOrder(mCon) && updateBankStation(mCon) && computeMinStation(mCon) && computeBankStaSlope(mCon)
+                && computeAbutment(mCon) && updateCulvert(sysCon, mCon) && createStructureTable(mCon) && groupingStructure(mCon)
+                && createMultipleStructureTable(mCon) && computeMnTpRdForMultipleStructure(mCon) && computeIneff(mCon)
+                && computeIneffForMultipleStruc(mCon) && updateInlineWeir(mCon)
+                && computeBrCcCe(mCon) && createXStable(mCon) && finalUpdate(mCon) && createNTtable(mCon)
+                && createVerticalNTtable(mCon) && createFWtable(mCon) && createMultipleProfileTable(mCon);
             mCon.Close();
             return done;
         }

@@ -12,9 +12,9 @@ using Mono.Data.Sqlite;
 
 namespace ADODB
 {
-    public enum CursorTypeEnum { adOpenUnspecified = -1, adOpenForwardOnly = 0, adOpenKeyset = 1, adOpenDynamic = 2, adOpenStatic = 3 }
-    public enum LockTypeEnum { adLockUnspecified = -1, adLockReadOnly = 1, adLockPessimistic = 2, adLockOptimistic = 3, adLockBatchOptimistic = 4 }
-    public enum AffectEnum { adAffectCurrent = 1, adAffectGroup = 2, adAffectAll = 3 }
+    public enum CursorTypeEnum { adOpenKeyset = 1, adOpenDynamic = 2, adOpenStatic = 3 }
+    public enum LockTypeEnum { adLockReadOnly = 1, adLockPessimistic = 2, adLockOptimistic = 3, adLockBatchOptimistic = 4 }
+    public enum AffectEnum { adAffectCurrent = 1, adAffectAll = 3 }
     public enum CommandTypeEnum { adCmdText = 1 }
     public enum DataTypeEnum { adInteger = 3, adSingle = 4, adDouble = 5, adVariant = 12, adVarWChar = 202 }
     public enum ParameterDirectionEnum { adParamInput = 1 }
@@ -188,7 +188,6 @@ namespace ADODB
             string name = (string)index;
             foreach (string c in columns)
                 if (string.Equals(c, name, StringComparison.OrdinalIgnoreCase)) return c;
-            if (tableTypes != null && tableTypes.ContainsKey(name)) return name;
             throw new IndexOutOfRangeException("Item cannot be found in the collection corresponding to the requested name or ordinal: " + name);
         }
 
