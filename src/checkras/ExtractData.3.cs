@@ -44,20 +44,13 @@ namespace checkras
     //lowest ground elevation under a blocked obstruction from staL to staR, -9999 when the section has none there
     private static float getGrElev(ArrayList points, float staL, float staR)
     {
-      ArrayList ground = new ArrayList { groundAt(points, staL), groundAt(points, staR) };
+      float grElevL = groundAt(points, staL), grElevR = groundAt(points, staR);
+      float grElev = grElevL == -9999 || (grElevR != -9999 && grElevR < grElevL) ? grElevR : grElevL;
       foreach (Point3 p in points)
       {
-        if (p.x >= staL && p.x <= staR)
+        if (p.x >= staL && p.x <= staR && (grElev == -9999 || p.High < grElev))
         {
-          ground.Add(p.High);
-        }
-      }
-      float grElev = -9999;
-      foreach (float elev in ground)
-      {
-        if (elev != -9999 && (grElev == -9999 || elev < grElev))
-        {
-          grElev = elev;
+          grElev = p.High;
         }
       }
       return grElev;
