@@ -227,6 +227,7 @@ namespace checkras
                                                 encrStaElvMn = interplate(pt2.x, ctrStaL, pt3.Low, ctrLoLo, encrStaL);
                                             }
 
+                                            xySec = new Point4();
                                             if (xySec != null)
                                             {
                                                 xySec.Value1 = encrStaL;
@@ -240,6 +241,7 @@ namespace checkras
                                             SkipSta = SkipSta + 1;
                                         }
 
+                                        xySec = new Point4();
                                         if (xySec != null)
                                         {
                                             xySec.Value1 = ctrStaL;
@@ -254,6 +256,7 @@ namespace checkras
                                         {
                                             CalcSta++;
 
+                                            xyPt = new Point2();
                                             xyPt.x = ctrStaL;
                                             xyPt.y = ctrElvL;
                                             lmnLvTpRdList.Add(xyPt);
@@ -292,6 +295,7 @@ namespace checkras
                                         {
                                             SrchInd++;
                                             xySec = (Point4)xySecList[SkipSta - 1];
+                                            xyPt = new Point2();
                                             if (xyPt != null && xySec != null)
                                             {
                                                 xyPt.x = xySec.Value1;
@@ -367,6 +371,7 @@ namespace checkras
                                                     encrStaElvMn = interplate(pt2.x, ctrStaL, pt3.Low, ctrLoLo, encrStaL);
                                                 }
 
+                                                xySec = new Point4();
                                                 if (xySec != null)
                                                 {
                                                     xySec.Value1 = encrStaL;
@@ -686,6 +691,7 @@ namespace checkras
                                                 encrStaElvMn = interplate(pt2.x, ctrStaL, pt3.Low, ctrLoLo, encrStaL);
                                             }
 
+                                            xySec = new Point4();
                                             if (xySec != null)
                                             {
                                                 xySec.Value1 = encrStaL;
@@ -699,6 +705,7 @@ namespace checkras
                                             SkipSta = SkipSta + 1;
                                         }
 
+                                        xySec = new Point4();
                                         if (xySec != null)
                                         {
                                             xySec.Value1 = ctrStaL;
@@ -713,6 +720,7 @@ namespace checkras
                                         {
                                             CalcSta++;
 
+                                            xyPt = new Point2();
                                             xyPt.x = ctrStaL;
                                             xyPt.y = ctrElvL;
                                             lmnLvTpRdList.Add(xyPt);
@@ -751,6 +759,7 @@ namespace checkras
                                         {
                                             SrchInd++;
                                             xySec = (Point4)xySecList[SkipSta - 1];
+                                            xyPt = new Point2();
                                             if (xyPt != null && xySec != null)
                                             {
                                                 xyPt.x = xySec.Value1;
@@ -828,6 +837,7 @@ namespace checkras
                                                     encrStaElvMn = interplate(pt2.x, ctrStaL, pt3.Low, ctrLoLo, encrStaL);
                                                 }
 
+                                                xySec = new Point4();
                                                 if (xySec != null)
                                                 {
                                                     xySec.Value1 = encrStaL;
@@ -887,7 +897,7 @@ namespace checkras
                     //If Structure Point Retrieve Index
                     foreach (object o in lmnLvTpRdList)
                     {
-                        if ((Point2)o == ptLB)
+                        if (((Point2)o).x == ptLB.x && ((Point2)o).y == ptLB.y)
                         {
                             exitLoop = 1;
                             break;
@@ -909,11 +919,11 @@ namespace checkras
                         foreach (Point4 val in xySecList)
                         {
                             SkipSta++;
-                            if (SkipSta > 0)
+                            if (SkipSta > 1)
                             {
                                 pt2C.x = val.Value1;
                                 pt2C.y = val.Value2;
-                                xySec = (Point4)xySecList[SkipSta - 1];
+                                xySec = (Point4)xySecList[SkipSta - 2];
                                 pt2B.x = xySec.Value1;
                                 pt2B.y = xySec.Value2;
                                 generalFormLineCalc(pt2B, pt2C);
@@ -952,11 +962,12 @@ namespace checkras
                     exitLoop = 0;
                     foreach (object o in lmnLvTpRdList)
                     {
-                        if ((Point2)o == ptLC)
+                        if (((Point2)o).x == ptLC.x && ((Point2)o).y == ptLC.y)
                         {
                             exitLoop = 1;
                             break;
                         }
+                    }
 
                         if (exitLoop == 1)
                         {
@@ -990,7 +1001,6 @@ namespace checkras
                                 }
                             }
                         }
-                    }
                 }
 
                 oRecordset = new ADODB.RecordsetClass();
@@ -1038,11 +1048,11 @@ namespace checkras
 
                         if (curStruc == "-UP")
                         {
-                            strSQL = "Update multiopen Set LAbutStU=" + LAbutSta + ",LAbutElvU=" + LAbutElev + ",RAbutStU=" + RAbutSta + ",RAbutElvU=" + RAbutElev + ",mxLoCdU=" + grElevMax + ",LmnTpRdU=" + lMinOfGrRd + ",RmnTpRdU=" + rMinOfGrRd + ",MnTpRdU=" + lMinOfGrRd + " Where river='" + escapeSqlText(curRiver) + "' And reach='" + escapeSqlText(curReach) + "' And RS=" + curRs + " And opentype='" + escapeSqlText(openType) + "'";
+                            strSQL = "Update multiopen Set LAbutStU=" + LAbutSta + ",LAbutElvU=" + LAbutElev + ",RAbutStU=" + RAbutSta + ",RAbutElvU=" + RAbutElev + ",mxLoCdU=" + grElevMax + ",LmnTpRdU=" + lMinOfGrRd + ",RmnTpRdU=" + rMinOfGrRd + ",MnTpRdU=" + Math.Min(lMinOfGrRd, rMinOfGrRd) + " Where river='" + escapeSqlText(curRiver) + "' And reach='" + escapeSqlText(curReach) + "' And RS=" + curRs + " And opentype='" + escapeSqlText(openType) + "'";
                         }
                         else
                         {
-                            strSQL = "Update multiopen Set LAbutStD=" + LAbutSta + ",LAbutElvD=" + LAbutElev + ",RAbutStD=" + RAbutSta + ",RAbutElvD=" + RAbutElev + ",mxLoCdD=" + grElevMax + ",LmnTpRdD=" + lMinOfGrRd + ",RmnTpRdD=" + rMinOfGrRd + ",MnTpRdD=" + lMinOfGrRd + " Where river='" + escapeSqlText(curRiver) + "' And reach='" + escapeSqlText(curReach) + "' And RS=" + curRs + " And opentype='" + escapeSqlText(openType) + "'";
+                            strSQL = "Update multiopen Set LAbutStD=" + LAbutSta + ",LAbutElvD=" + LAbutElev + ",RAbutStD=" + RAbutSta + ",RAbutElvD=" + RAbutElev + ",mxLoCdD=" + grElevMax + ",LmnTpRdD=" + lMinOfGrRd + ",RmnTpRdD=" + rMinOfGrRd + ",MnTpRdD=" + Math.Min(lMinOfGrRd, rMinOfGrRd) + " Where river='" + escapeSqlText(curRiver) + "' And reach='" + escapeSqlText(curReach) + "' And RS=" + curRs + " And opentype='" + escapeSqlText(openType) + "'";
                         }
 
                         mCon.Execute(strSQL, out RecordsAffected, 0);
@@ -1153,11 +1163,11 @@ namespace checkras
 
                                     if (lMnTpRd <= rMnTpRd)
                                     {
-                                        oRecordset.Fields["MnTpRdU"].Value = lMnTpRd;
+                                        oRecordset.Fields["MnTpRdD"].Value = lMnTpRd;
                                     }
                                     else
                                     {
-                                        oRecordset.Fields["MnTpRdU"].Value = rMnTpRd;
+                                        oRecordset.Fields["MnTpRdD"].Value = rMnTpRd;
                                     }
 
                                     oRecordset.UpdateBatch(ADODB.AffectEnum.adAffectCurrent);

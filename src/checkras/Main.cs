@@ -52,6 +52,8 @@ namespace checkras
         [STAThread]
         static void Main()
         {
+            //the HEC-RAS files and the SQL text write numbers with a decimal point, whatever the user's locale
+            System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
             Application.Run(new FormMain());

@@ -34,6 +34,25 @@ public class RunTests
         Assert.Equal(96.95f, (float)Sample.query(db, "Select grelev From BLOCKOPT Where rs=900"), 2);
         //the last section of a reach keeps its reach in the n table
         Assert.Equal("Lower", Sample.query(db, "Select reach From nt Where rs=900"));
+        //the last road point of a structure's side has no next point of its own: not the next structure's first
+        Assert.Equal(500f, (float)Sample.query(db, "Select nextX From ROAD Where rs=1300 And struc='InlineWeir-UP' And station=500"));
+    }
+
+    [Fact]
+    public void runGivesAnEncroachedBridgeItsAbutmentsAndRoad()
+    {
+        Sample sample = new Sample();
+        //the floodway profile encroached at the bridge from station 150 to 300, and the deck's top of road 110 at station 0
+        string plan = System.IO.File.ReadAllText(sample.file("Sample.p01"));
+        System.IO.File.WriteAllText(sample.file("Sample.p01"), plan.Replace("Encroach Node=2500",
+            "Encroach Node=2550\n       0       0       0       0       0       0       1     150     300\nEncroach Node=2500"));
+        string geometry = System.IO.File.ReadAllText(sample.file("Sample.g01"));
+        System.IO.File.WriteAllText(sample.file("Sample.g01"), geometry.Replace("\n     109     109     109", "\n     110     109     109"));
+        string db = runSample(sample);
+        Assert.Equal(182f, (float)Sample.query(db, "Select LAbutSt From CS Where rs=2550 And struc='Bridge-UP'"));
+        Assert.Equal(109f, (float)Sample.query(db, "Select MnTpRd From CS Where rs=2550 And struc='Bridge-UP'"));
+        //the ground at station 30 under the road from 0 (110) to 178 (109)
+        Assert.Equal(109.83f, (float)Sample.query(db, "Select hi From GRROAD Where rs=2550 And struc='Bridge-UP' And station=30"), 2);
     }
 
     [Fact]

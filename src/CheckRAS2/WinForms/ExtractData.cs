@@ -186,6 +186,7 @@ namespace checkras
                                             interpHi = interplate(pt0.x, sta, pt3.High, hi, encrStaL);
                                             interpLo = interplate(pt0.x, sta, pt3.Low, lo, encrStaL);
                                         }
+                                        cur4 = new Point4();
                                         if (cur4 != null)
                                         {
                                             cur4.Value1 = encrStaL;
@@ -196,6 +197,7 @@ namespace checkras
                                         listGrData.Add(cur4);
                                         grCount++;
                                     }
+                                    cur4 = new Point4();
                                     if (cur4 != null)
                                     {
                                         cur4.Value1 = sta;
@@ -207,6 +209,7 @@ namespace checkras
                                     if (grIdVal != -9999)
                                     {
                                         grPtCount++;
+                                        curPt = new Point2();
                                         curPt.x = sta;
                                         curPt.y = elev;
                                         listRdStaEl.Add(curPt);
@@ -235,6 +238,7 @@ namespace checkras
                                     {
                                         rdCount++;
                                         cur4 = listGrData[grCount - 1] as Point4;
+                                        curPt = new Point2();
                                         if (curPt != null && cur4 != null)
                                         {
                                             curPt.x = cur4.Value1;
@@ -303,9 +307,9 @@ namespace checkras
                         p2.x = rec4.Value1;
                         p2.y = rec4.Value4;
                     }
-                    foreach (object grPt in listRdStaEl)
+                    foreach (Point2 grPt in listRdStaEl)
                     {
-                        if (object.ReferenceEquals(grPt, encrPoint))
+                        if (grPt.x == encrPoint.x && grPt.y == encrPoint.y)
                         {
                             found = 1;
                             break;
@@ -327,7 +331,7 @@ namespace checkras
                             idx++;
                             pt2.x = grPt4.Value1;
                             pt2.y = grPt4.Value2;
-                            rec4 = listGrData[idx - 1] as Point4;
+                            rec4 = listGrData[Math.Max(idx - 2, 0)] as Point4;
                             pt1.x = rec4.Value1;
                             pt1.y = rec4.Value2;
                             generalFormLineCalc(pt1, pt2);
@@ -362,9 +366,9 @@ namespace checkras
                         }
                     }
                     found = 0;
-                    foreach (object grPt in listRdStaEl)
+                    foreach (Point2 grPt in listRdStaEl)
                     {
-                        if (object.ReferenceEquals(grPt, encrPoint1))
+                        if (grPt.x == encrPoint1.x && grPt.y == encrPoint1.y)
                         {
                             found = 1;
                             break;
@@ -513,8 +517,8 @@ namespace checkras
                                         maxLoCd = rise + upInvert;
                                     }
                                     curPt = computeMnTpRd(listSt, listGrId, listRdId, listRdData, listGrData, lastRdId, staL, staR, lAbutSt, rAbutSt);
-                                    lMnTpRd = curPt.x;
-                                    rMnTpRd = curPt.y;
+                                    lMnTpRd = curPt != null ? curPt.x : -9999f;
+                                    rMnTpRd = curPt != null ? curPt.y : -9999f;
                                     if (curStruc == "-DN")
                                     {
                                         culvRec.Fields["LAbutStD"].Value = lAbutSt;
@@ -716,9 +720,9 @@ namespace checkras
                         /*extract grroad up*/
                         sql = "Select * From grroad Where river='" + EscapeSqlLiteral(curRiver) + "' And reach='" + EscapeSqlLiteral(curReach) + "' And rs=" + curRs + " And Struc='" + EscapeSqlLiteral(subStruc) + "-UP" + "' Order By station,gr_id,rd_id";
                         grrdRec.Open(sql, mCon, CursorTypeEnum.adOpenDynamic, LockTypeEnum.adLockBatchOptimistic, 0);
-                        grrdRec.MoveFirst();
                         if (!grrdRec.EOF && !grrdRec.BOF)
                         {
+                            grrdRec.MoveFirst();
                             computeGrRdDataMultipleStructure(mCon, grrdRec, encrStaL, encrStaR, staL, staR, grXmin, grXmax, curRiver, curReach, curRs, "-UP", curStruc);
                         }
 
@@ -728,7 +732,7 @@ namespace checkras
                         grrdRec.Open(sql, mCon, CursorTypeEnum.adOpenDynamic, LockTypeEnum.adLockBatchOptimistic, 0);
                         if (!grrdRec.EOF && !grrdRec.BOF)
                         {
-                            computeGrRdDataMultipleStructure(mCon, grrdRec, encrStaL, encrStaR, staL, staR, grXmin, grXmax, curRiver, curReach, curRs, "-DN", curStruc);
+                            computeGrRdDataMultipleStructure(mCon, grrdRec, encrStaL, encrStaR, staLDn, staRDn, grXminDn, grXmaxDn, curRiver, curReach, curRs, "-DN", curStruc);
                         }
                         grrdRec.Close();
                         strucRec.MoveNext();
@@ -834,11 +838,11 @@ namespace checkras
                             {
                                 valToCheck = lo;
                             }
-                            if (firstBoundChk == 3 && Convert.ToInt32(rdData[i - 1]) == 1)
+                            if (firstBoundChk == 3 && i <= rdData.Count && Convert.ToInt32(rdData[i - 1]) == 1)
                             {
                                 valToCheck = hi;
                             }
-                            if (lastBoundChk == 6 && Convert.ToInt32(rdData[i - 1]) == lastRd)
+                            if (lastBoundChk == 6 && i <= rdData.Count && Convert.ToInt32(rdData[i - 1]) == lastRd)
                             {
                                 valToCheck = hi;
                             }

@@ -202,7 +202,7 @@ namespace checkras
 
                                         long id = Convert.ToInt32(rs1.Fields["ID"].Value);
                                         rs1.MovePrevious();
-                                        if (n != 1)
+                                        if (id != 1)
                                         {
                                             rs1.Fields["nextX"].Value = x;
                                             rs1.Fields["nextHi"].Value = hi;
@@ -318,7 +318,7 @@ namespace checkras
                             // if change river
                             if (river != riverl || reach != reachl || lastrs != rsl)
                             {
-                                hiest = -9999; loest = -9999; cx1 = -9999; cx2 = -9999; rdhi = -9999; rdlo = -9999; nexthi = -9999; nextlo = -9999; sta = -9999; laststa = -9999;
+                                hiest = -9999; loest = -9999; cx1 = -9999; cx2 = -9999; rdhi = -9999; rdlo = -9999; nexthi = -9999; nextlo = -9999; laststa = -9999;
                             }
 
                             //set gr elevation and next point

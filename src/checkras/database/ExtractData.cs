@@ -21,7 +21,7 @@ namespace checkras
                 string what = "Select * From CS Where struc is not Null";
 
                 rs.Open(what, mCon, ADODB.CursorTypeEnum.adOpenDynamic, LockTypeEnum.adLockBatchOptimistic, 0);
-                rs.MoveFirst();
+                if (rs.BOF == false && rs.EOF == false) { rs.MoveFirst(); }
                 while (rs.EOF == false)
                 {
                     string river = System.Convert.ToString(rs.Fields["river"].Value);
@@ -48,7 +48,7 @@ namespace checkras
 
                         if (minElev != -9999)
                         {
-                            what = "Select min(station) as minSta, max(station) as maxSta From gr WHERE river='" + quoteSql(river) + "' And REACH='" + quoteSql(reach) + "' And rs=" + rs1 + " And struc='" + quoteSql(struc) + "' And (station >=" + bankStaL + " And station <=" + bankStaR + " And elevation = " + minElev + ")";
+                            what = "Select min(station) as minSta, max(station) as maxSta From gr WHERE river='" + quoteSql(river) + "' And REACH='" + quoteSql(reach) + "' And rs=" + rs1 + " And struc='" + quoteSql(struc) + "' And (station >=" + bankStaL + " And station <=" + bankStaR + " And elevation < " + (minElev + 0.001f) + ")";
                             rs02.Open(what, mCon, ADODB.CursorTypeEnum.adOpenDynamic, LockTypeEnum.adLockBatchOptimistic, 0);
                             if (rs02.BOF == false && rs02.EOF == false)
                             {
@@ -122,7 +122,7 @@ namespace checkras
 
                                     if (minElev != -9999)
                                     {
-                                        what = "Select min(station) as minSta, max(station) as maxSta From gr WHERE river='" + quoteSql(river) + "' And REACH='" + quoteSql(reach) + "' And rs=" + rs1 + " And (station >=" + leftStagnUp + " And station <=" + rightStagnUp + " And elevation = " + minElev + ")";
+                                        what = "Select min(station) as minSta, max(station) as maxSta From gr WHERE river='" + quoteSql(river) + "' And REACH='" + quoteSql(reach) + "' And rs=" + rs1 + " And (station >=" + leftStagnUp + " And station <=" + rightStagnUp + " And elevation < " + (minElev + 0.001f) + ")";
                                         rs02.Open(what, mCon, ADODB.CursorTypeEnum.adOpenDynamic, LockTypeEnum.adLockBatchOptimistic, 0);
                                         if (rs02.BOF == false && rs02.EOF == false)
                                         {
@@ -154,7 +154,7 @@ namespace checkras
 
                                     if (minElev != -9999)
                                     {
-                                        what = "Select min(station) as minSta, max(station) as maxSta From gr WHERE river='" + quoteSql(river) + "' And REACH='" + quoteSql(reach) + "' And rs=" + rs1 + " And (station >=" + leftStagnDn + " And station <=" + rightStagnDn + " And elevation = " + minElev + ")";
+                                        what = "Select min(station) as minSta, max(station) as maxSta From gr WHERE river='" + quoteSql(river) + "' And REACH='" + quoteSql(reach) + "' And rs=" + rs1 + " And (station >=" + leftStagnDn + " And station <=" + rightStagnDn + " And elevation < " + (minElev + 0.001f) + ")";
                                         rs02.Open(what, mCon, ADODB.CursorTypeEnum.adOpenDynamic, LockTypeEnum.adLockBatchOptimistic, 0);
                                         if (rs02.BOF == false && rs02.EOF == false)
                                         {
