@@ -504,7 +504,7 @@ namespace checkras
 											openType = Convert.ToString(recMulti.Fields["opentype"].Value);
 											upCenterSta = Convert.ToSingle(recMulti.Fields["centersta-up"].Value);
 											dnCenterSta = Convert.ToSingle(recMulti.Fields["centersta-dn"].Value);
-											if (openType.IndexOf("Bridge #") != 1)
+											if (openType.IndexOf("Bridge #") == -1)
 											{
 												staLup = -9999;
 												staRup = -9999;
@@ -874,7 +874,7 @@ namespace checkras
 								{
 									elevationStaR = currentElevation;
 								}
-								else if (currentStation > bankStaR)
+								else if (currentStation > bankStaR && stationR == -9999)
 								{
 									stationR = currentStation;
 									elevationR = currentElevation;

@@ -184,7 +184,7 @@ namespace checkras
                 }
                 RsLevee.Close();
 
-                SQL = "Select river,reach,rs,count(rs) as numRec From ineff Group By river,reach,rs,struc";
+                SQL = "Select river,reach,rs,struc,count(rs) as numRec From ineff Group By river,reach,rs,struc";
                 Recordset.Open(SQL, mCon, CursorTypeEnum.adOpenKeyset, LockTypeEnum.adLockOptimistic, 0);
                 if (!Recordset.EOF && !Recordset.BOF)
                 {
@@ -192,9 +192,9 @@ namespace checkras
 
                     while (!Recordset.EOF)
                     {
-                        SQL = "Update ineff Set num = ? Where river=? And reach=? And rs = ?";
+                        SQL = "Update ineff Set num = ? Where river=? And reach=? And rs = ? And struc = ?";
                         executeParameterized(mCon, SQL, Recordset.Fields["numRec"].Value, Recordset.Fields["river"].Value,
-                            Recordset.Fields["reach"].Value, Recordset.Fields["rs"].Value);
+                            Recordset.Fields["reach"].Value, Recordset.Fields["rs"].Value, Recordset.Fields["struc"].Value);
                         Recordset.MoveNext();
                     }
                 }
@@ -326,6 +326,7 @@ namespace checkras
                     }
                     rs.Close();
                 }
+                rsRes.Close();
                 rsSt = null;
                 rs = null;
                 rsst = null;

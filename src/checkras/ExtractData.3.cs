@@ -343,6 +343,7 @@ namespace checkras
     /// <returns></returns>
     public static bool readPlanFileForProfiles(string planFile)
     {
+      StreamReader objFile = null;
       try
       {
         string strIn;
@@ -356,7 +357,7 @@ namespace checkras
         int EEnum = -1;
         Single EEswap;
 
-        StreamReader objFile = new StreamReader(planFile);
+        objFile = new StreamReader(planFile);
         while ((strIn = objFile.ReadLine()) != null)
         {
           if ((strIn.IndexOf("Encroach Param=") != -1) && (strIn.Substring(0, 15) == "Encroach Param="))
@@ -451,6 +452,7 @@ namespace checkras
       catch (Exception ex)
       {
         Program.writeToErrorLog(ex.Message, ex.StackTrace, "readPlanFileForProfiles()");
+        if (objFile != null) objFile.Close();
         return false;
       }
     }

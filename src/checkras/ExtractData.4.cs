@@ -160,7 +160,7 @@ namespace checkras {
                                             {
                                                 if(pnt1.x > rob_f)
                                                 {
-                                                    pnts_r.Add(pnts_l[pnts_l.Count - 1]);
+                                                    pnts_r.Add(pnts_c[pnts_c.Count - 1]);
                                                 }
 
 
@@ -354,7 +354,7 @@ namespace checkras {
 
                                                 if (pnts_c.Count > 0)
                                                 {
-                                                    pnts_r.Add(pnts_l[pnts_c.Count - 1]);
+                                                    pnts_r.Add(pnts_c[pnts_c.Count - 1]);
                                                 }
                                                 else
                                                 {
@@ -402,7 +402,10 @@ namespace checkras {
 
                                 for (ic = 1; ic <= ii; ic = ic + 1)
                                 {
-                                    
+                                    nLeft_f = -9999;
+                                    nMid_f = -9999;
+                                    nRight_f = -9999;
+
                                     if (ic <= pnts_l.Count)
                                     {
                                         nLeft_f = Convert.ToSingle(pnts_l[ic - 1]);
@@ -680,7 +683,7 @@ namespace checkras {
                                             {
                                                 if (pnt1.x > rob_f)
                                                 {
-                                                    pnts_r.Add(pnts_l[pnts_l.Count - 1]);
+                                                    pnts_r.Add(pnts_c[pnts_c.Count - 1]);
                                                 }
 
 
@@ -875,7 +878,7 @@ namespace checkras {
 
                                                 if (pnts_c.Count > 0)
                                                 {
-                                                    pnts_r.Add(pnts_l[pnts_c.Count - 1]);
+                                                    pnts_r.Add(pnts_c[pnts_c.Count - 1]);
                                                 }
                                                 else
                                                 {
@@ -923,6 +926,9 @@ namespace checkras {
 
                                 for (ic = 1; ic <= ii; ic = ic + 1)
                                 {
+                                    nLeft_f = -9999;
+                                    nMid_f = -9999;
+                                    nRight_f = -9999;
 
                                     if (ic <= pnts_l.Count)
                                     {

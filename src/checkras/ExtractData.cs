@@ -235,27 +235,30 @@ namespace checkras
                     if (tstr.IndexOf("Lateral Weir SE=") != -1)
                     {
                         lwCount = Convert.ToInt32(tstr.Substring(16, (tstr.Length - 16)).Trim());
-                        tstr = reader.ReadLine(); //read the next line with item values
                         k = 0;
-                        for (i = 0; i < 64; i += 16)
+                        for (j = 1; j <= (lwCount + 3) / 4; j++) //four points a line
                         {
-                            k += 1;
-                            if (k > lwCount) break;
-                            else
+                            tstr = reader.ReadLine(); //read the next line with item values
+                            for (i = 0; i < 64; i += 16)
                             {
-                                tstrb = tstr.Substring(i, 16);
-                                lwWaterSurfaceLengthCriteria = Convert.ToSingle(tstrb.Substring(0, 8));
-                                lwElev = Convert.ToSingle(tstrb.Substring(8, 8));
+                                k += 1;
+                                if (k > lwCount) break;
+                                else
+                                {
+                                    tstrb = tstr.Substring(i, 16);
+                                    lwWaterSurfaceLengthCriteria = Convert.ToSingle(tstrb.Substring(0, 8));
+                                    lwElev = Convert.ToSingle(tstrb.Substring(8, 8));
 
-                                rsLw.AddNew(missing, missing);
-                                rsLw.Fields["river"].Value = pRiver;
-                                rsLw.Fields["reach"].Value = pReach;
-                                rsLw.Fields["rs"].Value = xtrs;
-                                rsLw.Fields["status"].Value = lwWaterSurfaceCriteria;
-                                rsLw.Fields["type"].Value = lwStatus;
-                                rsLw.Fields["station"].Value = lwWaterSurfaceLengthCriteria;
-                                rsLw.Fields["elevation"].Value = lwElev;
-                                rsLw.UpdateBatch(ADODB.AffectEnum.adAffectCurrent);
+                                    rsLw.AddNew(missing, missing);
+                                    rsLw.Fields["river"].Value = pRiver;
+                                    rsLw.Fields["reach"].Value = pReach;
+                                    rsLw.Fields["rs"].Value = xtrs;
+                                    rsLw.Fields["status"].Value = lwWaterSurfaceCriteria;
+                                    rsLw.Fields["type"].Value = lwStatus;
+                                    rsLw.Fields["station"].Value = lwWaterSurfaceLengthCriteria;
+                                    rsLw.Fields["elevation"].Value = lwElev;
+                                    rsLw.UpdateBatch(ADODB.AffectEnum.adAffectCurrent);
+                                }
                             }
                         }
                     }
@@ -292,7 +295,7 @@ namespace checkras
                                     rsJn.Fields["junctionName"].Value = jctRivr;
                                     rsJn.Fields["junctionDesc"].Value = jctDesc;
                                     rsJn.Fields["junctionDn"].Value = sDn;
-                                    rsJn.Fields["junctionUp"].Value = jctRchDn;
+                                    rsJn.Fields["junctionUp"].Value = jUp;
                                     rsJn.Fields["junctionLength"].Value = larray[j2 - 1];
                                     rsJn.UpdateBatch(ADODB.AffectEnum.adAffectCurrent);
                                 }
@@ -362,7 +365,7 @@ namespace checkras
                                     rsJn.Fields["junctionName"].Value = jctRivr;
                                     rsJn.Fields["junctionDesc"].Value = jctDesc;
                                     rsJn.Fields["junctionDn"].Value = sDn;
-                                    rsJn.Fields["junctionUp"].Value = jctRchDn;
+                                    rsJn.Fields["junctionUp"].Value = jUp;
                                     rsJn.Fields["junctionLength"].Value = larray[j2 - 1];
                                     rsJn.UpdateBatch(ADODB.AffectEnum.adAffectCurrent);
                                 }
@@ -854,7 +857,7 @@ namespace checkras
                         tstrblen = Convert.ToInt32(sa[0]);
                         blockOpt = Convert.ToInt32(sa[1]);
 
-                        ln = tstrblen / 3;
+                        ln = tstrblen / 3.0F;
                         nl = Convert.ToInt32(ln);
                         hp = 0;
                         k = 0;
@@ -1542,7 +1545,7 @@ namespace checkras
                         if (sa[7].Trim() != "") clvChart = Convert.ToSingle(sa[7]);
                         if (sa[8].Trim() != "") clvScale = Convert.ToSingle(sa[8]);
                         if (sa[9].Trim() != "") clvUpStreamInvert = Convert.ToSingle(sa[9]);
-                        if (sa[11].Trim() != "") clvDnStreamInvert = Convert.ToSingle(sa[10]);
+                        if (sa[10].Trim() != "") clvDnStreamInvert = Convert.ToSingle(sa[10]);
                         if (sa[12].Trim() != "") clvID = sa[12].Trim().Replace("'", "");
                         if (sa[13].Trim() != "") clvCriStation = Convert.ToSingle(sa[13]);
                         if (sa[14].Trim() != "") clvDistUp = Convert.ToSingle(sa[14]);

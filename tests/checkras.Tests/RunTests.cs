@@ -34,6 +34,63 @@ public class RunTests
         Assert.Equal(96.95f, (float)Sample.query(db, "Select grelev From BLOCKOPT Where rs=900"), 2);
         //the last section of a reach keeps its reach in the n table
         Assert.Equal("Lower", Sample.query(db, "Select reach From nt Where rs=900"));
+        //the culvert's downstream right abutment (240) moves right by its rise (6), as upstream
+        Assert.Equal(246f, (float)Sample.query(db, "Select RIfStaCompD From struc Where struc='Culvert'"));
+    }
+
+    //changes the sample's geometry file and runs it
+    static string runGeometry(Sample sample, params string[] replacements)
+    {
+        string geometry = System.IO.File.ReadAllText(sample.file("Sample.g01"));
+        for (int i = 0; i < replacements.Length; i += 2)
+        {
+            Assert.Contains(replacements[i], geometry);
+            geometry = geometry.Replace(replacements[i], replacements[i + 1]);
+        }
+        System.IO.File.WriteAllText(sample.file("Sample.g01"), geometry);
+        return runSample(sample);
+    }
+
+    [Fact]
+    public void runReadsSplitJunctionsAndEveryBlockAndLateralWeirPoint()
+    {
+        string db = runGeometry(new Sample(),
+            //the confluence made a split (Upper into Lower and Trib), then a second split, Trib into two
+            "Up River,Reach=Tributary       ,Trib            \nDn River,Reach=Sample Creek    ,Lower           \n",
+            "Dn River,Reach=Sample Creek    ,Lower           \nDn River,Reach=Tributary       ,Trib            \n",
+            "Junct Use Calc Length=0\n", "Junct Use Calc Length=0\nJunct Name=Split\nJunct Desc=, 0 , 0 ,-1 ,0\n"
+                + "Up River,Reach=Tributary       ,Trib            \nDn River,Reach=A ,B\nDn River,Reach=C ,D\nJunc L&A=10,0\nJunc L&A=20,0\n",
+            //four blocked obstructions (two lines), five lateral weir points (two lines)
+            "#Block Obstruct= 1 , 0 \n     420     480  101.75\n",
+            "#Block Obstruct= 4 , 0 \n     420     430  101.75     440     450  101.75     460     470  101.75\n     480     490  101.75\n",
+            "Lateral Weir SE= 4 \n       0   100.6      20   100.3      40   100.3      60   100.6\n",
+            "Lateral Weir SE= 5 \n       0   100.6      20   100.3      40   100.3      60   100.6\n      80   100.9\n");
+        Assert.Equal(2, Sample.query(db, "Select count(*) From JUNCTION Where junctionName='Confluence' And junctionUp='Sample Creek    ,Upper'"));
+        Assert.Equal(2, Sample.query(db, "Select count(*) From JUNCTION Where junctionName='Split' And junctionUp='Tributary       ,Trib'"));
+        Assert.Equal(4, Sample.query(db, "Select count(*) From BLOCKOPT Where rs=900"));
+        Assert.Equal(5, Sample.query(db, "Select count(*) From LATERALWEIR"));
+    }
+
+    [Fact]
+    public void runTakesTheRightBankSlopeAndNFromTheRightBanksNeighbours()
+    {
+        string mann = "       0     .05       0     100     .04       0     130     .06       0";
+        string db = runGeometry(new Sample(),
+            //Trib 600: the ground next to the right bank (130, 102.5) rises steeply to 135, 105
+            "     160   102.8", "     135     105",
+            //Trib 600 and 200 (the n table's last section): the right overbank's n starts at 140, past the bank at 130
+            mann, mann.Replace("130", "140"),
+            //Upper 3000 (the vertical n table's only section): vertical n from 0, 210 (left bank) and 260, past the bank at 250
+            "Upstream limit of the study\nEND DESCRIPTION:\n", "Upstream limit of the study\nEND DESCRIPTION:\nVertical n Elevations= 1 \n     105\n"
+                + "Vertical n for Station=0\n      .05\nVertical n for Station=210\n     .035\nVertical n for Station=260\n      .06\n");
+        Assert.Equal(1, Sample.query(db, "Select slopeR From CS Where reach='Trib' And rs=600"));
+        //the right overbank's first n is the channel's, and a shorter list leaves its fields empty
+        foreach (string table in new[] { "nt Where reach='Trib' And rs=600", "nt Where reach='Trib' And rs=200", "vnt Where rs=3000" })
+        {
+            Assert.Equal(2, Sample.query(db, "Select count(*) From " + table));
+            Assert.Equal(1, Sample.query(db, "Select count(*) From " + table + " And nRob=nChl"));
+            Assert.Equal(1, Sample.query(db, "Select count(*) From " + table + " And nLob is null And nChl is null"));
+        }
     }
 
     [Fact]

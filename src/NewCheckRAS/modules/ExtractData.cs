@@ -88,7 +88,7 @@ namespace checkras
 				mCon.Execute(strSQL,out recAffected,0) ;
 
 				//bank edit right bank
-				strSQL = "Update struc Set RIfStaCompD=(RAbutStD - rise) Where struc='Culvert' And RAbutStD >= 0 And rise >= 0";
+				strSQL = "Update struc Set RIfStaCompD=(RAbutStD + rise) Where struc='Culvert' And RAbutStD >= 0 And rise >= 0";
 				mCon.Execute(strSQL,out recAffected,0) ;
 
 				//for inline weir 
