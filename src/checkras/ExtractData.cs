@@ -257,6 +257,7 @@ namespace checkras
                                 rsLw.Fields["elevation"].Value = lwElev;
                                 rsLw.UpdateBatch(ADODB.AffectEnum.adAffectCurrent);
                             }
+                            if (i == 48 && k < lwCount) { tstr = reader.ReadLine(); i = -16; } //four points a line
                         }
                     }
 
@@ -292,7 +293,7 @@ namespace checkras
                                     rsJn.Fields["junctionName"].Value = jctRivr;
                                     rsJn.Fields["junctionDesc"].Value = jctDesc;
                                     rsJn.Fields["junctionDn"].Value = sDn;
-                                    rsJn.Fields["junctionUp"].Value = jctRchDn;
+                                    rsJn.Fields["junctionUp"].Value = jUp;
                                     rsJn.Fields["junctionLength"].Value = larray[j2 - 1];
                                     rsJn.UpdateBatch(ADODB.AffectEnum.adAffectCurrent);
                                 }
@@ -362,7 +363,7 @@ namespace checkras
                                     rsJn.Fields["junctionName"].Value = jctRivr;
                                     rsJn.Fields["junctionDesc"].Value = jctDesc;
                                     rsJn.Fields["junctionDn"].Value = sDn;
-                                    rsJn.Fields["junctionUp"].Value = jctRchDn;
+                                    rsJn.Fields["junctionUp"].Value = jUp;
                                     rsJn.Fields["junctionLength"].Value = larray[j2 - 1];
                                     rsJn.UpdateBatch(ADODB.AffectEnum.adAffectCurrent);
                                 }
@@ -854,7 +855,7 @@ namespace checkras
                         tstrblen = Convert.ToInt32(sa[0]);
                         blockOpt = Convert.ToInt32(sa[1]);
 
-                        ln = tstrblen / 3;
+                        ln = tstrblen / 3.0F;
                         nl = Convert.ToInt32(ln);
                         hp = 0;
                         k = 0;
@@ -1542,7 +1543,7 @@ namespace checkras
                         if (sa[7].Trim() != "") clvChart = Convert.ToSingle(sa[7]);
                         if (sa[8].Trim() != "") clvScale = Convert.ToSingle(sa[8]);
                         if (sa[9].Trim() != "") clvUpStreamInvert = Convert.ToSingle(sa[9]);
-                        if (sa[11].Trim() != "") clvDnStreamInvert = Convert.ToSingle(sa[10]);
+                        if (sa[10].Trim() != "") clvDnStreamInvert = Convert.ToSingle(sa[10]);
                         if (sa[12].Trim() != "") clvID = sa[12].Trim().Replace("'", "");
                         if (sa[13].Trim() != "") clvCriStation = Convert.ToSingle(sa[13]);
                         if (sa[14].Trim() != "") clvDistUp = Convert.ToSingle(sa[14]);
