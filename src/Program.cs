@@ -62,7 +62,7 @@ namespace checkras
                 {
                     roadGeomRs.MoveFirst();
 
-                    wselev = (float)roadGeomRs.Fields["wselev"].Value;
+                    wselev = DBNull.Value.Equals(roadGeomRs.Fields["wselev"].Value) ? wselev : (float)roadGeomRs.Fields["wselev"].Value;
                 }
                 roadGeomRs.Close();
 
@@ -258,10 +258,10 @@ namespace checkras
                         somecount++;
 
                         egel3 = s.egel3;
-                        leftOverBank = s.velhead1;
-                        rightOverBank = s.velhead1;
+                        leftOverBank = s.velhead2;
+                        rightOverBank = s.velhead3;
                         weirflow1 = s.velhead1;
-                        weirflow2 = s.velhead1;
+                        weirflow2 = s.velhead4;
                         grStalst = s.grStalst;
                         grElvlst = s.grElvlst;
                         rdStalst = s.rdStalst;
@@ -583,7 +583,10 @@ namespace checkras
                                     }
                                     else
                                     {
+                                        // the points left of the abutment may differ in number: start i at section 3's surplus of them
                                         i = 0;
+                                        foreach (Point2 p1 in grAtDownArrayList) if (p1.x < stLU) i++;
+                                        foreach (Point2 p1 in grAtUpArrayList) if (p1.x < stLU) i--;
                                         foreach (Point2 p1 in grAtUpArrayList)
                                         {
                                             i++;
@@ -614,7 +617,10 @@ namespace checkras
                                     }
                                     else
                                     {
+                                        // the points left of the abutment may differ in number: start i at section 2's surplus of them
                                         i = 0;
+                                        foreach (Point2 p1 in grAtDownArrayList1) if (p1.x < stLU) i++;
+                                        foreach (Point2 p1 in grAtUpArrayList1) if (p1.x < stLU) i--;
                                         foreach (Point2 p1 in grAtUpArrayList1)
                                         {
                                             i++;

@@ -1205,13 +1205,13 @@ namespace checkras
 
                         if (rsXsCheck.Fields["leveeElvGrL"].Value != System.DBNull.Value)
                         {
-                            leveeElvGrL = System.Convert.ToInt32(rsXsCheck.Fields["leveeElvGrL"].Value);
+                            leveeElvGrL = (float)rsXsCheck.Fields["leveeElvGrL"].Value;
                         }
 
 
                         if (rsXsCheck.Fields["leveeElvGrR"].Value != System.DBNull.Value)
                         {
-                            leveeElvGrR = System.Convert.ToInt32(rsXsCheck.Fields["leveeElvGrR"].Value);
+                            leveeElvGrR = (float)rsXsCheck.Fields["leveeElvGrR"].Value;
                         }
 
                         if (Math.Round((double)(xs_bankstal - xs_staWSLeft - xs_topWidLeft), 0) == Math.Round((double)(xs_bankstal - xs_effstal - xs_topWidActLeft), 0) && (xs_bankstal - xs_staWSLeft - xs_topWidLeft) > 25 && (xs_bankstal - xs_effstal - xs_topWidActLeft) > 25 && xs_topWidActLeft != -9999 && xs_ineffstal != -9999)
@@ -1643,7 +1643,7 @@ namespace checkras
                             }
 
 
-                            if (lstblokOptLeft.Count > 0 && lstblokOptRight.Count > 0)
+                            if (lstblokOptLeft.Count > 0 || lstblokOptRight.Count > 0)
                             {
                                 System.Collections.ArrayList groundArray = new System.Collections.ArrayList();
 
@@ -1773,7 +1773,7 @@ namespace checkras
                                         topOfBankLeftMin = blockPt.Value1;
                                         topOfBankLeftMax = blockPt.Value2;
 
-                                        if (topOfBankLeftMin == xs_grStaLast)
+                                        if (topOfBankLeftMax == xs_grStaLast)
                                         {
                                             foreach (Point2 groundPt in groundArray)
                                             {
@@ -1895,6 +1895,7 @@ namespace checkras
                             newTempID = "XS IF 02L";
                             largeMessage = getMessage(allMessages, newTempID);
                             message = largeMessage;
+                            updateReportRecord(rsError, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, subjectValue, newTempID, message);
                         }
 
                         if (xs_ineffNumRight > 1)
@@ -1902,6 +1903,7 @@ namespace checkras
                             newTempID = "XS IF 02R";
                             largeMessage = getMessage(allMessages, newTempID);
                             message = largeMessage;
+                            updateReportRecord(rsError, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, subjectValue, newTempID, message);
                         }
 
                         if (ineffLeftNames.Count > 0)

@@ -588,9 +588,6 @@ namespace checkras
                             critWs = boundary.critWs;
                             wsElev = boundary.wsElev;
                             isAboveCritDepth = false;
-                            isFinalUpMethodEqual = false;
-                            isUpSlopeDifferent = false;
-                            isDnSlopeDifferent = false;
 
                             if (int_Msg_1 == 0) arUpMethod[0] = arUpMethod[0] + 1;
                             if (int_Msg_1 == 1) arUpMethod[1] = arUpMethod[1] + 1;
@@ -829,12 +826,12 @@ namespace checkras
                             }
                         }
 
-                        if (arUpMethod[1] == tempCounter & (flow == "Supercritical Flow" | flow == "Mixed Flow") & isSWSELIndeceasing_U)
+                        if (arUpMethod[1] == tempCounter & (flow == "Supercritical Flow" | flow == "Mixed Flow") & !(isSWSELIndeceasing_U))
                         {
                             messageId = "MP KW 01U";
                             message = getMessage(messageList, messageId);
                             message = message.Replace("$streamname$", property3);
-                            message = message + "<br>" + downMessage2 + "" + "The starting water-surface elevations are not in an increasing order. The SWSELs should be fixed or use energy slope or provide an explanation.";
+                            message = message + "<br>" + upMessage2 + "" + "The starting water-surface elevations are not in an increasing order. The SWSELs should be fixed or use energy slope or provide an explanation.";
                             msgTemp = message;
                             updateReportRecord(rsReport, records, strRiver, strReach, "", "", prjName, messageId, message);
                         }

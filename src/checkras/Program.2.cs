@@ -499,7 +499,7 @@ namespace checkras
                                 }
                             }
 
-                            if ((secnum == 2) && (Math.Round(cc, 2) != 0.3) && (Math.Round(ce, 2) != 0.5))
+                            if ((secnum == 2) && (Math.Round(cc, 2) != 0.3 || Math.Round(ce, 2) != 0.5))
                             {
                                 messageId = "NT TL 01S2";
                                 messageStr = getMessage(messageArray, messageId);
@@ -508,7 +508,7 @@ namespace checkras
                                 tempStr = messageStr;
                                 updateReportRecord(reportRec, oMissing, river, reach, rs, struc, checkType, messageId, tempStr);
                             }
-                            if ((secnum == 3) && (Math.Round(cc, 2) != 0.3) && (Math.Round(ce, 2) != 0.5))
+                            if ((secnum == 3) && (Math.Round(cc, 2) != 0.3 || Math.Round(ce, 2) != 0.5))
                             {
                                 messageId = "NT TL 01S3";
                                 messageStr = getMessage(messageArray, messageId);
@@ -517,7 +517,7 @@ namespace checkras
                                 tempStr = messageStr;
                                 updateReportRecord(reportRec, oMissing, river, reach, rs, struc, checkType, messageId, tempStr);
                             }
-                            if ((secnum == 4) && (Math.Round(cc, 2) != 0.3) && (Math.Round(ce, 2) != 0.5))
+                            if ((secnum == 4) && (Math.Round(cc, 2) != 0.3 || Math.Round(ce, 2) != 0.5))
                             {
                                 messageId = "NT TL 01S4";
                                 messageStr = getMessage(messageArray, messageId);
@@ -526,7 +526,7 @@ namespace checkras
                                 tempStr = messageStr;
                                 updateReportRecord(reportRec, oMissing, river, reach, rs, struc, checkType, messageId, tempStr);
                             }
-                            if ((secnum == -99) && (Math.Round(cc, 2) != 0.1) && (Math.Round(ce, 2) != 0.3))
+                            if ((secnum == -99) && (Math.Round(cc, 2) != 0.1 || Math.Round(ce, 2) != 0.3))
                             {
                                 messageId = "NT TL 02";
                                 messageStr = getMessage(messageArray, messageId);

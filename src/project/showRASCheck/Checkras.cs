@@ -695,17 +695,17 @@ namespace checkras
 								if (j == 1) {
 									if ((struc_X_rec.Fields["secno_1"].Value != System.DBNull.Value)) {
 										if (Convert.ToInt32(struc_X_rec.Fields["secno_1"].Value) == 3) {
-											rsDn = rs;
+											rsDn = (float) struc_X_rec.Fields["rs"].Value;
 										} else if (Convert.ToInt32(struc_X_rec.Fields["secno_1"].Value) == 2) {
-											rsUp = rs;
+											rsUp = (float) struc_X_rec.Fields["rs"].Value;
 										}
 									}
 								} else {
 									if ((struc_X_rec.Fields["secno_2"].Value != System.DBNull.Value)) {
 										if (Convert.ToInt32(struc_X_rec.Fields["secno_2"].Value) == 3) {
-											rsDn = rs;
+											rsDn = (float) struc_X_rec.Fields["rs"].Value;
 										} else if (Convert.ToInt32(struc_X_rec.Fields["secno_2"].Value) == 2) {
-											rsUp = rs;
+											rsUp = (float) struc_X_rec.Fields["rs"].Value;
 										}
 									}
 								}
