@@ -874,6 +874,7 @@ namespace checkras
                             ntRec.MoveNext();
                         }
                     }
+                    ntRec.Close();
                 }
                 else
                 {

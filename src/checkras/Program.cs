@@ -1452,7 +1452,7 @@ namespace checkras
                             //check for change wse
                             foreach (changeWsClass changeWse in changeWsArray)
                             {
-                                if (idStr.Contains(changeWse.idStr))
+                                if (idStr.StartsWith(changeWse.idStr + "="))
                                 {
                                     msgStrIndex = "FW SC 03";
                                     msgStr = getMessage(messageArray, msgStrIndex);

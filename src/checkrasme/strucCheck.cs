@@ -1349,7 +1349,7 @@ namespace checkras
                                     structure.egel3 = egel3;
                                     structure.egel2 = egel2;
                                     structure.egel1 = egel1;
-                                    structure.mntprd = mntprd;
+                                    structure.mntprd = (float)Math.Round((double)mntprd, 2);
                                     structure.highflowmethod = highFlowMethod;
                                     structure.lowflowmethod = lowFlowMethod;
                                     structure.wsel4 = wsel4;
@@ -1368,8 +1368,8 @@ namespace checkras
                                     structure.bropenarea = bropenarea;
                                     structure.bropenvel = bropenvel;
                                     structure.convtotal = convtotal;
-                                    structure.mxlocdu = mxlocdu;
-                                    structure.mxlocdd = mxlocdd;
+                                    structure.mxlocdu = (float)Math.Round((double)mxlocdu, 2);
+                                    structure.mxlocdd = (float)Math.Round((double)mxlocdd, 2);
                                     structure.inletcd = inletCd;
                                     structure.outletcd = outletCd;
 

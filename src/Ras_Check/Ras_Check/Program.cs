@@ -239,6 +239,7 @@ namespace checkras
                 }
                 if (topx != -9999 && mntprdd != -9999 && structname.IndexOf("-DN") != -1)
                 {
+                    distup = (float)(Math.Round((double)(mntprdd - topx), 2));
                     if (distup > distdnt)
                     {
                         messageid = "ST DT 02I";
