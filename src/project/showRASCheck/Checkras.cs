@@ -159,15 +159,6 @@ namespace checkras
 							updateReportRecord(reportRec, oMissing, river, reach, rs.ToString(), strucName, title, messID, message);
 						}
 
-						// Check the EG against the Min_El_Weir_Flow
-						
-						if (egel3 > mntprd && +typeFlow.IndexOf("Weir") == -1) {
-							messID = "CV LW 02";
-							message = getMessage(messageArrayList, messID).Replace("$profilename$", culvfreq).Replace("$strucname$", strucName0).Replace("$egel3$",egel3.ToString()).Replace("$minelweirflow$",mntprd.ToString());
-							
-							updateReportRecord(reportRec, oMissing, river, reach, rs.ToString(), strucName, title, messID, message);
-						}
-						
 						
 						if (egel3 > mntprd && typeFlow.IndexOf("Weir") == -1) {
 							messID = "CV PW 02";
@@ -695,17 +686,17 @@ namespace checkras
 								if (j == 1) {
 									if ((struc_X_rec.Fields["secno_1"].Value != System.DBNull.Value)) {
 										if (Convert.ToInt32(struc_X_rec.Fields["secno_1"].Value) == 3) {
-											rsDn = rs;
+											rsDn = (float) struc_X_rec.Fields["rs"].Value;
 										} else if (Convert.ToInt32(struc_X_rec.Fields["secno_1"].Value) == 2) {
-											rsUp = rs;
+											rsUp = (float) struc_X_rec.Fields["rs"].Value;
 										}
 									}
 								} else {
 									if ((struc_X_rec.Fields["secno_2"].Value != System.DBNull.Value)) {
 										if (Convert.ToInt32(struc_X_rec.Fields["secno_2"].Value) == 3) {
-											rsDn = rs;
+											rsDn = (float) struc_X_rec.Fields["rs"].Value;
 										} else if (Convert.ToInt32(struc_X_rec.Fields["secno_2"].Value) == 2) {
-											rsUp = rs;
+											rsUp = (float) struc_X_rec.Fields["rs"].Value;
 										}
 									}
 								}
