@@ -266,6 +266,7 @@ namespace checkras
                 }
                 // close the recordset
                 AdoRsPdf2.Close();
+                pCon.Close();
 
 
 

@@ -159,6 +159,15 @@ namespace checkras
 							updateReportRecord(reportRec, oMissing, river, reach, rs.ToString(), strucName, title, messID, message);
 						}
 
+						// Check the EG against the Min_El_Weir_Flow
+						
+						if (egel3 > mntprd && +typeFlow.IndexOf("Weir") == -1) {
+							messID = "CV LW 02";
+							message = getMessage(messageArrayList, messID).Replace("$profilename$", culvfreq).Replace("$strucname$", strucName0).Replace("$egel3$",egel3.ToString()).Replace("$minelweirflow$",mntprd.ToString());
+							
+							updateReportRecord(reportRec, oMissing, river, reach, rs.ToString(), strucName, title, messID, message);
+						}
+						
 						
 						if (egel3 > mntprd && typeFlow.IndexOf("Weir") == -1) {
 							messID = "CV PW 02";
