@@ -40,19 +40,28 @@ public class RunTests
         Assert.Equal(246f, (float)Sample.query(db, "Select RIfStaCompD From struc Where struc='Culvert'"));
     }
 
-    [Fact]
-    public void runGivesAnEncroachedBridgeItsAbutmentsAndRoad()
+    //a new sample whose floodway profile is encroached at the bridge (Upper 2550) from station 150 to 300
+    static Sample encroachedAtTheBridge()
     {
         Sample sample = new Sample();
-        //the floodway profile encroached at the bridge from station 150 to 300, and the deck's top of road 110 at station 0
         string plan = System.IO.File.ReadAllText(sample.file("Sample.p01"));
         System.IO.File.WriteAllText(sample.file("Sample.p01"), plan.Replace("Encroach Node=2500",
             "Encroach Node=2550\n       0       0       0       0       0       0       1     150     300\nEncroach Node=2500"));
-        string db = runGeometry(sample, "\n     109     109     109", "\n     110     109     109");
+        return sample;
+    }
+
+    [Fact]
+    public void runGivesAnEncroachedBridgeItsAbutmentsAndRoad()
+    {
+        //the deck's top of road 110 at station 0
+        string db = runGeometry(encroachedAtTheBridge(), "\n     109     109     109", "\n     110     109     109");
         Assert.Equal(182f, (float)Sample.query(db, "Select LAbutSt From CS Where rs=2550 And struc='Bridge-UP'"));
         Assert.Equal(109f, (float)Sample.query(db, "Select MnTpRd From CS Where rs=2550 And struc='Bridge-UP'"));
         //the ground at station 30 under the road from 0 (110) to 178 (109)
         Assert.Equal(109.83f, (float)Sample.query(db, "Select hi From GRROAD Where rs=2550 And struc='Bridge-UP' And station=30"), 2);
+        //the same bridge as the one opening of a multiple opening
+        db = runGeometry(encroachedAtTheBridge(), "= 3 ,2550", "= 4 ,2550", "BR Coef=", "BC Mult=3,180,280,180,280\nBR Coef=");
+        Assert.Equal(182f, (float)Sample.query(db, "Select LAbutStU From MULTIOPEN"));
     }
 
     //changes the sample's geometry file and runs it
