@@ -726,8 +726,10 @@ namespace checkras
 
                         oddeven = Convert.ToInt32(rS.Fields["oddeven"].Value) % 2;
 
+                        rs4 = -9999;
                         rs3 = -9999;
                         rs2 = -9999;
+                        rs1 = -9999;
                         if (oddeven == 0)
                         {
                             strSQL = "Select * from tmp Where [river]='" + escapeSqlText(theRiver) + "' AND [reach]='" + escapeSqlText(theReach) + "' AND [secnostruc2]="
@@ -795,6 +797,11 @@ namespace checkras
 
                         foreach (string theProfile in profileList)
                         {
+                            centerSta4 = velHead4 = wsElv4 = egElv4 = topWidAct4 = chnl4 = -9999;
+                            centerSta1 = velHead1 = wsElv1 = egElv1 = topWidAct1 = chnl1 = -9999;
+                            wsElv3 = egElv3 = minChElv3 = centerSta3 = velHead3 = topWidAct3 = chnl3 = -9999;
+                            wsElv2 = egElv2 = minChElv2 = centerSta2 = velHead2 = topWidAct2 = chnl2 = -9999;
+                            egElv = topWidAct = centerSta = -9999;
                             strSQL = "Select * From hecrasOutput Where [river]='" + escapeSqlText(theRiver) + "' AND [reach]='" + escapeSqlText(theReach) + "' AND [rs]=" + rs4 + " And profile='" + escapeSqlText(theProfile) + "'";
                             rS10.Open(strSQL, mCon, CursorTypeEnum.adOpenDynamic, LockTypeEnum.adLockBatchOptimistic, 0);
                             if (rS10.BOF == false && rS10.EOF == false)
@@ -1087,6 +1094,7 @@ namespace checkras
                         {
                             theID = "";
                         }
+                        gateName = Convert.ToString(rScs.Fields["gateName"].Value);
                         wsElv3 = Convert.ToSingle(rScs.Fields["wsElv3"].Value);
                         egElv3 = Convert.ToSingle(rScs.Fields["egElv3"].Value);
                         wsElv2 = Convert.ToSingle(rScs.Fields["wsElv2"].Value);

@@ -239,7 +239,7 @@ namespace checkras
                                     rs.MoveNext();
                                     rs.MoveNext();
                                 }
-                                else if (i > 4)
+                                else if (i >= 4)
                                 {
                                     rs.MovePrevious();
                                     if (rs.Fields["struc"].Value == System.DBNull.Value)
@@ -383,7 +383,6 @@ namespace checkras
                                         rs.Fields["secnostruc1"].Value = rsTmp;
                                         rs.UpdateBatch(AffectEnum.adAffectCurrent);
                                     }
-                                    rs.MoveNext();
                                     break;
                                 default:
                                     if (rs.Fields["struc"].Value == System.DBNull.Value)
@@ -489,10 +488,10 @@ namespace checkras
                         {
                             rs2.MoveFirst();
                             staTmpL = (float)rs2.Fields["station"].Value;
-                            staElvTmpL = (float)rs2.Fields["station"].Value;
+                            staElvTmpL = (float)rs2.Fields["elevation"].Value;
                             rs2.MoveLast();
                             staTmpR = (float)rs2.Fields["station"].Value;
-                            staElvTmpR = (float)rs2.Fields["station"].Value;
+                            staElvTmpR = (float)rs2.Fields["elevation"].Value;
                         }
                     }
                     rs2.Close();

@@ -34,6 +34,8 @@ public class RunTests
         Assert.Equal(96.95f, (float)Sample.query(db, "Select grelev From BLOCKOPT Where rs=900"), 2);
         //the last section of a reach keeps its reach in the n table
         Assert.Equal("Lower", Sample.query(db, "Select reach From nt Where rs=900"));
+        //the section list keeps the elevation of the end grounds (Upper 3000: 112 at station 0)
+        Assert.Equal(112f, Sample.query(db, "Select staElvL From tmp Where rs=3000"));
     }
 
     [Fact]
@@ -43,11 +45,55 @@ public class RunTests
         //beside the box culvert's barrels, a 5.5 ft pipe arch (66 in, between 63 in: 32.1 and 67 in: 37.0 in pipearch) and a 4 ft by 6 ft ellipse
         string box = "Culvert=2,6,20,40,.013,.5,1,8,1,96.8,230,96.4,230,Culvert #1      ,0,80";
         string geometry = System.IO.File.ReadAllText(sample.file("Sample.g01"));
+        //and a second, 1 ft pipe arch, below the table's least rise (13 in: 1.1)
         System.IO.File.WriteAllText(sample.file("Sample.g01"), geometry.Replace(box, box.Replace("=2,6,20,", "=3,5.5,7.5,") + "\nCulvert Bottom n=.013\n"
+            + box.Replace("=2,6,20,", "=3,1,1.5,") + "\nCulvert Bottom n=.013\n"
             + box.Replace("=2,6,20,", "=4,4,6,") + "\nCulvert Bottom n=.013\n" + box));
         string db = runSample(sample);
-        Assert.Equal(35.775f, (float)Sample.query(db, "Select area From CULVERT Where culvertType='Pipe Arch'"), 3);
+        Assert.Equal(35.775f, (float)Sample.query(db, "Select area From CULVERT Where culvertType='Pipe Arch' And rise=5.5"), 3);
+        Assert.Equal(1.1f, (float)Sample.query(db, "Select area From CULVERT Where culvertType='Pipe Arch' And rise=1"), 3);
         Assert.Equal(18.85f, (float)Sample.query(db, "Select area From CULVERT Where culvertType='Ellipse'"), 2);
+    }
+
+    [Fact]
+    public void runGivesEachStructureItsOwnSectionsResultsAndGate()
+    {
+        Sample sample = new Sample();
+        //inline weirs without gates at Lower 1100, below the gated one at 1300 (now 1300 has no section 1 and 1100 no section 4),
+        //and at Upper 2900 and 2700, the second of them the fourth section of the list
+        string weir = "IW Dist,WD,Coef,Skew,MaxSub,Min_El,Is_Ogee,SpillHt,DesHd\n20,20,3,0,.95,,0,,\n#Inline Weir SE= 4 \n       0     107     210    98.5     250    98.5     500     107\n\n";
+        string geometry = System.IO.File.ReadAllText(sample.file("Sample.g01"));
+        System.IO.File.WriteAllText(sample.file("Sample.g01"), geometry
+            .Replace("Type RM Length L Ch R = 1 ,1000 ", "Type RM Length L Ch R = 5 ,1100    ,,,\n" + weir + "Type RM Length L Ch R = 1 ,1000 ")
+            .Replace("Type RM Length L Ch R = 1 ,2800 ", "Type RM Length L Ch R = 5 ,2900    ,,,\n" + weir.Replace("98.5", " 105") + "Type RM Length L Ch R = 1 ,2800 ")
+            .Replace("Type RM Length L Ch R = 1 ,2600 ", "Type RM Length L Ch R = 5 ,2700    ,,,\n" + weir.Replace(" 98.5", "104.5") + "Type RM Length L Ch R = 1 ,2600 "));
+        string db = runSample(sample);
+        Assert.Equal(3, System.Convert.ToInt32(Sample.query(db, "Select secno_2 From tmp Where rs=2800")));
+        Assert.Equal("Gate and Weir Flow", Sample.query(db, "Select typeFlow From struc Where rs=1300 And profile='100yr'"));
+        Assert.Equal(-9999f, Sample.query(db, "Select secno1 From struc Where rs=1300 And profile='100yr'"));
+        Assert.Equal(-9999f, Sample.query(db, "Select wsElv1 From struc Where rs=1300 And profile='100yr'"));
+        Assert.Equal(-9999f, Sample.query(db, "Select secno4 From struc Where rs=1100 And profile='100yr'"));
+        Assert.Equal(-9999f, Sample.query(db, "Select wsElv4 From struc Where rs=1100 And profile='100yr'"));
+    }
+
+    [Fact]
+    public void runGivesTheBridgesCcAndCeOnlyToProfilesWithResults()
+    {
+        Sample sample = new Sample();
+        //a section 1 for the bridge at Upper 2550: a copy of 2500 at 2400, with results for 10yr and 100yr but none for Floodway
+        string geometry = System.IO.File.ReadAllText(sample.file("Sample.g01"));
+        int at = geometry.IndexOf("Type RM Length L Ch R = 1 ,2500 "), end = geometry.IndexOf("River Reach=Tributary");
+        System.IO.File.WriteAllText(sample.file("Sample.g01"), geometry.Insert(end, geometry.Substring(at, end - at).Replace(",2500 ", ",2400 ")));
+        foreach (string row in System.IO.File.ReadAllLines(sample.file("Sample.O01.csv")))
+        {
+            if (row.StartsWith("Sample Creek,Upper,2500,,1"))
+            {
+                System.IO.File.AppendAllText(sample.file("Sample.O01.csv"), row.Replace(",2500,", ",2400,") + "\n");
+            }
+        }
+        string db = runSample(sample);
+        Assert.Equal(2, Sample.query(db, "Select count(*) From HecrasOutput Where rs=2550 And profile='100yr' And cc Is Not Null"));
+        Assert.Equal(0, Sample.query(db, "Select count(*) From HecrasOutput Where rs=2550 And profile='Floodway' And cc Is Not Null"));
     }
 
     [Fact]

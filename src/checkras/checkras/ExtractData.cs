@@ -396,10 +396,6 @@ namespace checkras
 
                                     center_x = -9999;
                                     center_y = -9999;
-                                    lu_x = -9999;
-                                    ru_x = -9999;
-                                    ld_x = -9999;
-                                    rd_x = -9999;
                                     if (openType.Contains("Bridge"))
                                     {
                                         bridgeCount += 1;

@@ -52,9 +52,9 @@ namespace checkras
                         else
                             Sql = "Select * from tmp Where [river]='" + rd + "' AND [reach]='" + nr + "' AND [secnostruc1]=" + rs + " AND [STRUC] is Null";
                         Rs1.Open(Sql, mCon, ADODB.CursorTypeEnum.adOpenStatic, ADODB.LockTypeEnum.adLockBatchOptimistic, 0);
+                        TW_XS1 = TW_XS2 = TW_XS3 = dnDnXs = -9999;
                         if (!Rs1.BOF && !Rs1.EOF)
                         {
-                            TW_XS1 = TW_XS2 = TW_XS3 = dnDnXs = -9999;
                             Rs1.MoveFirst();
                             while (!Rs1.EOF)
                             {
@@ -144,6 +144,8 @@ namespace checkras
                         foreach (string profname in profileList)
                         {
                             profile = sqlEscape(profname);
+                            hydr_depth_Xs1_ob = hydr_depth_Xs1_c = Top_Wdth_Act_DnDnXs = Top_Wdth_Act_UpInv = froude_Xs2 = froude_Xs1 = -9999;
+                            cc = ce = -9999;
 
                             if (TW_XS1 != -9999)
                             {
@@ -184,7 +186,7 @@ namespace checkras
                             }
                             Rs3.Close();
                             // Calculate Cc
-                            if (dnDnXs != -9999 && typeFlow.IndexOf("Low Flow") != -1 && Top_Wdth_Act_DnDnXs != -9999)
+                            if (dnDnXs != -9999 && typeFlow.IndexOf("Low Flow") != -1 && Top_Wdth_Act_DnDnXs != -9999 && Top_Wdth_Act_UpInv != -9999)
                             {
                                 cc = Top_Wdth_Act_UpInv / Top_Wdth_Act_DnDnXs;
                             }
@@ -246,11 +248,11 @@ namespace checkras
                         rs1 = Convert.ToSingle(Rs.Fields["rs"].Value);
                         rs_static = Convert.ToSingle(Rs.Fields["rs"].Value);
 
-                        abutMin = Convert.ToSingle(Rs.Fields["abutMin"].Value);
-                        abutMax = Convert.ToSingle(Rs.Fields["abutMax"].Value);
+                        abutMin = Rs.Fields["abutMin"].Value != DBNull.Value ? Convert.ToSingle(Rs.Fields["abutMin"].Value) : -9999;
+                        abutMax = Rs.Fields["abutMax"].Value != DBNull.Value ? Convert.ToSingle(Rs.Fields["abutMax"].Value) : -9999;
 
-                        hMin = Convert.ToSingle(Rs.Fields["hMin"].Value);
-                        hMax = Convert.ToSingle(Rs.Fields["hMax"].Value);
+                        hMin = Rs.Fields["hMin"].Value != DBNull.Value ? Convert.ToSingle(Rs.Fields["hMin"].Value) : -9999;
+                        hMax = Rs.Fields["hMax"].Value != DBNull.Value ? Convert.ToSingle(Rs.Fields["hMax"].Value) : -9999;
 
                         Sql = "Select * From struc Where [river]='" + rd_static + "' AND [reach]='" + nr_static + "' AND [rs]=" + rs_static;
                         Rs1.Open(Sql, mCon, ADODB.CursorTypeEnum.adOpenStatic, ADODB.LockTypeEnum.adLockBatchOptimistic, 0);
@@ -361,7 +363,7 @@ namespace checkras
                                     rise1 = rise * 12;
                                 else
                                     rise1 = rise / 0.0254;
-                                arr_area = -9999; arr_rise = -9999; arr_area_prev = -9999; arr_rise_prev = -9999;
+                                nby = 0; arr_area = -9999; arr_rise = -9999; arr_area_prev = -9999; arr_rise_prev = -9999;
                                 rs1.MoveFirst();
                                 while (!rs1.EOF)
                                 {
