@@ -79,7 +79,7 @@ public class CheckTests : IClassFixture<SampleRun>
     static string runVariant(string file, Func<string, string> edit)
     {
         Sample sample = new Sample();
-        File.WriteAllText(sample.file(file), edit(File.ReadAllText(sample.file(file))));
+        sample.edit(file, edit);
         return RunTests.runSample(sample);
     }
 
@@ -125,10 +125,9 @@ public class CheckTests : IClassFixture<SampleRun>
     public void multipleProfileCheckTakesIncreasingKnownUpstreamElevationsInAMixedRun()
     {
         Sample sample = new Sample();
-        File.WriteAllText(sample.file("Sample.p01"), File.ReadAllText(sample.file("Sample.p01")).Replace("Subcritical Flow", "Mixed Flow"));
+        sample.edit("Sample.p01", plan => plan.Replace("Subcritical Flow", "Mixed Flow"));
         //known water surfaces at every upstream end: 105 for the 10% profile, 106 for the 1%, 107 for the floodway
-        string flow = File.ReadAllText(sample.file("Sample.f01"));
-        File.WriteAllText(sample.file("Sample.f01"), Regex.Replace(flow, @", (\d) \nUp Type= \d \n(Up Slope=0.005\n)?",
+        sample.edit("Sample.f01", flow => Regex.Replace(flow, @", (\d) \nUp Type= \d \n(Up Slope=0.005\n)?",
             m => ", " + m.Groups[1].Value + " \nUp Type= 1 \nUp Known WS=" + (104 + int.Parse(m.Groups[1].Value)) + "\n"));
         string db = RunTests.runSample(sample);
         Assert.Equal(9, Convert.ToInt32(Sample.query(db, "Select count(*) From boundaryCondition Where upType=1")));

@@ -46,8 +46,7 @@ public class RunTests
     static Sample encroachedAtTheBridge()
     {
         Sample sample = new Sample();
-        string plan = System.IO.File.ReadAllText(sample.file("Sample.p01"));
-        System.IO.File.WriteAllText(sample.file("Sample.p01"), plan.Replace("Encroach Node=2500",
+        sample.edit("Sample.p01", plan => plan.Replace("Encroach Node=2500",
             "Encroach Node=2550\n       0       0       0       0       0       0       1     150     300\nEncroach Node=2500"));
         return sample;
     }
@@ -69,13 +68,15 @@ public class RunTests
     //changes the sample's geometry file and runs it
     static string runGeometry(Sample sample, params string[] replacements)
     {
-        string geometry = System.IO.File.ReadAllText(sample.file("Sample.g01"));
-        for (int i = 0; i < replacements.Length; i += 2)
+        sample.edit("Sample.g01", geometry =>
         {
-            Assert.Contains(replacements[i], geometry);
-            geometry = geometry.Replace(replacements[i], replacements[i + 1]);
-        }
-        System.IO.File.WriteAllText(sample.file("Sample.g01"), geometry);
+            for (int i = 0; i < replacements.Length; i += 2)
+            {
+                Assert.Contains(replacements[i], geometry);
+                geometry = geometry.Replace(replacements[i], replacements[i + 1]);
+            }
+            return geometry;
+        });
         return runSample(sample);
     }
 
@@ -124,15 +125,12 @@ public class RunTests
     [Fact]
     public void runGivesAPipeArchCulvertTheTablesAreaAndAnEllipseItsOwn()
     {
-        Sample sample = new Sample();
         //beside the box culvert's barrels, a 5.5 ft pipe arch (66 in, between 63 in: 32.1 and 67 in: 37.0 in pipearch) and a 4 ft by 6 ft ellipse
         string box = "Culvert=2,6,20,40,.013,.5,1,8,1,96.8,230,96.4,230,Culvert #1      ,0,80";
-        string geometry = System.IO.File.ReadAllText(sample.file("Sample.g01"));
         //and a second, 1 ft pipe arch, below the table's least rise (13 in: 1.1)
-        System.IO.File.WriteAllText(sample.file("Sample.g01"), geometry.Replace(box, box.Replace("=2,6,20,", "=3,5.5,7.5,") + "\nCulvert Bottom n=.013\n"
+        string db = runGeometry(new Sample(), box, box.Replace("=2,6,20,", "=3,5.5,7.5,") + "\nCulvert Bottom n=.013\n"
             + box.Replace("=2,6,20,", "=3,1,1.5,") + "\nCulvert Bottom n=.013\n"
-            + box.Replace("=2,6,20,", "=4,4,6,") + "\nCulvert Bottom n=.013\n" + box));
-        string db = runSample(sample);
+            + box.Replace("=2,6,20,", "=4,4,6,") + "\nCulvert Bottom n=.013\n" + box);
         Assert.Equal(35.775f, (float)Sample.query(db, "Select area From CULVERT Where culvertType='Pipe Arch' And rise=5.5"), 3);
         Assert.Equal(1.1f, (float)Sample.query(db, "Select area From CULVERT Where culvertType='Pipe Arch' And rise=1"), 3);
         Assert.Equal(18.85f, (float)Sample.query(db, "Select area From CULVERT Where culvertType='Ellipse'"), 2);
@@ -141,16 +139,13 @@ public class RunTests
     [Fact]
     public void runGivesEachStructureItsOwnSectionsResultsAndGate()
     {
-        Sample sample = new Sample();
         //inline weirs without gates at Lower 1100, below the gated one at 1300 (now 1300 has no section 1 and 1100 no section 4),
         //and at Upper 2900 and 2700, the second of them the fourth section of the list
         string weir = "IW Dist,WD,Coef,Skew,MaxSub,Min_El,Is_Ogee,SpillHt,DesHd\n20,20,3,0,.95,,0,,\n#Inline Weir SE= 4 \n       0     107     210    98.5     250    98.5     500     107\n\n";
-        string geometry = System.IO.File.ReadAllText(sample.file("Sample.g01"));
-        System.IO.File.WriteAllText(sample.file("Sample.g01"), geometry
-            .Replace("Type RM Length L Ch R = 1 ,1000 ", "Type RM Length L Ch R = 5 ,1100    ,,,\n" + weir + "Type RM Length L Ch R = 1 ,1000 ")
-            .Replace("Type RM Length L Ch R = 1 ,2800 ", "Type RM Length L Ch R = 5 ,2900    ,,,\n" + weir.Replace("98.5", " 105") + "Type RM Length L Ch R = 1 ,2800 ")
-            .Replace("Type RM Length L Ch R = 1 ,2600 ", "Type RM Length L Ch R = 5 ,2700    ,,,\n" + weir.Replace(" 98.5", "104.5") + "Type RM Length L Ch R = 1 ,2600 "));
-        string db = runSample(sample);
+        string db = runGeometry(new Sample(),
+            "Type RM Length L Ch R = 1 ,1000 ", "Type RM Length L Ch R = 5 ,1100    ,,,\n" + weir + "Type RM Length L Ch R = 1 ,1000 ",
+            "Type RM Length L Ch R = 1 ,2800 ", "Type RM Length L Ch R = 5 ,2900    ,,,\n" + weir.Replace("98.5", " 105") + "Type RM Length L Ch R = 1 ,2800 ",
+            "Type RM Length L Ch R = 1 ,2600 ", "Type RM Length L Ch R = 5 ,2700    ,,,\n" + weir.Replace(" 98.5", "104.5") + "Type RM Length L Ch R = 1 ,2600 ");
         Assert.Equal(3, System.Convert.ToInt32(Sample.query(db, "Select secno_2 From tmp Where rs=2800")));
         Assert.Equal("Gate and Weir Flow", Sample.query(db, "Select typeFlow From struc Where rs=1300 And profile='100yr'"));
         Assert.Equal(-9999f, Sample.query(db, "Select secno1 From struc Where rs=1300 And profile='100yr'"));
@@ -164,9 +159,11 @@ public class RunTests
     {
         Sample sample = new Sample();
         //a section 1 for the bridge at Upper 2550: a copy of 2500 at 2400, with results for 10yr and 100yr but none for Floodway
-        string geometry = System.IO.File.ReadAllText(sample.file("Sample.g01"));
-        int at = geometry.IndexOf("Type RM Length L Ch R = 1 ,2500 "), end = geometry.IndexOf("River Reach=Tributary");
-        System.IO.File.WriteAllText(sample.file("Sample.g01"), geometry.Insert(end, geometry.Substring(at, end - at).Replace(",2500 ", ",2400 ")));
+        sample.edit("Sample.g01", geometry =>
+        {
+            int at = geometry.IndexOf("Type RM Length L Ch R = 1 ,2500 "), end = geometry.IndexOf("River Reach=Tributary");
+            return geometry.Insert(end, geometry.Substring(at, end - at).Replace(",2500 ", ",2400 "));
+        });
         foreach (string row in System.IO.File.ReadAllLines(sample.file("Sample.O01.csv")))
         {
             if (row.StartsWith("Sample Creek,Upper,2500,,1"))

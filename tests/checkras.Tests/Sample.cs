@@ -27,6 +27,12 @@ public class Sample
         return Path.Combine(folder, name);
     }
 
+    //rewrites one of the sample's files
+    public void edit(string name, Func<string, string> change)
+    {
+        File.WriteAllText(file(name), change(File.ReadAllText(file(name))));
+    }
+
     //runs SQL on a database of the sample and gives the first value of the first row
     public static object query(string dbFile, string sql)
     {
