@@ -400,22 +400,22 @@ namespace checkras
 
                         phrase = new iTextSharp.text.Phrase(new Chunk("Message ID", FontHeader));
                         cell = new iTextSharp.text.pdf.PdfPCell(phrase);
-                        cell.HorizontalAlignment = 1;
+                        cell.HorizontalAlignment = Element.ALIGN_CENTER;
                         table.AddCell(cell);
 
                         phrase = new iTextSharp.text.Phrase(new Chunk("Message", FontHeader));
                         cell= new iTextSharp.text.pdf.PdfPCell(phrase);
-                        cell.HorizontalAlignment = 1; 
+                        cell.HorizontalAlignment = Element.ALIGN_CENTER; 
                         table.AddCell(cell);
 
                         phrase = new iTextSharp.text.Phrase(new Chunk("Cross sections affected", FontHeader));
                         cell = new iTextSharp.text.pdf.PdfPCell(phrase);
-                        cell.HorizontalAlignment = 1; 
+                        cell.HorizontalAlignment = Element.ALIGN_CENTER; 
                         table.AddCell(cell);
 
                         phrase = new iTextSharp.text.Phrase(new Chunk("Comments", FontHeader));
                         cell = new iTextSharp.text.pdf.PdfPCell(phrase);
-                        cell.HorizontalAlignment = 1;
+                        cell.HorizontalAlignment = Element.ALIGN_CENTER;
                         table.AddCell(cell);
 
 
@@ -429,7 +429,7 @@ namespace checkras
 
                             if (hyperlinkStatus)
                             {
-                                iTextSharp.text.Chunk chunk = new iTextSharp.text.Chunk(messageId, iTextSharp.text.FontFactory.GetFont("Helvetica", 8, 4, new iTextSharp.text.BaseColor(0, 0, 255)));  
+                                iTextSharp.text.Chunk chunk = new iTextSharp.text.Chunk(messageId, iTextSharp.text.FontFactory.GetFont("Helvetica", 8, iTextSharp.text.Font.UNDERLINE, new iTextSharp.text.BaseColor(0, 0, 255)));  
                                 paragraph = new iTextSharp.text.Paragraph();
                                 anchor = new iTextSharp.text.Anchor(chunk);
                                 anchor.Reference = sContainerLink + messageId.Replace(" ", "")+ ".html";
