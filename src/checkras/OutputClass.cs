@@ -143,10 +143,10 @@ namespace checkras
                 System.Collections.ArrayList myMessage = new System.Collections.ArrayList();
                 System.Collections.ArrayList myMessageAll = new System.Collections.ArrayList();
 
-                ADODB.Connection pNewCon = new ADODB.Connection();
-                pNewCon.Open(sysConStr, "", "", 0);
+                ADODB.Connection sysCon = new ADODB.Connection();
+                sysCon.Open(sysConStr, "", "", 0);
                 ADODB.Recordset AdoRsPdf = new ADODB.Recordset();
-                AdoRsPdf.Open("Select * From message", pNewCon, ADODB.CursorTypeEnum.adOpenKeyset, ADODB.LockTypeEnum.adLockPessimistic, 0);
+                AdoRsPdf.Open("Select * From message", sysCon, ADODB.CursorTypeEnum.adOpenKeyset, ADODB.LockTypeEnum.adLockPessimistic, 0);
                 if ((AdoRsPdf.EOF != true) && (AdoRsPdf.BOF != true))
                 {
                     AdoRsPdf.MoveFirst();
@@ -167,7 +167,7 @@ namespace checkras
                 // close the recordset
                 AdoRsPdf.Close();
 
-                pNewCon.Close();
+                sysCon.Close();
 
 
 
@@ -175,24 +175,24 @@ namespace checkras
                 pCon.Open("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + curDbPath, "", "", 0);
 
 
-                ADODB.Recordset AdoRsPdf2 = new ADODB.Recordset();
-                ADODB.Recordset rsRad = new ADODB.Recordset();
+                ADODB.Recordset AdoRsReport = new ADODB.Recordset();
+                ADODB.Recordset rsSections = new ADODB.Recordset();
                 string strSql = "Select Distinct messageId, comments From report Where flag = false And messageId <> '' And messageId not in ('00001','00002','00003')";
-                AdoRsPdf2.Open(strSql, pCon, ADODB.CursorTypeEnum.adOpenKeyset, ADODB.LockTypeEnum.adLockPessimistic, 0);
+                AdoRsReport.Open(strSql, pCon, ADODB.CursorTypeEnum.adOpenKeyset, ADODB.LockTypeEnum.adLockPessimistic, 0);
 
-                if ((AdoRsPdf2.EOF != true) && (AdoRsPdf2.BOF != true))
+                if ((AdoRsReport.EOF != true) && (AdoRsReport.BOF != true))
                 {
-                    AdoRsPdf2.MoveFirst();
-                    while (AdoRsPdf2.EOF != true)
+                    AdoRsReport.MoveFirst();
+                    while (AdoRsReport.EOF != true)
                     {
-                        messageId = (string)AdoRsPdf2.Fields["messageID"].Value;
+                        messageId = (string)AdoRsReport.Fields["messageID"].Value;
                         
                         message = getMessage(myMessageAll, messageId);
 
 
-                        if (AdoRsPdf2.Fields["comments"].Value != DBNull.Value)
+                        if (AdoRsReport.Fields["comments"].Value != DBNull.Value)
                         {
-                            comments = (string)AdoRsPdf2.Fields["comments"].Value;
+                            comments = (string)AdoRsReport.Fields["comments"].Value;
                         }
                         else
                         {
@@ -202,18 +202,18 @@ namespace checkras
                         rsList = "";
 
                         strSql = "Select Distinct river, reach, rs, struc From report Where messageId='" + messageId.Replace("'", "''") + "'";
-                        rsRad.Open(strSql, pCon, ADODB.CursorTypeEnum.adOpenKeyset, ADODB.LockTypeEnum.adLockPessimistic, 0);
-                        if ((rsRad.EOF != true) && (rsRad.BOF != true))
+                        rsSections.Open(strSql, pCon, ADODB.CursorTypeEnum.adOpenKeyset, ADODB.LockTypeEnum.adLockPessimistic, 0);
+                        if ((rsSections.EOF != true) && (rsSections.BOF != true))
                         {
-                            rsRad.MoveFirst();
-                            while (rsRad.EOF != true)
+                            rsSections.MoveFirst();
+                            while (rsSections.EOF != true)
                             {
-                                string river = (string)rsRad.Fields["river"].Value;
-                                string reach = (string)rsRad.Fields["reach"].Value;
-                                rs = System.Convert.ToString(rsRad.Fields["rs"].Value);
-                                if (rsRad.Fields["struc"].Value != DBNull.Value)
+                                string river = (string)rsSections.Fields["river"].Value;
+                                string reach = (string)rsSections.Fields["reach"].Value;
+                                rs = System.Convert.ToString(rsSections.Fields["rs"].Value);
+                                if (rsSections.Fields["struc"].Value != DBNull.Value)
                                 {
-                                    struc = (string)rsRad.Fields["struc"].Value;
+                                    struc = (string)rsSections.Fields["struc"].Value;
                                 }
                                 else
                                 {
@@ -243,13 +243,13 @@ namespace checkras
                                     }
                                 }
 
-                                rsRad.MoveNext();
+                                rsSections.MoveNext();
                             }
 
                         }
 
                         // close the recordset
-                        rsRad.Close();
+                        rsSections.Close();
 
 
                         myMessageClass = new messageClass();
@@ -261,11 +261,11 @@ namespace checkras
 
 
 
-                        AdoRsPdf2.MoveNext();
+                        AdoRsReport.MoveNext();
                     }
                 }
                 // close the recordset
-                AdoRsPdf2.Close();
+                AdoRsReport.Close();
                 pCon.Close();
 
 
@@ -419,12 +419,12 @@ namespace checkras
                         table.AddCell(cell);
 
 
-                        foreach (messageClass myMessage1 in myMessage)
+                        foreach (messageClass reportMessage in myMessage)
                         {
-                            messageId = myMessage1.messageId;
-                            message = myMessage1.message;
-                            rsList = myMessage1.rsList;
-                            comments = myMessage1.comments;
+                            messageId = reportMessage.messageId;
+                            message = reportMessage.message;
+                            rsList = reportMessage.rsList;
+                            comments = reportMessage.comments;
                             
 
                             if (hyperlinkStatus)
@@ -474,10 +474,10 @@ namespace checkras
             
         }
 
-        public static string getMessage(System.Collections.ArrayList mArrayList, string messageId)
+        public static string getMessage(System.Collections.ArrayList messages, string messageId)
         {
             string returnStr = "";
-            foreach (messageClass myMessageClass in mArrayList)
+            foreach (messageClass myMessageClass in messages)
             {
                 if (messageId == myMessageClass.messageId)
                 {
