@@ -1,4 +1,4 @@
-// Stand-in for the Visual Basic runtime (Microsoft.VisualBasic.dll) that src/main.cs calls: Debian's mono
+// Stand-in for the Visual Basic runtime (Microsoft.VisualBasic.dll) that src/checkras/Program.StrucCheckIneffFlow.cs calls: Debian's mono
 // does not ship it, and the Microsoft.VisualBasic package lacks Information and parts of Strings.
 // Only the members the code calls, with the Visual Basic meaning of each.
 using System;
