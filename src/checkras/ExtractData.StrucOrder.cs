@@ -26,8 +26,8 @@ namespace checkras
                 string tmpStruc;
                 int numRec;
                 bool isStruc;
-                int bal = 0;
-                string twoLetters, letter;
+                int lastDigit = 0;
+                string prevLetter, letter;
                 float rsTmp = (float)-9999;
 
                 //複製橋位資料至工作暫存表 Clear data from tmp table
@@ -79,15 +79,15 @@ namespace checkras
                         rsTmp = Convert.ToSingle(rs.Fields["rs"].Value);
                         isStruc = true;
                     }
-                    twoLetters = tmpStruc.Substring(0, 1);
+                    prevLetter = tmpStruc.Substring(0, 1);
 
                     if (tmpStruc != letter && isStruc == true)
                     {
                         j = j + 1;
                         string numberStr = j.ToString().Trim();
-                        bal = Convert.ToUInt16(numberStr.Substring(numberStr.Length - 1, 1));
+                        lastDigit = Convert.ToUInt16(numberStr.Substring(numberStr.Length - 1, 1));
 
-                        switch (bal)
+                        switch (lastDigit)
                         {
                             case 1:
                             case 3:
@@ -286,7 +286,7 @@ namespace checkras
 
                         if (difRight >= 1)
                         {
-                                switch (bal)
+                                switch (lastDigit)
                                 {
                                     case 1:
                                     case 3:
@@ -298,11 +298,11 @@ namespace checkras
                                             rs.Fields["secno_1"].Value = 2;
                                             if (rs.Fields["struc_1"].Value != System.DBNull.Value)
                                             {
-                                                rs.Fields["struc_1"].Value = rs.Fields["struc_1"].Value + twoLetters;
+                                                rs.Fields["struc_1"].Value = rs.Fields["struc_1"].Value + prevLetter;
                                             }
                                             else
                                             {
-                                                rs.Fields["struc_1"].Value = twoLetters;
+                                                rs.Fields["struc_1"].Value = prevLetter;
                                             }
                                             rs.Fields["secnostruc1"].Value = rsTmp;
                                             rs.UpdateBatch(AffectEnum.adAffectCurrent);
@@ -313,11 +313,11 @@ namespace checkras
                                             rs.Fields["secno_1"].Value = 1;
                                             if (rs.Fields["struc_1"].Value != System.DBNull.Value)
                                             {
-                                                rs.Fields["struc_1"].Value = rs.Fields["struc_1"].Value + twoLetters;
+                                                rs.Fields["struc_1"].Value = rs.Fields["struc_1"].Value + prevLetter;
                                             }
                                             else
                                             {
-                                                rs.Fields["struc_1"].Value = twoLetters;
+                                                rs.Fields["struc_1"].Value = prevLetter;
                                             }
                                             rs.Fields["secnostruc1"].Value = rsTmp;
                                             rs.UpdateBatch(AffectEnum.adAffectCurrent);
@@ -330,11 +330,11 @@ namespace checkras
                                             rs.Fields["secno_2"].Value = 2;
                                             if (rs.Fields["struc_2"].Value != System.DBNull.Value)
                                             {
-                                                rs.Fields["struc_2"].Value = rs.Fields["struc_2"].Value + twoLetters;
+                                                rs.Fields["struc_2"].Value = rs.Fields["struc_2"].Value + prevLetter;
                                             }
                                             else
                                             {
-                                                rs.Fields["struc_2"].Value = twoLetters;
+                                                rs.Fields["struc_2"].Value = prevLetter;
                                             }
                                             rs.Fields["secnostruc2"].Value = rsTmp;
                                             rs.UpdateBatch(AffectEnum.adAffectCurrent);
@@ -347,11 +347,11 @@ namespace checkras
                                             rs.Fields["secno_2"].Value = 1;
                                             if (rs.Fields["struc_2"].Value != System.DBNull.Value)
                                             {
-                                                rs.Fields["struc_2"].Value = rs.Fields["struc_2"].Value + twoLetters;
+                                                rs.Fields["struc_2"].Value = rs.Fields["struc_2"].Value + prevLetter;
                                             }
                                             else
                                             {
-                                                rs.Fields["struc_2"].Value = twoLetters;
+                                                rs.Fields["struc_2"].Value = prevLetter;
                                             }
                                             rs.Fields["secnostruc2"].Value = rsTmp;
                                             rs.UpdateBatch(AffectEnum.adAffectCurrent);
@@ -362,7 +362,7 @@ namespace checkras
                         }
                         else if (difRight == 0)
                         {
-                            switch (bal)
+                            switch (lastDigit)
                             {
                                 case 1:
                                 case 3:
@@ -374,11 +374,11 @@ namespace checkras
                                         rs.Fields["secno_1"].Value = 2;
                                         if (rs.Fields["struc_1"].Value != System.DBNull.Value)
                                         {
-                                            rs.Fields["struc_1"].Value = rs.Fields["struc_1"].Value + twoLetters;
+                                            rs.Fields["struc_1"].Value = rs.Fields["struc_1"].Value + prevLetter;
                                         }
                                         else
                                         {
-                                            rs.Fields["struc_1"].Value = twoLetters;
+                                            rs.Fields["struc_1"].Value = prevLetter;
                                         }
                                         rs.Fields["secnostruc1"].Value = rsTmp;
                                         rs.UpdateBatch(AffectEnum.adAffectCurrent);
@@ -390,11 +390,11 @@ namespace checkras
                                         rs.Fields["secno_2"].Value = 2;
                                         if (rs.Fields["struc_2"].Value != System.DBNull.Value)
                                         {
-                                            rs.Fields["struc_2"].Value = rs.Fields["struc_2"].Value + twoLetters;
+                                            rs.Fields["struc_2"].Value = rs.Fields["struc_2"].Value + prevLetter;
                                         }
                                         else
                                         {
-                                            rs.Fields["struc_2"].Value = twoLetters;
+                                            rs.Fields["struc_2"].Value = prevLetter;
                                         }
                                         rs.Fields["secnostruc2"].Value = rsTmp;
                                         rs.UpdateBatch(AffectEnum.adAffectCurrent);
@@ -408,7 +408,7 @@ namespace checkras
                     rs.MoveNext();
                 }
 
-                string tmpRiv = "", tmpRea = "", rivIDNum = "", reaIDNum = "";
+                string tmpRiv = "", tmpRea = "", prevRiv = "", prevRea = "";
                 float rsIDNum = (float)-9999;
                 rs.MoveFirst();
                 while (!rs.EOF)
@@ -419,7 +419,7 @@ namespace checkras
 
                     if (rs.Fields["struc"].Value == System.DBNull.Value) // L-R 每個ReachID的最後資料
                     {
-                        if (tmpRiv != rivIDNum || tmpRea != reaIDNum)
+                        if (tmpRiv != prevRiv || tmpRea != prevRea)
                         {
                             if (rs.Fields["secno_1"].Value != System.DBNull.Value)
                             {
@@ -443,8 +443,8 @@ namespace checkras
                         }
                     }
 
-                    rivIDNum = tmpRiv;
-                    reaIDNum = tmpRea;
+                    prevRiv = tmpRiv;
+                    prevRea = tmpRea;
                     rs.MoveNext();
                 }
 
@@ -535,15 +535,15 @@ namespace checkras
                 string reach = "";
                 string tmpIDStruc = "";
                 float rsNum = (float)-9999;
-                float staBankLStane = (float)-9999;
-                float staBankRStane = (float)-9999;
+                float staBankL = (float)-9999;
+                float staBankR = (float)-9999;
                 float staTmp = (float)-9999;
                 float cvrTmp = (float)-9999;
                 string stSql = "Select * From tmp Where struc='Bridge' Or struc='Culvert' Or struc='MultiOpen'";
-                int bridgeGroup = (int)-9999;
-                int culvertGroup = (int)-9999;
-                bool locationLStane = false;
-                bool locationRStane = false;
+                int bridgeGroup = -9999;
+                int culvertGroup = -9999;
+                bool locationLeft = false;
+                bool locationRight = false;
                 bool locationMiddle = false;
 
                 rsStruc.Open(stSql, mCon, CursorTypeEnum.adOpenDynamic, LockTypeEnum.adLockBatchOptimistic, 0);
@@ -596,15 +596,15 @@ namespace checkras
                             if (!rsCs.EOF && !rsCs.BOF)
                             {
                                 rsCs.MoveFirst();
-                                staBankLStane = (float)rsCs.Fields["bankStaL"].Value;
-                                staBankRStane = (float)rsCs.Fields["bankStaR"].Value;
+                                staBankL = (float)rsCs.Fields["bankStaL"].Value;
+                                staBankR = (float)rsCs.Fields["bankStaR"].Value;
                             }
                             rsCs.Close();
 
                             //計算Culvert之分群
                             culvertGroup = 0;
-                            locationLStane = false;
-                            locationRStane = false;
+                            locationLeft = false;
+                            locationRight = false;
                             locationMiddle = false;
 
                             stSql = "Select * From culvert Where river='" + quoteSql(river) + 
@@ -617,20 +617,20 @@ namespace checkras
                                 while (!rsCvr.EOF)
                                 {
                                     cvrTmp = (float)rsCvr.Fields["upstreamCenterlineStation"].Value;
-                                    if (cvrTmp < staBankLStane)
+                                    if (cvrTmp < staBankL)
                                     {
-                                        locationLStane = true;
+                                        locationLeft = true;
                                     }
 
-                                    if (cvrTmp >= staBankLStane && cvrTmp <= staBankRStane)
+                                    if (cvrTmp >= staBankL && cvrTmp <= staBankR)
                                     {
                                         locationMiddle = true;
                                     }
 
 
-                                    if (cvrTmp >= staBankRStane)
+                                    if (cvrTmp >= staBankR)
                                     {
-                                        locationRStane = true;
+                                        locationRight = true;
                                     }
                                     rsCvr.MoveNext();
                                 }
@@ -638,19 +638,19 @@ namespace checkras
                             rsCvr.Close();
 
                             int numGrp=0;
-                            if (locationLStane)
+                            if (locationLeft)
                             {
                                 culvertGroup++;
                                 numGrp++;
 
                                 stSql = "Update culvert Set [group]=" + numGrp + 
                                         " Where river='" + quoteSql(river) + "' And reach='" + quoteSql(reach) + "' And rs=" + rsNum + 
-                                        " And upstreamCenterlineStation < " + staBankLStane;
+                                        " And upstreamCenterlineStation < " + staBankL;
                                 mCon.Execute(stSql, out recordsAffected, 0);
 
                                 stSql = "Update struc Set [culvert_group]=" + numGrp +
                                         " Where river='" + quoteSql(river) + "' And reach='" + quoteSql(reach) + "' And rs=" + rsNum + " And struc='Culvert'" +
-                                        " And upstreamCenterlineStation < " + staBankLStane ;
+                                        " And upstreamCenterlineStation < " + staBankL ;
                                 mCon.Execute(stSql, out recordsAffected, 0);
                             }
 
@@ -661,35 +661,35 @@ namespace checkras
 
                                 stSql = "Update culvert Set [group]=" + numGrp + 
                                         " Where river='" + quoteSql(river) + "' And reach='" + quoteSql(reach) + "' And rs=" + rsNum + 
-                                        " And (upstreamCenterlineStation >= " + staBankLStane + " And upstreamCenterlineStation <= " + staBankRStane + ")";
+                                        " And (upstreamCenterlineStation >= " + staBankL + " And upstreamCenterlineStation <= " + staBankR + ")";
                                 mCon.Execute(stSql, out recordsAffected, 0);
 
                                 stSql = "Update struc Set [culvert_group]=" + numGrp +
                                         " Where river='" + quoteSql(river) + "' And reach='" + quoteSql(reach) + "' And rs=" + rsNum + " And struc='Culvert'" +
-                                        " And (upstreamCenterlineStation >= " + staBankLStane + " And upstreamCenterlineStation <= " + staBankRStane + ")";
+                                        " And (upstreamCenterlineStation >= " + staBankL + " And upstreamCenterlineStation <= " + staBankR + ")";
                                 mCon.Execute(stSql, out recordsAffected, 0);
                             }
 
-                            if (locationRStane)
+                            if (locationRight)
                             {
                                 culvertGroup++;
                                 numGrp++;
 
                                 stSql = "Update culvert Set [group]=" + numGrp +
                                         " Where river='" + quoteSql(river) + "' And reach='" + quoteSql(reach) + "' And rs=" + rsNum + 
-                                        " And upstreamCenterlineStation > " + staBankRStane;
+                                        " And upstreamCenterlineStation > " + staBankR;
                                 mCon.Execute(stSql, out recordsAffected, 0);
 
                                 stSql = "Update struc Set [culvert_group]=" + numGrp +
                                         " Where river='" + quoteSql(river) + "' And reach='" + quoteSql(reach) + "' And rs=" + rsNum + " And struc='Culvert'" +
-                                        " And upstreamCenterlineStation > " + staBankRStane ;
+                                        " And upstreamCenterlineStation > " + staBankR ;
                                 mCon.Execute(stSql, out recordsAffected, 0);
                             }
                         }
 
                         if (tmpIDStruc == "MultiOpen")
                         {
-                            int openType = (int)-9999;
+                            int moGroup = -9999;
                             float stagL = (float)-9999;
                             float stagR = (float)-9999;
                             string openStr = "";
@@ -702,11 +702,11 @@ namespace checkras
                                 rsSt.MoveFirst();
                                 while (!rsSt.EOF)
                                 {
-                                    openType = (Int16)rsSt.Fields["group"].Value;
+                                    moGroup = (Int16)rsSt.Fields["group"].Value;
                                     stagL = (float)rsSt.Fields["LEFTSTAGNUP"].Value;
                                     stagR = (float)rsSt.Fields["RIGHTSTAGNUP"].Value;
                                     openStr = (string)rsSt.Fields["openType"].Value;
-                                    stSql = "Update struc Set mo_group=" + openType + 
+                                    stSql = "Update struc Set mo_group=" + moGroup + 
                                                           ",openType='" + quoteSql(openStr) + 
                                                           "' Where river='" + quoteSql(river) + 
                                                           "' And reach='" + quoteSql(reach) + 
