@@ -22,7 +22,7 @@ namespace checkras
                 ADODB.Recordset Rs2 = new ADODB.RecordsetClass();
                 ADODB.Recordset Rs3 = new ADODB.RecordsetClass();
                 string Sql = "";
-                string rd = "", nr = "";
+                string river = "", reach = "";
                 string struc = "";
                 float rs = -9999, rs1 = -9999;
                 int secno_1 = -9999, secno_2 = -9999;
@@ -30,7 +30,7 @@ namespace checkras
                 string profile = "";
                 int oddEven = 0;
                 float dnDnXs = -9999;
-                float TW_XS3 = -9999, TW_XS2 = -9999, TW_XS1 = -9999;
+                float rs_XS3 = -9999, rs_XS2 = -9999, rs_XS1 = -9999;
 
                 Sql = "Select * From tmp Where [struc] = 'Bridge'";
                 Rs.Open(Sql, mCon, ADODB.CursorTypeEnum.adOpenStatic, ADODB.LockTypeEnum.adLockBatchOptimistic, 0);
@@ -39,8 +39,8 @@ namespace checkras
                     Rs.MoveFirst();
                     while (!Rs.EOF)
                     {
-                        rd = sqlEscape(Convert.ToString(Rs.Fields["river"].Value));
-                        nr = sqlEscape(Convert.ToString(Rs.Fields["reach"].Value));
+                        river = sqlEscape(Convert.ToString(Rs.Fields["river"].Value));
+                        reach = sqlEscape(Convert.ToString(Rs.Fields["reach"].Value));
                         rs = Convert.ToSingle(Rs.Fields["rs"].Value);
                         oddEven = Convert.ToInt32(Rs.Fields["oddEven"].Value);
                         typeFlow = "";
@@ -48,11 +48,11 @@ namespace checkras
                             typeFlow = Convert.ToString(Rs.Fields["typeFlow"].Value);
                         // Get Bridge x sections 
                         if (oddEven == 0)
-                            Sql = "Select * from tmp Where [river]='" + rd + "' AND [reach]='" + nr + "' AND [secnostruc2]=" + rs + " AND [STRUC] is Null";
+                            Sql = "Select * from tmp Where [river]='" + river + "' AND [reach]='" + reach + "' AND [secnostruc2]=" + rs + " AND [STRUC] is Null";
                         else
-                            Sql = "Select * from tmp Where [river]='" + rd + "' AND [reach]='" + nr + "' AND [secnostruc1]=" + rs + " AND [STRUC] is Null";
+                            Sql = "Select * from tmp Where [river]='" + river + "' AND [reach]='" + reach + "' AND [secnostruc1]=" + rs + " AND [STRUC] is Null";
                         Rs1.Open(Sql, mCon, ADODB.CursorTypeEnum.adOpenStatic, ADODB.LockTypeEnum.adLockBatchOptimistic, 0);
-                        TW_XS1 = TW_XS2 = TW_XS3 = dnDnXs = -9999;
+                        rs_XS1 = rs_XS2 = rs_XS3 = dnDnXs = -9999;
                         if (!Rs1.BOF && !Rs1.EOF)
                         {
                             Rs1.MoveFirst();
@@ -69,13 +69,13 @@ namespace checkras
                                     switch (secno_2)
                                     {
                                         case 1:
-                                            TW_XS1 = rs1;
+                                            rs_XS1 = rs1;
                                             break;
                                         case 2:
-                                            TW_XS2 = rs1;
+                                            rs_XS2 = rs1;
                                             break;
                                         case 3:
-                                            TW_XS3 = rs1;
+                                            rs_XS3 = rs1;
                                             break;
                                         case 4:
                                             dnDnXs = rs1;
@@ -87,13 +87,13 @@ namespace checkras
                                     switch (secno_1)
                                     {
                                         case 1:
-                                            TW_XS1 = rs1;
+                                            rs_XS1 = rs1;
                                             break;
                                         case 2:
-                                            TW_XS2 = rs1;
+                                            rs_XS2 = rs1;
                                             break;
                                         case 3:
-                                            TW_XS3 = rs1;
+                                            rs_XS3 = rs1;
                                             break;
                                         case 4:
                                             dnDnXs = rs1;
@@ -105,8 +105,8 @@ namespace checkras
 
                         }
                         Rs1.Close();
-                        float hydr_depth_UpInv_l = -9999, hydr_depth_UpInv_r = -9999;
-                        float hydr_depth_DnDnXs_l = -9999, hydr_depth_DnDnXs_r = -9999;
+                        float abutSta_UpInv_l = -9999, abutSta_UpInv_r = -9999;
+                        float abutSta_DnDnXs_l = -9999, abutSta_DnDnXs_r = -9999;
                         float hydr_depth_Xs1_ob = -9999, hydr_depth_Xs1_c = -9999;
                         float Top_Wdth_Act_DnDnXs = -9999;
                         float Top_Wdth_Act_UpInv = -9999;
@@ -114,7 +114,7 @@ namespace checkras
                         double cc = -9999, ce = -9999;
 
                         // Get Upstream inv / dnDnXs
-                        Sql = "Select * From cs Where river='" + rd + "' And reach='" + nr + "' And rs = " + rs;
+                        Sql = "Select * From cs Where river='" + river + "' And reach='" + reach + "' And rs = " + rs;
                         Rs2.Open(Sql, mCon, ADODB.CursorTypeEnum.adOpenStatic, ADODB.LockTypeEnum.adLockBatchOptimistic, 0);
                         if (!Rs2.BOF && !Rs2.EOF)
                         {
@@ -125,16 +125,16 @@ namespace checkras
                                 if (struc.IndexOf("-UP") != -1)
                                 {
                                     if (Rs2.Fields["labutst"].Value != DBNull.Value)
-                                        hydr_depth_UpInv_l = Convert.ToSingle(Rs2.Fields["labutst"].Value);
+                                        abutSta_UpInv_l = Convert.ToSingle(Rs2.Fields["labutst"].Value);
                                     if (Rs2.Fields["rabutst"].Value != DBNull.Value)
-                                        hydr_depth_UpInv_r = Convert.ToSingle(Rs2.Fields["rabutst"].Value);
+                                        abutSta_UpInv_r = Convert.ToSingle(Rs2.Fields["rabutst"].Value);
                                 }
                                 else
                                 {
                                     if (Rs2.Fields["labutst"].Value != DBNull.Value)
-                                        hydr_depth_DnDnXs_l = Convert.ToSingle(Rs2.Fields["labutst"].Value);
+                                        abutSta_DnDnXs_l = Convert.ToSingle(Rs2.Fields["labutst"].Value);
                                     if (Rs2.Fields["rabutst"].Value != DBNull.Value)
-                                        hydr_depth_DnDnXs_r = Convert.ToSingle(Rs2.Fields["rabutst"].Value);
+                                        abutSta_DnDnXs_r = Convert.ToSingle(Rs2.Fields["rabutst"].Value);
                                 }
                                 Rs2.MoveNext();
                             }
@@ -147,9 +147,9 @@ namespace checkras
                             hydr_depth_Xs1_ob = hydr_depth_Xs1_c = Top_Wdth_Act_DnDnXs = Top_Wdth_Act_UpInv = froude_Xs2 = froude_Xs1 = -9999;
                             cc = ce = -9999;
 
-                            if (TW_XS1 != -9999)
+                            if (rs_XS1 != -9999)
                             {
-                                Sql = "Select hydr_depth_l,hydr_depth_r,hydr_depth_c From hecrasOutput Where [river]='" + rd + "' AND [reach]='" + nr + "' AND [rs]=" + TW_XS1 + " And (hydr_depth_l is not Null And hydr_depth_r is not Null And hydr_depth_c is not Null) And profile='" + profile + "'";
+                                Sql = "Select hydr_depth_l,hydr_depth_r,hydr_depth_c From hecrasOutput Where [river]='" + river + "' AND [reach]='" + reach + "' AND [rs]=" + rs_XS1 + " And (hydr_depth_l is not Null And hydr_depth_r is not Null And hydr_depth_c is not Null) And profile='" + profile + "'";
                                 Rs3.Open(Sql, mCon, ADODB.CursorTypeEnum.adOpenStatic, ADODB.LockTypeEnum.adLockBatchOptimistic, 0);
                                 if (!Rs3.BOF && !Rs3.EOF)
                                 {
@@ -159,7 +159,7 @@ namespace checkras
                                 }
                                 Rs3.Close();
                             }
-                            Sql = "Select * From hecrasOutput Where [river]='" + rd + "' AND [reach]='" + nr + "' AND ([rs]=" + dnDnXs + " OR [rs]=" + TW_XS3 + " OR [rs]=" + TW_XS2 + " OR [rs]=" + TW_XS1 + " OR [rs]=" + rs + ")  And profile='" + profile + "'";
+                            Sql = "Select * From hecrasOutput Where [river]='" + river + "' AND [reach]='" + reach + "' AND ([rs]=" + dnDnXs + " OR [rs]=" + rs_XS3 + " OR [rs]=" + rs_XS2 + " OR [rs]=" + rs_XS1 + " OR [rs]=" + rs + ")  And profile='" + profile + "'";
                             Rs3.Open(Sql, mCon, ADODB.CursorTypeEnum.adOpenStatic, ADODB.LockTypeEnum.adLockBatchOptimistic, 0);
                             if (!Rs3.BOF && !Rs3.EOF)
                             {
@@ -175,9 +175,9 @@ namespace checkras
 
                                     if (rs1 == dnDnXs)
                                         Top_Wdth_Act_DnDnXs = Convert.ToSingle(Rs3.Fields["Top_Wdth_Act"].Value);
-                                    else if (rs1 == TW_XS2)
+                                    else if (rs1 == rs_XS2)
                                         froude_Xs2 = Convert.ToSingle(Rs3.Fields["Froude_XS"].Value);
-                                    else if (rs1 == TW_XS1)
+                                    else if (rs1 == rs_XS1)
                                         froude_Xs1 = Convert.ToSingle(Rs3.Fields["Froude_XS"].Value);
                                     else if (rs1 == rs && struc.IndexOf("-UP") != -1)
                                         Top_Wdth_Act_UpInv = Convert.ToSingle(Rs3.Fields["Top_Wdth_Act"].Value);
@@ -190,9 +190,9 @@ namespace checkras
                             {
                                 cc = Top_Wdth_Act_UpInv / Top_Wdth_Act_DnDnXs;
                             }
-                            else if (Top_Wdth_Act_DnDnXs != -9999 && hydr_depth_UpInv_r != -9999 && hydr_depth_UpInv_l != -9999)
+                            else if (Top_Wdth_Act_DnDnXs != -9999 && abutSta_UpInv_r != -9999 && abutSta_UpInv_l != -9999)
                             {
-                                cc = (hydr_depth_UpInv_r - hydr_depth_UpInv_l) / Top_Wdth_Act_DnDnXs;
+                                cc = (abutSta_UpInv_r - abutSta_UpInv_l) / Top_Wdth_Act_DnDnXs;
                             }
 
 
@@ -205,7 +205,7 @@ namespace checkras
                             }
                             if (ce != -9999 && cc != -9999 && hydr_depth_Xs1_ob != -9999 && hydr_depth_Xs1_c != -9999 && froude_Xs1 != -9999 && froude_Xs2 != -9999)
                             {
-                                Sql = "UPDATE [hecrasOutput] SET [cc]=" + cc + ",[ce]=" + ce + ",[dob_dc]=" + hydr_depth_Xs1_ob / hydr_depth_Xs1_c + ",[fc2_fc1]=" + froude_Xs2 / froude_Xs1 + " Where [river]='" + rd + "' AND [reach]='" + nr + "' AND ([rs]=" + dnDnXs + " OR [rs]=" + TW_XS3 + " OR [rs]=" + TW_XS2 + " OR [rs]=" + TW_XS1 + " OR [rs]=" + rs + ")  And profile='" + profile + "'";
+                                Sql = "UPDATE [hecrasOutput] SET [cc]=" + cc + ",[ce]=" + ce + ",[dob_dc]=" + hydr_depth_Xs1_ob / hydr_depth_Xs1_c + ",[fc2_fc1]=" + froude_Xs2 / froude_Xs1 + " Where [river]='" + river + "' AND [reach]='" + reach + "' AND ([rs]=" + dnDnXs + " OR [rs]=" + rs_XS3 + " OR [rs]=" + rs_XS2 + " OR [rs]=" + rs_XS1 + " OR [rs]=" + rs + ")  And profile='" + profile + "'";
                                 mCon.Execute(Sql, out _, 0);
                             }
 
@@ -226,15 +226,15 @@ namespace checkras
         {
             try
             {
-                string rd_static = "", nr_static = "";
-                float rs_static = -9999, rs1 = -9999;
+                string river = "", reach = "";
+                float rs1 = -9999;
 
                 ADODB.Recordset Rs = new ADODB.RecordsetClass();
                 ADODB.Recordset Rs1 = new ADODB.RecordsetClass();
                 string Sql = "Select river,reach,rs,min(LAbutStU) as abutMin, max(RAbutStU) as abutMax, min(h) as hMin, max(h) as hMax From inlineWeir_gate Group By river,reach,rs";
                 float abutMin = -9999, abutMax = -9999, hMin = -9999, hMax = -9999;
 
-                float minelv1 = -9999, minelv2 = -9999;
+                float minElvDn = -9999, minElvUp = -9999;
                 object reccount;
 
                 Rs.Open(Sql, mCon, ADODB.CursorTypeEnum.adOpenStatic, ADODB.LockTypeEnum.adLockBatchOptimistic, 0);
@@ -243,10 +243,9 @@ namespace checkras
                     Rs.MoveFirst();
                     while (!Rs.EOF)
                     {
-                        rd_static = sqlEscape(Convert.ToString(Rs.Fields["river"].Value));
-                        nr_static = sqlEscape(Convert.ToString(Rs.Fields["reach"].Value));
+                        river = sqlEscape(Convert.ToString(Rs.Fields["river"].Value));
+                        reach = sqlEscape(Convert.ToString(Rs.Fields["reach"].Value));
                         rs1 = Convert.ToSingle(Rs.Fields["rs"].Value);
-                        rs_static = Convert.ToSingle(Rs.Fields["rs"].Value);
 
                         abutMin = Rs.Fields["abutMin"].Value != DBNull.Value ? Convert.ToSingle(Rs.Fields["abutMin"].Value) : -9999;
                         abutMax = Rs.Fields["abutMax"].Value != DBNull.Value ? Convert.ToSingle(Rs.Fields["abutMax"].Value) : -9999;
@@ -254,15 +253,15 @@ namespace checkras
                         hMin = Rs.Fields["hMin"].Value != DBNull.Value ? Convert.ToSingle(Rs.Fields["hMin"].Value) : -9999;
                         hMax = Rs.Fields["hMax"].Value != DBNull.Value ? Convert.ToSingle(Rs.Fields["hMax"].Value) : -9999;
 
-                        Sql = "Select * From struc Where [river]='" + rd_static + "' AND [reach]='" + nr_static + "' AND [rs]=" + rs_static;
+                        Sql = "Select * From struc Where [river]='" + river + "' AND [reach]='" + reach + "' AND [rs]=" + rs1;
                         Rs1.Open(Sql, mCon, ADODB.CursorTypeEnum.adOpenStatic, ADODB.LockTypeEnum.adLockBatchOptimistic, 0);
                         if (!Rs1.BOF && !Rs1.EOF)
                         {
                             Rs1.MoveFirst();
                             while (!Rs1.EOF)
                             {
-                                minelv1 = Convert.ToSingle(Rs1.Fields["minchelv2"].Value);
-                                minelv2 = Convert.ToSingle(Rs1.Fields["minchelv3"].Value);
+                                minElvDn = Convert.ToSingle(Rs1.Fields["minchelv2"].Value);
+                                minElvUp = Convert.ToSingle(Rs1.Fields["minchelv3"].Value);
                                 Rs1.Fields["openHeightMin"].Value = hMin;
                                 Rs1.Fields["openHeightMax"].Value = hMax;
                                 Rs1.UpdateBatch(ADODB.AffectEnum.adAffectCurrent);
@@ -279,7 +278,7 @@ namespace checkras
                         if (hMax == -9999)
                             hMax = 0;
 
-                        Sql = "Update inlineWeir_gate Set minChlEl_Up=" + minelv2 + ",minChlEl_Dn=" + minelv1 + ",LIfStaCompU=" + (abutMin - hMin) + ",RIfStaCompU=" + (abutMax + hMax) + ",LIfStaCompD=" + (abutMin - hMin) + ",RIfStaCompD=" + (abutMax + hMax) + " Where river='" + rd_static + "' And reach='" + nr_static + "' And Rs=" + rs1;
+                        Sql = "Update inlineWeir_gate Set minChlEl_Up=" + minElvUp + ",minChlEl_Dn=" + minElvDn + ",LIfStaCompU=" + (abutMin - hMin) + ",RIfStaCompU=" + (abutMax + hMax) + ",LIfStaCompD=" + (abutMin - hMin) + ",RIfStaCompD=" + (abutMax + hMax) + " Where river='" + river + "' And reach='" + reach + "' And Rs=" + rs1;
                         mCon.Execute(Sql, out reccount, 0);
                         Rs.MoveNext();
                     }
