@@ -76,7 +76,7 @@ namespace checkras
                         if (bridgeGroup + culvertGroup > 1)
                         {
                             ArrayList pts = new ArrayList();
-                            ArrayList ractants = new ArrayList();
+                            ArrayList abutments = new ArrayList();
 
                             sql = "Select * From deck Where river='" + river.Replace("'", "''") + "' And reach='" + reach.Replace("'", "''") + "' And rs=" + rs1 + " And (centerStaBridge is not Null And centerStaBridge <> '|')";
                             rsDeck.Open(sql, mCon, CursorTypeEnum.adOpenDynamic, LockTypeEnum.adLockBatchOptimistic, 0);
@@ -131,7 +131,7 @@ namespace checkras
                                         e.abutmentStaRightUp = ru_x;
                                         e.abutmentStaLeftDn = ld_x;
                                         e.abutmentStaRightDn = rd_x;
-                                        ractants.Add(e);
+                                        abutments.Add(e);
                                     }
                                 }
                                 else
@@ -167,7 +167,7 @@ namespace checkras
                                         e.abutmentStaRightUp = ru_x;
                                         e.abutmentStaLeftDn = ld_x;
                                         e.abutmentStaRightDn = rd_x;
-                                        ractants.Add(e);
+                                        abutments.Add(e);
                                     }
                                 }
                             }
@@ -176,7 +176,7 @@ namespace checkras
                             foreach (Point2 each in pts)
                             {
                                 i++;
-                                point4Class pt4 = (point4Class)ractants[i - 1];
+                                point4Class pt4 = (point4Class)abutments[i - 1];
 
                                 rsMultiStruc.AddNew(missing, missing);
                                 rsMultiStruc.Fields["river"].Value = river;
@@ -196,16 +196,16 @@ namespace checkras
                             if (culvertGroup > 0)
                             {
                                 pts = new ArrayList();
-                                ractants = new ArrayList();
+                                abutments = new ArrayList();
                                 for (int ii = 1; ii <= culvertGroup; ii++)
                                 {
                                     i = 0;
                                     center_x = 0;
                                     center_y = 0;
-                                    float le = 9999;
-                                    float re = -9999;
-                                    float lc = 9999;
-                                    float rc = -9999;
+                                    float lUpMin = 9999;
+                                    float rUpMax = -9999;
+                                    float lDnMin = 9999;
+                                    float rDnMax = -9999;
                                     float tl;
 
                                     sql = "Select * From culvert Where river='" + river.Replace("'", "''") + "' And reach='" + reach.Replace("'", "''") + "' And rs=" + rs1 + " And [group]=" + ii;
@@ -219,24 +219,24 @@ namespace checkras
                                             center_x += (float)rsCulvert.Fields["upstreamCenterlineStation"].Value;
                                             center_y += (float)rsCulvert.Fields["dnstreamCenterlineStation"].Value;
                                             tl = (float)rsCulvert.Fields["LAbutStU"].Value;
-                                            if (tl != -9999 && tl <= le)
+                                            if (tl != -9999 && tl <= lUpMin)
                                             {
-                                                le = tl;
+                                                lUpMin = tl;
                                             }
                                             tl = (float)rsCulvert.Fields["RAbutStU"].Value;
-                                            if (tl != -9999 && tl >= re)
+                                            if (tl != -9999 && tl >= rUpMax)
                                             {
-                                                re = tl;
+                                                rUpMax = tl;
                                             }
                                             tl = (float)rsCulvert.Fields["LAbutStD"].Value;
-                                            if (tl != -9999 && tl <= lc)
+                                            if (tl != -9999 && tl <= lDnMin)
                                             {
-                                                lc = tl;
+                                                lDnMin = tl;
                                             }
                                             tl = (float)rsCulvert.Fields["RAbutStD"].Value;
-                                            if (tl != -9999 && tl >= rc)
+                                            if (tl != -9999 && tl >= rDnMax)
                                             {
-                                                rc = tl;
+                                                rDnMax = tl;
                                             }
                                             rsCulvert.MoveNext();
                                         }
@@ -248,11 +248,11 @@ namespace checkras
                                         pts.Add(p);
 
                                         point4Class e = new point4Class();
-                                        e.abutmentStaLeftUp = le;
-                                        e.abutmentStaRightUp = re;
-                                        e.abutmentStaLeftDn = lc;
-                                        e.abutmentStaRightDn = rc;
-                                        ractants.Add(e);
+                                        e.abutmentStaLeftUp = lUpMin;
+                                        e.abutmentStaRightUp = rUpMax;
+                                        e.abutmentStaLeftDn = lDnMin;
+                                        e.abutmentStaRightDn = rDnMax;
+                                        abutments.Add(e);
                                     }
 
                                     rsCulvert.Close();
@@ -262,7 +262,7 @@ namespace checkras
                                 foreach (Point2 each in pts)
                                 {
                                     i++;
-                                    point4Class pt4 = (point4Class)ractants[i - 1];
+                                    point4Class pt4 = (point4Class)abutments[i - 1];
 
                                     rsMultiStruc.AddNew(missing, missing);
                                     rsMultiStruc.Fields["river"].Value = river;
@@ -283,7 +283,7 @@ namespace checkras
                         if (strucid == "MultiOpen")
                         {
                             ArrayList ptsU = new ArrayList();
-                            ArrayList ractantsU = new ArrayList();
+                            ArrayList abutmentsU = new ArrayList();
 
                             sql = "Select * From deck Where river='" + river.Replace("'", "''") + "' And reach='" + reach.Replace("'", "''") + "' And rs=" + rs1 + " And (centerStaBridge is not Null And centerStaBridge <> '|')";
                             rsDeck.Open(sql, mCon, CursorTypeEnum.adOpenDynamic, LockTypeEnum.adLockBatchOptimistic, 0);
@@ -334,7 +334,7 @@ namespace checkras
                                         e.abutmentStaRightUp = ru_x;
                                         e.abutmentStaLeftDn = ld_x;
                                         e.abutmentStaRightDn = rd_x;
-                                        ractantsU.Add(e);
+                                        abutmentsU.Add(e);
                                     }
                                 }
                                 else
@@ -370,7 +370,7 @@ namespace checkras
                                         e.abutmentStaRightUp = ru_x;
                                         e.abutmentStaLeftDn = ld_x;
                                         e.abutmentStaRightDn = rd_x;
-                                        ractantsU.Add(e);
+                                        abutmentsU.Add(e);
                                     }
                                 }
                             }
@@ -402,7 +402,7 @@ namespace checkras
                                         if (bridgeCount <= ptsU.Count)
                                         {
                                             Point2 eachU = (Point2)ptsU[bridgeCount - 1];
-                                            point4Class pt4 = (point4Class)ractantsU[bridgeCount - 1];
+                                            point4Class pt4 = (point4Class)abutmentsU[bridgeCount - 1];
 
                                             center_x = eachU.x;
                                             center_y = eachU.y;
@@ -443,7 +443,7 @@ namespace checkras
             catch (Exception g)
             {
                 Program.writeToErrorLog(g.Message, g.StackTrace, "createMultipleStructureTable()");
-                return false; ;
+                return false;
             }
         }
 
@@ -486,7 +486,7 @@ namespace checkras
             catch (Exception g)
             {
                 Program.writeToErrorLog(g.Message, g.StackTrace, "getBridgeWithinCulvert()");
-                return 0; ;
+                return 0;
             }
         }               
     }
