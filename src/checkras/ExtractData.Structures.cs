@@ -177,9 +177,9 @@ namespace checkras
                                 }
                                 rSchl.Close();
 
-                                float templQtotal = -9999;
-                                float templH = -9999;
-                                float templOpen = -9999;
+                                float gateQTotal = -9999;
+                                float gateHeight = -9999;
+                                float gateOpening = -9999;
 
                                 strSQL = "Select inlineweir_gate.*,inlineweir.gateqtotal From inlineweir_gate Left Join inlineweir "
                                     + "On inlineweir.river = inlineweir_gate.river And inlineweir.reach = inlineweir_gate.reach "
@@ -200,17 +200,17 @@ namespace checkras
 
                                         if (rSgate.Fields["gateQtotal"].Value != DBNull.Value)
                                         {
-                                            templQtotal = (float)rSgate.Fields["gateQtotal"].Value;
+                                            gateQTotal = (float)rSgate.Fields["gateQtotal"].Value;
                                         }
 
                                         if (rSgate.Fields["h"].Value != DBNull.Value)
                                         {
-                                            templH = (float)rSgate.Fields["h"].Value;
+                                            gateHeight = (float)rSgate.Fields["h"].Value;
                                         }
 
                                         if (rSgate.Fields["opening"].Value != DBNull.Value)
                                         {
-                                            templOpen = (float)rSgate.Fields["opening"].Value;
+                                            gateOpening = (float)rSgate.Fields["opening"].Value;
                                         }
 
                                         foreach (string theProfile in profileList)
@@ -234,9 +234,9 @@ namespace checkras
                                             rScs.Fields["mxLoCdU"].Value = mxLoCdU;
                                             rScs.Fields["mxLoCdD"].Value = mxLoCdD;
                                             rScs.Fields["gatename"].Value = gateName;
-                                            rScs.Fields["qgate"].Value = templQtotal;
-                                            rScs.Fields["gateheight"].Value = templH;
-                                            rScs.Fields["gateOpen"].Value = templOpen;
+                                            rScs.Fields["qgate"].Value = gateQTotal;
+                                            rScs.Fields["gateheight"].Value = gateHeight;
+                                            rScs.Fields["gateOpen"].Value = gateOpening;
                                             rScs.UpdateBatch(AffectEnum.adAffectCurrent);
                                         }
 
