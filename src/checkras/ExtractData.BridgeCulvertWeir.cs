@@ -312,7 +312,7 @@ namespace checkras
                 float entLoss = -9999;
                 float nVal1 = -9999, nVal2 = -9999;
                 double pi = 3.1416;
-                int nby = 0;
+                int rowNum = 0;
                 float arr_area = -9999, arr_rise = -9999, arr_area_prev = -9999, arr_rise_prev = -9999;
                 string typematerial = "";
                 float scale = -9999;
@@ -362,15 +362,15 @@ namespace checkras
                                     rise1 = rise * 12;
                                 else
                                     rise1 = rise / 0.0254;
-                                nby = 0; arr_area = -9999; arr_rise = -9999; arr_area_prev = -9999; arr_rise_prev = -9999;
+                                rowNum = 0; arr_area = -9999; arr_rise = -9999; arr_area_prev = -9999; arr_rise_prev = -9999;
                                 rs1.MoveFirst();
                                 while (!rs1.EOF)
                                 {
-                                    nby += 1;
+                                    rowNum += 1;
 
                                     arr_rise = (float)rs1.Fields["rise"].Value;
                                     arr_area = (float)rs1.Fields["area"].Value;
-                                    if (nby == 1 && rise1 < arr_rise)
+                                    if (rowNum == 1 && rise1 < arr_rise)
                                     {
                                         area = arr_area;  // Least area
                                     }
