@@ -85,7 +85,7 @@ namespace checkras
                                 rsDeck.MoveFirst();
 
                                 String bridgex = (String)rsDeck.Fields["centerStaBridge"].Value;
-                                String bridgey = (String)rsDeck.Fields["abutmentBridge"].Value;
+                                String abutBridge = (String)rsDeck.Fields["abutmentBridge"].Value;
                                 String staBridgeDnInv = (String)rsDeck.Fields["struc"].Value;
 
                                 String[] bridgexy = bridgex.Split('|');
@@ -93,7 +93,7 @@ namespace checkras
                                 xFields = bridgexy[0].Split(';');
                                 yFields = bridgexy[1].Split(';');
 
-                                String[] bridgeLocxy = bridgey.Split('|');
+                                String[] bridgeLocxy = abutBridge.Split('|');
                                 xAbutFields = bridgeLocxy[0].Split(';');
                                 yAbutFields = bridgeLocxy[1].Split(';');
 
