@@ -21,11 +21,11 @@ namespace checkras
                 string sSQL = "", river = "", reach = "";
                 float rsValue = (float)-9999;
                 int oddeven;
-                float _culvert_group = (float)-9999, _bridge_group = (float)-9999;
-                float rsUp = (float)-9999, rsDn = (float)-9999, staLLeftBank = (float)-9999, staRRightBank = (float)-9999;
+                float culvertGroup = (float)-9999, bridgeGroup = (float)-9999;
+                float rsUp = (float)-9999, rsDn = (float)-9999, staL = (float)-9999, staR = (float)-9999;
                 float stepDistance = (float)-9999;
-                ArrayList inEffStraLArray_Up = new ArrayList();
-                ArrayList inEffStraLArray_Dn = new ArrayList();
+                ArrayList inEffList_Up = new ArrayList();
+                ArrayList inEffList_Dn = new ArrayList();
                 Point2 p2 = new Point2();
 
                 sSQL = "Select * From tmp Where [struc] Is not Null Order By oddeven";
@@ -38,11 +38,11 @@ namespace checkras
                         river = Convert.ToString(rs.Fields["river"].Value).Replace("'", "''");
                         reach = Convert.ToString(rs.Fields["reach"].Value).Replace("'", "''");
                         rsValue = Convert.ToSingle(rs.Fields["rs"].Value);
-                        string _struc = Convert.ToString(rs.Fields["struc"].Value);
+                        string struc = Convert.ToString(rs.Fields["struc"].Value);
                         oddeven = Convert.ToInt32(rs.Fields["oddeven"].Value) % 2;
 
-                        if (!(rs.Fields["bridge_group"].Value == System.DBNull.Value)) _bridge_group = (short)rs.Fields["bridge_group"].Value;
-                        if (!(rs.Fields["culvert_group"].Value == System.DBNull.Value)) _culvert_group = (short)rs.Fields["culvert_group"].Value;
+                        if (!(rs.Fields["bridge_group"].Value == System.DBNull.Value)) bridgeGroup = (short)rs.Fields["bridge_group"].Value;
+                        if (!(rs.Fields["culvert_group"].Value == System.DBNull.Value)) culvertGroup = (short)rs.Fields["culvert_group"].Value;
 
                         rsUp = (float)-9999;
                         rsDn = (float)-9999;
@@ -89,8 +89,8 @@ namespace checkras
                         }
                         rs1.Close();
 
-                        inEffStraLArray_Up = new ArrayList();
-                        inEffStraLArray_Dn = new ArrayList();
+                        inEffList_Up = new ArrayList();
+                        inEffList_Dn = new ArrayList();
                         sSQL = "Select * From inEff Where river='" + river + "' And Reach='" + reach + "' And rs=" + rsUp;
                         rs2.Open(sSQL, mCon, ADODB.CursorTypeEnum.adOpenDynamic, ADODB.LockTypeEnum.adLockBatchOptimistic, 0);
                         if (!rs2.BOF && !rs2.EOF)
@@ -98,13 +98,13 @@ namespace checkras
                             rs2.MoveFirst();
                             while (!rs2.EOF)
                             {
-                                staLLeftBank = Convert.ToSingle(rs2.Fields["staL"].Value);
-                                staRRightBank = Convert.ToSingle(rs2.Fields["staR"].Value);
+                                staL = Convert.ToSingle(rs2.Fields["staL"].Value);
+                                staR = Convert.ToSingle(rs2.Fields["staR"].Value);
                                 p2 = new Point2();
-                                p2.x = staLLeftBank;
-                                p2.y = staRRightBank;
+                                p2.x = staL;
+                                p2.y = staR;
 
-                                inEffStraLArray_Up.Add(p2);
+                                inEffList_Up.Add(p2);
                                 rs2.MoveNext();
                             }
                         }
@@ -117,19 +117,19 @@ namespace checkras
                             rs2.MoveFirst();
                             while (!rs2.EOF)
                             {
-                                staLLeftBank = Convert.ToSingle(rs2.Fields["staL"].Value);
-                                staRRightBank = Convert.ToSingle(rs2.Fields["staR"].Value);
+                                staL = Convert.ToSingle(rs2.Fields["staL"].Value);
+                                staR = Convert.ToSingle(rs2.Fields["staR"].Value);
                                 p2 = new Point2();
-                                p2.x = staLLeftBank;
-                                p2.y = staRRightBank;
+                                p2.x = staL;
+                                p2.y = staR;
 
-                                inEffStraLArray_Dn.Add(p2);
+                                inEffList_Dn.Add(p2);
                                 rs2.MoveNext();
                             }
                         }
                         rs2.Close();
 
-                        if (inEffStraLArray_Up.Count > 0 || inEffStraLArray_Dn.Count > 0)
+                        if (inEffList_Up.Count > 0 || inEffList_Dn.Count > 0)
                         {
                             sSQL = "Select * From multipleStruc Where river='" + river + "' And Reach='" + reach + "' And rs=" + rsValue;
                             rs3.Open(sSQL, mCon, ADODB.CursorTypeEnum.adOpenDynamic, ADODB.LockTypeEnum.adLockBatchOptimistic, 0);
@@ -146,52 +146,52 @@ namespace checkras
                                     if (!(rs3.Fields["centerStaDn"].Value == System.DBNull.Value)) centerStaDn = (float)rs3.Fields["centerStaDn"].Value;
 
                                     stepDistance = 9999;
-                                    foreach (Point2 pt in inEffStraLArray_Up)
+                                    foreach (Point2 pt in inEffList_Up)
                                     {
-                                        staLLeftBank = pt.x;
-                                        staRRightBank = pt.y;
+                                        staL = pt.x;
+                                        staR = pt.y;
 
-                                        if (staLLeftBank != -9999 && centerStaUp != -9999 && Math.Abs(staLLeftBank - centerStaUp) <= stepDistance && staLLeftBank >= centerStaUp)
+                                        if (staL != -9999 && centerStaUp != -9999 && Math.Abs(staL - centerStaUp) <= stepDistance && staL >= centerStaUp)
                                         {
-                                            stepDistance = Math.Abs(staLLeftBank - centerStaUp);
-                                            inEffStaR_Up = staLLeftBank;
+                                            stepDistance = Math.Abs(staL - centerStaUp);
+                                            inEffStaR_Up = staL;
                                         }
                                     }
                                     stepDistance = 9999;
-                                    foreach (Point2 pt in inEffStraLArray_Up)
+                                    foreach (Point2 pt in inEffList_Up)
                                     {
-                                        staLLeftBank = pt.x;
-                                        staRRightBank = pt.y;
+                                        staL = pt.x;
+                                        staR = pt.y;
 
-                                        if (staRRightBank != -9999 && centerStaUp != -9999 && Math.Abs(staRRightBank - centerStaUp) <= stepDistance && staRRightBank <= centerStaUp)
+                                        if (staR != -9999 && centerStaUp != -9999 && Math.Abs(staR - centerStaUp) <= stepDistance && staR <= centerStaUp)
                                         {
-                                            stepDistance = Math.Abs(staRRightBank - centerStaUp);
-                                            inEffStaL_Up = staRRightBank;
+                                            stepDistance = Math.Abs(staR - centerStaUp);
+                                            inEffStaL_Up = staR;
                                         }
                                     }
 
                                     stepDistance = 9999;
-                                    foreach (Point2 pt in inEffStraLArray_Dn)
+                                    foreach (Point2 pt in inEffList_Dn)
                                     {
-                                        staLLeftBank = pt.x;
-                                        staRRightBank = pt.y;
+                                        staL = pt.x;
+                                        staR = pt.y;
 
-                                        if (staLLeftBank != -9999 && centerStaDn != -9999 && Math.Abs(staLLeftBank - centerStaDn) <= stepDistance && staLLeftBank >= centerStaDn)
+                                        if (staL != -9999 && centerStaDn != -9999 && Math.Abs(staL - centerStaDn) <= stepDistance && staL >= centerStaDn)
                                         {
-                                            stepDistance = Math.Abs(staLLeftBank - centerStaDn);
-                                            inEffStaR_Dn = staLLeftBank;
+                                            stepDistance = Math.Abs(staL - centerStaDn);
+                                            inEffStaR_Dn = staL;
                                         }
                                     }
                                     stepDistance = 9999;
-                                    foreach (Point2 pt in inEffStraLArray_Dn)
+                                    foreach (Point2 pt in inEffList_Dn)
                                     {
-                                        staLLeftBank = pt.x;
-                                        staRRightBank = pt.y;
+                                        staL = pt.x;
+                                        staR = pt.y;
 
-                                        if (staRRightBank != -9999 && centerStaDn != -9999 && Math.Abs(staRRightBank - centerStaDn) <= stepDistance && staRRightBank <= centerStaDn)
+                                        if (staR != -9999 && centerStaDn != -9999 && Math.Abs(staR - centerStaDn) <= stepDistance && staR <= centerStaDn)
                                         {
-                                            stepDistance = Math.Abs(staRRightBank - centerStaDn);
-                                            inEffStaL_Dn = staRRightBank;
+                                            stepDistance = Math.Abs(staR - centerStaDn);
+                                            inEffStaL_Dn = staR;
                                         }
                                     }
 
