@@ -403,28 +403,28 @@ namespace checkras
                     }
                 }
 
-                float minOfGrRd;
-                float rMinOfGrRd;
                 float lMinOfGrRd;
+                float rMinOfGrRd;
+                float LAbutSta;
 
                 string strSQL = "";
 
-                minOfGrRd = 9999.0f;
+                lMinOfGrRd = 9999.0f;
                 rMinOfGrRd = 9999.0f;
-                lMinOfGrRd = -9999.0f;
-                float rMinSta = -9999.0f;
+                LAbutSta = -9999.0f;
+                float RAbutSta = -9999.0f;
 
-                pt2 = computeMnTpRd(staList, grList, rdList, ittList, xySecList, curRdId, staL, staR, lMinOfGrRd, rMinSta);
-                minOfGrRd = pt2.x;
+                pt2 = computeMnTpRd(staList, grList, rdList, ittList, xySecList, curRdId, staL, staR, LAbutSta, RAbutSta);
+                lMinOfGrRd = pt2.x;
                 rMinOfGrRd = pt2.y;
 
                 if (curStruc == "-UP")
                 {
-                    strSQL = "Update multipleStruc Set mxLoCdU=" + grElevMax + ",LmnTpRdU=" + minOfGrRd + ",RmnTpRdU=" + rMinOfGrRd + ",MnTpRdU=" + minOfGrRd + " Where river='" + escapeSqlText(curRiver) + "' And reach='" + escapeSqlText(curReach) + "' And RS=" + curRs + " And structype='" + escapeSqlText(openType) + "'";
+                    strSQL = "Update multipleStruc Set mxLoCdU=" + grElevMax + ",LmnTpRdU=" + lMinOfGrRd + ",RmnTpRdU=" + rMinOfGrRd + ",MnTpRdU=" + lMinOfGrRd + " Where river='" + escapeSqlText(curRiver) + "' And reach='" + escapeSqlText(curReach) + "' And RS=" + curRs + " And structype='" + escapeSqlText(openType) + "'";
                 }
                 else
                 {
-                    strSQL = "Update multipleStruc Set mxLoCdD=" + grElevMax + ",LmnTpRdD=" + minOfGrRd + ",RmnTpRdD=" + rMinOfGrRd + ",MnTpRdD=" + minOfGrRd + " Where river='" + escapeSqlText(curRiver) + "' And reach='" + escapeSqlText(curReach) + "' And RS=" + curRs + " And structype='" + escapeSqlText(openType) + "'";
+                    strSQL = "Update multipleStruc Set mxLoCdD=" + grElevMax + ",LmnTpRdD=" + lMinOfGrRd + ",RmnTpRdD=" + rMinOfGrRd + ",MnTpRdD=" + lMinOfGrRd + " Where river='" + escapeSqlText(curRiver) + "' And reach='" + escapeSqlText(curReach) + "' And RS=" + curRs + " And structype='" + escapeSqlText(openType) + "'";
                 }
 
                 mCon.Execute(strSQL, out RecordsAffected, 0);
@@ -1070,14 +1070,14 @@ namespace checkras
 
                         float span;
                         float rise;
-                        float USRefStart;
-                        float USCenStart;
-                        float USRefEnd;
-                        float USCenEnd;
-                        float LftMinSta;
-                        float LftMaxSta;
-                        float RhtMinSta;
-                        float RhtMaxSta;
+                        float USCenR;
+                        float USCenL;
+                        float DSCenR;
+                        float DSCenL;
+                        float USLAbut;
+                        float USRAbut;
+                        float DSLAbut;
+                        float DSRAbut;
                         float USInvert;
                         float DSInvert;
 
@@ -1101,10 +1101,10 @@ namespace checkras
                                 cType = Convert.ToString(oRecordset.Fields["culvertType"].Value);
                                 rise = Convert.ToSingle(oRecordset.Fields["rise"].Value);
                                 span = Convert.ToSingle(oRecordset.Fields["span"].Value);
-                                USRefStart = Convert.ToSingle(oRecordset.Fields["upstreamCenterlineStation"].Value);
-                                USCenStart = Convert.ToSingle(oRecordset.Fields["upstreamCenterlineStation"].Value);
-                                USRefEnd = Convert.ToSingle(oRecordset.Fields["dnstreamCenterlineStation"].Value);
-                                USCenEnd = Convert.ToSingle(oRecordset.Fields["dnstreamCenterlineStation"].Value);
+                                USCenR = Convert.ToSingle(oRecordset.Fields["upstreamCenterlineStation"].Value);
+                                USCenL = Convert.ToSingle(oRecordset.Fields["upstreamCenterlineStation"].Value);
+                                DSCenR = Convert.ToSingle(oRecordset.Fields["dnstreamCenterlineStation"].Value);
+                                DSCenL = Convert.ToSingle(oRecordset.Fields["dnstreamCenterlineStation"].Value);
                                 USInvert = Convert.ToSingle(oRecordset.Fields["upstreaminvertelev"].Value);
                                 DSInvert = Convert.ToSingle(oRecordset.Fields["dnstreaminvertelev"].Value);
 
@@ -1112,40 +1112,40 @@ namespace checkras
                                 {
                                     case "SEMI-CIRCLE":
 
-                                        LftMinSta = USCenStart - rise;
-                                        LftMaxSta = USRefStart + rise;
-                                        RhtMinSta = USCenEnd - rise;
-                                        RhtMaxSta = USRefEnd + rise;
+                                        USLAbut = USCenL - rise;
+                                        USRAbut = USCenR + rise;
+                                        DSLAbut = DSCenL - rise;
+                                        DSRAbut = DSCenR + rise;
 
                                         break;
                                     case "CIRCULAR":
 
-                                        LftMinSta = USCenStart - (rise / 2);
-                                        LftMaxSta = USRefStart + rise / 2;
-                                        RhtMinSta = USCenEnd - rise / 2;
-                                        RhtMaxSta = USRefEnd + rise / 2;
+                                        USLAbut = USCenL - (rise / 2);
+                                        USRAbut = USCenR + rise / 2;
+                                        DSLAbut = DSCenL - rise / 2;
+                                        DSRAbut = DSCenR + rise / 2;
 
                                         break;
                                     default:
 
-                                        LftMinSta = USCenStart - span / 2;
-                                        LftMaxSta = USRefStart + span / 2;
-                                        RhtMinSta = USCenEnd - span / 2;
-                                        RhtMaxSta = USRefEnd + span / 2;
+                                        USLAbut = USCenL - span / 2;
+                                        USRAbut = USCenR + span / 2;
+                                        DSLAbut = DSCenL - span / 2;
+                                        DSRAbut = DSCenR + span / 2;
 
                                         break;
                                 }
 
                                 if (curStruc == "-DN")
                                 {
-                                    LAbutS = RhtMinSta;
-                                    RAbutS = RhtMaxSta;
+                                    LAbutS = DSLAbut;
+                                    RAbutS = DSRAbut;
                                     mxLoCd = rise + DSInvert;
                                 }
                                 else
                                 {
-                                    LAbutS = LftMinSta;
-                                    RAbutS = LftMaxSta;
+                                    LAbutS = USLAbut;
+                                    RAbutS = USRAbut;
                                     mxLoCd = rise + USInvert;
                                 }
 
@@ -1237,11 +1237,5 @@ namespace checkras
                 return false;
             }
         }
-
-        /// <summary>
-        /// Doubles single quotes so a value can be placed inside a quoted SQL text literal
-        /// </summary>
-        /// <param name="value">Text value</param>
-        /// <returns>Escaped text, or null when the value is null</returns>
     }
 }
