@@ -20,7 +20,7 @@ namespace checkras
                 Recordset rsm = new RecordsetClass();
 
                 string str; int i = 0, n = 0;
-                string bracket = "";
+                string strucSuffix = "";
 
                 float x = -9999, y = -9999;
                 long id_left = -9999, id_right = -9999;
@@ -31,14 +31,14 @@ namespace checkras
 
                 for (i = 0; i <= 1; i++)
                 {
-                    if (i == 0) { bracket = "-UP"; }
-                    else { bracket = "-DN"; }
+                    if (i == 0) { strucSuffix = "-UP"; }
+                    else { strucSuffix = "-DN"; }
 
                     //Computer number of GR Records
                     num = -9999;
-                    bracket = "";
+                    strucSuffix = "";
                     x = -9999; y = -9999; id_left = -9999; id_right = -9999;
-                    str = "Select count(id) as numRec From gr Where [struc] LIKE '%" + bracket + "'";
+                    str = "Select count(id) as numRec From gr Where [struc] LIKE '%" + strucSuffix + "'";
 
                     rs.Open(str, mCon, CursorTypeEnum.adOpenDynamic, LockTypeEnum.adLockOptimistic, 0);
                     if (rs.BOF == false && rs.EOF == false)
@@ -52,7 +52,7 @@ namespace checkras
                     //Computer nextX and nextX
                     if (num > 0)
                     {
-                        str = "Select gr.* From gr Where [struc] LIKE '%" + bracket + "' ORDER BY river,reach,rs,struc,station,id";
+                        str = "Select gr.* From gr Where [struc] LIKE '%" + strucSuffix + "' ORDER BY river,reach,rs,struc,station,id";
 
                         rs.Open(str, mCon, CursorTypeEnum.adOpenDynamic, LockTypeEnum.adLockOptimistic, 0);
                         if (rs.BOF == false && rs.EOF == false)
@@ -138,10 +138,10 @@ namespace checkras
                     hi = -9999; lo = -9999;
                     //Computer number of GR Records
                     num = -9999;
-                    bracket = "";
+                    strucSuffix = "";
                     x = -9999; y = -9999; id_left = -9999; id_right = -9999;
                    
-                    str = "Select count(id) as numRec From road Where [struc] LIKE '%" + bracket + "'";
+                    str = "Select count(id) as numRec From road Where [struc] LIKE '%" + strucSuffix + "'";
 
                     rs1.Open(str, mCon, CursorTypeEnum.adOpenDynamic, LockTypeEnum.adLockOptimistic, 0);
 
@@ -157,7 +157,7 @@ namespace checkras
                     //Computer nextX and nextX
                     if (num > 0)
                     {
-                        str = "Select * From road Where [struc] LIKE '%" + bracket + "' ORDER BY river,reach,rs,struc,station,id";
+                        str = "Select * From road Where [struc] LIKE '%" + strucSuffix + "' ORDER BY river,reach,rs,struc,station,id";
 
                         rs1.Open(str, mCon, CursorTypeEnum.adOpenDynamic, LockTypeEnum.adLockOptimistic, 0);
 
@@ -278,7 +278,7 @@ namespace checkras
 
                 // estimate ground HI and LO
                 float h = -9999, sta = -9999, laststa = -9999; string type = "";
-                float h1 = -9999, h2 = -9999, h3 = -9999;
+                float h1 = -9999, grNextX = -9999, h3 = -9999;
                 float cx1 = -9999, cx2 = -9999;
                 float rdhi = -9999, rdlo = -9999, nexthi = -9999, nextlo = -9999;
                 float hiest = -9999, loest = -9999;
@@ -287,10 +287,10 @@ namespace checkras
                
                 for (i = 0; i <= 1; i++)
                 {
-                    if (i == 0) { bracket = "-UP"; }
-                    else { bracket = "-DN"; }
+                    if (i == 0) { strucSuffix = "-UP"; }
+                    else { strucSuffix = "-DN"; }
 
-                    str = "Select grroad.* From grroad Where [struc] LIKE '%" + bracket + "' ORDER BY [RIVER],[REACH],[RS],[STRUC],[STATION],[gr_ID],[rd_id]";
+                    str = "Select grroad.* From grroad Where [struc] LIKE '%" + strucSuffix + "' ORDER BY [RIVER],[REACH],[RS],[STRUC],[STATION],[gr_ID],[rd_id]";
                 
                     rs2.Open(str, mCon, CursorTypeEnum.adOpenDynamic, LockTypeEnum.adLockOptimistic, 0);
 
@@ -325,7 +325,7 @@ namespace checkras
                             if (rs2.Fields["elevation"].Value != System.DBNull.Value & rs2.Fields["nextX_GR"].Value != System.DBNull.Value & rs2.Fields["nextElv"].Value != System.DBNull.Value)
                             {
                                 h1 = Convert.ToSingle(rs2.Fields["elevation"].Value);
-                                h2 = Convert.ToSingle(rs2.Fields["nextX_GR"].Value);
+                                grNextX = Convert.ToSingle(rs2.Fields["nextX_GR"].Value);
                                 h3 = Convert.ToSingle(rs2.Fields["nextElv"].Value);
                             }
 
@@ -351,7 +351,7 @@ namespace checkras
                             if (rs2.Fields["elevation"].Value == System.DBNull.Value)
                             {
                                 if (laststa == sta) { h = h1; }
-                                else { h = interplate(laststa, h2, h1, h3, sta); }
+                                else { h = interplate(laststa, grNextX, h1, h3, sta); }
                                 
                                 rs2.Fields["elevation"].Value = h;
                                 
@@ -618,7 +618,7 @@ namespace checkras
 
                 //Computer abutment 
                 float grx1 = -99999, grx2 = 999999;
-                int numberO = 0;
+                int numStruc = 0;
                 str = "Select * From tmp Where [struc] Is not Null";
 
                 rst.Open(str, mCon, CursorTypeEnum.adOpenDynamic, LockTypeEnum.adLockOptimistic, 0);
@@ -643,22 +643,22 @@ namespace checkras
                             Abutment(type, mCon, riverl, reachl, rsl, "-UP", grx1, grx2);
                             Abutment(type, mCon, riverl, reachl, rsl, "-DN", grx1, grx2);
 
-                            numberO = 0;
+                            numStruc = 0;
                             str = "Select * From deck Where river='" + sqlText(riverl) + "' And reach='" + sqlText(reachl) + "' And rs=" + rsl;
                             rs3.Open(str, mCon, CursorTypeEnum.adOpenDynamic, LockTypeEnum.adLockOptimistic, 0);
                             if (rs3.EOF == false && rs3.BOF == false)
                             {
                                 rs3.MoveFirst();
-                                if (rs3.Fields["numStruc"].Value != System.DBNull.Value) { numberO = Convert.ToInt32(rs3.Fields["numStruc"].Value); }
+                                if (rs3.Fields["numStruc"].Value != System.DBNull.Value) { numStruc = Convert.ToInt32(rs3.Fields["numStruc"].Value); }
                             }
                             rs3.Close();
 
-                            string up = "", down = "", center = "", st1 = "", downdown = "";
+                            string up = "", down = "", center = "", upAbut = "", dnAbut = "";
                            
                           
-                            if ((type == "Culvert" && numberO > 0) || (type == "Bridge" && numberO > 1))
+                            if ((type == "Culvert" && numStruc > 0) || (type == "Bridge" && numStruc > 1))
                             {
-                                if (numberO > 0)
+                                if (numStruc > 0)
                                 {
                                     id_right = -9999; id_left = -9999;
                                     x = -9999; y = -9999;
@@ -693,12 +693,12 @@ namespace checkras
                                     {
                                         if (up == "")
                                         {
-                                            up = ((float)(pp1.x + pp1.y) / 2).ToString();
+                                            up = ((pp1.x + pp1.y) / 2).ToString();
 
-                                            st1 = pp1.x.ToString() + "," + pp1.y.ToString();
+                                            upAbut = pp1.x.ToString() + "," + pp1.y.ToString();
                                         }
-                                        else { up = up + ";" + (float)(pp1.x + pp1.y) / 2 + "";
-                                        st1 = st1 + ";" + pp1.x + "," + pp1.y + "";
+                                        else { up = up + ";" + (pp1.x + pp1.y) / 2 + "";
+                                        upAbut = upAbut + ";" + pp1.x + "," + pp1.y + "";
                                         }
                                        
                                     }
@@ -735,13 +735,13 @@ namespace checkras
                                     {
                                         if (down == "")
                                         {
-                                            down = ((float)(pp1.x + pp1.y) / 2).ToString();
+                                            down = ((pp1.x + pp1.y) / 2).ToString();
                                             
-                                            downdown = pp1.x + "," + pp1.y;
+                                            dnAbut = pp1.x + "," + pp1.y;
                                             
                                         }
-                                        else { down = down + ";" + (float)(pp1.x + pp1.y) / 2 + "";
-                                        downdown = downdown + ";" + pp1.x + "," + pp1.y + "";
+                                        else { down = down + ";" + (pp1.x + pp1.y) / 2 + "";
+                                        dnAbut = dnAbut + ";" + pp1.x + "," + pp1.y + "";
                                         }
                                     }
                                  
@@ -749,7 +749,7 @@ namespace checkras
                             }//if culvert or bridge
 
                             center = up + "|" + down;
-                            str1 = st1 + "|" + downdown;
+                            str1 = upAbut + "|" + dnAbut;
 
                             str = "Update deck Set [centerStaBridge]='" + center + "', [abutmentBridge]='" + str1 + "' Where river='" + sqlText(riverl) + "' And reach='" + sqlText(reachl) + "' And rs=" + rsl;
                             
@@ -783,9 +783,9 @@ namespace checkras
                                     
                                     //Create a string containing GRROAD's list around Structure
                                     string up = "";
-                                    string s1 = "";
+                                    string upAbut = "";
                                     string down = "";
-                                    string upup = "";
+                                    string dnAbut = "";
 
                                     id_right = -9999; id_left = -9999;
                                     x = -9999; y = -9999;
@@ -820,14 +820,14 @@ namespace checkras
                                     {
                                         if (up == "")
                                         {
-                                            up = ((float)(pp1.x + pp1.y) / 2).ToString();
+                                            up = ((pp1.x + pp1.y) / 2).ToString();
 
-                                            s1 = pp1.x.ToString() + "," + pp1.y.ToString();
+                                            upAbut = pp1.x.ToString() + "," + pp1.y.ToString();
                                         }
                                         else
                                         {
-                                            up = up + ";" + (float)(pp1.x + pp1.y) / 2 + "";
-                                            s1 = s1 + ";" + pp1.x + "," + pp1.y + "";
+                                            up = up + ";" + (pp1.x + pp1.y) / 2 + "";
+                                            upAbut = upAbut + ";" + pp1.x + "," + pp1.y + "";
                                         }
 
                                     }
@@ -865,21 +865,21 @@ namespace checkras
                                     {
                                         if (down == "")
                                         {
-                                            down = ((float)(pp1.x + pp1.y) / 2).ToString();
+                                            down = ((pp1.x + pp1.y) / 2).ToString();
 
-                                            upup = pp1.x + "," + pp1.y;
+                                            dnAbut = pp1.x + "," + pp1.y;
                                          
                                         }
                                         else
                                         {
-                                            down = down + ";" + (float)(pp1.x + pp1.y) / 2 + "";
-                                            upup = upup + ";" + pp1.x + "," + pp1.y + "";      
+                                            down = down + ";" + (pp1.x + pp1.y) / 2 + "";
+                                            dnAbut = dnAbut + ";" + pp1.x + "," + pp1.y + "";      
                                         }
 
                                     }
 
                                     //Label
-                                   str = "Update deck Set [centerStaBridge]='" + up + "|" + down + "', [abutmentBridge]='" + s1 + "|" + upup + "' Where river='" + sqlText(riverl) + "' And reach='" + sqlText(reachl) + "' And rs=" + rsl;
+                                   str = "Update deck Set [centerStaBridge]='" + up + "|" + down + "', [abutmentBridge]='" + upAbut + "|" + dnAbut + "' Where river='" + sqlText(riverl) + "' And reach='" + sqlText(reachl) + "' And rs=" + rsl;
 
                                     mCon.Execute(str, out v, 0);
                                     rsm.MoveNext();
