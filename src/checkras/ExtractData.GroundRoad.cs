@@ -770,8 +770,8 @@ namespace checkras
                 int lastBoundChk = 0;
                 float valToCheck = -9999.0f;
                 float sta = -9999.0f;
-                float hi = -9999.0f;
-                float lo = -9999.0f;
+                float grElev = -9999.0f;
+                float rdHi = -9999.0f;
                 int i = 0;
                 float minLft = -9999.0f;
                 float minRgt = -9999.0f;
@@ -826,25 +826,25 @@ namespace checkras
                     {
                         i++;
                         sta = pt.Value1;
-                        hi = pt.Value2;
-                        lo = pt.Value3;
+                        grElev = pt.Value2;
+                        rdHi = pt.Value3;
                         if (sta >= staL && sta <= staR)
                         {
-                            if (hi >= lo)
+                            if (grElev >= rdHi)
                             {
-                                valToCheck = hi;
+                                valToCheck = grElev;
                             }
                             else
                             {
-                                valToCheck = lo;
+                                valToCheck = rdHi;
                             }
                             if (firstBoundChk == 3 && i <= rdData.Count && Convert.ToInt32(rdData[i - 1]) == 1)
                             {
-                                valToCheck = hi;
+                                valToCheck = grElev;
                             }
                             if (lastBoundChk == 6 && i <= rdData.Count && Convert.ToInt32(rdData[i - 1]) == lastRd)
                             {
-                                valToCheck = hi;
+                                valToCheck = grElev;
                             }
                             if (sta <= RAbutSta && valToCheck <= minLft)
                             {
@@ -866,8 +866,7 @@ namespace checkras
                     minRgt = -9999;
                 }
 
-                Point2 p2 = new Point2() { x = minLft, y = minRgt };
-                return p2;
+                return new Point2() { x = minLft, y = minRgt };
             }
             catch (Exception error)
             {
