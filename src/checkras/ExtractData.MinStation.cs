@@ -26,7 +26,7 @@ namespace checkras
                 {
                     string river = System.Convert.ToString(rs.Fields["river"].Value);
                     string reach = System.Convert.ToString(rs.Fields["reach"].Value);
-                    Single rs1 = System.Convert.ToSingle(rs.Fields["rs"].Value);
+                    Single rsValue = System.Convert.ToSingle(rs.Fields["rs"].Value);
                     string struc = System.Convert.ToString(rs.Fields["struc"].Value);
                     Single bankStaL = System.Convert.ToSingle(rs.Fields["bankStaL"].Value);
                     Single bankStaR = System.Convert.ToSingle(rs.Fields["bankStaR"].Value);
@@ -34,7 +34,7 @@ namespace checkras
 
                     if (struc.IndexOf("Bridge") != -1)
                     {
-                        what = "Select min(elevation) as minElev From gr WHERE river='" + quoteSql(river) + "' And REACH='" + quoteSql(reach) + "' And rs=" + rs1 + " And struc='" + quoteSql(struc) + "' And (station >=" + bankStaL + " And station <=" + bankStaR + ")";
+                        what = "Select min(elevation) as minElev From gr WHERE river='" + quoteSql(river) + "' And REACH='" + quoteSql(reach) + "' And rs=" + rsValue + " And struc='" + quoteSql(struc) + "' And (station >=" + bankStaL + " And station <=" + bankStaR + ")";
                         rs02.Open(what, mCon, ADODB.CursorTypeEnum.adOpenDynamic, LockTypeEnum.adLockBatchOptimistic, 0);
                         if (rs02.BOF == false && rs02.EOF == false)
                         {
@@ -48,7 +48,7 @@ namespace checkras
 
                         if (minElev != -9999)
                         {
-                            what = "Select min(station) as minSta, max(station) as maxSta From gr WHERE river='" + quoteSql(river) + "' And REACH='" + quoteSql(reach) + "' And rs=" + rs1 + " And struc='" + quoteSql(struc) + "' And (station >=" + bankStaL + " And station <=" + bankStaR + " And elevation < " + (minElev + 0.001f) + ")";
+                            what = "Select min(station) as minSta, max(station) as maxSta From gr WHERE river='" + quoteSql(river) + "' And REACH='" + quoteSql(reach) + "' And rs=" + rsValue + " And struc='" + quoteSql(struc) + "' And (station >=" + bankStaL + " And station <=" + bankStaR + " And elevation < " + (minElev + 0.001f) + ")";
                             rs02.Open(what, mCon, ADODB.CursorTypeEnum.adOpenDynamic, LockTypeEnum.adLockBatchOptimistic, 0);
                             if (rs02.BOF == false && rs02.EOF == false)
                             {
@@ -63,7 +63,7 @@ namespace checkras
 
                     else if (struc.IndexOf("Culvert") != -1)
                     {
-                        what = "Select * From culvert WHERE river='" + quoteSql(river) + "' And REACH='" + quoteSql(reach) + "' And rs=" + rs1;
+                        what = "Select * From culvert WHERE river='" + quoteSql(river) + "' And REACH='" + quoteSql(reach) + "' And rs=" + rsValue;
                         rsC.Open(what, mCon, ADODB.CursorTypeEnum.adOpenDynamic, LockTypeEnum.adLockBatchOptimistic, 0);
                         if (rsC.BOF == false && rsC.EOF == false)
                         {
@@ -83,7 +83,7 @@ namespace checkras
 
                     else if (struc.IndexOf("MultiOpen") != -1)
                     {
-                        what = "Select * From multiopen WHERE river='" + quoteSql(river) + "' And REACH='" + quoteSql(reach) + "' And rs=" + rs1;
+                        what = "Select * From multiopen WHERE river='" + quoteSql(river) + "' And REACH='" + quoteSql(reach) + "' And rs=" + rsValue;
                         rsM.Open(what, mCon, ADODB.CursorTypeEnum.adOpenDynamic, LockTypeEnum.adLockBatchOptimistic, 0);
                         if (rsM.BOF == false && rsM.EOF == false)
                         {
@@ -108,7 +108,7 @@ namespace checkras
                                 {
                                     minElev = -9999;
                                     centerStation = -9999;
-                                    what = "Select min(elevation) as minElev From gr WHERE river='" + quoteSql(river) + "' And REACH='" + quoteSql(reach) + "' And rs=" + rs1 + " And (station >=" + leftStagnUp + " And station <=" + rightStagnUp + ")";
+                                    what = "Select min(elevation) as minElev From gr WHERE river='" + quoteSql(river) + "' And REACH='" + quoteSql(reach) + "' And rs=" + rsValue + " And (station >=" + leftStagnUp + " And station <=" + rightStagnUp + ")";
                                     rs02.Open(what, mCon, ADODB.CursorTypeEnum.adOpenDynamic, LockTypeEnum.adLockBatchOptimistic, 0);
                                     if (rs02.BOF == false && rs02.EOF == false)
                                     {
@@ -122,7 +122,7 @@ namespace checkras
 
                                     if (minElev != -9999)
                                     {
-                                        what = "Select min(station) as minSta, max(station) as maxSta From gr WHERE river='" + quoteSql(river) + "' And REACH='" + quoteSql(reach) + "' And rs=" + rs1 + " And (station >=" + leftStagnUp + " And station <=" + rightStagnUp + " And elevation < " + (minElev + 0.001f) + ")";
+                                        what = "Select min(station) as minSta, max(station) as maxSta From gr WHERE river='" + quoteSql(river) + "' And REACH='" + quoteSql(reach) + "' And rs=" + rsValue + " And (station >=" + leftStagnUp + " And station <=" + rightStagnUp + " And elevation < " + (minElev + 0.001f) + ")";
                                         rs02.Open(what, mCon, ADODB.CursorTypeEnum.adOpenDynamic, LockTypeEnum.adLockBatchOptimistic, 0);
                                         if (rs02.BOF == false && rs02.EOF == false)
                                         {
@@ -140,7 +140,7 @@ namespace checkras
 
                                     minElev = -9999;
                                     centerStation = -9999;
-                                    what = "Select min(elevation) as minElev From gr WHERE river='" + quoteSql(river) + "' And REACH='" + quoteSql(reach) + "' And rs=" + rs1 + " And (station >=" + leftStagnDn + " And station <=" + rightStagnDn + ")";
+                                    what = "Select min(elevation) as minElev From gr WHERE river='" + quoteSql(river) + "' And REACH='" + quoteSql(reach) + "' And rs=" + rsValue + " And (station >=" + leftStagnDn + " And station <=" + rightStagnDn + ")";
                                     rs02.Open(what, mCon, ADODB.CursorTypeEnum.adOpenDynamic, LockTypeEnum.adLockBatchOptimistic, 0);
                                     if (rs02.BOF == false && rs02.EOF == false)
                                     {
@@ -154,7 +154,7 @@ namespace checkras
 
                                     if (minElev != -9999)
                                     {
-                                        what = "Select min(station) as minSta, max(station) as maxSta From gr WHERE river='" + quoteSql(river) + "' And REACH='" + quoteSql(reach) + "' And rs=" + rs1 + " And (station >=" + leftStagnDn + " And station <=" + rightStagnDn + " And elevation < " + (minElev + 0.001f) + ")";
+                                        what = "Select min(station) as minSta, max(station) as maxSta From gr WHERE river='" + quoteSql(river) + "' And REACH='" + quoteSql(reach) + "' And rs=" + rsValue + " And (station >=" + leftStagnDn + " And station <=" + rightStagnDn + " And elevation < " + (minElev + 0.001f) + ")";
                                         rs02.Open(what, mCon, ADODB.CursorTypeEnum.adOpenDynamic, LockTypeEnum.adLockBatchOptimistic, 0);
                                         if (rs02.BOF == false && rs02.EOF == false)
                                         {
