@@ -23,7 +23,7 @@ namespace checkras
                 string strucSuffix = "";
 
                 float x = -9999, y = -9999;
-                long id_left = -9999, id_right = -9999;
+                long curId = -9999, prevId = -9999;
                 int num = -9999;
                 float hi = -9999, lo = -9999;
 
@@ -37,7 +37,7 @@ namespace checkras
                     //Computer number of GR Records
                     num = -9999;
                     strucSuffix = "";
-                    x = -9999; y = -9999; id_left = -9999; id_right = -9999;
+                    x = -9999; y = -9999; curId = -9999; prevId = -9999;
                     str = "Select count(id) as numRec From gr Where [struc] LIKE '%" + strucSuffix + "'";
 
                     rs.Open(str, mCon, CursorTypeEnum.adOpenDynamic, LockTypeEnum.adLockOptimistic, 0);
@@ -58,13 +58,13 @@ namespace checkras
                         if (rs.BOF == false && rs.EOF == false)
                         {
                             n = 0;
-                            id_right = -9999; id_left = -9999;
+                            prevId = -9999; curId = -9999;
                             rs.MoveFirst();
                             while (!rs.EOF)
                             {
                                 n = n + 1;
-                                id_left = Convert.ToInt32(rs.Fields["ID"].Value);
-                                if (id_left == 1)
+                                curId = Convert.ToInt32(rs.Fields["ID"].Value);
+                                if (curId == 1)
                                 {
                                     rs.MoveNext();
                                     x = Convert.ToSingle(rs.Fields["station"].Value);
@@ -73,7 +73,7 @@ namespace checkras
                                     long id = Convert.ToInt32(rs.Fields["ID"].Value);
                                     rs.MovePrevious();
   
-                                    if (id != id_left)
+                                    if (id != curId)
                                     {
                                         rs.Fields["nextX"].Value = x;
                                         rs.Fields["nextY"].Value = y;
@@ -82,7 +82,7 @@ namespace checkras
                                 }
                                 else if (n != num)
                                 {
-                                    if (id_right < id_left)
+                                    if (prevId < curId)
                                     {
                                         rs.MoveNext();
                                         x = Convert.ToSingle(rs.Fields["station"].Value);
@@ -103,7 +103,7 @@ namespace checkras
                                             rs.UpdateBatch(AffectEnum.adAffectCurrent);
                                         }
                                     }
-                                    else if (id_left == 1)
+                                    else if (curId == 1)
                                     {
                                         rs.MoveNext();
                                         x = Convert.ToSingle(rs.Fields["station"].Value);
@@ -111,7 +111,7 @@ namespace checkras
 
                                         long id = Convert.ToInt32(rs.Fields["ID"].Value);
                                         rs.MovePrevious();
-                                        if (id > id_left)
+                                        if (id > curId)
                                         { rs.Fields["nextX"].Value = x;
                                         rs.Fields["nextY"].Value = y;
                                         rs.UpdateBatch(AffectEnum.adAffectCurrent);
@@ -125,7 +125,7 @@ namespace checkras
                                     rs.Fields["nextY"].Value = rs.Fields["elevation"].Value;
                                     rs.UpdateBatch(AffectEnum.adAffectCurrent);
                                 }
-                                id_right = id_left;
+                                prevId = curId;
 
                                 rs.MoveNext();
                             }
@@ -139,7 +139,7 @@ namespace checkras
                     //Computer number of GR Records
                     num = -9999;
                     strucSuffix = "";
-                    x = -9999; y = -9999; id_left = -9999; id_right = -9999;
+                    x = -9999; y = -9999; curId = -9999; prevId = -9999;
                    
                     str = "Select count(id) as numRec From road Where [struc] LIKE '%" + strucSuffix + "'";
 
@@ -163,15 +163,15 @@ namespace checkras
 
                        
                         n = 0;
-                        id_right = -9999; id_left = -9999;
+                        prevId = -9999; curId = -9999;
                         if (rs1.BOF == false && rs1.EOF == false)
                         {
                             rs1.MoveFirst();
                             while (!rs1.EOF)
                             {
                                 n = n + 1;
-                                id_left = Convert.ToInt32(rs1.Fields["ID"].Value);
-                                if (id_left == 1)
+                                curId = Convert.ToInt32(rs1.Fields["ID"].Value);
+                                if (curId == 1)
                                 {
                                     rs1.MoveNext();
                                     x = Convert.ToSingle(rs1.Fields["station"].Value);
@@ -181,7 +181,7 @@ namespace checkras
                                     long id = Convert.ToInt32(rs1.Fields["ID"].Value);
                                     rs1.MovePrevious();
                                  
-                                    if (id > id_left)
+                                    if (id > curId)
                                     {
                                         rs1.Fields["nextX"].Value = x;
                                         rs1.Fields["nextHi"].Value = hi;
@@ -192,7 +192,7 @@ namespace checkras
                                 }
                                 else if (n != num)
                                 {
-                                    if (id_right < id_left)
+                                    if (prevId < curId)
                                     {
                                         rs1.MoveNext();
                                         x = Convert.ToSingle(rs1.Fields["station"].Value);
@@ -218,7 +218,7 @@ namespace checkras
                                             rs1.UpdateBatch(AffectEnum.adAffectCurrent);
                                         }
                                     }
-                                    else if (id_left == 1)
+                                    else if (curId == 1)
                                     {
                                         rs1.MoveNext();
                                         x = Convert.ToSingle(rs1.Fields["station"].Value);
@@ -227,7 +227,7 @@ namespace checkras
 
                                         long id = Convert.ToInt32(rs1.Fields["ID"].Value);
                                         rs1.MovePrevious();
-                                        if (id > id_left)
+                                        if (id > curId)
                                         {
                                             rs1.Fields["nextX"].Value = x;
                                             rs1.Fields["nextHi"].Value = hi;
@@ -247,7 +247,7 @@ namespace checkras
                                     long id = Convert.ToInt32(rs1.Fields["ID"].Value);
                                 }
 
-                                id_right = id_left;
+                                prevId = curId;
 
                                 rs1.MoveNext();
                             }
@@ -660,7 +660,7 @@ namespace checkras
                             {
                                 if (numStruc > 0)
                                 {
-                                    id_right = -9999; id_left = -9999;
+                                    prevId = -9999; curId = -9999;
                                     x = -9999; y = -9999;
                                     ArrayList p = new ArrayList();
                                     //UP Centro
@@ -672,17 +672,17 @@ namespace checkras
                                         rs1.MoveFirst(); 
                                         while (!rs1.EOF)
                                         {
-                                            id_left = Convert.ToInt32(rs1.Fields["id"].Value);
+                                            curId = Convert.ToInt32(rs1.Fields["id"].Value);
 
                                             y = (float)rs1.Fields["station"].Value;
-                                            if (num > 1 && id_left - id_right == 1)
+                                            if (num > 1 && curId - prevId == 1)
                                             {
                                                 Point2 pp = new Point2();
                                                 pp.x = x;
                                                 pp.y = y;
                                                 p.Add(pp);
                                             }
-                                            id_right = id_left;
+                                            prevId = curId;
                                             x = y;
                                             rs1.MoveNext();
                                         }
@@ -704,7 +704,7 @@ namespace checkras
                                     }
 
                                     //DN Centro
-                                    id_right = -9999; id_left = -9999;
+                                    prevId = -9999; curId = -9999;
                                     x = -9999; y = -9999;
                                     p = new ArrayList();
                                     str = "Select * From road Where river='" + sqlText(riverl) + "' And reach='" + sqlText(reachl) + "' And rs=" + rsl + " And (struc = 'Culvert-DN' Or struc = 'Bridge-DN') And lo<> -9999 Order By [ID]";
@@ -715,17 +715,17 @@ namespace checkras
                                         rs1.MoveFirst();
                                         while (!rs1.EOF)
                                         {
-                                            id_left = Convert.ToInt32(rs1.Fields["id"].Value);
+                                            curId = Convert.ToInt32(rs1.Fields["id"].Value);
 
                                             y = (float)rs1.Fields["station"].Value;
-                                            if (num > 1 && id_left - id_right == 1)
+                                            if (num > 1 && curId - prevId == 1)
                                             {
                                                 Point2 pp = new Point2();
                                                 pp.x = x;
                                                 pp.y = y;
                                                 p.Add(pp);
                                             }
-                                            id_right = id_left;
+                                            prevId = curId;
                                             x = y;
                                             rs1.MoveNext();
                                         }
@@ -787,7 +787,7 @@ namespace checkras
                                     string down = "";
                                     string dnAbut = "";
 
-                                    id_right = -9999; id_left = -9999;
+                                    prevId = -9999; curId = -9999;
                                     x = -9999; y = -9999;
                                     ArrayList p = new ArrayList();
                                     //UP Centro
@@ -799,17 +799,17 @@ namespace checkras
                                         rs1.MoveFirst();
                                         while (!rs1.EOF)
                                         {
-                                            id_left = Convert.ToInt32(rs1.Fields["id"].Value);
+                                            curId = Convert.ToInt32(rs1.Fields["id"].Value);
 
                                             y = (float)rs1.Fields["station"].Value;
-                                            if (num > 1 && id_left - id_right == 1)
+                                            if (num > 1 && curId - prevId == 1)
                                             {
                                                 Point2 pp = new Point2();
                                                 pp.x = x;
                                                 pp.y = y;
                                                 p.Add(pp);
                                             }
-                                            id_right = id_left;
+                                            prevId = curId;
                                             x = y;
                                             rs1.MoveNext();
                                         }
@@ -833,7 +833,7 @@ namespace checkras
                                     }
 
                                     //DN Centro
-                                    id_right = -9999; id_left = -9999;
+                                    prevId = -9999; curId = -9999;
                                     x = -9999; y = -9999;
                                     p = new ArrayList();
                                     str = "Select * From road Where river='" + sqlText(riverl) + "' And reach='" + sqlText(reachl) + "' And rs=" + rsl + " And struc Like '%-DN' And lo<> -9999 Order By [ID]";
@@ -844,17 +844,17 @@ namespace checkras
                                         rs1.MoveFirst();
                                         while (!rs1.EOF)
                                         {
-                                            id_left = Convert.ToInt32(rs1.Fields["id"].Value);
+                                            curId = Convert.ToInt32(rs1.Fields["id"].Value);
 
                                             y = (float)rs1.Fields["station"].Value;
-                                            if (num > 1 && id_left - id_right == 1)
+                                            if (num > 1 && curId - prevId == 1)
                                             {
                                                 Point2 pp = new Point2();
                                                 pp.x = x;
                                                 pp.y = y;
                                                 p.Add(pp);
                                             }
-                                            id_right = id_left;
+                                            prevId = curId;
                                             x = y;
                                             rs1.MoveNext();
                                         }
