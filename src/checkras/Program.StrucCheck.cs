@@ -19,7 +19,7 @@ namespace checkras
 
             ArrayList messages = new ArrayList();
 
-            ArrayList lidT;
+            ArrayList strucList;
             strucClass structure;
             ADODB.Recordset oStruc = new ADODB.Recordset();
             ADODB.Recordset oIneff = new ADODB.Recordset();
@@ -35,7 +35,6 @@ namespace checkras
 
             string messageID = "";
             string message = "";
-            string errMessage2 = "";
             string reportType = "STRUCTURE CHECK";
             string river = "";
             string reach = "";
@@ -46,15 +45,15 @@ namespace checkras
             string strucTable = "";
             string tablesumRow = "";
 
-            string errMessage = "";
+            string sql = "";
             int zz = 0;
             try
             {
-                errMessage = "Select * From report";
-                oReport.Open(errMessage, mCon, ADODB.CursorTypeEnum.adOpenDynamic, ADODB.LockTypeEnum.adLockOptimistic, 0);
+                sql = "Select * From report";
+                oReport.Open(sql, mCon, ADODB.CursorTypeEnum.adOpenDynamic, ADODB.LockTypeEnum.adLockOptimistic, 0);
 
-                errMessage = "Select * From message Where messageType='STRUCCHECK'";
-                oMsg.Open(errMessage, sysCon, ADODB.CursorTypeEnum.adOpenDynamic, ADODB.LockTypeEnum.adLockOptimistic, 0);
+                sql = "Select * From message Where messageType='STRUCCHECK'";
+                oMsg.Open(sql, sysCon, ADODB.CursorTypeEnum.adOpenDynamic, ADODB.LockTypeEnum.adLockOptimistic, 0);
                 if (!oMsg.EOF && !oMsg.BOF)
                 {
                     oMsg.MoveFirst();
@@ -74,10 +73,10 @@ namespace checkras
                     }
                 }
                 oMsg.Close();
-                int p;
+                int status;
                 lateralWeirClass lateralWeirData = new lateralWeirClass();
-                errMessage = "Select distinct river,reach,rs,status From lateralweir";
-                oLateralWeir.Open(errMessage, mCon, ADODB.CursorTypeEnum.adOpenDynamic, ADODB.LockTypeEnum.adLockOptimistic, 0);
+                sql = "Select distinct river,reach,rs,status From lateralweir";
+                oLateralWeir.Open(sql, mCon, ADODB.CursorTypeEnum.adOpenDynamic, ADODB.LockTypeEnum.adLockOptimistic, 0);
                 if (!oLateralWeir.EOF && !oLateralWeir.BOF)
                 {
                     oLateralWeir.MoveFirst();
@@ -86,22 +85,22 @@ namespace checkras
                         river = (string)oLateralWeir.Fields["river"].Value;
                         reach = (string)oLateralWeir.Fields["reach"].Value;
                         rs = (float)oLateralWeir.Fields["rs"].Value;
-                        p = Convert.ToInt32(oLateralWeir.Fields["status"].Value);
+                        status = Convert.ToInt32(oLateralWeir.Fields["status"].Value);
                         lateralWeirData = new lateralWeirClass();
                         lateralWeirData.river = river;
                         lateralWeirData.reach = reach;
                         lateralWeirData.RiverStation = rs;
-                        lateralWeirData.status = p;
+                        lateralWeirData.status = status;
                         lateralWeirA.Add(lateralWeirData);
                         oLateralWeir.MoveNext();
                     }
                 }
                 oLateralWeir.Close();
 
-                int unitType = -9999;
+                int frictionSlopeMethod = -9999;
 
-                errMessage = "Select * From plan";
-                oPlan.Open(errMessage, mCon, ADODB.CursorTypeEnum.adOpenDynamic, ADODB.LockTypeEnum.adLockOptimistic, 0);
+                sql = "Select * From plan";
+                oPlan.Open(sql, mCon, ADODB.CursorTypeEnum.adOpenDynamic, ADODB.LockTypeEnum.adLockOptimistic, 0);
                 if (!oPlan.EOF && !oPlan.BOF)
                 {
                     oPlan.MoveFirst();
@@ -110,19 +109,19 @@ namespace checkras
                     float flowTolRatio = Convert.ToSingle(oPlan.Fields["flowTolRatio"].Value);
                     float splitFlowTol = Convert.ToSingle(oPlan.Fields["splitFlowTol"].Value);
                     float splitFlowTolRatio = Convert.ToSingle(oPlan.Fields["splitFlowTolRatio"].Value);
-                    unitType = Convert.ToInt32(oPlan.Fields["frictionSlopeMethod"].Value);
+                    frictionSlopeMethod = Convert.ToInt32(oPlan.Fields["frictionSlopeMethod"].Value);
                     int numStdStepTrials = Convert.ToInt32(oPlan.Fields["numStdStepTrials"].Value);
                     string flowType = (string)oPlan.Fields["flowType"].Value;
                 }
                 oPlan.Close();
 
-                ArrayList permIffA = new ArrayList();
+                ArrayList permIneffA = new ArrayList();
                 string ineffA_river = "";
                 string ineffA_reach = "";
-                string ineffA_reach2 = "";
+                string ineffA_key = "";
                 float ineffA_rs = -9999;
-                errMessage = "Select * From permanetIneff";
-                oIneffa.Open(errMessage, mCon, ADODB.CursorTypeEnum.adOpenDynamic, ADODB.LockTypeEnum.adLockOptimistic, 0);
+                sql = "Select * From permanetIneff";
+                oIneffa.Open(sql, mCon, ADODB.CursorTypeEnum.adOpenDynamic, ADODB.LockTypeEnum.adLockOptimistic, 0);
                 if (!oIneffa.EOF && !oIneffa.BOF)
                 {
                     oIneffa.MoveFirst();
@@ -131,8 +130,8 @@ namespace checkras
                         ineffA_river = (string)oIneffa.Fields["river"].Value;
                         ineffA_reach = (string)oIneffa.Fields["reach"].Value;
                         ineffA_rs = (float)oIneffa.Fields["rs"].Value;
-                        ineffA_reach2 = ineffA_river + "=" + ineffA_reach + "=" + ineffA_rs.ToString(); //riv_reac_rs
-                        permIffA.Add(ineffA_reach2);
+                        ineffA_key = ineffA_river + "=" + ineffA_reach + "=" + ineffA_rs.ToString(); //riv_reac_rs
+                        permIneffA.Add(ineffA_key);
                         oIneffa.MoveNext();
                     }
                 }
@@ -141,11 +140,11 @@ namespace checkras
                 ArrayList cslidA = new ArrayList();
                 string cslid_river = "";
                 string cslid_reach = "";
-                string cslid_reach2 = "";
+                string cslid_key = "";
                 float cslid_rs = -9999;
 
-                errMessage = "Select Distinct river,reach,rs From cs Where lidOption Is not Null";
-                oCs.Open(errMessage, mCon, ADODB.CursorTypeEnum.adOpenDynamic, ADODB.LockTypeEnum.adLockOptimistic, 0);
+                sql = "Select Distinct river,reach,rs From cs Where lidOption Is not Null";
+                oCs.Open(sql, mCon, ADODB.CursorTypeEnum.adOpenDynamic, ADODB.LockTypeEnum.adLockOptimistic, 0);
 
                 if (!oCs.EOF && !oCs.BOF)
                 {
@@ -156,9 +155,9 @@ namespace checkras
                         cslid_reach = (string)oCs.Fields["reach"].Value;
                         cslid_rs = (float)oCs.Fields["rs"].Value;
 
-                        cslid_reach2 = cslid_river + "=" + cslid_reach + "=" + cslid_rs.ToString(); //riv_reac_rs
+                        cslid_key = cslid_river + "=" + cslid_reach + "=" + cslid_rs.ToString(); //riv_reac_rs
 
-                        cslidA.Add(cslid_reach2);
+                        cslidA.Add(cslid_key);
 
                         oCs.MoveNext();
                     }
@@ -206,21 +205,20 @@ namespace checkras
 
                 if (profileNA != "")
                 {
-                    errMessage = "SELECT tmp.RIVER, tmp.REACH, tmp.RS, tmp.STRUC, tmp.group,tmp.bridge_group,tmp.culvert_group, HecrasOutput.struc as struc2,HecrasOutput.PROFILE, tmp.SECNO_1, tmp.SECNO_2, HecrasOutput.WS_Elev, HecrasOutput.EG_Elev, HecrasOutput.Min_Ch_El FROM tmp LEFT JOIN HecrasOutput ON (tmp.RS = HecrasOutput.RS) AND (tmp.REACH = HecrasOutput.REACH) AND (tmp.RIVER = HecrasOutput.RIVER)" +
+                    sql = "SELECT tmp.RIVER, tmp.REACH, tmp.RS, tmp.STRUC, tmp.group,tmp.bridge_group,tmp.culvert_group, HecrasOutput.struc as struc2,HecrasOutput.PROFILE, tmp.SECNO_1, tmp.SECNO_2, HecrasOutput.WS_Elev, HecrasOutput.EG_Elev, HecrasOutput.Min_Ch_El FROM tmp LEFT JOIN HecrasOutput ON (tmp.RS = HecrasOutput.RS) AND (tmp.REACH = HecrasOutput.REACH) AND (tmp.RIVER = HecrasOutput.RIVER)" +
                     "Where HecrasOutput.profile='" + profileNA.Replace("'", "''") + "'" +
                     "ORDER BY tmp.id, HecrasOutput.id";
                 }
                 else
                 {
-                    errMessage = "SELECT tmp.RIVER, tmp.REACH, tmp.RS, tmp.STRUC, tmp.group,tmp.bridge_group,tmp.culvert_group, HecrasOutput.struc as struc2,HecrasOutput.PROFILE, tmp.SECNO_1, tmp.SECNO_2, HecrasOutput.WS_Elev, HecrasOutput.EG_Elev, HecrasOutput.Min_Ch_El FROM tmp LEFT JOIN HecrasOutput ON (tmp.RS = HecrasOutput.RS) AND (tmp.REACH = HecrasOutput.REACH) AND (tmp.RIVER = HecrasOutput.RIVER)" +
+                    sql = "SELECT tmp.RIVER, tmp.REACH, tmp.RS, tmp.STRUC, tmp.group,tmp.bridge_group,tmp.culvert_group, HecrasOutput.struc as struc2,HecrasOutput.PROFILE, tmp.SECNO_1, tmp.SECNO_2, HecrasOutput.WS_Elev, HecrasOutput.EG_Elev, HecrasOutput.Min_Ch_El FROM tmp LEFT JOIN HecrasOutput ON (tmp.RS = HecrasOutput.RS) AND (tmp.REACH = HecrasOutput.REACH) AND (tmp.RIVER = HecrasOutput.RIVER)" +
                     "Where HecrasOutput.frequency='" + highestFrequency + "'" +
                     "ORDER BY tmp.id, HecrasOutput.id";
                 }
 
-                string struc_bh = "";
                 string struc_bi = "";
 
-                oStruc.Open(errMessage, mCon, ADODB.CursorTypeEnum.adOpenDynamic, ADODB.LockTypeEnum.adLockOptimistic, 0);
+                oStruc.Open(sql, mCon, ADODB.CursorTypeEnum.adOpenDynamic, ADODB.LockTypeEnum.adLockOptimistic, 0);
                 if (!oStruc.EOF && !oStruc.BOF)
                 {
                     oStruc.MoveFirst();
@@ -243,13 +241,12 @@ namespace checkras
 
                         if (oStruc.Fields["struc"].Value != DBNull.Value)
                         {
-                            struc_bh = (string)oStruc.Fields["struc"].Value;
+                            struc = (string)oStruc.Fields["struc"].Value;
                         }
                         else
                         {
-                            struc_bh = "";
+                            struc = "";
                         }
-                        struc = struc_bh;
 
                         if (oStruc.Fields["struc2"].Value != DBNull.Value)
                         {
@@ -263,7 +260,6 @@ namespace checkras
                         if (struc == "" && struc_bi != "")
                         {
                             struc = struc_bi.Replace("-UP", "").Replace("-DN", "");
-                            struc_bh = struc;
                         }
 
                         if (oStruc.Fields["ws_elev"].Value != DBNull.Value)
@@ -294,7 +290,7 @@ namespace checkras
                             culvertGroup = Convert.ToInt32(oStruc.Fields["culvert_group"].Value);
                         }
 
-                        if (struc_bh == "")
+                        if (struc == "")
                         {
                             if (colFlag == 0)
                             {
@@ -413,36 +409,36 @@ namespace checkras
                             gNsec[1] = -9999;
                             gNsec[2] = -9999;
                             gNsec[3] = -9999;
-                            int xx = 0;
-                            int xx_type = 0;
+                            int rowNo = 0;
+                            int secnoColumn = 0;
 
                             string riverSql = river.Replace("'", "''");
                             string reachSql = reach.Replace("'", "''");
 
-                            errMessage = "Select * From tmp Where river='" + riverSql + "'" +
+                            sql = "Select * From tmp Where river='" + riverSql + "'" +
                                 " And reach='" + reachSql + "'" +
                                 " And (secnoStruc1=" + rs + " Or secnoStruc2=" + rs + ") Order By [id]";
-                            oTablesum.Open(errMessage, mCon, ADODB.CursorTypeEnum.adOpenDynamic, ADODB.LockTypeEnum.adLockOptimistic, 0);
+                            oTablesum.Open(sql, mCon, ADODB.CursorTypeEnum.adOpenDynamic, ADODB.LockTypeEnum.adLockOptimistic, 0);
                             if (!oTablesum.EOF && !oTablesum.BOF)
                             {
                                 oTablesum.MoveFirst();
                                 while (!oTablesum.EOF)
                                 {
-                                    xx++;
-                                    if (xx == 1)
+                                    rowNo++;
+                                    if (rowNo == 1)
                                     {
                                         if (oTablesum.Fields["secno_1"].Value != DBNull.Value)
                                         {
-                                            xx_type = 1;
+                                            secnoColumn = 1;
                                         }
                                         else
                                         {
-                                            xx_type = 2;
+                                            secnoColumn = 2;
                                         }
 
                                     }
 
-                                    if (xx_type == 1)
+                                    if (secnoColumn == 1)
                                     {
                                         if (oTablesum.Fields["secno_1"].Value != DBNull.Value)
                                         {
@@ -547,11 +543,11 @@ namespace checkras
                             bool weightcomponent = false;
                             bool pressureflowcomponent = false;
 
-                            errMessage = "Select * From deck Where river='" + riverSql + "'" +
+                            sql = "Select * From deck Where river='" + riverSql + "'" +
                                " And reach='" + reachSql + "'" +
                                " And rs=" + rs +
                                " Order By [id]";
-                            oLid.Open(errMessage, mCon, ADODB.CursorTypeEnum.adOpenDynamic, ADODB.LockTypeEnum.adLockOptimistic, 0);
+                            oLid.Open(sql, mCon, ADODB.CursorTypeEnum.adOpenDynamic, ADODB.LockTypeEnum.adLockOptimistic, 0);
                             if (!oLid.EOF && !oLid.BOF)
                             {
                                 oLid.MoveFirst();
@@ -637,7 +633,7 @@ namespace checkras
 
                                 strucTable += "<tr>";
                                 strucTable += "<td class='sum' style='font-weight:bold'>Type Of Structure:</td>";
-                                strucTable += "<td class='sum'>" + struc_bh + "</td>";
+                                strucTable += "<td class='sum'>" + struc + "</td>";
                                 strucTable += "</tr>";
 
                                 strucTable += "<tr>";
@@ -677,13 +673,13 @@ namespace checkras
 
                                 strucTable += "</table>";
                                 strucTable += "<br>";
-                                updateReportRecord(oReport, Missing, river, reach, rs.ToString(), struc_bh, reportType, "00001", strucTable);
+                                updateReportRecord(oReport, Missing, river, reach, rs.ToString(), struc, reportType, "00001", strucTable);
                             }
 
-                            errMessage = "Select * From inlineWeir Where river='" + riverSql + "'" +
+                            sql = "Select * From inlineWeir Where river='" + riverSql + "'" +
                                 " And reach='" + reachSql + "'" +
                                 " And rs=" + rs;
-                            oLid.Open(errMessage, mCon, ADODB.CursorTypeEnum.adOpenDynamic, ADODB.LockTypeEnum.adLockOptimistic, 0);
+                            oLid.Open(sql, mCon, ADODB.CursorTypeEnum.adOpenDynamic, ADODB.LockTypeEnum.adLockOptimistic, 0);
                             if (!oLid.EOF && !oLid.BOF)
                             {
                                 oLid.MoveFirst();
@@ -700,10 +696,10 @@ namespace checkras
                             oLid.Close();
 
                             bool abutmendSkew = false;
-                            errMessage = "Select * From culvert Where river='" + riverSql + "'" +
+                            sql = "Select * From culvert Where river='" + riverSql + "'" +
                                 " And reach='" + reachSql + "'" +
                                 " And rs=" + rs;
-                            oLid.Open(errMessage, mCon, ADODB.CursorTypeEnum.adOpenDynamic, ADODB.LockTypeEnum.adLockOptimistic, 0);
+                            oLid.Open(sql, mCon, ADODB.CursorTypeEnum.adOpenDynamic, ADODB.LockTypeEnum.adLockOptimistic, 0);
                             if (!oLid.EOF && !oLid.BOF)
                             {
                                 oLid.MoveFirst();
@@ -728,11 +724,11 @@ namespace checkras
                             float grrdStalst = -9999;
                             float grrdStaLast = -9999;
 
-                            errMessage = "Select * From cs Where river='" + riverSql + "'" +
+                            sql = "Select * From cs Where river='" + riverSql + "'" +
                                 " And reach='" + reachSql + "'" +
                                 " And rs=" + rs +
                                 " And struc='" + struc_bi.Replace("'", "''") + "'";
-                            oCs.Open(errMessage, mCon, ADODB.CursorTypeEnum.adOpenDynamic, ADODB.LockTypeEnum.adLockOptimistic, 0);
+                            oCs.Open(sql, mCon, ADODB.CursorTypeEnum.adOpenDynamic, ADODB.LockTypeEnum.adLockOptimistic, 0);
                             if (!oCs.EOF && !oCs.BOF)
                             {
                                 oCs.MoveFirst();
@@ -753,7 +749,7 @@ namespace checkras
                             }
                             oCs.Close();
 
-                            lidT = new ArrayList();
+                            strucList = new ArrayList();
                             float mntprd = -9999;
                             float mntprdu = -9999;
                             float mxlocdu = -9999;
@@ -849,32 +845,32 @@ namespace checkras
                             float egel = -9999;
                             float chnlUp = -9999;
                             float chnlDn = -9999;
-                            bool multiStruc2 = false;
-                            int colfrq = 0;
+                            bool multiStruc = false;
+                            int strucCount = 0;
 
-                            errMessage = "Select count(struc) as strucCount From struc Where river='" + riverSql + "'" +
+                            sql = "Select count(struc) as strucCount From struc Where river='" + riverSql + "'" +
                                 " And reach='" + reachSql + "'" +
                                 " And rs=" + rs +
                                 " And Profile='" + Convert.ToString(profileList[0]).Replace("'", "''") + "'";
-                            oIneff.Open(errMessage, mCon, ADODB.CursorTypeEnum.adOpenDynamic, ADODB.LockTypeEnum.adLockOptimistic, 0);
+                            oIneff.Open(sql, mCon, ADODB.CursorTypeEnum.adOpenDynamic, ADODB.LockTypeEnum.adLockOptimistic, 0);
                             if (!oIneff.EOF && !oIneff.BOF)
                             {
                                 oIneff.MoveFirst();
-                                colfrq = Convert.ToInt32(oIneff.Fields["strucCount"].Value);
+                                strucCount = Convert.ToInt32(oIneff.Fields["strucCount"].Value);
                             }
                             oIneff.Close();
 
-                            if (colfrq > 1)
+                            if (strucCount > 1)
                             {
-                                multiStruc2 = true;
+                                multiStruc = true;
                             }
 
-                            errMessage = "Select * From struc Where river='" + riverSql + "'" +
+                            sql = "Select * From struc Where river='" + riverSql + "'" +
                                 " And reach='" + reachSql + "'" +
                                 " And rs=" + rs +
                                 " And frequency <> 'Floodway'" +
                                 " Order By [id]";
-                            oIneff.Open(errMessage, mCon, ADODB.CursorTypeEnum.adOpenDynamic, ADODB.LockTypeEnum.adLockOptimistic, 0);
+                            oIneff.Open(sql, mCon, ADODB.CursorTypeEnum.adOpenDynamic, ADODB.LockTypeEnum.adLockOptimistic, 0);
                             if (!oIneff.EOF && !oIneff.BOF)
                             {
                                 oIneff.MoveFirst();
@@ -1424,7 +1420,7 @@ namespace checkras
                                     structure.centersta3 = centersta3;
                                     structure.centersta1 = centersta1;
                                     structure.centersta4 = centersta4;
-                                    structure.multiStruc = multiStruc2;
+                                    structure.multiStruc = multiStruc;
                                     structure.velhead1 = velhead1;
                                     structure.velhead2 = velhead2;
                                     structure.velhead3 = velhead3;
@@ -1454,7 +1450,7 @@ namespace checkras
                                     structure.topwidact1 = topwidact1;
                                     structure.topwidact = topwidact;
 
-                                    lidT.Add(structure);
+                                    strucList.Add(structure);
 
                                     if (frequency == highestFrequency)
                                     {
@@ -1512,7 +1508,7 @@ namespace checkras
                             }
                             oIneff.Close();
 
-                            if (lidT.Count > 0 && struc_bi.Contains("-UP"))
+                            if (strucList.Count > 0 && struc_bi.Contains("-UP"))
                             {
                                 strucTable = "";
                                 strucTable += "<table class='sum' title=''>";
@@ -1529,7 +1525,7 @@ namespace checkras
 
                                 zz = 0;
                                 string currFreq = "";
-                                foreach (strucClass yy in lidT)
+                                foreach (strucClass yy in strucList)
                                 {
                                     if (yy.secno4 != -9999)
                                     {
@@ -1562,7 +1558,7 @@ namespace checkras
 
                                 zz = 0;
                                 currFreq = "";
-                                foreach (strucClass yy in lidT)
+                                foreach (strucClass yy in strucList)
                                 {
                                     if (yy.secno3 != -9999)
                                     {
@@ -1594,7 +1590,7 @@ namespace checkras
 
                                 zz = 0;
                                 currFreq = "";
-                                foreach (strucClass yy in lidT)
+                                foreach (strucClass yy in strucList)
                                 {
                                     if (yy.rs != -9999)
                                     {
@@ -1653,7 +1649,7 @@ namespace checkras
 
                                 zz = 0;
                                 currFreq = "";
-                                foreach (strucClass yy in lidT)
+                                foreach (strucClass yy in strucList)
                                 {
                                     if (yy.secno2 != -9999)
                                     {
@@ -1685,7 +1681,7 @@ namespace checkras
 
                                 zz = 0;
                                 currFreq = "";
-                                foreach (strucClass yy in lidT)
+                                foreach (strucClass yy in strucList)
                                 {
                                     if (yy.secno1 != -9999)
                                     {
@@ -1717,7 +1713,7 @@ namespace checkras
 
                                 strucTable += "</table>";
                                 strucTable += "<br>";
-                                updateReportRecord(oReport, Missing, river, reach, rs.ToString(), struc_bh, reportType, "00002", strucTable);
+                                updateReportRecord(oReport, Missing, river, reach, rs.ToString(), struc, reportType, "00002", strucTable);
                             }
 
                             ineffClass ineffData = new ineffClass();
@@ -1725,11 +1721,11 @@ namespace checkras
 
                             if (gNsec[3] != -9999)
                             {
-                                errMessage = "Select * From ineff WHERE [river]='" + riverSql + "'" +
+                                sql = "Select * From ineff WHERE [river]='" + riverSql + "'" +
                                     " AND [reach]='" + reachSql + "'" +
                                     " AND [rs]=" + gNsec[3] +
                                     " Order By [rs],[stal]";
-                                oInlineW.Open(errMessage, mCon, ADODB.CursorTypeEnum.adOpenDynamic, ADODB.LockTypeEnum.adLockOptimistic, 0);
+                                oInlineW.Open(sql, mCon, ADODB.CursorTypeEnum.adOpenDynamic, ADODB.LockTypeEnum.adLockOptimistic, 0);
                                 if (!oInlineW.EOF && !oInlineW.BOF)
                                 {
                                     oInlineW.MoveFirst();
@@ -1749,11 +1745,11 @@ namespace checkras
                             ArrayList ineff1A = new ArrayList();
                             if (gNsec[0] != -9999)
                             {
-                                errMessage = "Select * From ineff WHERE [river]='" + riverSql + "'" +
+                                sql = "Select * From ineff WHERE [river]='" + riverSql + "'" +
                                     " AND [reach]='" + reachSql + "'" +
                                     " AND [rs]=" + gNsec[0] +
                                     " Order By [rs],[stal]";
-                                oInlineW.Open(errMessage, mCon, ADODB.CursorTypeEnum.adOpenDynamic, ADODB.LockTypeEnum.adLockOptimistic, 0);
+                                oInlineW.Open(sql, mCon, ADODB.CursorTypeEnum.adOpenDynamic, ADODB.LockTypeEnum.adLockOptimistic, 0);
                                 if (!oInlineW.EOF && !oInlineW.BOF)
                                 {
                                     oInlineW.MoveFirst();
@@ -1774,11 +1770,11 @@ namespace checkras
                             ArrayList ineff3A = new ArrayList();
                             if (gNsec[2] != -9999)
                             {
-                                errMessage = "Select * From ineff WHERE [river]='" + riverSql + "'" +
+                                sql = "Select * From ineff WHERE [river]='" + riverSql + "'" +
                                     " AND [reach]='" + reachSql + "'" +
                                     " AND [rs]=" + gNsec[2] +
                                     " order by [rs],[stal]";
-                                oInlineW.Open(errMessage, mCon, ADODB.CursorTypeEnum.adOpenDynamic, ADODB.LockTypeEnum.adLockOptimistic, 0);
+                                oInlineW.Open(sql, mCon, ADODB.CursorTypeEnum.adOpenDynamic, ADODB.LockTypeEnum.adLockOptimistic, 0);
                                 if (!oInlineW.EOF && !oInlineW.BOF)
                                 {
                                     oInlineW.MoveFirst();
@@ -1799,11 +1795,11 @@ namespace checkras
                             gNsec_2[1] = 0;
                             if (gNsec[1] != -9999)
                             {
-                                errMessage = "Select * From ineff WHERE [river]='" + riverSql + "'" +
+                                sql = "Select * From ineff WHERE [river]='" + riverSql + "'" +
                                     " AND [reach]='" + reachSql + "'" +
                                     " AND [rs]=" + gNsec[1] +
                                     " Order By [rs],[stal]";
-                                oInlineW.Open(errMessage, mCon, ADODB.CursorTypeEnum.adOpenDynamic, ADODB.LockTypeEnum.adLockOptimistic, 0);
+                                oInlineW.Open(sql, mCon, ADODB.CursorTypeEnum.adOpenDynamic, ADODB.LockTypeEnum.adLockOptimistic, 0);
                                 if (!oInlineW.EOF && !oInlineW.BOF)
                                 {
                                     oInlineW.MoveFirst();
@@ -1825,25 +1821,25 @@ namespace checkras
                             ineffClass ineffData3 = new ineffClass();
                             ineffClass ineffData4 = new ineffClass();
 
-                            int y1 = 0;
-                            if (ineff1A.Count > y1)
+                            int maxIneffCount = 0;
+                            if (ineff1A.Count > maxIneffCount)
                             {
-                                y1 = ineff1A.Count;
+                                maxIneffCount = ineff1A.Count;
                             }
-                            if (ineff2A.Count > y1)
+                            if (ineff2A.Count > maxIneffCount)
                             {
-                                y1 = ineff2A.Count;
+                                maxIneffCount = ineff2A.Count;
                             }
-                            if (ineff3A.Count > y1)
+                            if (ineff3A.Count > maxIneffCount)
                             {
-                                y1 = ineff3A.Count;
+                                maxIneffCount = ineff3A.Count;
                             }
-                            if (ineff4A.Count > y1)
+                            if (ineff4A.Count > maxIneffCount)
                             {
-                                y1 = ineff4A.Count;
+                                maxIneffCount = ineff4A.Count;
                             }
 
-                            if (y1 > 0)
+                            if (maxIneffCount > 0)
                             {
                                 if (struc_bi.Contains("-UP"))
                                 {
@@ -1903,7 +1899,7 @@ namespace checkras
                                     strucTable += "</table>";
                                     strucTable += "</td>";
                                     strucTable += "</tr>";
-                                    for (zz = 0; zz < y1; zz++)
+                                    for (zz = 0; zz < maxIneffCount; zz++)
                                     {
                                         if (zz < ineff1A.Count)
                                         {
@@ -1993,14 +1989,14 @@ namespace checkras
 
                                     strucTable += "</table>";
                                     strucTable += "<br>";
-                                    updateReportRecord(oReport, Missing, river, reach, rs.ToString(), struc_bh, reportType, "00003", strucTable);
+                                    updateReportRecord(oReport, Missing, river, reach, rs.ToString(), struc, reportType, "00003", strucTable);
                                 }
                             }
 
-                            if (lidT.Count > 0)
+                            if (strucList.Count > 0)
                             {
                                 countOrder = 0;
-                                foreach (strucClass yy in lidT)
+                                foreach (strucClass yy in strucList)
                                 {
                                     countOrder++;
                                     if (yy.struc2.Contains("Bridge"))
@@ -2054,7 +2050,7 @@ namespace checkras
                                 }
                             }
 
-                            if (lidT.Count > 0)
+                            if (strucList.Count > 0)
                             {
                                 bool invertBottomStTF = false;
                                 bool invertLeftStTF = false;
@@ -2073,8 +2069,8 @@ namespace checkras
                                        river,
                                        reach,
                                        rs,
-                                       lidT,
-                                       unitType,
+                                       strucList,
+                                       frictionSlopeMethod,
                                        curUnit,
                                        invertBottomStTF,
                                        invertLeftStTF,
@@ -2091,8 +2087,8 @@ namespace checkras
                                         river,
                                         reach,
                                         rs,
-                                        lidT,
-                                        unitType,
+                                        strucList,
+                                        frictionSlopeMethod,
                                         curUnit);
                                 }
                                 if (struc_bi.Contains("InlineWeir"))
@@ -2108,7 +2104,7 @@ namespace checkras
                                             river,
                                             reach,
                                             rs,
-                                            lidT,
+                                            strucList,
                                             curUnit,
                                             gateopen,
                                             gateopenht);
@@ -2126,7 +2122,7 @@ namespace checkras
                                 struc_bi,
                                 gNsec,
                                 cslidA,
-                                lidT,
+                                strucList,
                                 ineff3A,
                                 ineff2A,
                                 ineff1A,
@@ -2144,12 +2140,12 @@ namespace checkras
                                 struc,
                                 struc_bi,
                                 gNsec,
-                                lidT,
+                                strucList,
                                 ineff3A,
                                 ineff2A,
                                 ineff1A,
                                 ineff4A,
-                                permIffA);
+                                permIneffA);
 
                             }
                         }
@@ -2173,8 +2169,7 @@ namespace checkras
                         {
                             messageID = "LW GD 01";
                             message = getMessage(messages, messageID);
-                            errMessage2 = message;
-                            updateReportRecord(oReport, Missing, lt.river, lt.reach, lt.RiverStation.ToString(), struc, reportType, messageID, errMessage2);
+                            updateReportRecord(oReport, Missing, lt.river, lt.reach, lt.RiverStation.ToString(), struc, reportType, messageID, message);
                         }
                     }
                 }
@@ -2187,7 +2182,7 @@ namespace checkras
                 lateralWeirA = null;
                 messageData = null;
                 messages = null;
-                lidT = null;
+                strucList = null;
                 oCs = null;
                 oIneffa = null;
                 oInlineW = null;
@@ -2207,7 +2202,7 @@ namespace checkras
                 lateralWeirA = null;
                 messageData = null;
                 messages = null;
-                lidT = null;
+                strucList = null;
                 oCs = null;
                 oIneffa = null;
                 oInlineW = null;
