@@ -26,45 +26,45 @@ namespace checkras
             float rdStaLast = -9999, grStaLast = -9999, rdElvLast = -9999, grElvLast = -9999;
             float wselev = -9999;
             string sql = "";
-            float ssSecNo = secnoList[2];
-            float usSecNo = secnoList[1];
+            float secNo3 = secnoList[2];
+            float secNo2 = secnoList[1];
             string qcNo = "";
             string qcDescr = "";
             string category = "STRUCTURE CHECK";
             float egel3 = -9999;
-            float leftOverBank = -9999;
-            float rightOverBank = -9999;
-            float weirflow1 = -9999;
-            float weirflow2 = -9999;
-            float maxweirflow2 = -9999;
+            float velHead2 = -9999;
+            float velHead3 = -9999;
+            float velHead1 = -9999;
+            float velHead4 = -9999;
+            float mntprd = -9999;
             float minelwflo = -9999;
 
             //
             Recordset ordRec = new Recordset();
             Recordset ordRec1 = new Recordset();
             Recordset ordRec2 = new Recordset();
-            Recordset roadGeomRs = new Recordset();
-            ArrayList grAtUpArrayList = new ArrayList();
-            ArrayList grAtDownArrayList = new ArrayList();
-            ArrayList grAtUpArrayList1 = new ArrayList();
-            ArrayList grAtDownArrayList1 = new ArrayList();
-            ArrayList grAtUpArrayList3 = new ArrayList();
-            ArrayList grAtDownArrayList3 = new ArrayList();
+            Recordset wselRec = new Recordset();
+            ArrayList grStrucUp = new ArrayList();
+            ArrayList grSec3 = new ArrayList();
+            ArrayList grStrucDn = new ArrayList();
+            ArrayList grSec2 = new ArrayList();
+            ArrayList roadUp = new ArrayList();
+            ArrayList roadDn = new ArrayList();
             Point2 p2;
 
             try
             {
 
                 // Max WSE Check
-                sql = "Select max(ws_elev) as wselev from hecrasOutput Where river=? AND reach=? AND RS=" + ssSecNo;
-                roadGeomRs.Open(createParamCommand(mCon, sql, river, reach), Missing.Value, CursorTypeEnum.adOpenKeyset, LockTypeEnum.adLockOptimistic, -1);
-                if (!(roadGeomRs.EOF || roadGeomRs.BOF))
+                sql = "Select max(ws_elev) as wselev from hecrasOutput Where river=? AND reach=? AND RS=" + secNo3;
+                wselRec.Open(createParamCommand(mCon, sql, river, reach), Missing.Value, CursorTypeEnum.adOpenKeyset, LockTypeEnum.adLockOptimistic, -1);
+                if (!(wselRec.EOF || wselRec.BOF))
                 {
-                    roadGeomRs.MoveFirst();
+                    wselRec.MoveFirst();
 
-                    wselev = DBNull.Value.Equals(roadGeomRs.Fields["wselev"].Value) ? wselev : (float)roadGeomRs.Fields["wselev"].Value;
+                    wselev = DBNull.Value.Equals(wselRec.Fields["wselev"].Value) ? wselev : (float)wselRec.Fields["wselev"].Value;
                 }
-                roadGeomRs.Close();
+                wselRec.Close();
 
 
                 // Check And get ordinate first at upstream structure.
@@ -81,7 +81,7 @@ namespace checkras
                         p2 = new Point2();
                         p2.x = grStaLast;
                         p2.y = grElvLast;
-                        grAtUpArrayList.Add(p2);
+                        grStrucUp.Add(p2);
 
                         ordRec.MoveNext();
                     }
@@ -102,7 +102,7 @@ namespace checkras
                         p2 = new Point2();
                         p2.x = grStaLast;
                         p2.y = grElvLast;
-                        grAtUpArrayList1.Add(p2);
+                        grStrucDn.Add(p2);
 
                         ordRec.MoveNext();
                     }
@@ -110,7 +110,7 @@ namespace checkras
                 ordRec.Close();
 
                 // Check And get ordinate first at the cross-section of section number 3.
-                sql = "Select * From gr where river=? And reach=? And rs=" + ssSecNo + " Order By [station]";
+                sql = "Select * From gr where river=? And reach=? And rs=" + secNo3 + " Order By [station]";
                 ordRec.Open(createParamCommand(mCon, sql, river, reach), Missing.Value, CursorTypeEnum.adOpenKeyset, LockTypeEnum.adLockOptimistic, -1);
                 if (!(ordRec.EOF || ordRec.BOF))
                 {
@@ -123,15 +123,15 @@ namespace checkras
                         p2 = new Point2();
                         p2.x = grStalst;
                         p2.y = grElvlst;
-                        grAtDownArrayList.Add(p2);
+                        grSec3.Add(p2);
 
                         ordRec.MoveNext();
                     }
                 }
                 ordRec.Close();
 
-                // Check And get ordinate first at upstream cross-section.
-                sql = "Select * From gr where river=? And reach=? And rs=" + usSecNo + " Order By [station]";
+                // Check And get ordinate first at the cross-section of section number 2.
+                sql = "Select * From gr where river=? And reach=? And rs=" + secNo2 + " Order By [station]";
                 ordRec.Open(createParamCommand(mCon, sql, river, reach), Missing.Value, CursorTypeEnum.adOpenKeyset, LockTypeEnum.adLockOptimistic, -1);
                 if (!(ordRec.EOF || ordRec.BOF))
                 {
@@ -144,7 +144,7 @@ namespace checkras
                         p2 = new Point2();
                         p2.x = grStalst;
                         p2.y = grElvlst;
-                        grAtDownArrayList1.Add(p2);
+                        grSec2.Add(p2);
 
                         ordRec.MoveNext();
                     }
@@ -165,7 +165,7 @@ namespace checkras
                         p2 = new Point2();
                         p2.x = rdStaLast;
                         p2.y = rdElvLast;
-                        grAtUpArrayList3.Add(p2);
+                        roadUp.Add(p2);
 
                         ordRec1.MoveNext();
                     }
@@ -186,7 +186,7 @@ namespace checkras
                         p2 = new Point2();
                         p2.x = rdStaLast;
                         p2.y = rdElvLast;
-                        grAtDownArrayList3.Add(p2);
+                        roadDn.Add(p2);
 
                         ordRec1.MoveNext();
                     }
@@ -194,19 +194,19 @@ namespace checkras
                 ordRec1.Close();
 
                 string loHiFreq = "";
-                float mindFlradstr = -99999;
-                float delflow = 99999;
+                float qTotal = -99999;
+                float prevQ = 99999;
                 int somecount = 0;
                 string strucFreq = "";
                 float wsel2 = -9999;
                 float wsel3 = -9999;
-                bool someresult = false;
-                bool someresult1 = false;
+                bool ineff2AboveWs = false;
+                bool ineff3AboveWs = false;
 
                 //
                 foreach (strucClass s in strucList)
                 {
-                    mindFlradstr = s.qtotal;
+                    qTotal = s.qtotal;
 
                     if ((s.typeFlow.Contains("Weir")) & (s.frequency != "Floodway"))
                     {
@@ -214,7 +214,7 @@ namespace checkras
                         if (somecount == 1)
                             loHiFreq = s.frequency;
 
-                        if (mindFlradstr <= delflow)
+                        if (qTotal <= prevQ)
                         {
                             loHiFreq = s.frequency;
                             wsel2 = s.wsel2;
@@ -222,7 +222,7 @@ namespace checkras
                         }
                     }
 
-                    delflow = mindFlradstr;
+                    prevQ = qTotal;
                 }
 
                 if (loHiFreq != "") // Count the structure flow relationship data.
@@ -233,7 +233,7 @@ namespace checkras
                         {
                             if (s.elev > wsel2)
                             {
-                                someresult = true;
+                                ineff2AboveWs = true;
                                 break;
                             }
                         }
@@ -245,7 +245,7 @@ namespace checkras
                         {
                             if (s.elev > wsel3)
                             {
-                                someresult1 = true;
+                                ineff3AboveWs = true;
                                 break;
                             }
                         }
@@ -258,10 +258,10 @@ namespace checkras
                         somecount++;
 
                         egel3 = s.egel3;
-                        leftOverBank = s.velhead2;
-                        rightOverBank = s.velhead3;
-                        weirflow1 = s.velhead1;
-                        weirflow2 = s.velhead4;
+                        velHead2 = s.velhead2;
+                        velHead3 = s.velhead3;
+                        velHead1 = s.velhead1;
+                        velHead4 = s.velhead4;
                         grStalst = s.grStalst;
                         grElvlst = s.grElvlst;
                         rdStalst = s.rdStalst;
@@ -322,27 +322,27 @@ namespace checkras
 
                             if (strucFreq == lowestFrequency)
                             {
-                                if (ineff3.Count > 0 && !someresult1 && rightOverBank > 0.5 && rightOverBank > weirflow2)
+                                if (ineff3.Count > 0 && !ineff3AboveWs && velHead3 > 0.5 && velHead3 > velHead4)
                                 {
                                     qcNo = "ST GD 03S3";
                                     qcDescr = getMessage(messageArrayList, qcNo).Replace("$profilename$", strucFreq).Replace("$strucname$", strucname);
                                     updateReportRecord(reportRec, oMissing, river, reach, rs.ToString(), struc, category, qcNo, qcDescr);
                                 }
 
-                                if (ineff2.Count > 0 && someresult && leftOverBank > 0.5 && leftOverBank > weirflow1)
+                                if (ineff2.Count > 0 && ineff2AboveWs && velHead2 > 0.5 && velHead2 > velHead1)
                                 {
                                     qcNo = "ST GD 03S2";
                                     qcDescr = getMessage(messageArrayList, qcNo).Replace("$profilename$", strucFreq).Replace("$strucname$", strucname);
                                     updateReportRecord(reportRec, oMissing, river, reach, rs.ToString(), struc, category, qcNo, qcDescr);
                                 }
 
-                                if (ineff3.Count <= 0 && rightOverBank > 0.5 && rightOverBank > weirflow2)
+                                if (ineff3.Count <= 0 && velHead3 > 0.5 && velHead3 > velHead4)
                                 {
                                     qcNo = "ST GD 04S3";
                                     qcDescr = getMessage(messageArrayList, qcNo).Replace("$profilename$", strucFreq).Replace("$strucname$", strucname);
                                     updateReportRecord(reportRec, oMissing, river, reach, rs.ToString(), struc, category, qcNo, qcDescr);
                                 }
-                                if (ineff2.Count <= 0 && leftOverBank > 0.5 && leftOverBank > weirflow1)
+                                if (ineff2.Count <= 0 && velHead2 > 0.5 && velHead2 > velHead1)
                                 {
                                     qcNo = "ST GD 04S2";
                                     qcDescr = getMessage(messageArrayList, qcNo).Replace("$profilename$", strucFreq).Replace("$strucname$", strucname);
@@ -442,14 +442,14 @@ namespace checkras
 
                 // Structure-wide weir and maximum roadway check
                 somecount = 0;
-                maxweirflow2 = -9999;
+                mntprd = -9999;
                 minelwflo = -9999;
                 foreach (strucClass s in strucList)
                 {
-                    maxweirflow2 = s.mntprd;
+                    mntprd = s.mntprd;
                     minelwflo = s.minelweirflow;
 
-                    if (minelwflo > maxweirflow2)
+                    if (minelwflo > mntprd)
                     {
                         somecount++;
                         if (somecount == 1)
@@ -457,13 +457,13 @@ namespace checkras
                             if (strucname.Contains("UP"))
                             {
                                 qcNo = "ST GD 01RDU";
-                                qcDescr = getMessage(messageArrayList, qcNo).Replace("$strucname$", strucname).Replace("$minlocord$", minelwflo.ToString()).Replace("$mntprd$", maxweirflow2.ToString());
+                                qcDescr = getMessage(messageArrayList, qcNo).Replace("$strucname$", strucname).Replace("$minlocord$", minelwflo.ToString()).Replace("$mntprd$", mntprd.ToString());
                                 updateReportRecord(reportRec, oMissing, river, reach, rs.ToString(), struc, category, qcNo, qcDescr);
                             }
                             if (strucname.Contains("DN"))
                             {
                                 qcNo = "ST GD 01RDD";
-                                qcDescr = getMessage(messageArrayList, qcNo).Replace("$strucname$", strucname).Replace("$minlocord$", minelwflo.ToString()).Replace("$mntprd$", maxweirflow2.ToString());
+                                qcDescr = getMessage(messageArrayList, qcNo).Replace("$strucname$", strucname).Replace("$minlocord$", minelwflo.ToString()).Replace("$mntprd$", mntprd.ToString());
                                 updateReportRecord(reportRec, oMissing, river, reach, rs.ToString(), struc, category, qcNo, qcDescr);
                             }
                         }
@@ -477,42 +477,42 @@ namespace checkras
 
                 string river1 = "";
                 string reach1 = "";
-                float locOrd = -9999;
+                float lidRs = -9999;
                 if (lidOptionList.Count > 0)
                 {
                     if (strucname.Contains("UP"))
                     {
                         foreach (string s in lidOptionList)
                         {
-                            string[] elevs = s.Split('=');
-                            river1 = elevs[0];
-                            reach1 = elevs[1];
-                            locOrd = Convert.ToSingle(elevs[2]);
+                            string[] parts = s.Split('=');
+                            river1 = parts[0];
+                            reach1 = parts[1];
+                            lidRs = Convert.ToSingle(parts[2]);
                             for (i = 0; i <= 3; i++)
                             {
-                                if (river == river1 & reach == reach1 & secnoList[i] == locOrd)
+                                if (river == river1 & reach == reach1 & secnoList[i] == lidRs)
                                 {
                                     switch (i)
                                     {
                                         case 0:
                                             qcNo = "ST GD 05S1";
                                             qcDescr = getMessage(messageArrayList, qcNo).Replace("$profilename$", profileNA);
-                                            updateReportRecord(reportRec, oMissing, river, reach, locOrd.ToString(), struc, category, qcNo, qcDescr);
+                                            updateReportRecord(reportRec, oMissing, river, reach, lidRs.ToString(), struc, category, qcNo, qcDescr);
                                             break;
                                         case 1:
                                             qcNo = "ST GD 05S2";
                                             qcDescr = getMessage(messageArrayList, qcNo).Replace("$profilename$", profileNA);
-                                            updateReportRecord(reportRec, oMissing, river, reach, locOrd.ToString(), struc, category, qcNo, qcDescr);
+                                            updateReportRecord(reportRec, oMissing, river, reach, lidRs.ToString(), struc, category, qcNo, qcDescr);
                                             break;
                                         case 2:
                                             qcNo = "ST GD 05S3";
                                             qcDescr = getMessage(messageArrayList, qcNo).Replace("$profilename$", profileNA);
-                                            updateReportRecord(reportRec, oMissing, river, reach, locOrd.ToString(), struc, category, qcNo, qcDescr);
+                                            updateReportRecord(reportRec, oMissing, river, reach, lidRs.ToString(), struc, category, qcNo, qcDescr);
                                             break;
                                         case 3:
                                             qcNo = "ST GD 05S4";
                                             qcDescr = getMessage(messageArrayList, qcNo).Replace("$profilename$", profileNA);
-                                            updateReportRecord(reportRec, oMissing, river, reach, locOrd.ToString(), struc, category, qcNo, qcDescr);
+                                            updateReportRecord(reportRec, oMissing, river, reach, lidRs.ToString(), struc, category, qcNo, qcDescr);
                                             break;
                                     }
                                 }
@@ -549,33 +549,33 @@ namespace checkras
                             {
                                 if (stLU != -9999 && stRU != -9999)
                                 {
-                                    int pc11 = 0, pc21 = 0, pc31 = 0, pc41 = 0;
-                                    bool someresult11 = false;
-                                    foreach (Point2 p1 in grAtUpArrayList)
+                                    int upCount = 0, dnCount = 0, sec3Count = 0, sec2Count = 0;
+                                    bool pointsDiffer = false;
+                                    foreach (Point2 p1 in grStrucUp)
                                     {
                                         if (p1.x >= stLU && p1.x <= stRU)
-                                            pc11++;
+                                            upCount++;
                                     }
 
-                                    foreach (Point2 p1 in grAtUpArrayList1)
+                                    foreach (Point2 p1 in grStrucDn)
                                     {
                                         if (p1.x >= stLU && p1.x <= stRU)
-                                            pc21++;
+                                            dnCount++;
                                     }
 
-                                    foreach (Point2 p1 in grAtDownArrayList)
+                                    foreach (Point2 p1 in grSec3)
                                     {
                                         if (p1.x >= stLU && p1.x <= stRU)
-                                            pc31++;
+                                            sec3Count++;
                                     }
 
-                                    foreach (Point2 p1 in grAtDownArrayList1)
+                                    foreach (Point2 p1 in grSec2)
                                     {
                                         if (p1.x >= stLU && p1.x <= stRU)
-                                            pc41++;
+                                            sec2Count++;
                                     }
 
-                                    if (pc11 != pc31)
+                                    if (upCount != sec3Count)
                                     {
                                         qcNo = "ST GD 07BU";
                                         qcDescr = getMessage(messageArrayList, qcNo).Replace("$profilename$", profileNA);
@@ -585,31 +585,31 @@ namespace checkras
                                     {
                                         // the points left of the abutment may differ in number: start i at section 3's surplus of them
                                         i = 0;
-                                        foreach (Point2 p1 in grAtDownArrayList) if (p1.x < stLU) i++;
-                                        foreach (Point2 p1 in grAtUpArrayList) if (p1.x < stLU) i--;
-                                        foreach (Point2 p1 in grAtUpArrayList)
+                                        foreach (Point2 p1 in grSec3) if (p1.x < stLU) i++;
+                                        foreach (Point2 p1 in grStrucUp) if (p1.x < stLU) i--;
+                                        foreach (Point2 p1 in grStrucUp)
                                         {
                                             i++;
                                             if (p1.x >= stLU && p1.x <= stRU)
                                             {
-                                                p2 = (Point2)grAtDownArrayList[i - 1];
+                                                p2 = (Point2)grSec3[i - 1];
                                                 if (p1.x != p2.x || p1.y != p2.y)
                                                 {
-                                                    someresult11 = true;
+                                                    pointsDiffer = true;
                                                     break;
                                                 }
                                             }
                                         }
                                     }
 
-                                    if (someresult11)
+                                    if (pointsDiffer)
                                     {
                                         qcNo = "ST GD 07BU";
                                         qcDescr = getMessage(messageArrayList, qcNo).Replace("$profilename$", profileNA);
                                         updateReportRecord(reportRec, oMissing, river, reach, rs.ToString(), struc, category, qcNo, qcDescr);
                                     }
-                                    someresult11 = false;
-                                    if (pc21 != pc41)
+                                    pointsDiffer = false;
+                                    if (dnCount != sec2Count)
                                     {
                                         qcNo = "ST GD 07BD";
                                         qcDescr = getMessage(messageArrayList, qcNo).Replace("$profilename$", profileNA);
@@ -619,24 +619,24 @@ namespace checkras
                                     {
                                         // the points left of the abutment may differ in number: start i at section 2's surplus of them
                                         i = 0;
-                                        foreach (Point2 p1 in grAtDownArrayList1) if (p1.x < stLU) i++;
-                                        foreach (Point2 p1 in grAtUpArrayList1) if (p1.x < stLU) i--;
-                                        foreach (Point2 p1 in grAtUpArrayList1)
+                                        foreach (Point2 p1 in grSec2) if (p1.x < stLU) i++;
+                                        foreach (Point2 p1 in grStrucDn) if (p1.x < stLU) i--;
+                                        foreach (Point2 p1 in grStrucDn)
                                         {
                                             i++;
                                             if (p1.x >= stLU && p1.x <= stRU)
                                             {
-                                                p2 = (Point2)grAtDownArrayList1[i - 1];
+                                                p2 = (Point2)grSec2[i - 1];
                                                 if (p1.x != p2.x || p1.y != p2.y)
                                                 {
-                                                    someresult11 = true;
+                                                    pointsDiffer = true;
                                                     break;
                                                 }
                                             }
                                         }
                                     }
 
-                                    if (someresult11)
+                                    if (pointsDiffer)
                                     {
                                         qcNo = "ST GD 07BD";
                                         qcDescr = getMessage(messageArrayList, qcNo).Replace("$profilename$", profileNA);
@@ -655,14 +655,14 @@ namespace checkras
 
                 ordRec = null;
                 ordRec2 = null;
-                roadGeomRs = null;
+                wselRec = null;
                 ordRec1 = null;
-                grAtUpArrayList = null;
-                grAtDownArrayList = null;
-                grAtUpArrayList1 = null;
-                grAtDownArrayList1 = null;
-                grAtUpArrayList3 = null;
-                grAtDownArrayList3 = null;
+                grStrucUp = null;
+                grSec3 = null;
+                grStrucDn = null;
+                grSec2 = null;
+                roadUp = null;
+                roadDn = null;
                 p2 = null;
 
                 return true;
@@ -673,14 +673,14 @@ namespace checkras
 
                 ordRec = null;
                 ordRec2 = null;
-                roadGeomRs = null;
+                wselRec = null;
                 ordRec1 = null;
-                grAtUpArrayList = null;
-                grAtDownArrayList = null;
-                grAtUpArrayList1 = null;
-                grAtDownArrayList1 = null;
-                grAtUpArrayList3 = null;
-                grAtDownArrayList3 = null;
+                grStrucUp = null;
+                grSec3 = null;
+                grStrucDn = null;
+                grSec2 = null;
+                roadUp = null;
+                roadDn = null;
                 p2 = null;
 
                 writeToErrorLog(e.Message, e.StackTrace, "strucCheck_geometry()");
