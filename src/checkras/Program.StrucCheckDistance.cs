@@ -20,11 +20,11 @@ namespace checkras
             {
                 //check structure distances
                 float distdnt = -9999;
-                float distup = -9999;
-                float deckht = -9999;
+                float openHeight = -9999;
+                float deckWidth = -9999;
                 string structname = "";
-                float topx = -9999;
-                float topy = -9999;
+                float minChElv3 = -9999;
+                float minChElv = -9999;
                 float chl2 = -9999;
                 float chl3 = -9999;
                 float chl4 = -9999;
@@ -43,10 +43,10 @@ namespace checkras
                 chl4 = strucData.chnl4;
                 mxlocdu = strucData.mxlocdu;
                 mxlocdd = strucData.mxlocdd;
-                deckht = strucData.deckWidth;
+                deckWidth = strucData.deckWidth;
                 upDist = strucData.upDist;
-                topx = strucData.minChElv3;
-                topy = strucData.minChElv;
+                minChElv3 = strucData.minChElv3;
+                minChElv = strucData.minChElv;
                 structname = strucData.struc2;
 
                 //check structure lengths, upstream should not be longer than downstream
@@ -61,47 +61,47 @@ namespace checkras
                 }
 
                 //get minimum points for distance checks
-                float upmin = -9999;
+                float maxLoChord = -9999;
 
-                if (topx != -9999 && deckht != -9999 && upDist != -9999)
+                if (minChElv3 != -9999 && deckWidth != -9999 && upDist != -9999)
                 {
                     if (mxlocdu >= mxlocdd)
                     {
-                        upmin = mxlocdu;
+                        maxLoChord = mxlocdu;
                     }
                     else
                     {
-                        upmin = mxlocdd;
+                        maxLoChord = mxlocdd;
                     }
                     //get minimum values, based on distance
-                    distdnt = (float)(Math.Round((double)(chl3 - (deckht + upDist)), 2));
-                    distup = (float)(Math.Round((double)(upmin - topy), 2));
+                    distdnt = (float)(Math.Round((double)(chl3 - (deckWidth + upDist)), 2));
+                    openHeight = (float)(Math.Round((double)(maxLoChord - minChElv), 2));
                     //check each of the up/down distances separately,
                     //since either could be approximate
-                    if (distup > upDist && structname.IndexOf("-UP") != -1)
+                    if (openHeight > upDist && structname.IndexOf("-UP") != -1)
                     {
                         messageid = "ST DT 01B";
                         message = getMessage(messageArrayList, messageid);
                         message = message.Replace("$strucname$", structname);
                         message = message.Replace("$distup$", upDist.ToString());
-                        message = message.Replace("$height$", distup.ToString());
+                        message = message.Replace("$height$", openHeight.ToString());
                         updateReportRecord(reportRec, oMissing, river, reach, Convert.ToString(rs), structname, section, messageid, message);
                     }
-                    if (distup > distdnt && structname.IndexOf("-DN") != -1)
+                    if (openHeight > distdnt && structname.IndexOf("-DN") != -1)
                     {
                         messageid = "ST DT 02B";
                         message = getMessage(messageArrayList, messageid);
                         message = message.Replace("$strucname$", structname);
                         message = message.Replace("$distdn$", distdnt.ToString());
-                        message = message.Replace("$height$", distup.ToString());
+                        message = message.Replace("$height$", openHeight.ToString());
                         updateReportRecord(reportRec, oMissing, river, reach, Convert.ToString(rs), structname, section, messageid, message);
                     }
                 }
                 return true;
             }
-            catch (Exception eRror)
+            catch (Exception ex)
             {
-                writeToErrorLog(eRror.Message, eRror.StackTrace, "strucCheck_distance_br()");
+                writeToErrorLog(ex.Message, ex.StackTrace, "strucCheck_distance_br()");
                 return false;
             }
         }
@@ -113,7 +113,7 @@ namespace checkras
                 float distdc = -9999;
                 float distup = -9999;
                 string structname = "";
-                float top = -9999;
+                float minChElv3 = -9999;
                 float chl2 = -9999;
                 float chl3 = -9999;
                 float chl4 = -9999;
@@ -129,7 +129,7 @@ namespace checkras
                 chl2 = strucData.chnl2;
                 chl3 = strucData.chnl3;
                 chl4 = strucData.chnl4;
-                top = strucData.minChElv3;
+                minChElv3 = strucData.minChElv3;
                 structname = strucData.struc2;
                 distup = strucData.upDist;
                 rise = strucData.rise;
@@ -145,7 +145,7 @@ namespace checkras
                     message = message.Replace("$Length_Chnl2$", chl2.ToString());
                     updateReportRecord(reportRec, oMissing, river, reach, Convert.ToString(rs), structname, section, messageid, message);
                 }
-                if (top != -9999 && rise != -9999 && distup != -9999)
+                if (minChElv3 != -9999 && rise != -9999 && distup != -9999)
                 {
                     //get minimum values, based on distance
                     distdc = (float)(Math.Round((double)(chl3 - (culvlength + distup)), 2));
@@ -173,9 +173,9 @@ namespace checkras
                 }
                 return true;
             }
-            catch (Exception eRror)
+            catch (Exception ex)
             {
-                writeToErrorLog(eRror.Message, eRror.StackTrace, "strucCheck_distance_cu()");
+                writeToErrorLog(ex.Message, ex.StackTrace, "strucCheck_distance_cu()");
                 return false;
             }
         }
@@ -186,10 +186,10 @@ namespace checkras
                 //check structure distances
                 float distdnt = -9999;
                 float upDist = -9999;
-                float distup = -9999;
-                float deckht = -9999;
+                float weirHeight = -9999;
+                float deckWidth = -9999;
                 string structname = "";
-                float topx = -9999;
+                float minChElv3 = -9999;
                 float chl2 = -9999;
                 float chl3 = -9999;
                 float chl4 = -9999;
@@ -202,17 +202,17 @@ namespace checkras
                 string section = "STRUCTURE CHECK";
 
                 structname = strucData.struc2;
-                topx = strucData.minChElv3;
+                minChElv3 = strucData.minChElv3;
                 chl2 = strucData.chnl2;
                 chl3 = strucData.chnl3;
                 chl4 = strucData.chnl4;
                 upDist = strucData.upDist;
                 mntprdu = strucData.mntprdu;
                 mntprdd = strucData.mntprdd;
-                deckht = strucData.deckWidth;
+                deckWidth = strucData.deckWidth;
 
-                distup = (float)(Math.Round((double)(mntprdu - topx), 2));
-                distdnt = (float)(Math.Round((double)(chl3 - (deckht + upDist)), 2));
+                weirHeight = (float)(Math.Round((double)(mntprdu - minChElv3), 2));
+                distdnt = (float)(Math.Round((double)(chl3 - (deckWidth + upDist)), 2));
 
                 //check structure lengths, upstream should not be longer than downstream
                 if (chl4 > chl2 && structname.Contains("-UP"))
@@ -225,28 +225,28 @@ namespace checkras
                     updateReportRecord(reportRec, oMissing, river, reach, Convert.ToString(rs), structname, section, messageid, message);
                 }
                 //check along weir profile
-                if (topx != -9999 && mntprdu != -9999 && upDist != -9999 && structname.IndexOf("-UP") != -1)
+                if (minChElv3 != -9999 && mntprdu != -9999 && upDist != -9999 && structname.IndexOf("-UP") != -1)
                 {
-                    if (distup > upDist)
+                    if (weirHeight > upDist)
                     {
                         messageid = "ST DT 01I";
                         message = getMessage(messageArrayList, messageid);
                         message = message.Replace("$strucname$", structname);
                         message = message.Replace("$distup$", upDist.ToString());
-                        message = message.Replace("$height$", distup.ToString());
+                        message = message.Replace("$height$", weirHeight.ToString());
                         updateReportRecord(reportRec, oMissing, river, reach, Convert.ToString(rs), structname, section, messageid, message);
                     }
                 }
-                if (topx != -9999 && mntprdd != -9999 && structname.IndexOf("-DN") != -1)
+                if (minChElv3 != -9999 && mntprdd != -9999 && structname.IndexOf("-DN") != -1)
                 {
-                    distup = (float)(Math.Round((double)(mntprdd - topx), 2));
-                    if (distup > distdnt)
+                    weirHeight = (float)(Math.Round((double)(mntprdd - minChElv3), 2));
+                    if (weirHeight > distdnt)
                     {
                         messageid = "ST DT 02I";
                         message = getMessage(messageArrayList, messageid);
                         message = message.Replace("$strucname$", structname);
                         message = message.Replace("$distdn$", distdnt.ToString());
-                        message = message.Replace("$height$", distup.ToString());
+                        message = message.Replace("$height$", weirHeight.ToString());
                         message = message.Replace("$chl$", chl3.ToString());
                         message = message.Replace("$distup$", upDist.ToString());
                         updateReportRecord(reportRec, oMissing, river, reach, Convert.ToString(rs), structname, section, messageid, message);
@@ -254,9 +254,9 @@ namespace checkras
                 }
                 return true;
             }
-            catch (Exception eRror)
+            catch (Exception ex)
             {
-                writeToErrorLog(eRror.Message, eRror.StackTrace, "strucCheck_distance_in()");
+                writeToErrorLog(ex.Message, ex.StackTrace, "strucCheck_distance_in()");
                 return false;
             }
 
