@@ -56,8 +56,8 @@ namespace checkras
 				string sql;
 				string subtype = "";
 				string xsect_type2 = "";
-				string profileName;
-				string reachName;
+				string permRiver;
+				string permReach;
 				float permRs;
 				bool result;
 				Recordset outputRec = new RecordsetClass();
@@ -184,7 +184,7 @@ namespace checkras
 							{
 								strucClass strucItem = (strucClass)enumerator.Current;
 								strucIndex++;
-								qTotal = (float)strucItem.qtotal;
+								qTotal = strucItem.qtotal;
 								if (!Operators.CompareString(strucItem.frequency, "Floodway", false).Equals(0))
 								{
 									if (strucItem.typeFlow.Contains("Weir").Equals(false))
@@ -262,7 +262,7 @@ namespace checkras
 							secno4_1 = strucItem2.secno4_1;
 							secno1_2 = strucItem2.secno1_2;
 							secno4_2 = strucItem2.secno4_2;
-							qTotal = (float)strucItem2.qtotal;
+							qTotal = strucItem2.qtotal;
 							frequency = strucItem2.frequency;
 							centerSta2 = strucItem2.centersta2;
 							centerSta3 = strucItem2.centersta3;
@@ -651,8 +651,8 @@ namespace checkras
 								xsect_type2 = getMessage(messageArrayList, subtype).Replace("$profilename$", frequency).Replace("$strucname$", groupName);
 								updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno4) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", subtype, xsect_type2);
 							}
-							profileName = "";
-							reachName = "";
+							permRiver = "";
+							permReach = "";
 							permRs = -9999f;
 							if (permanetList.Count <= 0)
 							{
@@ -662,16 +662,16 @@ namespace checkras
 							while (enumerator3.MoveNext())
 							{
 								string[] parts = Strings.Split(Conversions.ToString(enumerator3.Current), "=");
-								profileName = parts[0];
-								reachName = parts[1];
+								permRiver = parts[0];
+								permReach = parts[1];
 								permRs = Conversions.ToSingle(parts[2]);
-								if (Operators.CompareString(river, profileName, false) == 0 && Operators.CompareString(reach, reachName, false) == 0 && permRs == secno3 && strucIndex == 1 && groupName.Contains("-UP"))
+								if (Operators.CompareString(river, permRiver, false) == 0 && Operators.CompareString(reach, permReach, false) == 0 && permRs == secno3 && strucIndex == 1 && groupName.Contains("-UP"))
 								{
 									subtype = "ST IF 08S3";
 									xsect_type2 = getMessage(messageArrayList, subtype).Replace("$profilename$", frequency).Replace("$strucname$", groupName);
 									updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno3) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", subtype, xsect_type2);
 								}
-								if (Operators.CompareString(river, profileName, false) == 0 && Operators.CompareString(reach, reachName, false) == 0 && permRs == secno2 && strucIndex == 1 && groupName.Contains("-DN"))
+								if (Operators.CompareString(river, permRiver, false) == 0 && Operators.CompareString(reach, permReach, false) == 0 && permRs == secno2 && strucIndex == 1 && groupName.Contains("-DN"))
 								{
 									subtype = "ST IF 08S2";
 									xsect_type2 = getMessage(messageArrayList, subtype).Replace("$profilename$", frequency).Replace("$strucname$", groupName);
@@ -814,9 +814,8 @@ namespace checkras
 				catch (Exception ex)
 				{
 					ProjectData.SetProjectError(ex);
-					Exception ex2 = ex;
 					outputRec = null;
-					writeToErrorLog(ex2.Message, ex2.StackTrace, "strucCheck_ineff()");
+					writeToErrorLog(ex.Message, ex.StackTrace, "strucCheck_ineff()");
 					ProjectData.ClearProjectError();
 					result = false;
 				}
