@@ -112,7 +112,7 @@ namespace checkras
 							updateReportRecord(reportRec, oMissing, river, reach, rs.ToString(), strucName, title, messID, message);
 							
 						} else if (typeFlow == "Low Flow") {
-							if ((+egel3 <= +mntprd && egel3 < mxlocdu)) {
+							if (egel3 <= mntprd && egel3 < mxlocdu) {
 
 								messID = "CV LF 01";
 								message = getMessage(messageArrayList, messID).Replace("$profilename$", culvfreq).Replace("$strucname$", strucName0).Replace("$egel3$",egel3.ToString()).Replace("$minelweirflow$",mntprd.ToString()).Replace("$mxlocdu$",mxlocdu.ToString());
@@ -152,7 +152,7 @@ namespace checkras
 						}
 
 						// Check the EG against the Min_El_Weir_Flow.
-						if (egel3 > mntprd && +typeFlow.IndexOf("Weir") == -1) {
+						if (egel3 > mntprd && typeFlow.IndexOf("Weir") == -1) {
 							messID = "CV LW 02";
 							message = getMessage(messageArrayList, messID).Replace("$profilename$", culvfreq).Replace("$strucname$", strucName0).Replace("$egel3$",egel3.ToString()).Replace("$minelweirflow$",mntprd.ToString());
 							
@@ -161,7 +161,7 @@ namespace checkras
 
 						// Check the EG against the Min_El_Weir_Flow
 						
-						if (egel3 > mntprd && +typeFlow.IndexOf("Weir") == -1) {
+						if (egel3 > mntprd && typeFlow.IndexOf("Weir") == -1) {
 							messID = "CV LW 02";
 							message = getMessage(messageArrayList, messID).Replace("$profilename$", culvfreq).Replace("$strucname$", strucName0).Replace("$egel3$",egel3.ToString()).Replace("$minelweirflow$",mntprd.ToString());
 							
