@@ -216,7 +216,7 @@ namespace checkras
                     "ORDER BY tmp.id, HecrasOutput.id";
                 }
 
-                string struc_bi = "";
+                string struc2 = "";
 
                 oStruc.Open(sql, mCon, ADODB.CursorTypeEnum.adOpenDynamic, ADODB.LockTypeEnum.adLockOptimistic, 0);
                 if (!oStruc.EOF && !oStruc.BOF)
@@ -250,16 +250,16 @@ namespace checkras
 
                         if (oStruc.Fields["struc2"].Value != DBNull.Value)
                         {
-                            struc_bi = (string)oStruc.Fields["struc2"].Value;
+                            struc2 = (string)oStruc.Fields["struc2"].Value;
                         }
                         else
                         {
-                            struc_bi = "";
+                            struc2 = "";
                         }
 
-                        if (struc == "" && struc_bi != "")
+                        if (struc == "" && struc2 != "")
                         {
-                            struc = struc_bi.Replace("-UP", "").Replace("-DN", "");
+                            struc = struc2.Replace("-UP", "").Replace("-DN", "");
                         }
 
                         if (oStruc.Fields["ws_elev"].Value != DBNull.Value)
@@ -615,7 +615,7 @@ namespace checkras
                             }
                             oLid.Close();
 
-                            if (struc_bi.Contains("-UP"))
+                            if (struc2.Contains("-UP"))
                             {
                                 strucTable = "";
                                 strucTable += "<hr>";
@@ -727,7 +727,7 @@ namespace checkras
                             sql = "Select * From cs Where river='" + riverSql + "'" +
                                 " And reach='" + reachSql + "'" +
                                 " And rs=" + rs +
-                                " And struc='" + struc_bi.Replace("'", "''") + "'";
+                                " And struc='" + struc2.Replace("'", "''") + "'";
                             oCs.Open(sql, mCon, ADODB.CursorTypeEnum.adOpenDynamic, ADODB.LockTypeEnum.adLockOptimistic, 0);
                             if (!oCs.EOF && !oCs.BOF)
                             {
@@ -1297,7 +1297,7 @@ namespace checkras
                                     structure.reach = reach;
                                     structure.rs = rs;
                                     structure.struc = struc;
-                                    structure.struc2 = struc_bi;
+                                    structure.struc2 = struc2;
                                     structure.profile = profile;
                                     structure.frequency = frequency;
                                     structure.strucName = strucName;
@@ -1476,12 +1476,12 @@ namespace checkras
 
                                         tablesumRow += "<td class='sum'>" + rs + "</td>";
 
-                                        if (struc_bi.Contains("-UP"))
+                                        if (struc2.Contains("-UP"))
                                         {
                                             tablesumRow += "<td class='sum'>" + mxlocdu.ToString() + "</td>";
                                             tablesumRow += "<td class='sum'>" + mntprdu.ToString() + "</td>";
                                         }
-                                        else if (struc_bi.Contains("-DN"))
+                                        else if (struc2.Contains("-DN"))
                                         {
                                             tablesumRow += "<td class='sum'>" + mxlocdd.ToString() + "</td>";
                                             tablesumRow += "<td class='sum'>" + mntprdd.ToString() + "</td>";
@@ -1491,9 +1491,9 @@ namespace checkras
                                         tablesumRow += "<td class='sum'>" + gWsel.ToString() + "</td>";
                                         tablesumRow += "<td class='sum'>" + gMinCh.ToString() + "</td>";
 
-                                        if (struc_bi != "")
+                                        if (struc2 != "")
                                         {
-                                            tablesumRow += "<td class='sum'>" + struc_bi + "</td>";
+                                            tablesumRow += "<td class='sum'>" + struc2 + "</td>";
                                         }
                                         else
                                         {
@@ -1508,7 +1508,7 @@ namespace checkras
                             }
                             oIneff.Close();
 
-                            if (strucList.Count > 0 && struc_bi.Contains("-UP"))
+                            if (strucList.Count > 0 && struc2.Contains("-UP"))
                             {
                                 strucTable = "";
                                 strucTable += "<table class='sum' title=''>";
@@ -1841,7 +1841,7 @@ namespace checkras
 
                             if (maxIneffCount > 0)
                             {
-                                if (struc_bi.Contains("-UP"))
+                                if (struc2.Contains("-UP"))
                                 {
 
                                     strucTable = "";
@@ -2056,9 +2056,9 @@ namespace checkras
                                 bool invertLeftStTF = false;
                                 bool invertRightStTF = false;
 
-                                if (struc_bi.Contains("Bridge") ||
-                                    struc_bi.Contains("MultiOpen") ||
-                                    struc_bi.Contains("Culvert"))
+                                if (struc2.Contains("Bridge") ||
+                                    struc2.Contains("MultiOpen") ||
+                                    struc2.Contains("Culvert"))
                                 {
                                     strucCheck_typeFlow_br(
                                        mCon,
@@ -2076,7 +2076,7 @@ namespace checkras
                                        invertLeftStTF,
                                        invertRightStTF);
                                 }
-                                if (struc_bi.Contains("Culvert") || struc_bi.Contains("MultiOpen"))
+                                if (struc2.Contains("Culvert") || struc2.Contains("MultiOpen"))
                                 {
                                     strucCheck_typeFlow_cu(
                                         mCon,
@@ -2091,7 +2091,7 @@ namespace checkras
                                         frictionSlopeMethod,
                                         curUnit);
                                 }
-                                if (struc_bi.Contains("InlineWeir"))
+                                if (struc2.Contains("InlineWeir"))
                                 {
                                     strucCheck_typeFlow_in(
                                             mCon,
@@ -2119,7 +2119,7 @@ namespace checkras
                                 reach,
                                 rs,
                                 struc,
-                                struc_bi,
+                                struc2,
                                 gNsec,
                                 cslidA,
                                 strucList,
@@ -2138,7 +2138,7 @@ namespace checkras
                                 reach,
                                 rs,
                                 struc,
-                                struc_bi,
+                                struc2,
                                 gNsec,
                                 strucList,
                                 ineff3A,
