@@ -68,8 +68,8 @@ namespace checkras
                 ADODB.Recordset rset_old = new ADODB.RecordsetClass();
                 ADODB.Recordset rset_new = new ADODB.RecordsetClass();
                 string ssql = "";
-                string msgTemp = "";
-                string strMessage = "";
+                string strRiver = "";
+                string strReach = "";
                 string strMsgId = "";
                 string strComments = "";
                 bool blnFlag = false;
@@ -104,9 +104,9 @@ namespace checkras
                         rset_old.MoveFirst();
                         while (!rset_old.EOF)
                         {
-                            msgTemp = "";
+                            strRiver = "";
                             strMsgId = "";
-                            strMessage = "";
+                            strReach = "";
                             strMsgId = "";
                             rs = -9999;
                             strMsgId = "";
@@ -114,11 +114,11 @@ namespace checkras
                             blnFlag = false;
                             if (rset_old.Fields["river"].Value != DBNull.Value)
                             {
-                                msgTemp = (string)rset_old.Fields["river"].Value;
+                                strRiver = (string)rset_old.Fields["river"].Value;
                             }
                             if (rset_old.Fields["reach"].Value != DBNull.Value)
                             {
-                                strMessage = (string)rset_old.Fields["reach"].Value;
+                                strReach = (string)rset_old.Fields["reach"].Value;
                             }
                             if (rset_old.Fields["rs"].Value != DBNull.Value)
                             {
@@ -136,11 +136,11 @@ namespace checkras
                             {
                                 blnFlag = (bool)rset_old.Fields["flag"].Value;
                             }
-                            if (msgTemp != "" & strMessage != "" & rs != -9999 & strMsgId != "")
+                            if (strRiver != "" & strReach != "" & rs != -9999 & strMsgId != "")
                             {
                                 if (strComments != "" || blnFlag)
                                 {
-                                    ssql = "Update report Set comments = '" + strComments.Replace("'", "''") + "',flag = " + blnFlag.ToString() + " Where river='" + msgTemp.Replace("'", "''") + "' And reach='" + strMessage.Replace("'", "''") + "' And rs=" + rs + " And messageId='" + strMsgId.Replace("'", "''") + "'";
+                                    ssql = "Update report Set comments = '" + strComments.Replace("'", "''") + "',flag = " + blnFlag.ToString() + " Where river='" + strRiver.Replace("'", "''") + "' And reach='" + strReach.Replace("'", "''") + "' And rs=" + rs + " And messageId='" + strMsgId.Replace("'", "''") + "'";
                                     mCon.Execute(ssql, out records, 0);
                                 }
                             }
@@ -177,7 +177,7 @@ namespace checkras
             string messageId = "";
             string msgTemp = "";
             string message = "";
-            string prjName = "MPCHECK";
+            string checkType = "MPCHECK";
 
 
             object records = System.Reflection.Missing.Value;
@@ -228,7 +228,7 @@ namespace checkras
                     float rs = -9999;
                     string strSTruc = "";
                     string profileType = "";
-                    string property1 = "";
+                    string frequency = "";
                     string flow = "";
 
                     ADODB.Recordset rsPlan = new ADODB.RecordsetClass();
@@ -281,7 +281,7 @@ namespace checkras
                             strRiver = (string)rsBoundary.Fields["river"].Value;
                             strReach = (string)rsBoundary.Fields["reach"].Value;
                             boundaryProfile = (string)rsBoundary.Fields["profile"].Value;
-                            property1 = (string)rsBoundary.Fields["frequency"].Value;
+                            frequency = (string)rsBoundary.Fields["frequency"].Value;
                             upTypeValue = Convert.ToInt32(rsBoundary.Fields["upType"].Value);
                             dnTypeValue = Convert.ToInt32(rsBoundary.Fields["dnType"].Value);
                             upSlopeValue = (float)rsBoundary.Fields["upSlope"].Value;
@@ -298,7 +298,7 @@ namespace checkras
                             boundaryItem.river = strRiver;
                             boundaryItem.reach = strReach;
                             boundaryItem.profile = boundaryProfile;
-                            boundaryItem.frequency = property1;
+                            boundaryItem.frequency = frequency;
                             boundaryItem.upType = upTypeValue;
                             boundaryItem.dnType = dnTypeValue;
                             boundaryItem.upSlope = upSlopeValue;
@@ -322,20 +322,20 @@ namespace checkras
                     rs = -9999;
                     strSTruc = "";
 
-                    int int_Msg_1 = -9999;
+                    int upType = -9999;
                     int prevUpMethod = -9999;
-                    float flt_Msg_3 = -9999;
+                    float upSlope = -9999;
                     float prevUpSlope = -9999;
-                    int int_Msg_2 = -9999;
+                    int dnType = -9999;
                     int prevDownMethod = -9999;
-                    float flt_Msg_4 = -9999;
+                    float dnSlope = -9999;
                     float prevDnSlope = -9999;
                     bool isFinalUpMethodEqual = false;
                     bool isFinalDownMethodEqual = false;
                     bool isUpSlopeDifferent = false;
                     bool isDnSlopeDifferent = false;
                     bool isAboveCritDepth = false;
-                    string property3 = "";
+                    string streamName = "";
                     string upMethod = "";
                     string downMethod = "";
                     string downMessage3 = "";
@@ -365,7 +365,7 @@ namespace checkras
                     float prevWspro = -9999;
                     float prevTopwdthact_Tol = -9999;
                     float prevVelHead_Tol = -9999;
-                    string tempProfileNameForAar = "";
+                    string prevProfileName = "";
                     string uniqueIDPrev = "";
                     int secno_1 = -9999;
                     int secno_2 = -9999;
@@ -415,8 +415,8 @@ namespace checkras
                             }
 
                             profileType = (string)rSMPCheckTable.Fields["profile"].Value;
-                            property1 = (string)rSMPCheckTable.Fields["frequency"].Value;
-                            profileType = property1;
+                            frequency = (string)rSMPCheckTable.Fields["frequency"].Value;
+                            profileType = frequency;
 
                             if (rSMPCheckTable.Fields["qtotal"].Value != DBNull.Value)
                             {
@@ -474,7 +474,7 @@ namespace checkras
                                 sumTable += "<td class='sum'>" + q_Total.ToString() + "</td>";
                                 sumTable += "<td class='sum'>" + topwdthAct.ToString() + "</td>";
                                 sumTable += "<td class='sum'>" + velHead.ToString() + "</td>";
-                                sumTable += "<td class='sum'>" + property1 + "</td>";
+                                sumTable += "<td class='sum'>" + frequency + "</td>";
                                 sumTable += "</tr>";
                             }
                             else
@@ -504,7 +504,7 @@ namespace checkras
                                 sumTable += "<td class='sum'>" + q_Total.ToString() + "</td>";
                                 sumTable += "<td class='sum'>" + topwdthAct.ToString() + "</td>";
                                 sumTable += "<td class='sum'>" + velHead.ToString() + "</td>";
-                                sumTable += "<td class='sum'>" + property1 + "</td>";
+                                sumTable += "<td class='sum'>" + frequency + "</td>";
                                 sumTable += "</tr>";
                             }
 
@@ -514,23 +514,23 @@ namespace checkras
                                 {
                                     messageId = "MP DC 01";
                                     message = getMessage(messageList, messageId);
-                                    message = message.Replace("$profilename1$", tempProfileNameForAar);
+                                    message = message.Replace("$profilename1$", prevProfileName);
                                     message = message.Replace("$profilename2$", profileType);
                                     message = message.Replace("$qtotal1$", prevQ.ToString());
                                     message = message.Replace("$qtotal2$", q_Total.ToString());
                                     msgTemp = message;
-                                    updateReportRecord(rsReport, records, strRiver, strReach, rs.ToString(), strSTruc, prjName, messageId, message);
+                                    updateReportRecord(rsReport, records, strRiver, strReach, rs.ToString(), strSTruc, checkType, messageId, message);
                                 }
                                 if (prevWspro > wSel & strSTruc == "")
                                 {
                                     messageId = "MP WS 01";
                                     message = getMessage(messageList, messageId);
-                                    message = message.Replace("$profilename1$", tempProfileNameForAar);
+                                    message = message.Replace("$profilename1$", prevProfileName);
                                     message = message.Replace("$profilename2$", profileType);
                                     message = message.Replace("$wsel1$", prevWspro.ToString());
                                     message = message.Replace("$wsel2$", wSel.ToString());
                                     msgTemp = message;
-                                    updateReportRecord(rsReport, records, strRiver, strReach, rs.ToString(), strSTruc, prjName, messageId, message);
+                                    updateReportRecord(rsReport, records, strRiver, strReach, rs.ToString(), strSTruc, checkType, messageId, message);
                                 }
                                 if (prevTopwdthact_Tol == topwdthAct)
                                 {
@@ -538,12 +538,12 @@ namespace checkras
                                     {
                                         messageId = "MP TW 01";
                                         message = getMessage(messageList, messageId);
-                                        message = message.Replace("$profilename1$", tempProfileNameForAar);
+                                        message = message.Replace("$profilename1$", prevProfileName);
                                         message = message.Replace("$profilename2$", profileType);
                                         message = message.Replace("$topwdthAct1$", prevTopwdthact_Tol.ToString());
                                         message = message.Replace("$topwdthAct2$", topwdthAct.ToString());
                                         msgTemp = message;
-                                        updateReportRecord(rsReport, records, strRiver, strReach, rs.ToString(), strSTruc, prjName, messageId, message);
+                                        updateReportRecord(rsReport, records, strRiver, strReach, rs.ToString(), strSTruc, checkType, messageId, message);
                                     }
                                 }
                             }
@@ -554,7 +554,7 @@ namespace checkras
                             prevVelHead_Tol = velHead;
                             prevSecno_1 = secno_1;
                             prevSecno_2 = secno_2;
-                            tempProfileNameForAar = profileType;
+                            prevProfileName = profileType;
                             uniqueIDPrev = uniqueID;
                             prevQ = q_Total;
                             prevWspro = wSel;
@@ -563,7 +563,7 @@ namespace checkras
                     }
                     sumTable += "</table>";
                     messageId = "";
-                    updateReportRecord(rsReport, records, "", "", "", "", prjName, messageId, sumTable);
+                    updateReportRecord(rsReport, records, "", "", "", "", checkType, messageId, sumTable);
                     rSMPCheckTable.Close();
 
                     if (boundaryList.Count > 0)
@@ -575,14 +575,14 @@ namespace checkras
                             strRiver = boundary.river;
                             strReach = boundary.reach;
                             profileType = boundary.profile;
-                            property1 = boundary.frequency;
-                            property3 = strRiver + ", " + strReach;
-                            int_Msg_2 = (short)boundary.dnType;
-                            int_Msg_1 = (short)boundary.upType;
-                            flt_Msg_4 = (float)boundary.dnSlope;
-                            flt_Msg_3 = (float)boundary.upSlope;
-                            upPrevSWSEL = (float)boundary.upKnownWs;
-                            downPrevSWSEL = (float)boundary.dnKnownWs;
+                            frequency = boundary.frequency;
+                            streamName = strRiver + ", " + strReach;
+                            dnType = (short)boundary.dnType;
+                            upType = (short)boundary.upType;
+                            dnSlope = boundary.dnSlope;
+                            upSlope = boundary.upSlope;
+                            upPrevSWSEL = boundary.upKnownWs;
+                            downPrevSWSEL = boundary.dnKnownWs;
                             upDischargeStatus = boundary.upDischargeStatus;
                             upWsElevStatus = boundary.upWsElevStatus;
                             dnDischargeStatus = boundary.dnDischargeStatus;
@@ -591,19 +591,19 @@ namespace checkras
                             wsElev = boundary.wsElev;
                             isAboveCritDepth = false;
 
-                            if (int_Msg_1 == 0) arUpMethod[0] = arUpMethod[0] + 1;
-                            if (int_Msg_1 == 1) arUpMethod[1] = arUpMethod[1] + 1;
-                            if (int_Msg_1 == 2) arUpMethod[2] = arUpMethod[2] + 1;
-                            if (int_Msg_1 == 3) arUpMethod[3] = arUpMethod[3] + 1;
-                            if (int_Msg_1 == 4) arUpMethod[4] = arUpMethod[4] + 1;
-                            if (int_Msg_2 == 0) arDownMethod[0] = arDownMethod[0] + 1;
-                            if (int_Msg_2 == 1) arDownMethod[1] = arDownMethod[1] + 1;
-                            if (int_Msg_2 == 2) arDownMethod[2] = arDownMethod[2] + 1;
-                            if (int_Msg_2 == 3) arDownMethod[3] = arDownMethod[3] + 1;
-                            if (int_Msg_2 == 4) arDownMethod[4] = arDownMethod[4] + 1;
+                            if (upType == 0) arUpMethod[0] = arUpMethod[0] + 1;
+                            if (upType == 1) arUpMethod[1] = arUpMethod[1] + 1;
+                            if (upType == 2) arUpMethod[2] = arUpMethod[2] + 1;
+                            if (upType == 3) arUpMethod[3] = arUpMethod[3] + 1;
+                            if (upType == 4) arUpMethod[4] = arUpMethod[4] + 1;
+                            if (dnType == 0) arDownMethod[0] = arDownMethod[0] + 1;
+                            if (dnType == 1) arDownMethod[1] = arDownMethod[1] + 1;
+                            if (dnType == 2) arDownMethod[2] = arDownMethod[2] + 1;
+                            if (dnType == 3) arDownMethod[3] = arDownMethod[3] + 1;
+                            if (dnType == 4) arDownMethod[4] = arDownMethod[4] + 1;
                             string upMessage = "";
                             string downMessage = "";
-                            switch (int_Msg_1)
+                            switch (upType)
                             {
                                 case 1:
                                     {
@@ -627,7 +627,7 @@ namespace checkras
                                     }
                             }
 
-                            switch (int_Msg_2)
+                            switch (dnType)
                             {
                                 case 1:
                                     {
@@ -650,12 +650,12 @@ namespace checkras
                                         break;
                                     }
                             }
-                            upMethod = upMethod + "Starting WSEL of the " + property1 + " is computed from " + upMessage + ".<br>";
-                            downMethod = downMethod + "Starting WSEL of the " + property1 + " is computed from " + downMessage + ".<br>";
-                            downMessage2 = downMessage2 + "SWSEL of the " + property1 + " is at " + downPrevSWSEL.ToString() + "<br>";
-                            upMessage2 = upMessage2 + "SWSEL of the " + property1 + " is at " + upPrevSWSEL.ToString() + "<br>";
-                            downMessage3 = downMessage3 + "Starting WSEL of the " + property1 + " is computed from the ES of " + flt_Msg_4 + "<br>";
-                            upMessage3 = upMessage3 + "Starting WSEL of the " + property1 + " is computed from the ES of " + flt_Msg_3 + "<br>";
+                            upMethod = upMethod + "Starting WSEL of the " + frequency + " is computed from " + upMessage + ".<br>";
+                            downMethod = downMethod + "Starting WSEL of the " + frequency + " is computed from " + downMessage + ".<br>";
+                            downMessage2 = downMessage2 + "SWSEL of the " + frequency + " is at " + downPrevSWSEL.ToString() + "<br>";
+                            upMessage2 = upMessage2 + "SWSEL of the " + frequency + " is at " + upPrevSWSEL.ToString() + "<br>";
+                            downMessage3 = downMessage3 + "Starting WSEL of the " + frequency + " is computed from the ES of " + dnSlope + "<br>";
+                            upMessage3 = upMessage3 + "Starting WSEL of the " + frequency + " is computed from the ES of " + upSlope + "<br>";
                             if (wsElev > critWs)
                             {
                                 isCritUsedMoreThanOnce = true;
@@ -670,21 +670,21 @@ namespace checkras
                                 {
                                     isSWSELIndeceasing_D = false;
                                 }
-                                if (prevUpMethod != int_Msg_1)
+                                if (prevUpMethod != upType)
                                 {
                                     isFinalUpMethodEqual = true;
                                 }
-                                if (prevDownMethod != int_Msg_2)
+                                if (prevDownMethod != dnType)
                                 {
                                     isFinalDownMethodEqual = true;
                                 }
 
-                                if (prevUpSlope != flt_Msg_3)
+                                if (prevUpSlope != upSlope)
                                 {
                                     isUpSlopeDifferent = true;
                                 }
 
-                                if (prevDnSlope != flt_Msg_4)
+                                if (prevDnSlope != dnSlope)
                                 {
                                     isDnSlopeDifferent = true;
                                 }
@@ -692,29 +692,29 @@ namespace checkras
 
                             upPrevMinSWSEL = upPrevSWSEL;
                             downPrevMinSWSEL = downPrevSWSEL;
-                            prevUpMethod = int_Msg_1;
-                            prevUpSlope = flt_Msg_3;
-                            prevDownMethod = int_Msg_2;
-                            prevDnSlope = flt_Msg_4;
+                            prevUpMethod = upType;
+                            prevUpSlope = upSlope;
+                            prevDownMethod = dnType;
+                            prevDnSlope = dnSlope;
                         }
                         if (isFinalDownMethodEqual && firstDnType != 4)
                         {
                             messageId = "MP SW 01DD";
                             message = getMessage(messageList, messageId);
-                            message = message.Replace("$streamname$", property3);
+                            message = message.Replace("$streamname$", streamName);
                             message = message + "<br>" + downMethod + "The same method should be used for all the profiles.";
                             msgTemp = message;
-                            updateReportRecord(rsReport, records, strRiver, strReach, "", "", prjName, messageId, message);
+                            updateReportRecord(rsReport, records, strRiver, strReach, "", "", checkType, messageId, message);
                         }
 
                         if (isFinalUpMethodEqual && firstDnType != 4)
                         {
                             messageId = "MP SW 01UD";
                             message = getMessage(messageList, messageId);
-                            message = message.Replace("$streamname$", property3);
+                            message = message.Replace("$streamname$", streamName);
                             message = message + "<br>" + upMethod + "The same method should be used for all the profiles.";
                             msgTemp = message;
-                            updateReportRecord(rsReport, records, strRiver, strReach, "", "", prjName, messageId, message);
+                            updateReportRecord(rsReport, records, strRiver, strReach, "", "", checkType, messageId, message);
                         }
 
                         if (arDownMethod[1] == tempCounter && !(isSWSELIndeceasing_D))
@@ -723,22 +723,22 @@ namespace checkras
                             {
                                 messageId = "MP KW 01D";
                                 message = getMessage(messageList, messageId);
-                                message = message.Replace("$streamname$", property3);
+                                message = message.Replace("$streamname$", streamName);
                                 message = message + "<br>" + downMessage2 + "" + "The starting water-surface elevations are not in an increasing order.  The SWSELs should be fixed or provide an explanation.";
                                 msgTemp = message;
-                                updateReportRecord(rsReport, records, strRiver, strReach, "", "", prjName, messageId, message);
+                                updateReportRecord(rsReport, records, strRiver, strReach, "", "", checkType, messageId, message);
                             }
                         }
 
-                        if (arDownMethod[1] == tempCounter & int_Msg_2 == 1)
+                        if (arDownMethod[1] == tempCounter & dnType == 1)
                         {
                             if (flow == "Subcritical Flow" || flow == "Mixed Flow")
                             {
                                 messageId = "MP SW 01DK";
                                 message = getMessage(messageList, messageId);
-                                message = message.Replace("$streamname$", property3);
+                                message = message.Replace("$streamname$", streamName);
                                 msgTemp = message;
-                                updateReportRecord(rsReport, records, strRiver, strReach, "", "", prjName, messageId, message);
+                                updateReportRecord(rsReport, records, strRiver, strReach, "", "", checkType, messageId, message);
                             }
                         }
 
@@ -746,10 +746,10 @@ namespace checkras
                         {
                             messageId = "MP SW 01DS";
                             message = getMessage(messageList, messageId);
-                            message = message.Replace("$streamname$", property3);
+                            message = message.Replace("$streamname$", streamName);
                             message = message + "<br>" + downMessage3 + "The Energy Slopes are different. The Energy Slopes should be the same or provide an explanation.";
                             msgTemp = message;
-                            updateReportRecord(rsReport, records, strRiver, strReach, rs.ToString(), "", prjName, messageId, message);
+                            updateReportRecord(rsReport, records, strRiver, strReach, rs.ToString(), "", checkType, messageId, message);
                         }
 
                         if (arDownMethod[2] == tempCounter)
@@ -758,9 +758,9 @@ namespace checkras
                             {
                                 messageId = "MP SW 01DC";
                                 message = getMessage(messageList, messageId);
-                                message = message.Replace("$streamname$", property3);
+                                message = message.Replace("$streamname$", streamName);
                                 msgTemp = message;
-                                updateReportRecord(rsReport, records, strRiver, strReach, "", "", prjName, messageId, message);
+                                updateReportRecord(rsReport, records, strRiver, strReach, "", "", checkType, messageId, message);
                             }
                         }
 
@@ -770,10 +770,10 @@ namespace checkras
                             {
                                 messageId = "MP SW 01US";
                                 message = getMessage(messageList, messageId);
-                                message = message.Replace("$streamname$", property3);
+                                message = message.Replace("$streamname$", streamName);
                                 message = message + "<br>" + downMessage3 + "The Energy Slopes are different. The Energy Slopes should be the same or provide an explanation.";
                                 msgTemp = message;
-                                updateReportRecord(rsReport, records, strRiver, strReach, rs.ToString(), "", prjName, messageId, message);
+                                updateReportRecord(rsReport, records, strRiver, strReach, rs.ToString(), "", checkType, messageId, message);
                             }
                         }
 
@@ -781,20 +781,20 @@ namespace checkras
                         {
                             messageId = "MP KW 02U";
                             message = getMessage(messageList, messageId);
-                            message = message.Replace("$streamname$", property3);
+                            message = message.Replace("$streamname$", streamName);
                             message = message + "<br>" + upMessage3 + "One or more of the starting water-surface elevations is more than the critical depth. The SWSELs should be fixed or use critical depth or provide an explanation.";
                             msgTemp = message;
-                            updateReportRecord(rsReport, records, strRiver, strReach, "", "", prjName, messageId, message);
+                            updateReportRecord(rsReport, records, strRiver, strReach, "", "", checkType, messageId, message);
                         }
 
                         if (arUpMethod[3] == tempCounter & flow == "Supercritical Flow" & isCritUsedMoreThanOnce)
                         {
                             messageId = "MP ES 01U";
                             message = getMessage(messageList, messageId);
-                            message = message.Replace("$streamname$", property3);
+                            message = message.Replace("$streamname$", streamName);
                             message = message + "<br>" + upMessage3 + "The Energy Slopes are the same.  However, one of the SWSELs is more than the critical depth. Use a steeper Energy Slope or use Critical Depth or provide an explanation.";
                             msgTemp = message;
-                            updateReportRecord(rsReport, records, strRiver, strReach, "", "", prjName, messageId, message);
+                            updateReportRecord(rsReport, records, strRiver, strReach, "", "", checkType, messageId, message);
                         }
 
                         if (firstDnType == 4)
@@ -805,9 +805,9 @@ namespace checkras
                                 {
                                     messageId = "MP RC 01D";
                                     message = getMessage(messageList, messageId);
-                                    message = message.Replace("$streamname$", property3);
+                                    message = message.Replace("$streamname$", streamName);
                                     msgTemp = message;
-                                    updateReportRecord(rsReport, records, strRiver, strReach, rs.ToString(), "", prjName, messageId, message);
+                                    updateReportRecord(rsReport, records, strRiver, strReach, rs.ToString(), "", checkType, messageId, message);
                                 }
                             }
                         }
@@ -820,10 +820,10 @@ namespace checkras
                                 {
                                     messageId = "MP RC 01U";
                                     message = getMessage(messageList, messageId);
-                                    message = message.Replace("$streamname$", property3);
+                                    message = message.Replace("$streamname$", streamName);
                                     message = message + "<br>" + downMessage2;
                                     msgTemp = message;
-                                    updateReportRecord(rsReport, records, strRiver, strReach, "", "", prjName, messageId, message);
+                                    updateReportRecord(rsReport, records, strRiver, strReach, "", "", checkType, messageId, message);
                                 }
                             }
                         }
@@ -832,10 +832,10 @@ namespace checkras
                         {
                             messageId = "MP KW 01U";
                             message = getMessage(messageList, messageId);
-                            message = message.Replace("$streamname$", property3);
+                            message = message.Replace("$streamname$", streamName);
                             message = message + "<br>" + upMessage2 + "" + "The starting water-surface elevations are not in an increasing order. The SWSELs should be fixed or use energy slope or provide an explanation.";
                             msgTemp = message;
-                            updateReportRecord(rsReport, records, strRiver, strReach, "", "", prjName, messageId, message);
+                            updateReportRecord(rsReport, records, strRiver, strReach, "", "", checkType, messageId, message);
                         }
 
                         if (arUpMethod[1] == tempCounter)
@@ -846,9 +846,9 @@ namespace checkras
                                 {
                                     messageId = "MP SW 01UK";
                                     message = getMessage(messageList, messageId);
-                                    message = message.Replace("$streamname$", property3);
+                                    message = message.Replace("$streamname$", streamName);
                                     msgTemp = message;
-                                    updateReportRecord(rsReport, records, strRiver, strReach, "", "", prjName, messageId, message);
+                                    updateReportRecord(rsReport, records, strRiver, strReach, "", "", checkType, messageId, message);
                                 }
                             }
                         }
@@ -861,9 +861,9 @@ namespace checkras
                                 {
                                     messageId = "MP SW 01DR";
                                     message = getMessage(messageList, messageId);
-                                    message = message.Replace("$streamname$", property3);
+                                    message = message.Replace("$streamname$", streamName);
                                     msgTemp = message;
-                                    updateReportRecord(rsReport, records, strRiver, strReach, "", "", prjName, messageId, message);
+                                    updateReportRecord(rsReport, records, strRiver, strReach, "", "", checkType, messageId, message);
                                 }
                             }
                         }
@@ -876,9 +876,9 @@ namespace checkras
                                 {
                                     messageId = "MP SW 01UR";
                                     message = getMessage(messageList, messageId);
-                                    message = message.Replace("$streamname$", property3);
+                                    message = message.Replace("$streamname$", streamName);
                                     msgTemp = message;
-                                    updateReportRecord(rsReport, records, strRiver, strReach, "", "", prjName, messageId, message);
+                                    updateReportRecord(rsReport, records, strRiver, strReach, "", "", checkType, messageId, message);
                                 }
                             }
                         }
