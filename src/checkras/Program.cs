@@ -17,9 +17,9 @@ namespace checkras
             ArrayList changeWsArray = new ArrayList();
             ArrayList lateralArray = new ArrayList();
             ADODB.Recordset planRs = new ADODB.RecordsetClass();
-            ADODB.Recordset lr = new ADODB.RecordsetClass();
+            ADODB.Recordset rsLateralWeir = new ADODB.RecordsetClass();
             ADODB.Recordset profileRs = new ADODB.RecordsetClass();
-            ADODB.Recordset rs = new ADODB.RecordsetClass();
+            ADODB.Recordset rsMessage = new ADODB.RecordsetClass();
             ADODB.Recordset rsReport = new ADODB.RecordsetClass();
             ADODB.Recordset rsBC = new ADODB.RecordsetClass();
             ADODB.Recordset rsChangeWs = new ADODB.RecordsetClass();
@@ -27,12 +27,12 @@ namespace checkras
             ArrayList messageArray = new ArrayList();
             string river = "", reach = "", struc = "", idStr = "", prevIdStr = "";
             float rs0 = -9999;
-            string mName = "", mName1 = "";
+            string prevRiver = "", prevReach = "";
             string reportStr = "";
             string profName = "";
             string msgStrIndex = "", msgStr = "";
             int equalConvReduction = -9999;
-            float station = -99999;
+            float prevRs = -99999;
             fwSumClass fwSum;
             ArrayList fwWS = new ArrayList();
             int[] method = new int[2];
@@ -78,25 +78,25 @@ namespace checkras
                 rsReport.Open(sqlString, mCon, CursorTypeEnum.adOpenKeyset, ADODB.LockTypeEnum.adLockOptimistic, 0);
 
                 sqlString = "Select * From message Where messageType='FWCHECK'";
-                rs.Open(sqlString, sysCon, CursorTypeEnum.adOpenKeyset, ADODB.LockTypeEnum.adLockOptimistic, 0);
-                if (rs.EOF == false && rs.BOF == false)
+                rsMessage.Open(sqlString, sysCon, CursorTypeEnum.adOpenKeyset, ADODB.LockTypeEnum.adLockOptimistic, 0);
+                if (rsMessage.EOF == false && rsMessage.BOF == false)
                 {
-                    rs.MoveFirst();
-                    while (rs.EOF == false)
+                    rsMessage.MoveFirst();
+                    while (rsMessage.EOF == false)
                     {
-                        msgStrIndex = (String)(rs.Fields["messageid"].Value);
-                        if (rs.Fields["message"].Value != System.DBNull.Value)
+                        msgStrIndex = (String)(rsMessage.Fields["messageid"].Value);
+                        if (rsMessage.Fields["message"].Value != System.DBNull.Value)
                         {
-                            msgStr = (String)(rs.Fields["message"].Value);
+                            msgStr = (String)(rsMessage.Fields["message"].Value);
                             message = new messageClass();
                             message.messageid = msgStrIndex;
                             message.message = msgStr;
                             messageArray.Add(message);
                         }
-                        rs.MoveNext();
+                        rsMessage.MoveNext();
                     }
                 }
-                rs.Close();
+                rsMessage.Close();
 
                 //check for equal conveyance reduction
                 equalConvReduction = -9999;
@@ -180,19 +180,19 @@ namespace checkras
                 int statusLw = -9999, typeLw = -9999;
                 lateralWeirClass lateralWeir = new lateralWeirClass();
                 sqlString = "Select * From lateralweir";
-                lr.Open(sqlString, mCon, CursorTypeEnum.adOpenKeyset, ADODB.LockTypeEnum.adLockOptimistic, 0);
-                if (lr.EOF == false && lr.BOF == false)
+                rsLateralWeir.Open(sqlString, mCon, CursorTypeEnum.adOpenKeyset, ADODB.LockTypeEnum.adLockOptimistic, 0);
+                if (rsLateralWeir.EOF == false && rsLateralWeir.BOF == false)
                 {
-                    lr.MoveFirst();
-                    while (lr.EOF == false)
+                    rsLateralWeir.MoveFirst();
+                    while (rsLateralWeir.EOF == false)
                     {
-                        river = (String)(lr.Fields["river"].Value);
-                        reach = (String)(lr.Fields["reach"].Value);
-                        rs0 = (float)(lr.Fields["rs"].Value);
-                        statusLw = Convert.ToInt32(lr.Fields["status"].Value);
-                        typeLw = Convert.ToInt32(lr.Fields["type"].Value);
-                        stationLw = (float)(lr.Fields["station"].Value);
-                        elevationLw = (float)(lr.Fields["elevation"].Value);
+                        river = (String)(rsLateralWeir.Fields["river"].Value);
+                        reach = (String)(rsLateralWeir.Fields["reach"].Value);
+                        rs0 = (float)(rsLateralWeir.Fields["rs"].Value);
+                        statusLw = Convert.ToInt32(rsLateralWeir.Fields["status"].Value);
+                        typeLw = Convert.ToInt32(rsLateralWeir.Fields["type"].Value);
+                        stationLw = (float)(rsLateralWeir.Fields["station"].Value);
+                        elevationLw = (float)(rsLateralWeir.Fields["elevation"].Value);
                         lateralWeir = new lateralWeirClass();
                         lateralWeir.river = river;
                         lateralWeir.reach = reach;
@@ -202,16 +202,16 @@ namespace checkras
                         lateralWeir.station = stationLw;
                         lateralWeir.elevation = elevationLw;
                         lateralArray.Add(lateralWeir);
-                        lr.MoveNext();
+                        rsLateralWeir.MoveNext();
                     }
                 }
-                lr.Close();
+                rsLateralWeir.Close();
 
                 //get fw profile data
-                mName = "";
-                mName1 = "";
+                prevRiver = "";
+                prevReach = "";
                 prevIdStr = "";
-                station = -9999;
+                prevRs = -9999;
                 int numOfCs = 0;
                 float bridgeCenterSta = -9999, bridgeEncrStaL = -9999, bridgeEncrStaR = -9999;
 
@@ -505,7 +505,7 @@ namespace checkras
                         }
                         foreach (lateralWeirClass lateralStation in lateralArray)
                         {
-                            if (mName == river && lateralStation.river == river && mName1 == reach && lateralStation.reach == reach && station >= lateralStation.station && rs0 <= lateralStation.RiverStation)
+                            if (prevRiver == river && lateralStation.river == river && prevReach == reach && lateralStation.reach == reach && prevRs >= lateralStation.station && rs0 <= lateralStation.RiverStation)
                             {
                                 fwSum = new fwSumClass();
                                 fwSum.river = "&nbsp";
@@ -518,14 +518,13 @@ namespace checkras
                                 fwSum.effstal = "&nbsp";
                                 fwSum.effstar = "&nbsp";
                                 fwSum.struc = "&nbsp";
-                                float s0 = lateralStation.station;
-                                fwSum.lateralWeirstation = s0.ToString();
+                                fwSum.lateralWeirstation = lateralStation.station.ToString();
                                 fwWS.Add(fwSum);
                             }
                         }
-                        mName = river;
-                        mName1 = reach;
-                        station = rs0;
+                        prevRiver = river;
+                        prevReach = reach;
+                        prevRs = rs0;
                         prevIdStr = idStr;
                         profileRs.MoveNext();
                     }
@@ -533,14 +532,14 @@ namespace checkras
                     //write record to report database
                     int n1 = fwWS.Count - 1;
                     int n2 = 0;
-                    mName = "";
-                    mName1 = "";
+                    prevRiver = "";
+                    prevReach = "";
                     for (int i = 0; i < n1; i++)
                     {
                         n2 = n1 - i;
                         fwSum = (fwSumClass)fwWS[n2];
                         reportStr += "<tr>";
-                        if (mName != fwSum.river)
+                        if (prevRiver != fwSum.river)
                         {
                             reportStr += "<td class='sum'>" + fwSum.river + "</td>";
                             reportStr += "<td class='sum'>" + fwSum.reach + "</td>";
@@ -548,7 +547,7 @@ namespace checkras
                         else
                         {
                             reportStr += "<td class='sum'>&nbsp</td>";
-                            if (mName1 != fwSum.reach)
+                            if (prevReach != fwSum.reach)
                             {
                                 reportStr += "<td class='sum'>" + fwSum.reach + "</td>";
                             }
@@ -591,12 +590,12 @@ namespace checkras
                         reportStr += "<td class='sum'>" + fwSum.struc + "</td>";
                         reportStr += "<td class='sum'>" + fwSum.lateralWeirstation + "</td>";
                         reportStr += "</tr>";
-                        mName = fwSum.river;
-                        mName1 = fwSum.reach;
+                        prevRiver = fwSum.river;
+                        prevReach = fwSum.reach;
                     }
                     fwSum = (fwSumClass)fwWS[0];
                     reportStr += "<tr>";
-                    if (mName != fwSum.river)
+                    if (prevRiver != fwSum.river)
                     {
                         reportStr += "<td class='sum'>" + fwSum.river + "</td>";
                         reportStr += "<td class='sum'>" + fwSum.reach + "</td>";
@@ -604,7 +603,7 @@ namespace checkras
                     else
                     {
                         reportStr += "<td class='sum'>&nbsp</td>";
-                        if (mName1 != fwSum.reach)
+                        if (prevReach != fwSum.reach)
                         {
                             reportStr += "<td class='sum'>" + fwSum.reach + "</td>";
                         }
@@ -1564,9 +1563,9 @@ namespace checkras
                                 updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
                             }
                         }
-                        mName = river;
-                        mName1 = reach;
-                        station = rs0;
+                        prevRiver = river;
+                        prevReach = reach;
+                        prevRs = rs0;
                         prevIdStr = idStr;
                         profileRs.MoveNext();
                     }
@@ -1644,7 +1643,7 @@ namespace checkras
                         if (bound.frequency == "1%-annual-chance")
                         {
                             knownWsDn = bound.dnKnownWs;
-                            check = (float)bound.dnSlope;
+                            check = bound.dnSlope;
                         }
                         if (bound.frequency == "Floodway")
                         {
@@ -1691,9 +1690,9 @@ namespace checkras
                 rsReport.Close();
 
                 planRs = null;
-                lr = null;
+                rsLateralWeir = null;
                 profileRs = null;
-                rs = null;
+                rsMessage = null;
                 rsReport = null;
                 rsBC = null;
                 rsChangeWs = null;
@@ -1709,9 +1708,9 @@ namespace checkras
             catch (Exception ex)
             {
                 planRs = null;
-                lr = null;
+                rsLateralWeir = null;
                 profileRs = null;
-                rs = null;
+                rsMessage = null;
                 rsReport = null;
                 rsBC = null;
                 rsChangeWs = null;
