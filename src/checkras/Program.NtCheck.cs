@@ -38,16 +38,16 @@ namespace checkras
             float nlob;
             float nrob;
             float nCh;
-            float minnlob = -9999;
-            float maxnlob = 9999;
-            float minnrob = -9999;
-            float maxnrob = 9999;
-            float minnCh = -9999;
-            float maxnCh = 9999;
-            float minnCc = -9999;
-            float maxnCc = 9999;
-            float minnCe = -9999;
-            float maxnCe = 9999;
+            float maxnlob = -9999;
+            float minnlob = 9999;
+            float maxnrob = -9999;
+            float minnrob = 9999;
+            float maxnCh = -9999;
+            float minnCh = 9999;
+            float maxnCc = -9999;
+            float minnCc = 9999;
+            float maxnCe = -9999;
+            float minnCe = 9999;
             float lob = -9999;
             float rob = -9999;
             float chl = -9999;
@@ -65,9 +65,9 @@ namespace checkras
             int secnum = -9999;
             int secnum1 = -9999;
             int secnum2 = -9999;
-            float prevMaxChlVal = 9999;
-            float prevMinNVal = -9999;
-            float prevMaxNVal = -9999;
+            float minChlNVal = 9999;
+            float lobNVal = -9999;
+            float robNVal = -9999;
 
             bool tLob = false;
             bool tLob2 = false;
@@ -88,7 +88,7 @@ namespace checkras
             float sec2Rs = -9999;
             float sec3Rs = -9999;
             float sec4Rs = -9999;
-            float prevStruc = -9999;
+            float secRs = -9999;
             float secChlUp = -9999;
             float secChlDn = -9999;
             String tempStr = "";
@@ -171,14 +171,14 @@ namespace checkras
                             nlob = (float)ntRec.Fields["nLob"].Value;
                             rsLob = nlob.ToString();
 
-                            if (minnlob <= nlob)
-                            {
-                                minnlob = nlob;
-                            }
-
-                            if (maxnlob >= nlob)
+                            if (maxnlob <= nlob)
                             {
                                 maxnlob = nlob;
+                            }
+
+                            if (minnlob >= nlob)
+                            {
+                                minnlob = nlob;
                             }
                         }
                         else
@@ -191,13 +191,13 @@ namespace checkras
                             nCh = (float)ntRec.Fields["nChl"].Value;
                             rsChl = nCh.ToString();
 
-                            if (minnCh <= nCh)
-                            {
-                                minnCh = nCh;
-                            }
-                            if (maxnCh >= nCh)
+                            if (maxnCh <= nCh)
                             {
                                 maxnCh = nCh;
+                            }
+                            if (minnCh >= nCh)
+                            {
+                                minnCh = nCh;
                             }
                         }
                         else
@@ -209,13 +209,13 @@ namespace checkras
                             nrob = (float)ntRec.Fields["nRob"].Value;
                             rsRob = nrob.ToString();
 
-                            if (minnrob <= nrob)
-                            {
-                                minnrob = nrob;
-                            }
-                            if (maxnrob >= nrob)
+                            if (maxnrob <= nrob)
                             {
                                 maxnrob = nrob;
+                            }
+                            if (minnrob >= nrob)
+                            {
+                                minnrob = nrob;
                             }
                         }
                         else
@@ -226,13 +226,13 @@ namespace checkras
                         {
                             cc = (float)ntRec.Fields["cntr"].Value;
                             rsCc = cc.ToString();
-                            if (minnCc <= cc)
-                            {
-                                minnCc = cc;
-                            }
-                            if (maxnCc >= cc)
+                            if (maxnCc <= cc)
                             {
                                 maxnCc = cc;
+                            }
+                            if (minnCc >= cc)
+                            {
+                                minnCc = cc;
                             }
                         }
                         else
@@ -243,13 +243,13 @@ namespace checkras
                         {
                             ce = (float)ntRec.Fields["exp"].Value;
                             rsCe = ce.ToString();
-                            if (minnCe <= ce)
-                            {
-                                minnCe = ce;
-                            }
-                            if (maxnCe >= ce)
+                            if (maxnCe <= ce)
                             {
                                 maxnCe = ce;
+                            }
+                            if (minnCe >= ce)
+                            {
+                                minnCe = ce;
                             }
                         }
                         else
@@ -390,28 +390,28 @@ namespace checkras
                 tempStr += "</tr>";
                 tempStr += "<tr>";
                 tempStr += "<td class='sum'>Left Overbank " + struc + " Value</td>";
-                tempStr += "<td class='sum'>" + maxnlob + "</td>";
                 tempStr += "<td class='sum'>" + minnlob + "</td>";
+                tempStr += "<td class='sum'>" + maxnlob + "</td>";
                 tempStr += "</tr>";
                 tempStr += "<tr>";
                 tempStr += "<td class='sum'>Right Overbank " + struc + " Value</td>";
-                tempStr += "<td class='sum'>" + maxnrob + "</td>";
                 tempStr += "<td class='sum'>" + minnrob + "</td>";
+                tempStr += "<td class='sum'>" + maxnrob + "</td>";
                 tempStr += "</tr>";
                 tempStr += "<tr>";
                 tempStr += "<td class='sum'>Channel " + struc + " Value</td>";
-                tempStr += "<td class='sum'>" + maxnCh + "</td>";
                 tempStr += "<td class='sum'>" + minnCh + "</td>";
+                tempStr += "<td class='sum'>" + maxnCh + "</td>";
                 tempStr += "</tr>";
                 tempStr += "<tr>";
                 tempStr += "<td class='sum'>Contraction Coefficient</td>";
-                tempStr += "<td class='sum'>" + maxnCc + "</td>";
                 tempStr += "<td class='sum'>" + minnCc + "</td>";
+                tempStr += "<td class='sum'>" + maxnCc + "</td>";
                 tempStr += "</tr>";
                 tempStr += "<tr>";
                 tempStr += "<td class='sum'>Expansion Coefficient</td>";
-                tempStr += "<td class='sum'>" + maxnCe + "</td>";
                 tempStr += "<td class='sum'>" + minnCe + "</td>";
+                tempStr += "<td class='sum'>" + maxnCe + "</td>";
                 tempStr += "</tr>";
                 tempStr += "</table>";
                 updateReportRecord(reportRec, oMissing, "", "", "", "", checkType, "", tempStr);
@@ -434,7 +434,7 @@ namespace checkras
                             lobCnt = 0;
                             chlCnt = 0;
                             robCnt = 0;
-                            prevMaxChlVal = 9999;
+                            minChlNVal = 9999;
 
                             foreach (ntClass nts in arrlist)
                             {
@@ -478,15 +478,15 @@ namespace checkras
                                     lobCnt = 1;
                                     if (lobCnt == 1)
                                     {
-                                        prevMinNVal = lob;
+                                        lobNVal = lob;
                                     }
                                 }
                                 if (chl != -9999)
                                 {
                                     chlCnt = 1;
-                                    if (chl <= prevMaxChlVal)
+                                    if (chl <= minChlNVal)
                                     {
-                                        prevMaxChlVal = chl;
+                                        minChlNVal = chl;
                                     }
                                 }
                                 if (rob != -9999)
@@ -494,7 +494,7 @@ namespace checkras
                                     robCnt = 1;
                                     if (robCnt == 1)
                                     {
-                                        prevMaxNVal = rob;
+                                        robNVal = rob;
                                     }
                                 }
                             }
@@ -579,13 +579,13 @@ namespace checkras
                             }
                             if ((lobCnt == 1) && (robCnt == 1) && (chlCnt > 0))
                             {
-                                if ((prevMinNVal <= prevMaxChlVal) && (prevMaxNVal <= prevMaxChlVal))
+                                if ((lobNVal <= minChlNVal) && (robNVal <= minChlNVal))
                                 {
                                     messageId = "NT RC 05";
                                     messageStr = getMessage(messageArray, messageId);
-                                    messageStr = messageStr.Replace("$nlob$", prevMinNVal.ToString());
-                                    messageStr = messageStr.Replace("$nrob$", prevMaxNVal.ToString());
-                                    messageStr = messageStr.Replace("$nch$", prevMaxChlVal.ToString());
+                                    messageStr = messageStr.Replace("$nlob$", lobNVal.ToString());
+                                    messageStr = messageStr.Replace("$nrob$", robNVal.ToString());
+                                    messageStr = messageStr.Replace("$nch$", minChlNVal.ToString());
                                     tempStr = messageStr;
                                     updateReportRecord(reportRec, oMissing, river, reach, rs, struc, checkType, messageId, tempStr);
                                 }
@@ -638,7 +638,7 @@ namespace checkras
                                 ntRec.MoveFirst();
                                 while (!ntRec.EOF)
                                 {
-                                    prevStruc = (float)ntRec.Fields["rs"].Value;
+                                    secRs = (float)ntRec.Fields["rs"].Value;
                                     if (ntRec.Fields["struc"].Value != DBNull.Value)
                                     {
                                         crossSecStr = (string)ntRec.Fields["struc"].Value;
@@ -679,7 +679,7 @@ namespace checkras
                                                 {
                                                     sec4Cm = chl;
                                                 }
-                                                sec4Rs = prevStruc;
+                                                sec4Rs = secRs;
                                                 break;
                                             case 3:
                                                 if (sec3Cm != -9999)
@@ -693,7 +693,7 @@ namespace checkras
                                                 {
                                                     sec3Cm = chl;
                                                 }
-                                                sec3Rs = prevStruc;
+                                                sec3Rs = secRs;
                                                 break;
                                             case 2:
                                                 if (sec2Cm != -9999)
@@ -707,7 +707,7 @@ namespace checkras
                                                 {
                                                     sec2Cm = chl;
                                                 }
-                                                sec2Rs = prevStruc;
+                                                sec2Rs = secRs;
                                                 break;
                                             case 1:
                                                 if (sec1Cm != -9999)
@@ -721,7 +721,7 @@ namespace checkras
                                                 {
                                                     sec1Cm = chl;
                                                 }
-                                                sec1Rs = prevStruc;
+                                                sec1Rs = secRs;
                                                 break;
                                         }
                                     }
