@@ -44,17 +44,17 @@ namespace checkras
             string messageID = "";
             string largeMessage = "";
             string message = "";
-            string sqlMessage = "";
+            string frequencyMin = "";
             string subjectValue = "XS CHECK";
             string reportMessage = "";
             string xs_riv = "";
             string xs_reach = "";
             string xs_struc = "";
-            string hld1 = "";
-            string hld2 = "";
+            string prevRiver = "";
+            string prevReach = "";
             string lidOption = "";
             float xs_xsrs = -9999;
-            float oldValue = -9999;
+            float prevRs = -9999;
             string tempID = "";
             string oldTempID = "";
             float xs_Qtotal = -9999;
@@ -128,13 +128,13 @@ namespace checkras
             float xs_centerSta = -9999;
             float xs_lobElev = -9999;
 
-            float parameter01 = -9999;
+            float wselMin = -9999;
 
             bool critFlowFlag = false;
             bool flag = false;
 
-            float topOfBankLeftMin = -9999;
-            float topOfBankLeftMax = -9999;
+            float blockStaLeft = -9999;
+            float blockStaRight = -9999;
 
             string newTempID = "";
             try
@@ -545,10 +545,10 @@ namespace checkras
                 }
                 rsBlockOpt.Close();
 
-                float yn_status = -9999;
-                float yc_status = -9999;
-                float yn_value = -9999;
-                float yc_value = -9999;
+                float upType = -9999;
+                float dnType = -9999;
+                float upSlope = -9999;
+                float dnSlope = -9999;
 
 
 
@@ -568,19 +568,19 @@ namespace checkras
                         xs_reach = (string)rsBoundaryCondition.Fields["reach"].Value;
                         bconfile = (string)rsBoundaryCondition.Fields["profile"].Value;
                         frequency = (string)rsBoundaryCondition.Fields["frequency"].Value;
-                        yn_status = System.Convert.ToInt32(rsBoundaryCondition.Fields["upType"].Value);
-                        yc_status = System.Convert.ToInt32(rsBoundaryCondition.Fields["dnType"].Value);
-                        yn_value = (float)rsBoundaryCondition.Fields["upSlope"].Value;
-                        yc_value = (float)rsBoundaryCondition.Fields["dnSlope"].Value;
+                        upType = System.Convert.ToInt32(rsBoundaryCondition.Fields["upType"].Value);
+                        dnType = System.Convert.ToInt32(rsBoundaryCondition.Fields["dnType"].Value);
+                        upSlope = (float)rsBoundaryCondition.Fields["upSlope"].Value;
+                        dnSlope = (float)rsBoundaryCondition.Fields["dnSlope"].Value;
 
                         tmpBoundaryNameClass = new boundaryClass();
                         tmpBoundaryNameClass.river = xs_riv;
                         tmpBoundaryNameClass.reach = xs_reach;
                         tmpBoundaryNameClass.profile = bconfile;
-                        tmpBoundaryNameClass.upSlope = yn_value;
-                        tmpBoundaryNameClass.dnSlope = yc_value;
-                        tmpBoundaryNameClass.upType = yn_status;
-                        tmpBoundaryNameClass.dnType = yc_status;
+                        tmpBoundaryNameClass.upSlope = upSlope;
+                        tmpBoundaryNameClass.dnSlope = dnSlope;
+                        tmpBoundaryNameClass.upType = upType;
+                        tmpBoundaryNameClass.dnType = dnType;
                         tmpBoundaryNameClass.frequency = frequency;
                         tmpBoundaryNameClass.dnDischargeStatus = (bool)rsBoundaryCondition.Fields["dischargeStatusDn"].Value;
                         tmpBoundaryNameClass.upDischargeStatus = (bool)rsBoundaryCondition.Fields["dischargeStatusUp"].Value;
@@ -905,9 +905,9 @@ namespace checkras
                 sql = "Select * From xs Where [frequency]='" + escapeSqlText(lowestFrequency) + "' Order By [ID]";
                 rsXsCheck.Open(sql, mCon, ADODB.CursorTypeEnum.adOpenDynamic, ADODB.LockTypeEnum.adLockBatchOptimistic, 0);
 
-                hld1 = "";
-                hld2 = "";
-                oldValue = -9999;
+                prevRiver = "";
+                prevReach = "";
+                prevRs = -9999;
 
                 if (!(rsXsCheck.EOF) & !(rsXsCheck.BOF))
                 {
@@ -1395,12 +1395,12 @@ namespace checkras
                         {
                             foreach (lateralWeirClass weirItem in lateralWeirNames)
                             {
-                                if (hld1 == weirItem.river && xs_riv == weirItem.river && hld2 == weirItem.reach & xs_reach == weirItem.reach && oldValue >= weirItem.RiverStation && xs_xsrs <= weirItem.RiverStation)
+                                if (prevRiver == weirItem.river && xs_riv == weirItem.river && prevReach == weirItem.reach & xs_reach == weirItem.reach && prevRs >= weirItem.RiverStation && xs_xsrs <= weirItem.RiverStation)
                                 {
                                     reportMessage = reportMessage + "<tr>";
 
 
-                                    if (hld1 != xs_riv)
+                                    if (prevRiver != xs_riv)
                                     {
                                         reportMessage = reportMessage + "<td class='sum'>" + xs_riv + "</td>";
                                         reportMessage = reportMessage + "<td class='sum'>" + xs_reach + "</td>";
@@ -1409,7 +1409,7 @@ namespace checkras
                                     {
                                         reportMessage = reportMessage + "<td class='sum'>" + "&nbsp" + "</td>";
 
-                                        if (hld2 != xs_reach)
+                                        if (prevReach != xs_reach)
                                         {
                                             reportMessage = reportMessage + "<td class='sum'>" + xs_reach + "</td>";
                                         }
@@ -1457,7 +1457,7 @@ namespace checkras
                             if (xs_struc == "")
                             {
                                 reportMessage = reportMessage + "<tr>";
-                                if (hld1 != xs_riv)
+                                if (prevRiver != xs_riv)
                                 {
                                     reportMessage = reportMessage + "<td class='sum'>" + xs_riv + "</td>";
                                     reportMessage = reportMessage + "<td class='sum'>" + xs_reach + "</td>";
@@ -1466,7 +1466,7 @@ namespace checkras
                                 {
                                     reportMessage = reportMessage + "<td class='sum'>" + "&nbsp" + "</td>";
 
-                                    if (hld2 != xs_reach)
+                                    if (prevReach != xs_reach)
                                     {
                                         reportMessage = reportMessage + "<td class='sum'>" + xs_reach + "</td>";
                                     }
@@ -1495,7 +1495,7 @@ namespace checkras
                             else
                             {
                                 reportMessage = reportMessage + "<tr>";
-                                if (hld1 != xs_riv)
+                                if (prevRiver != xs_riv)
                                 {
                                     reportMessage = reportMessage + "<td class='sum'>" + xs_riv + "</td>";
                                     reportMessage = reportMessage + "<td class='sum'>" + xs_reach + "</td>";
@@ -1504,7 +1504,7 @@ namespace checkras
                                 {
                                     reportMessage = reportMessage + "<td class='sum'>" + "&nbsp" + "</td>";
 
-                                    if (hld2 != xs_reach)
+                                    if (prevReach != xs_reach)
                                     {
                                         reportMessage = reportMessage + "<td class='sum'>" + xs_reach + "</td>";
                                     }
@@ -1534,7 +1534,7 @@ namespace checkras
                         else
                         {
                             reportMessage = reportMessage + "<tr>";
-                            if (hld1 != xs_riv)
+                            if (prevRiver != xs_riv)
                             {
                                 reportMessage = reportMessage + "<td class='sum'>" + xs_riv + "</td>";
                                 reportMessage = reportMessage + "<td class='sum'>" + xs_reach + "</td>";
@@ -1543,7 +1543,7 @@ namespace checkras
                             {
                                 reportMessage = reportMessage + "<td class='sum'>" + "&nbsp" + "</td>";
 
-                                if (hld2 != xs_reach)
+                                if (prevReach != xs_reach)
                                 {
                                     reportMessage = reportMessage + "<td class='sum'>" + xs_reach + "</td>";
                                 }
@@ -1673,17 +1673,17 @@ namespace checkras
                                     reacheOverLapFlag = false;
                                     foreach (Point4 blockPt in lstblokOptLeft)
                                     {
-                                        topOfBankLeftMin = blockPt.Value1;
-                                        topOfBankLeftMax = blockPt.Value2;
+                                        blockStaLeft = blockPt.Value1;
+                                        blockStaRight = blockPt.Value2;
 
-                                        if (topOfBankLeftMin == xs_grStalst)
+                                        if (blockStaLeft == xs_grStalst)
                                         {
                                             foreach (Point2 groundPt in groundArray)
                                             {
                                                 staVal = groundPt.x;
                                                 elevVal = groundPt.y;
 
-                                                if (staVal >= topOfBankLeftMin && staVal <= topOfBankLeftMax && elevVal < xs_lobElev)
+                                                if (staVal >= blockStaLeft && staVal <= blockStaRight && elevVal < xs_lobElev)
                                                 {
                                                     reacheOverLapFlag = true;
                                                     break;
@@ -1708,15 +1708,15 @@ namespace checkras
                                     reacheOverLapFlag = false;
                                     foreach (Point4 blockPt in lstblokOptLeft)
                                     {
-                                        topOfBankLeftMin = blockPt.Value1;
-                                        topOfBankLeftMax = blockPt.Value2;
+                                        blockStaLeft = blockPt.Value1;
+                                        blockStaRight = blockPt.Value2;
 
                                         foreach (Point2 groundPt in groundArray)
                                         {
                                             staVal = groundPt.x;
                                             elevVal = groundPt.y;
 
-                                            if (staVal >= topOfBankLeftMin && staVal <= topOfBankLeftMax && elevVal < xs_wsel)
+                                            if (staVal >= blockStaLeft && staVal <= blockStaRight && elevVal < xs_wsel)
                                             {
                                                 reacheOverLapFlag = true;
                                                 break;
@@ -1738,10 +1738,10 @@ namespace checkras
                                             if (xs_ineffstar == -9999) { xs_ineffstar = xs_grStaLast; }
                                             foreach (Point4 blockPt in lstblokOptLeft)
                                             {
-                                                topOfBankLeftMin = blockPt.Value1;
-                                                topOfBankLeftMax = blockPt.Value2;
+                                                blockStaLeft = blockPt.Value1;
+                                                blockStaRight = blockPt.Value2;
 
-                                                if (topOfBankLeftMin < xs_ineffstal || topOfBankLeftMax > xs_ineffstar)
+                                                if (blockStaLeft < xs_ineffstal || blockStaRight > xs_ineffstar)
                                                 {
                                                     reacheOverLapFlag = true;
                                                     break;
@@ -1770,16 +1770,16 @@ namespace checkras
                                     reacheOverLapFlagRight = false;
                                     foreach (Point4 blockPt in lstblokOptRight)
                                     {
-                                        topOfBankLeftMin = blockPt.Value1;
-                                        topOfBankLeftMax = blockPt.Value2;
+                                        blockStaLeft = blockPt.Value1;
+                                        blockStaRight = blockPt.Value2;
 
-                                        if (topOfBankLeftMax == xs_grStaLast)
+                                        if (blockStaRight == xs_grStaLast)
                                         {
                                             foreach (Point2 groundPt in groundArray)
                                             {
                                                 staVal = groundPt.x;
                                                 elevVal = groundPt.y;
-                                                if (staVal >= topOfBankLeftMin && staVal <= topOfBankLeftMax && elevVal < xs_lobElev)
+                                                if (staVal >= blockStaLeft && staVal <= blockStaRight && elevVal < xs_lobElev)
                                                 {
                                                     reacheOverLapFlagRight = true;
                                                     break;
@@ -1801,15 +1801,15 @@ namespace checkras
                                     reacheOverLapFlagRight = false;
                                     foreach (Point4 blockPt in lstblokOptRight)
                                     {
-                                        topOfBankLeftMin = blockPt.Value1;
-                                        topOfBankLeftMax = blockPt.Value2;
+                                        blockStaLeft = blockPt.Value1;
+                                        blockStaRight = blockPt.Value2;
 
                                         foreach (Point2 groundPt in groundArray)
                                         {
                                             staVal = groundPt.x;
                                             elevVal = groundPt.y;
 
-                                            if (staVal >= topOfBankLeftMin && staVal <= topOfBankLeftMax && elevVal < xs_wsel)
+                                            if (staVal >= blockStaLeft && staVal <= blockStaRight && elevVal < xs_wsel)
                                             {
                                                 reacheOverLapFlagRight = true;
                                                 break;
@@ -1832,10 +1832,10 @@ namespace checkras
                                             if (xs_ineffstar == -9999) { xs_ineffstar = xs_grStaLast; }
                                             foreach (Point4 blockPt in lstblokOptRight)
                                             {
-                                                topOfBankLeftMin = blockPt.Value1;
-                                                topOfBankLeftMax = blockPt.Value2;
+                                                blockStaLeft = blockPt.Value1;
+                                                blockStaRight = blockPt.Value2;
 
-                                                if (topOfBankLeftMin < xs_ineffstal || topOfBankLeftMax > xs_ineffstar)
+                                                if (blockStaLeft < xs_ineffstal || blockStaRight > xs_ineffstar)
                                                 { reacheOverLapFlagRight = true; break; }
 
                                                 if (ineffElev < xs_wsel) { reacheOverLapFlagRight = true; break; }
@@ -2087,14 +2087,14 @@ namespace checkras
                             updateReportRecord(rsError, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, subjectValue, newTempID, message);
                         }
 
-                        parameter01 = -9999;
-                        sqlMessage = "";
+                        wselMin = -9999;
+                        frequencyMin = "";
 
                         if (xs_qTotalMinusOne == xs_Qtotal)
                         {
                             if (xs_sta_levee_l != -9999)
                             {
-                                parameter01 = -9999;
+                                wselMin = -9999;
 
                                 sql = "Select * From xs Where river='" + escapeSqlText(xs_riv) + "' And reach='" + escapeSqlText(xs_reach) + "' And rs=" + xs_xsrs + " And wsel>" + leveeElvGrL + " Order By wsel";
                                 rsXs.Open(sql, mCon, ADODB.CursorTypeEnum.adOpenDynamic, ADODB.LockTypeEnum.adLockBatchOptimistic, 0);
@@ -2103,23 +2103,23 @@ namespace checkras
                                     rsXs.MoveFirst();
                                     if (rsXs.Fields["wsel"].Value != System.DBNull.Value)
                                     {
-                                        parameter01 = (float)rsXs.Fields["wsel"].Value;
+                                        wselMin = (float)rsXs.Fields["wsel"].Value;
                                     }
-                                    sqlMessage = (string)rsXs.Fields["frequency"].Value;
+                                    frequencyMin = (string)rsXs.Fields["frequency"].Value;
                                 }
                                 rsXs.Close();
 
-                                if (parameter01 != -9999 && xs_elev_levee_l > xs_wsel && leveeElvGrL < parameter01)
+                                if (wselMin != -9999 && xs_elev_levee_l > xs_wsel && leveeElvGrL < wselMin)
                                 {
 
 
 
                                     newTempID = "XS LV 05L";
                                     largeMessage = getMessage(allMessages, newTempID);
-                                    largeMessage = largeMessage.Replace("$assignednameMin$", sqlMessage);
+                                    largeMessage = largeMessage.Replace("$assignednameMin$", frequencyMin);
                                     largeMessage = largeMessage.Replace("$assignednameMax$", lowestFrequency);
                                     largeMessage = largeMessage.Replace("$wselMax$", xs_wsel.ToString());
-                                    largeMessage = largeMessage.Replace("$wselMin$", parameter01.ToString());
+                                    largeMessage = largeMessage.Replace("$wselMin$", wselMin.ToString());
                                     largeMessage = largeMessage.Replace("$grelv$", leveeElvGrL.ToString());
                                     largeMessage = largeMessage.Replace("$leveeelvl$", xs_elev_levee_l.ToString());
                                     message = largeMessage;
@@ -2129,7 +2129,7 @@ namespace checkras
 
                             if (xs_sta_levee_r != -9999)
                             {
-                                parameter01 = -9999;
+                                wselMin = -9999;
 
                                 sql = "Select * From xs Where river='" + escapeSqlText(xs_riv) + "' And reach='" + escapeSqlText(xs_reach) + "' And rs=" + xs_xsrs + " And wsel>" + leveeElvGrR + " Order By wsel";
                                 rsXs.Open(sql, mCon, ADODB.CursorTypeEnum.adOpenDynamic, ADODB.LockTypeEnum.adLockBatchOptimistic, 0);
@@ -2138,13 +2138,13 @@ namespace checkras
                                     rsXs.MoveFirst();
                                     if (rsXs.Fields["wsel"].Value != System.DBNull.Value)
                                     {
-                                        parameter01 = (float)rsXs.Fields["wsel"].Value;
+                                        wselMin = (float)rsXs.Fields["wsel"].Value;
                                     }
-                                    sqlMessage = (string)rsXs.Fields["frequency"].Value;
+                                    frequencyMin = (string)rsXs.Fields["frequency"].Value;
                                 }
                                 rsXs.Close();
 
-                                if (parameter01 != -9999 && xs_elev_levee_r > xs_wsel && leveeElvGrR < parameter01)
+                                if (wselMin != -9999 && xs_elev_levee_r > xs_wsel && leveeElvGrR < wselMin)
                                 {
 
 
@@ -2152,10 +2152,10 @@ namespace checkras
 
                                     newTempID = "XS LV 05R";
                                     largeMessage = getMessage(allMessages, newTempID);
-                                    largeMessage = largeMessage.Replace("$assignednameMin$", sqlMessage);
+                                    largeMessage = largeMessage.Replace("$assignednameMin$", frequencyMin);
                                     largeMessage = largeMessage.Replace("$assignednameMax$", lowestFrequency);
                                     largeMessage = largeMessage.Replace("$wselMax$", xs_wsel.ToString());
-                                    largeMessage = largeMessage.Replace("$wselMin$", parameter01.ToString());
+                                    largeMessage = largeMessage.Replace("$wselMin$", wselMin.ToString());
                                     largeMessage = largeMessage.Replace("$grelv$", leveeElvGrR.ToString());
                                     largeMessage = largeMessage.Replace("$leveeelvr$", xs_elev_levee_r.ToString());
                                     message = largeMessage;
@@ -2167,9 +2167,9 @@ namespace checkras
 
 
                         oldTempID = tempID;
-                        hld1 = xs_riv;
-                        hld2 = xs_reach;
-                        oldValue = xs_xsrs;
+                        prevRiver = xs_riv;
+                        prevReach = xs_reach;
+                        prevRs = xs_xsrs;
                         xs_secnoMinusOne = xs_secno;
                         xs_convRatioMinusOne = xs_convRatio;
                         xs_VelHeadMinusOne = xs_VelHead;
@@ -2202,9 +2202,9 @@ namespace checkras
                 float xs_secnoOne = -9999;
                 float xs_critwsMinusOne = -9999;
                 float xs_wselMinusOne = -9999;
-                hld1 = "";
-                hld2 = "";
-                oldValue = -9999;
+                prevRiver = "";
+                prevReach = "";
+                prevRs = -9999;
                 xs_secnoMinusOne = -9999;
                 int countLevee = 0;
 
@@ -2603,16 +2603,16 @@ namespace checkras
 
 
 
-                        if (oldValue != -9999)
+                        if (prevRs != -9999)
                         {
                             if (xs_secnoMinusOne == 99 && xs_secno == 99 && xs_qrobMinusOne == -9999 && xs_qlob == -9999)
                             {
                                 newTempID = "XS DC 04L";
                                 largeMessage = getMessage(allMessages, newTempID);
                                 largeMessage = largeMessage.Replace("$presecno$", xs_xsrs.ToString());
-                                largeMessage = largeMessage.Replace("$secno$", oldValue.ToString());
+                                largeMessage = largeMessage.Replace("$secno$", prevRs.ToString());
                                 message = largeMessage;
-                                updateReportRecord(rsError, missingValue, xs_riv, xs_reach, oldValue.ToString(), xs_struc, subjectValue, newTempID, message);
+                                updateReportRecord(rsError, missingValue, xs_riv, xs_reach, prevRs.ToString(), xs_struc, subjectValue, newTempID, message);
                             }
 
                             if (xs_secnoMinusOne == 99 && xs_secno == 99 && xs_qlobMinusOne == -9999 && xs_qrob == -9999)
@@ -2620,9 +2620,9 @@ namespace checkras
                                 newTempID = "XS DC 04R";
                                 largeMessage = getMessage(allMessages, newTempID);
                                 largeMessage = largeMessage.Replace("$presecno$", xs_xsrs.ToString());
-                                largeMessage = largeMessage.Replace("$secno$", oldValue.ToString());
+                                largeMessage = largeMessage.Replace("$secno$", prevRs.ToString());
                                 message = largeMessage;
-                                updateReportRecord(rsError, missingValue, xs_riv, xs_reach, oldValue.ToString(), xs_struc, subjectValue, newTempID, message);
+                                updateReportRecord(rsError, missingValue, xs_riv, xs_reach, prevRs.ToString(), xs_struc, subjectValue, newTempID, message);
                             }
 
                             if (xs_secno != 4 && xs_secno != 3 && xs_secno != 2 && xs_struc == "" && xs_rlenchlMinusOne / xs_TOPWIDACT > 1.1 && xs_wselMinusOne != xs_critwsMinusOne && xs_critws == xs_wsel && xs_rlenchlMinusOne > 500)
@@ -2634,12 +2634,12 @@ namespace checkras
                                 largeMessage = largeMessage.Replace("$Assigned_Name$", frequencyNA);
 
                                 message = largeMessage;
-                                updateReportRecord(rsError, missingValue, xs_riv, xs_reach, oldValue.ToString(), xs_struc, subjectValue, newTempID, message);
+                                updateReportRecord(rsError, missingValue, xs_riv, xs_reach, prevRs.ToString(), xs_struc, subjectValue, newTempID, message);
                             }
 
                             if (xs_secnoMinusOne == 99 && xs_secno == 99)
                             {
-                                float distanceVal = -9999;
+                                float convRatioVal = -9999;
                                 float difVal = -9999;
                                 float topWidthVal = -9999;
                                 float maxChanDepthRatioVal = -9999;
@@ -2651,7 +2651,7 @@ namespace checkras
 
                                 if (xs_convRatio != -9999 && xs_convRatioMinusOne != -9999)
                                 {
-                                    distanceVal = (xs_convRatio / xs_convRatioMinusOne);
+                                    convRatioVal = (xs_convRatio / xs_convRatioMinusOne);
                                 }
 
                                 if (xs_TOPWIDACT != -9999 && xs_topWidActMinusOne != -9999)
@@ -2664,13 +2664,13 @@ namespace checkras
                                     maxChanDepthRatioVal = (xs_maxchldepth / xs_maxchldepthMinusOne);
                                 }
 
-                                if (difVal != -9999 && distanceVal != -9999 && topWidthVal != -9999 && maxChanDepthRatioVal != -9999 && xs_rlenchlMinusOne != -9999)
+                                if (difVal != -9999 && convRatioVal != -9999 && topWidthVal != -9999 && maxChanDepthRatioVal != -9999 && xs_rlenchlMinusOne != -9999)
                                 {
-                                    if (difVal > 0.5 && (distanceVal >= 0.7 && distanceVal <= 1.4) && (maxChanDepthRatioVal >= 0.9 && maxChanDepthRatioVal <= 1.1) && (topWidthVal >= 0.5 && topWidthVal <= 2) && (xs_rlenchlMinusOne / 500f) > 1.1)
+                                    if (difVal > 0.5 && (convRatioVal >= 0.7 && convRatioVal <= 1.4) && (maxChanDepthRatioVal >= 0.9 && maxChanDepthRatioVal <= 1.1) && (topWidthVal >= 0.5 && topWidthVal <= 2) && (xs_rlenchlMinusOne / 500f) > 1.1)
                                     {
                                         newTempID = "XS SP 01";
                                         largeMessage = getMessage(allMessages, newTempID);
-                                        largeMessage = largeMessage.Replace("$secnoup$", oldValue.ToString());
+                                        largeMessage = largeMessage.Replace("$secnoup$", prevRs.ToString());
                                         largeMessage = largeMessage.Replace("$secnodn$", xs_xsrs.ToString());
                                         message = largeMessage;
                                         updateReportRecord(rsError, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, subjectValue, newTempID, message);
@@ -2681,9 +2681,9 @@ namespace checkras
 
 
                         oldTempID = tempID;
-                        hld1 = xs_riv;
-                        hld2 = xs_reach;
-                        oldValue = xs_xsrs;
+                        prevRiver = xs_riv;
+                        prevReach = xs_reach;
+                        prevRs = xs_xsrs;
                         xs_secnoMinusOne = xs_secno;
                         xs_convRatioMinusOne = xs_convRatio;
                         xs_VelHeadMinusOne = xs_VelHead;
@@ -2705,9 +2705,9 @@ namespace checkras
                 int profileRowCount = 0;
                 foreach (string profileItem in profileList)
                 {
-                    hld1 = "";
-                    hld2 = "";
-                    oldValue = -9999;
+                    prevRiver = "";
+                    prevReach = "";
+                    prevRs = -9999;
                     xs_secnoMinusOne = -9999;
                     profileRowCount = 0;
 
@@ -2984,7 +2984,7 @@ namespace checkras
                                 }
                             }
 
-                            if (oldValue != -9999)
+                            if (prevRs != -9999)
                             {
                                 if (xs_qTotalMinusOne != -9999 && xs_Qtotal != -9999 && xs_Qtotal < xs_qTotalMinusOne && lateralWeirNames.Count <= 0)
                                 {
@@ -3009,9 +3009,9 @@ namespace checkras
                             }
 
                             oldTempID = tempID;
-                            hld1 = xs_riv;
-                            hld2 = xs_reach;
-                            oldValue = xs_xsrs;
+                            prevRiver = xs_riv;
+                            prevReach = xs_reach;
+                            prevRs = xs_xsrs;
                             xs_secnoMinusOne = xs_secno;
                             xs_convRatioMinusOne = xs_convRatio;
                             xs_VelHeadMinusOne = xs_VelHead;
