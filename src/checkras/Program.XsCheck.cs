@@ -36,7 +36,7 @@ namespace checkras
             ADODB.Recordset rsBlockOpt = new ADODB.Recordset();
             ADODB.Recordset rsClTrans = new ADODB.Recordset();
             ADODB.Recordset rsXs = new ADODB.Recordset();
-            ADODB.Recordset rsError = new ADODB.Recordset();
+            ADODB.Recordset rsReport = new ADODB.Recordset();
             ADODB.Recordset rsGround = new ADODB.Recordset();
             ADODB.Recordset rsIneff = new ADODB.Recordset();
 
@@ -45,7 +45,7 @@ namespace checkras
             string largeMessage = "";
             string message = "";
             string frequencyMin = "";
-            string subjectValue = "XS CHECK";
+            string checkType = "XS CHECK";
             string reportMessage = "";
             string xs_riv = "";
             string xs_reach = "";
@@ -140,7 +140,7 @@ namespace checkras
             try
             {
                 sql = "Select * From report";
-                rsError.Open(sql, mCon, ADODB.CursorTypeEnum.adOpenDynamic, ADODB.LockTypeEnum.adLockBatchOptimistic, 0);
+                rsReport.Open(sql, mCon, ADODB.CursorTypeEnum.adOpenDynamic, ADODB.LockTypeEnum.adLockBatchOptimistic, 0);
 
                 sql = "Select * From message Where messageType='XSCHECK'";
                 rsMessage.Open(sql, sysCon, ADODB.CursorTypeEnum.adOpenDynamic, ADODB.LockTypeEnum.adLockBatchOptimistic, 0);
@@ -768,7 +768,7 @@ namespace checkras
                                     largeMessage = largeMessage.Replace("$ineffell$", xs_ineffelvl.ToString());
                                     message = largeMessage;
 
-                                    updateReportRecord(rsError, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, subjectValue, newTempID, message);
+                                    updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
                                 }
                             }
 
@@ -887,7 +887,7 @@ namespace checkras
                                     largeMessage = largeMessage.Replace("$grelv$", xs_ineffGrElevR.ToString());
                                     largeMessage = largeMessage.Replace("$ineffelr$", xs_ineffelvr.ToString());
                                     message = largeMessage;
-                                    updateReportRecord(rsError, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, subjectValue, newTempID, message);
+                                    updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
 
                                 }
                             }
@@ -1440,7 +1440,7 @@ namespace checkras
                             largeMessage = getMessage(allMessages, newTempID);
                             largeMessage = largeMessage.Replace("$assignedname$", lowestFrequency);
                             message = largeMessage;
-                            updateReportRecord(rsError, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, subjectValue, newTempID, message);
+                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
                         }
 
                         if (xs_ineffopt != -9999 && lidOption.Contains("DR"))
@@ -1449,7 +1449,7 @@ namespace checkras
                             largeMessage = getMessage(allMessages, newTempID);
                             largeMessage = largeMessage.Replace("$assignedname$", lowestFrequency);
                             message = largeMessage;
-                            updateReportRecord(rsError, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, subjectValue, newTempID, message);
+                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
                         }
 
                         if (oldTempID != tempID)
@@ -1700,7 +1700,7 @@ namespace checkras
                                         newTempID = "XS BO 01L";
                                         largeMessage = getMessage(allMessages, newTempID);
                                         message = largeMessage;
-                                        updateReportRecord(rsError, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, subjectValue, newTempID, message);
+                                        updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
                                     }
                                 }
                                 else if (lstblokOptLeft.Count > 1)
@@ -1759,7 +1759,7 @@ namespace checkras
                                             newTempID = "XS BO 02L";
                                             largeMessage = getMessage(allMessages, newTempID);
                                             message = largeMessage;
-                                            updateReportRecord(rsError, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, subjectValue, newTempID, message);
+                                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
                                         }
                                     }
                                 }
@@ -1793,7 +1793,7 @@ namespace checkras
                                         newTempID = "XS BO 01R";
                                         largeMessage = getMessage(allMessages, newTempID);
                                         message = largeMessage;
-                                        updateReportRecord(rsError, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, subjectValue, newTempID, message);
+                                        updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
                                     }
                                 }
                                 else if (lstblokOptRight.Count > 1)
@@ -1849,7 +1849,7 @@ namespace checkras
                                             newTempID = "XS BO 02R";
                                             largeMessage = getMessage(allMessages, newTempID);
                                             message = largeMessage;
-                                            updateReportRecord(rsError, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, subjectValue, newTempID, message);
+                                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
                                         }
                                     }
                                 }
@@ -1865,7 +1865,7 @@ namespace checkras
                             largeMessage = largeMessage.Replace("$chl$", xs_rlenchl.ToString());
                             largeMessage = largeMessage.Replace("$rob$", xs_rlenrob.ToString());
                             message = largeMessage;
-                            updateReportRecord(rsError, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, subjectValue, newTempID, message);
+                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
                         }
 
                         //XS DT 02R
@@ -1876,7 +1876,7 @@ namespace checkras
                             largeMessage = largeMessage.Replace("$rob$", xs_rlenrob.ToString());
                             largeMessage = largeMessage.Replace("$chl$", xs_rlenchl.ToString());
                             message = largeMessage;
-                            updateReportRecord(rsError, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, subjectValue, newTempID, message);
+                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
                         }
 
                         //XS DT 02L
@@ -1887,7 +1887,7 @@ namespace checkras
                             largeMessage = largeMessage.Replace("$lob$", xs_rlenlob.ToString());
                             largeMessage = largeMessage.Replace("$chl$", xs_rlenchl.ToString());
                             message = largeMessage;
-                            updateReportRecord(rsError, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, subjectValue, newTempID, message);
+                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
                         }
 
                         if (xs_ineffNumLeft > 1)
@@ -1895,7 +1895,7 @@ namespace checkras
                             newTempID = "XS IF 02L";
                             largeMessage = getMessage(allMessages, newTempID);
                             message = largeMessage;
-                            updateReportRecord(rsError, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, subjectValue, newTempID, message);
+                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
                         }
 
                         if (xs_ineffNumRight > 1)
@@ -1903,7 +1903,7 @@ namespace checkras
                             newTempID = "XS IF 02R";
                             largeMessage = getMessage(allMessages, newTempID);
                             message = largeMessage;
-                            updateReportRecord(rsError, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, subjectValue, newTempID, message);
+                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
                         }
 
                         if (ineffLeftNames.Count > 0)
@@ -1925,7 +1925,7 @@ namespace checkras
                                 largeMessage = largeMessage.Replace("$ineffstal$", xs_stal.ToString());
                                 largeMessage = largeMessage.Replace("$bankstal$", xs_bankstal.ToString());
                                 message = largeMessage;
-                                updateReportRecord(rsError, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, subjectValue, newTempID, message);
+                                updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
                             }
                         }
 
@@ -1949,7 +1949,7 @@ namespace checkras
                                 largeMessage = largeMessage.Replace("$ineffstar$", xs_star.ToString());
                                 largeMessage = largeMessage.Replace("$bankstar$", xs_bankstar.ToString());
                                 message = largeMessage;
-                                updateReportRecord(rsError, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, subjectValue, newTempID, message);
+                                updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
                             }
                         }
 
@@ -1961,7 +1961,7 @@ namespace checkras
                             largeMessage = largeMessage.Replace("$wsel$", xs_wsel.ToString());
                             largeMessage = largeMessage.Replace("$grelv$", xs_grrdElvlst.ToString());
                             message = largeMessage;
-                            updateReportRecord(rsError, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, subjectValue, newTempID, message);
+                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
                         }
 
 
@@ -1974,7 +1974,7 @@ namespace checkras
                             largeMessage = largeMessage.Replace("$wsel$", xs_wsel.ToString());
                             largeMessage = largeMessage.Replace("$grelv$", xs_grrdElvLast.ToString());
                             message = largeMessage;
-                            updateReportRecord(rsError, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, subjectValue, newTempID, message);
+                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
                         }
 
                         if (lidOption.Contains("EL") && xs_struc.Contains("-UP") && xs_effstal == xs_grStalst)
@@ -1986,7 +1986,7 @@ namespace checkras
 
                             largeMessage = largeMessage.Replace("$grelv$", xs_grElvlst.ToString());
                             message = largeMessage;
-                            updateReportRecord(rsError, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, subjectValue, newTempID, message);
+                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
                         }
 
                         if (lidOption.Contains("ER") && xs_struc.Contains("-UP") && xs_effstar == xs_grStaLast)
@@ -1997,7 +1997,7 @@ namespace checkras
                             largeMessage = largeMessage.Replace("$wsel$", xs_wsel.ToString());
                             largeMessage = largeMessage.Replace("$grelv$", xs_grElvLast.ToString());
                             message = largeMessage;
-                            updateReportRecord(rsError, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, subjectValue, newTempID, message);
+                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
                         }
 
                         if (lidOption.Contains("EL") && xs_struc.Contains("-DN") && xs_effstal == xs_grStalst)
@@ -2008,7 +2008,7 @@ namespace checkras
                             largeMessage = largeMessage.Replace("$wsel$", xs_wsel.ToString());
                             largeMessage = largeMessage.Replace("$grelv$", xs_grElvlst.ToString());
                             message = largeMessage;
-                            updateReportRecord(rsError, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, subjectValue, newTempID, message);
+                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
                         }
 
                         if (lidOption.Contains("ER") && xs_struc.Contains("-DN") && xs_effstar == xs_grStaLast)
@@ -2019,7 +2019,7 @@ namespace checkras
                             largeMessage = largeMessage.Replace("$wsel$", xs_wsel.ToString());
                             largeMessage = largeMessage.Replace("$grelv$", xs_grElvLast.ToString());
                             message = largeMessage;
-                            updateReportRecord(rsError, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, subjectValue, newTempID, message);
+                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
                         }
 
                         if (xs_wsel == xs_critws && xs_ineffopt != -9999 && xs_struc == "")
@@ -2037,7 +2037,7 @@ namespace checkras
                                 largeMessage = getMessage(allMessages, newTempID);
                                 largeMessage = largeMessage.Replace("$assignedname$", lowestFrequency);
                                 message = largeMessage;
-                                updateReportRecord(rsError, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, subjectValue, newTempID, message);
+                                updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
                             }
                         }
 
@@ -2047,7 +2047,7 @@ namespace checkras
                             largeMessage = getMessage(allMessages, newTempID);
                             largeMessage = largeMessage.Replace("$assignedname$", lowestFrequency);
                             message = largeMessage;
-                            updateReportRecord(rsError, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, subjectValue, newTempID, message);
+                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
                         }
                         //xs_rlenchl
                         if (xs_rlenchl > 500)
@@ -2070,7 +2070,7 @@ namespace checkras
                             largeMessage = largeMessage.Replace("$wselev$", xs_wsel.ToString());
                             largeMessage = largeMessage.Replace("$leveel$", xs_elev_levee_l.ToString());
                             message = largeMessage;
-                            updateReportRecord(rsError, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, subjectValue, newTempID, message);
+                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
                         }
 
                         if (xs_sta_levee_r != -9999 && xs_elev_levee_r < xs_wsel)
@@ -2084,7 +2084,7 @@ namespace checkras
                             largeMessage = largeMessage.Replace("$wselev$", xs_wsel.ToString());
                             largeMessage = largeMessage.Replace("$leveer$", xs_elev_levee_r.ToString());
                             message = largeMessage;
-                            updateReportRecord(rsError, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, subjectValue, newTempID, message);
+                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
                         }
 
                         wselMin = -9999;
@@ -2123,7 +2123,7 @@ namespace checkras
                                     largeMessage = largeMessage.Replace("$grelv$", leveeElvGrL.ToString());
                                     largeMessage = largeMessage.Replace("$leveeelvl$", xs_elev_levee_l.ToString());
                                     message = largeMessage;
-                                    updateReportRecord(rsError, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, subjectValue, newTempID, message);
+                                    updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
                                 }
                             }
 
@@ -2159,7 +2159,7 @@ namespace checkras
                                     largeMessage = largeMessage.Replace("$grelv$", leveeElvGrR.ToString());
                                     largeMessage = largeMessage.Replace("$leveeelvr$", xs_elev_levee_r.ToString());
                                     message = largeMessage;
-                                    updateReportRecord(rsError, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, subjectValue, newTempID, message);
+                                    updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
                                 }
                             }
                         }
@@ -2183,7 +2183,7 @@ namespace checkras
                 }
                 rsXsCheck.Close();
                 reportMessage = reportMessage + "</table>";
-                updateReportRecord(rsError, missingValue, "", "", "", "", subjectValue, "", reportMessage);
+                updateReportRecord(rsReport, missingValue, "", "", "", "", checkType, "", reportMessage);
 
 
 
@@ -2194,7 +2194,7 @@ namespace checkras
                     largeMessage = largeMessage.Replace("$streamname$", xs_riv);
                     largeMessage = largeMessage.Replace("$frictionslopename$", fsmName.ToString());
                     message = largeMessage;
-                    updateReportRecord(rsError, missingValue, "", "", "", "", subjectValue, newTempID, message);
+                    updateReportRecord(rsReport, missingValue, "", "", "", "", checkType, newTempID, message);
                 }
 
                 xs_dist = -9999;
@@ -2488,7 +2488,7 @@ namespace checkras
                                         newTempID = "XS GD 01";
                                         largeMessage = getMessage(allMessages, newTempID);
                                         message = largeMessage;
-                                        updateReportRecord(rsError, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, subjectValue, newTempID, message);
+                                        updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
                                         break;
                                     }
                                 }
@@ -2509,7 +2509,7 @@ namespace checkras
                                     largeMessage = getMessage(allMessages, newTempID);
                                     largeMessage = largeMessage.Replace("$lfrbrd$", System.Math.Round(dif, 2).ToString());
                                     message = largeMessage;
-                                    updateReportRecord(rsError, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, subjectValue, newTempID, message);
+                                    updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
                                 }
                             }
                         }
@@ -2528,7 +2528,7 @@ namespace checkras
                                     largeMessage = getMessage(allMessages, newTempID);
                                     largeMessage = largeMessage.Replace("$rfrbrd$", System.Math.Round(dif, 2).ToString());
                                     message = largeMessage;
-                                    updateReportRecord(rsError, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, subjectValue, newTempID, message);
+                                    updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
                                 }
                             }
                         }
@@ -2545,7 +2545,7 @@ namespace checkras
                                     largeMessage = getMessage(allMessages, newTempID);
                                     largeMessage = largeMessage.Replace("$lfrbrd$", System.Math.Round(dif, 2).ToString());
                                     message = largeMessage;
-                                    updateReportRecord(rsError, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, subjectValue, newTempID, message);
+                                    updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
                                 }
                             }
                         }
@@ -2562,7 +2562,7 @@ namespace checkras
                                     largeMessage = getMessage(allMessages, newTempID);
                                     largeMessage = largeMessage.Replace("$rfrbrd$", System.Math.Round(dif, 2).ToString());
                                     message = largeMessage;
-                                    updateReportRecord(rsError, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, subjectValue, newTempID, message);
+                                    updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
                                 }
                             }
                         }
@@ -2579,7 +2579,7 @@ namespace checkras
                                     largeMessage = getMessage(allMessages, newTempID);
                                     largeMessage = largeMessage.Replace("$lfrbrd$", System.Math.Round(dif, 2).ToString());
                                     message = largeMessage;
-                                    updateReportRecord(rsError, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, subjectValue, newTempID, message);
+                                    updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
                                 }
                             }
                         }
@@ -2596,7 +2596,7 @@ namespace checkras
                                     largeMessage = getMessage(allMessages, newTempID);
                                     largeMessage = largeMessage.Replace("$rfrbrd$", System.Math.Round(dif, 2).ToString());
                                     message = largeMessage;
-                                    updateReportRecord(rsError, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, subjectValue, newTempID, message);
+                                    updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
                                 }
                             }
                         }
@@ -2612,7 +2612,7 @@ namespace checkras
                                 largeMessage = largeMessage.Replace("$presecno$", xs_xsrs.ToString());
                                 largeMessage = largeMessage.Replace("$secno$", prevRs.ToString());
                                 message = largeMessage;
-                                updateReportRecord(rsError, missingValue, xs_riv, xs_reach, prevRs.ToString(), xs_struc, subjectValue, newTempID, message);
+                                updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, prevRs.ToString(), xs_struc, checkType, newTempID, message);
                             }
 
                             if (xs_secnoMinusOne == 99 && xs_secno == 99 && xs_qlobMinusOne == -9999 && xs_qrob == -9999)
@@ -2622,7 +2622,7 @@ namespace checkras
                                 largeMessage = largeMessage.Replace("$presecno$", xs_xsrs.ToString());
                                 largeMessage = largeMessage.Replace("$secno$", prevRs.ToString());
                                 message = largeMessage;
-                                updateReportRecord(rsError, missingValue, xs_riv, xs_reach, prevRs.ToString(), xs_struc, subjectValue, newTempID, message);
+                                updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, prevRs.ToString(), xs_struc, checkType, newTempID, message);
                             }
 
                             if (xs_secno != 4 && xs_secno != 3 && xs_secno != 2 && xs_struc == "" && xs_rlenchlMinusOne / xs_TOPWIDACT > 1.1 && xs_wselMinusOne != xs_critwsMinusOne && xs_critws == xs_wsel && xs_rlenchlMinusOne > 500)
@@ -2634,7 +2634,7 @@ namespace checkras
                                 largeMessage = largeMessage.Replace("$Assigned_Name$", frequencyNA);
 
                                 message = largeMessage;
-                                updateReportRecord(rsError, missingValue, xs_riv, xs_reach, prevRs.ToString(), xs_struc, subjectValue, newTempID, message);
+                                updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, prevRs.ToString(), xs_struc, checkType, newTempID, message);
                             }
 
                             if (xs_secnoMinusOne == 99 && xs_secno == 99)
@@ -2673,7 +2673,7 @@ namespace checkras
                                         largeMessage = largeMessage.Replace("$secnoup$", prevRs.ToString());
                                         largeMessage = largeMessage.Replace("$secnodn$", xs_xsrs.ToString());
                                         message = largeMessage;
-                                        updateReportRecord(rsError, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, subjectValue, newTempID, message);
+                                        updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
                                     }
                                 }
                             }
@@ -2979,7 +2979,7 @@ namespace checkras
                                         largeMessage = getMessage(allMessages, newTempID);
                                         largeMessage = largeMessage.Replace("$assignedname$", loopFrequency);
                                         message = largeMessage;
-                                        updateReportRecord(rsError, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, subjectValue, newTempID, message);
+                                        updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
                                     }
                                 }
                             }
@@ -2992,7 +2992,7 @@ namespace checkras
                                     largeMessage = getMessage(allMessages, newTempID);
                                     largeMessage = largeMessage.Replace("$assignedname$", loopFrequency);
                                     message = largeMessage;
-                                    updateReportRecord(rsError, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, subjectValue, newTempID, message);
+                                    updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
                                 }
 
                                 if (xs_qTotalMinusOne != -9999 && xs_Qtotal != -9999 && xs_Qtotal != xs_qTotalMinusOne)
@@ -3003,7 +3003,7 @@ namespace checkras
                                         largeMessage = getMessage(allMessages, newTempID);
                                         largeMessage = largeMessage.Replace("$assignedname$", loopFrequency);
                                         message = largeMessage;
-                                        updateReportRecord(rsError, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, subjectValue, newTempID, message);
+                                        updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
                                     }
                                 }
                             }
@@ -3033,7 +3033,7 @@ namespace checkras
                     largeMessage = getMessage(allMessages, newTempID);
                     largeMessage = largeMessage.Replace("$assignedname$", lowestFrequency);
                     message = largeMessage;
-                    updateReportRecord(rsError, missingValue, "", "", "", "", subjectValue, newTempID, message);
+                    updateReportRecord(rsReport, missingValue, "", "", "", "", checkType, newTempID, message);
                 }
 
                 if (stdStepTolV > 0.01)
@@ -3042,7 +3042,7 @@ namespace checkras
                     largeMessage = getMessage(allMessages, newTempID);
                     largeMessage = largeMessage.Replace("$wstol$", stdStepTolV.ToString());
                     message = largeMessage;
-                    updateReportRecord(rsError, missingValue, "", "", "", "", subjectValue, newTempID, message);
+                    updateReportRecord(rsReport, missingValue, "", "", "", "", checkType, newTempID, message);
                 }
 
                 if (criticalTolV > 0.01)
@@ -3051,7 +3051,7 @@ namespace checkras
                     largeMessage = getMessage(allMessages, newTempID);
                     largeMessage = largeMessage.Replace("$cdtol$", criticalTolV.ToString());
                     message = largeMessage;
-                    updateReportRecord(rsError, missingValue, "", "", "", "", subjectValue, newTempID, message);
+                    updateReportRecord(rsReport, missingValue, "", "", "", "", checkType, newTempID, message);
                 }
 
                 if (numStdStepTrials < 20)
@@ -3060,7 +3060,7 @@ namespace checkras
                     largeMessage = getMessage(allMessages, newTempID);
                     largeMessage = largeMessage.Replace("$maxnoiter$", numStdStepTrials.ToString());
                     message = largeMessage;
-                    updateReportRecord(rsError, missingValue, "", "", "", "", subjectValue, newTempID, message);
+                    updateReportRecord(rsReport, missingValue, "", "", "", "", checkType, newTempID, message);
                 }
 
                 if (flowTolRatioV > 0.001)
@@ -3069,7 +3069,7 @@ namespace checkras
                     largeMessage = getMessage(allMessages, newTempID);
                     largeMessage = largeMessage.Replace("$flowtol$", flowTolRatioV.ToString());
                     message = largeMessage;
-                    updateReportRecord(rsError, missingValue, "", "", "", "", subjectValue, newTempID, message);
+                    updateReportRecord(rsReport, missingValue, "", "", "", "", checkType, newTempID, message);
                 }
 
                 if (flowType == "Supercritical Flow")
@@ -3077,7 +3077,7 @@ namespace checkras
                     newTempID = "XS FR 01";
                     largeMessage = getMessage(allMessages, newTempID);
                     message = largeMessage;
-                    updateReportRecord(rsError, missingValue, "", "", "", "", subjectValue, newTempID, message);
+                    updateReportRecord(rsReport, missingValue, "", "", "", "", checkType, newTempID, message);
                 }
 
                 if (flowType == "Mixed Flow")
@@ -3085,7 +3085,7 @@ namespace checkras
                     newTempID = "XS FR 02";
                     largeMessage = getMessage(allMessages, newTempID);
                     message = largeMessage;
-                    updateReportRecord(rsError, missingValue, "", "", "", "", subjectValue, newTempID, message);
+                    updateReportRecord(rsReport, missingValue, "", "", "", "", checkType, newTempID, message);
                 }
 
 
@@ -3100,7 +3100,7 @@ namespace checkras
                             largeMessage = largeMessage.Replace("$streamname$", boundaryItem.river + ", " + boundaryItem.reach);
                             largeMessage = largeMessage.Replace("$Assigned_Name$", boundaryItem.frequency);
                             message = largeMessage;
-                            updateReportRecord(rsError, missingValue, xs_riv, xs_reach, lastRs.ToString(), xs_struc, subjectValue, newTempID, message);
+                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, lastRs.ToString(), xs_struc, checkType, newTempID, message);
                         }
 
                         if (boundaryItem.upType == 1 && !(flowType.Contains("Subcritical")))
@@ -3110,7 +3110,7 @@ namespace checkras
                             largeMessage = largeMessage.Replace("$streamname$", boundaryItem.river + ", " + boundaryItem.reach);
                             largeMessage = largeMessage.Replace("$Assigned_Name$", boundaryItem.frequency);
                             message = largeMessage;
-                            updateReportRecord(rsError, missingValue, xs_riv, xs_reach, firstRs.ToString(), xs_struc, subjectValue, newTempID, message);
+                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, firstRs.ToString(), xs_struc, checkType, newTempID, message);
                         }
 
                         if (boundaryItem.dnType == 2)
@@ -3120,7 +3120,7 @@ namespace checkras
                             largeMessage = largeMessage.Replace("$streamname$", boundaryItem.river + ", " + boundaryItem.reach);
                             largeMessage = largeMessage.Replace("$ffn$", boundaryItem.profile);
                             message = largeMessage;
-                            updateReportRecord(rsError, missingValue, xs_riv, xs_reach, lastRs.ToString(), xs_struc, subjectValue, newTempID, message);
+                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, lastRs.ToString(), xs_struc, checkType, newTempID, message);
 
                         }
 
@@ -3131,7 +3131,7 @@ namespace checkras
                             largeMessage = largeMessage.Replace("$streamname$", boundaryItem.river + ", " + boundaryItem.reach);
                             largeMessage = largeMessage.Replace("$Assigned_Name$", boundaryItem.frequency);
                             message = largeMessage;
-                            updateReportRecord(rsError, missingValue, xs_riv, xs_reach, firstRs.ToString(), xs_struc, subjectValue, newTempID, message);
+                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, firstRs.ToString(), xs_struc, checkType, newTempID, message);
                         }
 
                         if (boundaryItem.dnType == 4 && !(flowType.Contains("Supercritical")))
@@ -3141,7 +3141,7 @@ namespace checkras
                             largeMessage = largeMessage.Replace("$streamname$", boundaryItem.river + ", " + boundaryItem.reach);
                             largeMessage = largeMessage.Replace("$Assigned_Name$", boundaryItem.frequency);
                             message = largeMessage;
-                            updateReportRecord(rsError, missingValue, xs_riv, xs_reach, lastRs.ToString(), xs_struc, subjectValue, newTempID, message);
+                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, lastRs.ToString(), xs_struc, checkType, newTempID, message);
                         }
 
 
@@ -3152,7 +3152,7 @@ namespace checkras
                             largeMessage = largeMessage.Replace("$streamname$", boundaryItem.river + ", " + boundaryItem.reach);
                             largeMessage = largeMessage.Replace("$Assigned_Name$", boundaryItem.frequency);
                             message = largeMessage;
-                            updateReportRecord(rsError, missingValue, xs_riv, xs_reach, firstRs.ToString(), xs_struc, subjectValue, newTempID, message);
+                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, firstRs.ToString(), xs_struc, checkType, newTempID, message);
                         }
 
                         if (boundaryItem.dnDischargeStatus == true || boundaryItem.dnWsElevStatus == true)
@@ -3164,7 +3164,7 @@ namespace checkras
                                 largeMessage = largeMessage.Replace("$streamname$", boundaryItem.river + ", " + boundaryItem.reach);
                                 largeMessage = largeMessage.Replace("$Assigned_Name$", boundaryItem.frequency);
                                 message = largeMessage;
-                                updateReportRecord(rsError, missingValue, xs_riv, xs_reach, lastRs.ToString(), xs_struc, subjectValue, newTempID, message);
+                                updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, lastRs.ToString(), xs_struc, checkType, newTempID, message);
                             }
                         }
 
@@ -3177,7 +3177,7 @@ namespace checkras
                                 largeMessage = largeMessage.Replace("$streamname$", boundaryItem.river + ", " + boundaryItem.reach);
                                 largeMessage = largeMessage.Replace("$Assigned_Name$", boundaryItem.frequency);
                                 message = largeMessage;
-                                updateReportRecord(rsError, missingValue, xs_riv, xs_reach, firstRs.ToString(), xs_struc, subjectValue, newTempID, message);
+                                updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, firstRs.ToString(), xs_struc, checkType, newTempID, message);
                             }
                         }
                     }
@@ -3188,7 +3188,7 @@ namespace checkras
                     newTempID = "XS JT 01";
                     largeMessage = getMessage(allMessages, newTempID);
                     message = largeMessage;
-                    updateReportRecord(rsError, missingValue, "", "", "", "", subjectValue, newTempID, message);
+                    updateReportRecord(rsReport, missingValue, "", "", "", "", checkType, newTempID, message);
 
                     newTempID = "XS JT 02";
                     foreach (junctionNameClass item in junctionNames)
@@ -3202,7 +3202,7 @@ namespace checkras
                         largeMessage = largeMessage.Replace("$riverreach1$", junctionUp);
                         largeMessage = largeMessage.Replace("$riverreach2$", junctionDn);
                         message = largeMessage;
-                        updateReportRecord(rsError, missingValue, "", "", "", "", subjectValue, newTempID, message);
+                        updateReportRecord(rsReport, missingValue, "", "", "", "", checkType, newTempID, message);
                     }
                 }
 
@@ -3227,7 +3227,7 @@ namespace checkras
                 rsXs = null;
                 rsPlan = null;
                 rsMessage = null;
-                rsError = null;
+                rsReport = null;
                 rsBoundaryCondition = null;
                 rsRatingCurve = null;
                 rsBlockOpt = null;
@@ -3262,7 +3262,7 @@ namespace checkras
                 rsXs = null;
                 rsPlan = null;
                 rsMessage = null;
-                rsError = null;
+                rsReport = null;
                 rsBoundaryCondition = null;
                 rsRatingCurve = null;
                 rsBlockOpt = null;
