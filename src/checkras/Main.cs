@@ -330,8 +330,8 @@ namespace checkras
                     int prevDownMethod = -9999;
                     float dnSlope = -9999;
                     float prevDnSlope = -9999;
-                    bool isFinalUpMethodEqual = false;
-                    bool isFinalDownMethodEqual = false;
+                    bool isUpMethodDifferent = false;
+                    bool isDnMethodDifferent = false;
                     bool isUpSlopeDifferent = false;
                     bool isDnSlopeDifferent = false;
                     bool isAboveCritDepth = false;
@@ -672,11 +672,11 @@ namespace checkras
                                 }
                                 if (prevUpMethod != upType)
                                 {
-                                    isFinalUpMethodEqual = true;
+                                    isUpMethodDifferent = true;
                                 }
                                 if (prevDownMethod != dnType)
                                 {
-                                    isFinalDownMethodEqual = true;
+                                    isDnMethodDifferent = true;
                                 }
 
                                 if (prevUpSlope != upSlope)
@@ -697,7 +697,7 @@ namespace checkras
                             prevDownMethod = dnType;
                             prevDnSlope = dnSlope;
                         }
-                        if (isFinalDownMethodEqual && firstDnType != 4)
+                        if (isDnMethodDifferent && firstDnType != 4)
                         {
                             messageId = "MP SW 01DD";
                             message = getMessage(messageList, messageId);
@@ -707,7 +707,7 @@ namespace checkras
                             updateReportRecord(rsReport, records, strRiver, strReach, "", "", checkType, messageId, message);
                         }
 
-                        if (isFinalUpMethodEqual && firstDnType != 4)
+                        if (isUpMethodDifferent && firstDnType != 4)
                         {
                             messageId = "MP SW 01UD";
                             message = getMessage(messageList, messageId);
