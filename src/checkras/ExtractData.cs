@@ -112,8 +112,8 @@ namespace checkras
                 string pReach = "";
                 string pStruc = "";
                 string prevStruc = "";
-                float xtrs = -9999F, prevXtrs = -9999F, cros = -9999F, st1 = -9999F, wd = -9999F;
-                float em = -9999F, st = -9999F, iw = -9999F, bnLOB = -9999F, bnR = -9999F;
+                float xtrs = -9999F, prevXtrs = -9999F, bankStaL = -9999F, bankStaR = -9999F, rlenLob = -9999F;
+                float rlenChl = -9999F, rlenRob = -9999F, rlenLobDn = -9999F, rlenChlDn = -9999F, rlenRobDn = -9999F;
                 float expn = -9999F, contrctn = -9999F;
                 string prex = "";
                 string description = "";
@@ -432,11 +432,11 @@ namespace checkras
                                 rsCs.Fields["Reach"].Value = pReach;
                                 rsCs.Fields["RS"].Value = xtrs;
                                 rsCs.Fields["Struc"].Value = pStruc + "-UP";
-                                rsCs.Fields["RLEN LOB"].Value = wd;
-                                rsCs.Fields["RLEN CHL"].Value = em;
-                                rsCs.Fields["RLEN ROB"].Value = st;
-                                rsCs.Fields["BANKSTAL"].Value = cros;
-                                rsCs.Fields["BANKSTAR"].Value = st1;
+                                rsCs.Fields["RLEN LOB"].Value = rlenLob;
+                                rsCs.Fields["RLEN CHL"].Value = rlenChl;
+                                rsCs.Fields["RLEN ROB"].Value = rlenRob;
+                                rsCs.Fields["BANKSTAL"].Value = bankStaL;
+                                rsCs.Fields["BANKSTAR"].Value = bankStaR;
                                 rsCs.Fields["EXP"].Value = expn;
                                 rsCs.Fields["CONTR"].Value = contrctn;
                                 rsCs.Fields["ORDER"].Value = transOrder;
@@ -450,11 +450,11 @@ namespace checkras
                                 rsCs.Fields["Reach"].Value = pReach;
                                 rsCs.Fields["RS"].Value = xtrs;
                                 rsCs.Fields["Struc"].Value = pStruc + "-DN";
-                                rsCs.Fields["RLEN LOB"].Value = iw;
-                                rsCs.Fields["RLEN CHL"].Value = bnLOB;
-                                rsCs.Fields["RLEN ROB"].Value = bnR;
-                                rsCs.Fields["BANKSTAL"].Value = cros;
-                                rsCs.Fields["BANKSTAR"].Value = st1;
+                                rsCs.Fields["RLEN LOB"].Value = rlenLobDn;
+                                rsCs.Fields["RLEN CHL"].Value = rlenChlDn;
+                                rsCs.Fields["RLEN ROB"].Value = rlenRobDn;
+                                rsCs.Fields["BANKSTAL"].Value = bankStaL;
+                                rsCs.Fields["BANKSTAR"].Value = bankStaR;
                                 rsCs.Fields["EXP"].Value = expn;
                                 rsCs.Fields["CONTR"].Value = contrctn;
                                 rsCs.Fields["ORDER"].Value = transOrder;
@@ -470,11 +470,11 @@ namespace checkras
                                 rsCs.Fields["Reach"].Value = pReach;
                                 rsCs.Fields["RS"].Value = xtrs;
                                 rsCs.Fields["Struc"].Value = pStruc;
-                                rsCs.Fields["RLEN LOB"].Value = wd;
-                                rsCs.Fields["RLEN CHL"].Value = em;
-                                rsCs.Fields["RLEN ROB"].Value = st;
-                                rsCs.Fields["BANKSTAL"].Value = cros;
-                                rsCs.Fields["BANKSTAR"].Value = st1;
+                                rsCs.Fields["RLEN LOB"].Value = rlenLob;
+                                rsCs.Fields["RLEN CHL"].Value = rlenChl;
+                                rsCs.Fields["RLEN ROB"].Value = rlenRob;
+                                rsCs.Fields["BANKSTAL"].Value = bankStaL;
+                                rsCs.Fields["BANKSTAR"].Value = bankStaR;
                                 rsCs.Fields["EXP"].Value = expn;
                                 rsCs.Fields["CONTR"].Value = contrctn;
                                 rsCs.Fields["ORDER"].Value = transOrder;
@@ -526,17 +526,17 @@ namespace checkras
                         prevStruc = pStruc;
                         mLn = 0;
                         xtrs = -9999f;
-                        wd = -9999f;
-                        em = -9999f;
-                        st = -9999f;
+                        rlenLob = -9999f;
+                        rlenChl = -9999f;
+                        rlenRob = -9999f;
                         firstIneff = false;
                         hasWeir = false;
                         addXsFlag = false;
                         if (sa[0] != "") mLn = Convert.ToInt32(sa[0]);
                         if (sa[1] != "") xtrs = Convert.ToSingle(sa[1].Replace("*", ""));
-                        if (sa[2] != "") wd = Convert.ToSingle(sa[2]);
-                        if (sa[3] != "") em = Convert.ToSingle(sa[3]);
-                        if (sa[4] != "") st = Convert.ToSingle(sa[4]);
+                        if (sa[2] != "") rlenLob = Convert.ToSingle(sa[2]);
+                        if (sa[3] != "") rlenChl = Convert.ToSingle(sa[3]);
+                        if (sa[4] != "") rlenRob = Convert.ToSingle(sa[4]);
                         transOrder = transOrder + 1;
                         addMannFlag = false;
                         if (mLn == 6) mLn = 1;
@@ -963,8 +963,8 @@ namespace checkras
                         if (tstr.Substring(0, 9) == "Bank Sta=") {
                             tstrb = tstr.Substring(9, (tstr.Length - 9)).Trim();
                             sa = tstrb.Split(Convert.ToChar(","));
-                            cros = Convert.ToSingle(sa[0]);
-                            st1 = Convert.ToSingle(sa[1]);
+                            bankStaL = Convert.ToSingle(sa[0]);
+                            bankStaR = Convert.ToSingle(sa[1]);
                         }
                         if (!addMannFlag && numMans > 0)
                         {
@@ -1001,8 +1001,8 @@ namespace checkras
                         tstrb = tstr.Substring(11, (tstr.Length - 11)).Trim();
                         sa = tstrb.Split(Convert.ToChar(","));
                         if (sa.Length >= 1) {
-                            if (sa[0] != "") cros = Convert.ToSingle(sa[0]);
-                            if (sa[1] != "") st1 = Convert.ToSingle(sa[1]);
+                            if (sa[0] != "") bankStaL = Convert.ToSingle(sa[0]);
+                            if (sa[1] != "") bankStaR = Convert.ToSingle(sa[1]);
                         }
                         if (mLn != 1) {
                             firstIneff = true;
@@ -1011,9 +1011,9 @@ namespace checkras
                             rsCs.Fields["Reach"].Value = pReach;
                             rsCs.Fields["RS"].Value = xtrs;
                             rsCs.Fields["Struc"].Value = pStruc + "-UP";
-                            rsCs.Fields["RLEN LOB"].Value = wd;
-                            rsCs.Fields["RLEN CHL"].Value = em;
-                            rsCs.Fields["RLEN ROB"].Value = st;
+                            rsCs.Fields["RLEN LOB"].Value = rlenLob;
+                            rsCs.Fields["RLEN CHL"].Value = rlenChl;
+                            rsCs.Fields["RLEN ROB"].Value = rlenRob;
                             rsCs.Fields["EXP"].Value = expn;
                             rsCs.Fields["CONTR"].Value = contrctn;
                             rsCs.Fields["ORDER"].Value = transOrder;
@@ -1029,8 +1029,8 @@ namespace checkras
                         tstrb = tstr.Substring(11, (tstr.Length - 11)).Trim();
                         sa = tstrb.Split(Convert.ToChar(","));
                         if (sa.Length >= 1) {
-                            if (sa[0] != "") cros = Convert.ToSingle(sa[0]);
-                            if (sa[1] != "") st1 = Convert.ToSingle(sa[1]);
+                            if (sa[0] != "") bankStaL = Convert.ToSingle(sa[0]);
+                            if (sa[1] != "") bankStaR = Convert.ToSingle(sa[1]);
                         }
                         if (mLn != 1) {
                             firstIneff = true;
@@ -1039,9 +1039,9 @@ namespace checkras
                             rsCs.Fields["Reach"].Value = pReach;
                             rsCs.Fields["RS"].Value = xtrs;
                             rsCs.Fields["Struc"].Value = pStruc + "-DN";
-                            rsCs.Fields["RLEN LOB"].Value = iw;
-                            rsCs.Fields["RLEN CHL"].Value = bnLOB;
-                            rsCs.Fields["RLEN ROB"].Value = bnR;
+                            rsCs.Fields["RLEN LOB"].Value = rlenLobDn;
+                            rsCs.Fields["RLEN CHL"].Value = rlenChlDn;
+                            rsCs.Fields["RLEN ROB"].Value = rlenRobDn;
                             rsCs.Fields["EXP"].Value = expn;
                             rsCs.Fields["CONTR"].Value = contrctn;
                             rsCs.Fields["ORDER"].Value = transOrder;
@@ -1771,20 +1771,20 @@ namespace checkras
                         rsCs.Fields["Reach"].Value = pReach;
                         rsCs.Fields["RS"].Value = xtrs;
                         rsCs.Fields["STRUC"].Value = pStruc;
-                        rsCs.Fields["RLEN LOB"].Value = wd;
-                        rsCs.Fields["RLEN CHL"].Value = em;
-                        rsCs.Fields["RLEN ROB"].Value = st;
-                        rsCs.Fields["BANKSTAL"].Value = cros;
-                        rsCs.Fields["BANKSTAR"].Value = st1;
+                        rsCs.Fields["RLEN LOB"].Value = rlenLob;
+                        rsCs.Fields["RLEN CHL"].Value = rlenChl;
+                        rsCs.Fields["RLEN ROB"].Value = rlenRob;
+                        rsCs.Fields["BANKSTAL"].Value = bankStaL;
+                        rsCs.Fields["BANKSTAR"].Value = bankStaR;
                         rsCs.Fields["EXP"].Value = expn;
                         rsCs.Fields["CONTR"].Value = contrctn;
                         rsCs.Fields["ORDER"].Value = transOrder;
                         if (hasTable) rsCs.Fields["blockOption"].Value = 1;
                         if (hasReclacedXS) rsCs.Fields["lidOption"].Value = 1;
                         rsCs.UpdateBatch(ADODB.AffectEnum.adAffectCurrent);
-                        iw = wd;
-                        bnLOB = em;
-                        bnR = st;
+                        rlenLobDn = rlenLob;
+                        rlenChlDn = rlenChl;
+                        rlenRobDn = rlenRob;
                     }
                     if (tstr.IndexOf("BR Coef=") != -1) { //this is the last record to ad
                         numBridge++;
@@ -1860,9 +1860,9 @@ namespace checkras
                         if (sa[12].Trim() != "") deckSpillHt = Convert.ToSingle(sa[12]);
                         if (sa[13].Trim() != "") deckDeshd = Convert.ToSingle(sa[13]);
 
-                        wd = deckRoadwayWidth;
-                        st = deckRoadwayWidth;
-                        em = deckRoadwayWidth;
+                        rlenLob = deckRoadwayWidth;
+                        rlenRob = deckRoadwayWidth;
+                        rlenChl = deckRoadwayWidth;
 
                         //this is the bulk of the deck node
                         string weirShape = "";
