@@ -119,18 +119,18 @@ namespace checkras
                 string description = "";
                 float lastSta = -9999F, firstSta = -9999F, topElev = -9999f;
                 int jctTf=0, brTf=0, multicTf = 0;
-                bool addXsFlag = false, addRiverFlag = false, addReachFlag = false;
+                bool hasAbutmentSkew = false, hasBrDnGround = false, hasBrUpGround = false;
                 int transOrder = 0;
                 bool addMannFlag = false;
-                bool hasReclacedXS = false;
+                bool hasLid = false;
                 bool hasWeir = false;
-                bool hasTable = false;
+                bool hasBlock = false;
                 int tableCount = -9999;
                 float[] tableElv = null;
                 Point3 ptr3 = new Point3();
                 ArrayList mainPointArray = new ArrayList();
                 ArrayList pointArray = new ArrayList();
-                bool firstIneff = false;
+                bool csWritten = false;
                 //read past the lines for a total count
                 totLines = 0L;
                 while ((tstr=reader.ReadLine()) != null){
@@ -214,12 +214,12 @@ namespace checkras
 
                     if (tstr.IndexOf("#Block Obstruct=") != -1)
                     {
-                        hasTable = true;
+                        hasBlock = true;
                     }
 
                     if (tstr.IndexOf("#XS Lid=") != -1)
                     {
-                        hasReclacedXS = true;
+                        hasLid = true;
                     }
 
                     if (tstr.IndexOf("Lateral Weir WSCriteria=") != -1)
@@ -391,8 +391,8 @@ namespace checkras
                         brFlagFriction = false;
                         brFlagWeight = false;
                         brFlagPressure = false;
-                        hasTable = false;
-                        hasReclacedXS = false;
+                        hasBlock = false;
+                        hasLid = false;
 
                         if (!addMannFlag && numMans > 0 && pStruc != "")
                         {
@@ -423,7 +423,7 @@ namespace checkras
                             }
                         }//if nummans
 
-                        if ((!firstIneff) && xtrs != -9999F)
+                        if ((!csWritten) && xtrs != -9999F)
                         {
                             if (pStruc != "")
                             {  //fill in lengths for both sides of struct if there is one
@@ -440,9 +440,9 @@ namespace checkras
                                 rsCs.Fields["EXP"].Value = expn;
                                 rsCs.Fields["CONTR"].Value = contrctn;
                                 rsCs.Fields["ORDER"].Value = transOrder;
-                                if (hasTable) rsCs.Fields["blockOption"].Value = 1;
-                                if (hasReclacedXS) rsCs.Fields["lidOption"].Value = 1;
-                                rsCs.Fields["abutmentSkew"].Value = addXsFlag;
+                                if (hasBlock) rsCs.Fields["blockOption"].Value = 1;
+                                if (hasLid) rsCs.Fields["lidOption"].Value = 1;
+                                rsCs.Fields["abutmentSkew"].Value = hasAbutmentSkew;
                                 rsCs.UpdateBatch(ADODB.AffectEnum.adAffectCurrent);
 
                                 rsCs.AddNew(missing, missing);
@@ -458,9 +458,9 @@ namespace checkras
                                 rsCs.Fields["EXP"].Value = expn;
                                 rsCs.Fields["CONTR"].Value = contrctn;
                                 rsCs.Fields["ORDER"].Value = transOrder;
-                                if (hasTable) rsCs.Fields["blockOption"].Value = 1;
-                                if (hasReclacedXS) rsCs.Fields["lidOption"].Value = 1;
-                                rsCs.Fields["abutmentSkew"].Value = addXsFlag;
+                                if (hasBlock) rsCs.Fields["blockOption"].Value = 1;
+                                if (hasLid) rsCs.Fields["lidOption"].Value = 1;
+                                rsCs.Fields["abutmentSkew"].Value = hasAbutmentSkew;
                                 rsCs.UpdateBatch(ADODB.AffectEnum.adAffectCurrent);
                             }
                             else
@@ -478,8 +478,8 @@ namespace checkras
                                 rsCs.Fields["EXP"].Value = expn;
                                 rsCs.Fields["CONTR"].Value = contrctn;
                                 rsCs.Fields["ORDER"].Value = transOrder;
-                                if (hasTable) rsCs.Fields["blockOption"].Value = 1;
-                                if (hasReclacedXS) rsCs.Fields["lidOption"].Value = 1;
+                                if (hasBlock) rsCs.Fields["blockOption"].Value = 1;
+                                if (hasLid) rsCs.Fields["lidOption"].Value = 1;
                                 rsCs.UpdateBatch(ADODB.AffectEnum.adAffectCurrent);
                             }
                         }//if pStruc
@@ -529,9 +529,9 @@ namespace checkras
                         rlenLob = -9999f;
                         rlenChl = -9999f;
                         rlenRob = -9999f;
-                        firstIneff = false;
+                        csWritten = false;
                         hasWeir = false;
-                        addXsFlag = false;
+                        hasAbutmentSkew = false;
                         if (sa[0] != "") mLn = Convert.ToInt32(sa[0]);
                         if (sa[1] != "") xtrs = Convert.ToSingle(sa[1].Replace("*", ""));
                         if (sa[2] != "") rlenLob = Convert.ToSingle(sa[2]);
@@ -565,8 +565,8 @@ namespace checkras
                         }
                         if (pStruc != "")
                         {
-                            addReachFlag = false;
-                            addRiverFlag = false;
+                            hasBrUpGround = false;
+                            hasBrDnGround = false;
                         }
 
                         //add records to xs
@@ -595,7 +595,7 @@ namespace checkras
                     }//typerm
 
                     if (tstr.IndexOf("Abutment Skew #Up #Dn=") != -1 && tstr.Substring(0, 22) == "Abutment Skew #Up #Dn=") {
-                        addXsFlag = true;
+                        hasAbutmentSkew = true;
                     }   
 
                     //description records
@@ -618,12 +618,12 @@ namespace checkras
                             prex = "-UP";
                             tstrb = tstr.Substring(15, (tstr.Length - 15)).Trim();
                             tstr1 = Convert.ToSingle(tstrb);
-                            addReachFlag = true;
+                            hasBrUpGround = true;
                         } else if (tstr.Substring(0, 15) == "BR D #Sta/Elev=") {
                             prex = "-DN";
                             tstrb = tstr.Substring(15, (tstr.Length - 15)).Trim();
                             tstr1 = Convert.ToSingle(tstrb);
-                            addRiverFlag = true;
+                            hasBrDnGround = true;
                         }
 
                         ln = tstr1 / 5.0F;
@@ -672,7 +672,7 @@ namespace checkras
                             } //for i
                             topElev = topCross;
                         } // next hp
-                        if (!addRiverFlag && prevStruc != "" && prevStruc != "InlineWeir" && mainPointArray.Count > 0)
+                        if (!hasBrDnGround && prevStruc != "" && prevStruc != "InlineWeir" && mainPointArray.Count > 0)
                         {
                             foreach (Point3 ptr in mainPointArray)
                             {
@@ -687,7 +687,7 @@ namespace checkras
                                 rsGr.UpdateBatch(ADODB.AffectEnum.adAffectCurrent);
                             }
                         }
-                        if (!addReachFlag && prevStruc != "" && mainPointArray.Count > 0)
+                        if (!hasBrUpGround && prevStruc != "" && mainPointArray.Count > 0)
                         {
                             foreach (Point3 ptr in pointArray)
                             {
@@ -1005,7 +1005,7 @@ namespace checkras
                             if (sa[1] != "") bankStaR = Convert.ToSingle(sa[1]);
                         }
                         if (mLn != 1) {
-                            firstIneff = true;
+                            csWritten = true;
                             rsCs.AddNew(missing, missing);
                             rsCs.Fields["River"].Value = pRiver;
                             rsCs.Fields["Reach"].Value = pReach;
@@ -1017,9 +1017,9 @@ namespace checkras
                             rsCs.Fields["EXP"].Value = expn;
                             rsCs.Fields["CONTR"].Value = contrctn;
                             rsCs.Fields["ORDER"].Value = transOrder;
-                            if (hasTable) rsCs.Fields["blockOption"].Value = 1;
-                            if (hasReclacedXS) rsCs.Fields["lidOption"].Value = 1;
-                            rsCs.Fields["abutmentSkew"].Value = addXsFlag;
+                            if (hasBlock) rsCs.Fields["blockOption"].Value = 1;
+                            if (hasLid) rsCs.Fields["lidOption"].Value = 1;
+                            rsCs.Fields["abutmentSkew"].Value = hasAbutmentSkew;
                             rsCs.UpdateBatch(ADODB.AffectEnum.adAffectCurrent);
 
                         }
@@ -1033,7 +1033,7 @@ namespace checkras
                             if (sa[1] != "") bankStaR = Convert.ToSingle(sa[1]);
                         }
                         if (mLn != 1) {
-                            firstIneff = true;
+                            csWritten = true;
                             rsCs.AddNew(missing, missing);
                             rsCs.Fields["River"].Value = pRiver;
                             rsCs.Fields["Reach"].Value = pReach;
@@ -1045,9 +1045,9 @@ namespace checkras
                             rsCs.Fields["EXP"].Value = expn;
                             rsCs.Fields["CONTR"].Value = contrctn;
                             rsCs.Fields["ORDER"].Value = transOrder;
-                            if (hasTable) rsCs.Fields["blockOption"].Value = 1;
-                            if (hasReclacedXS) rsCs.Fields["lidOption"].Value = 1;
-                            rsCs.Fields["abutmentSkew"].Value = addXsFlag;
+                            if (hasBlock) rsCs.Fields["blockOption"].Value = 1;
+                            if (hasLid) rsCs.Fields["lidOption"].Value = 1;
+                            rsCs.Fields["abutmentSkew"].Value = hasAbutmentSkew;
                             rsCs.UpdateBatch(ADODB.AffectEnum.adAffectCurrent);
 
                         }
@@ -1331,7 +1331,7 @@ namespace checkras
                         //now write to bridge table... to fill in data
                         if (pStruc != "")
                         {
-                            firstIneff = true;
+                            csWritten = true;
                             rsCs.AddNew(missing, missing);
                             rsCs.Fields["River"].Value = pRiver;
                             rsCs.Fields["Reach"].Value = pReach;
@@ -1343,9 +1343,9 @@ namespace checkras
                             rsCs.Fields["EXP"].Value = expn;
                             rsCs.Fields["CONTR"].Value = contrctn;
                             rsCs.Fields["ORDER"].Value = transOrder;
-                            rsCs.Fields["abutmentSkew"].Value = addXsFlag;
+                            rsCs.Fields["abutmentSkew"].Value = hasAbutmentSkew;
                             rsCs.UpdateBatch(ADODB.AffectEnum.adAffectCurrent);
-                            firstIneff = true;
+                            csWritten = true;
                             rsCs.AddNew(missing, missing);
                             rsCs.Fields["River"].Value = pRiver;
                             rsCs.Fields["Reach"].Value = pReach;
@@ -1354,9 +1354,9 @@ namespace checkras
                             rsCs.Fields["EXP"].Value = expn;
                             rsCs.Fields["CONTR"].Value = contrctn;
                             rsCs.Fields["ORDER"].Value = transOrder;
-                            if (hasTable) rsCs.Fields["blockOption"].Value = 1;
-                            if (hasReclacedXS) rsCs.Fields["lidOption"].Value = 1;
-                            rsCs.Fields["abutmentSkew"].Value = addXsFlag;
+                            if (hasBlock) rsCs.Fields["blockOption"].Value = 1;
+                            if (hasLid) rsCs.Fields["lidOption"].Value = 1;
+                            rsCs.Fields["abutmentSkew"].Value = hasAbutmentSkew;
                             rsCs.UpdateBatch(ADODB.AffectEnum.adAffectCurrent);
                         }
                         //now write out manns for skew
@@ -1765,7 +1765,7 @@ namespace checkras
                         sa = tstrb.Split(Convert.ToChar(","));
                         expn = Convert.ToSingle(sa[0]);
                         contrctn = Convert.ToSingle(sa[1]);
-                        firstIneff = true;
+                        csWritten = true;
                         rsCs.AddNew(missing, missing);
                         rsCs.Fields["River"].Value = pRiver;
                         rsCs.Fields["Reach"].Value = pReach;
@@ -1779,8 +1779,8 @@ namespace checkras
                         rsCs.Fields["EXP"].Value = expn;
                         rsCs.Fields["CONTR"].Value = contrctn;
                         rsCs.Fields["ORDER"].Value = transOrder;
-                        if (hasTable) rsCs.Fields["blockOption"].Value = 1;
-                        if (hasReclacedXS) rsCs.Fields["lidOption"].Value = 1;
+                        if (hasBlock) rsCs.Fields["blockOption"].Value = 1;
+                        if (hasLid) rsCs.Fields["lidOption"].Value = 1;
                         rsCs.UpdateBatch(ADODB.AffectEnum.adAffectCurrent);
                         rlenLobDn = rlenLob;
                         rlenChlDn = rlenChl;
