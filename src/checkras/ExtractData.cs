@@ -103,7 +103,7 @@ namespace checkras
                 System.IO.StreamReader reader = new System.IO.StreamReader(geomFile);
                 string[] sa;
                 string tstrb;
-                int mLn = 0;
+                int nodeType = 0;
                 float ln = 0.0F;
                 int hp = 0;
                 int nl = 0;
@@ -118,7 +118,7 @@ namespace checkras
                 string prex = "";
                 string description = "";
                 float lastSta = -9999F, firstSta = -9999F, topElev = -9999f;
-                int jctTf=0, brTf=0, multicTf = 0;
+                int bridgeNum=0, culvGroupNum=0, convNum = 0;
                 bool hasAbutmentSkew = false, hasBrDnGround = false, hasBrUpGround = false;
                 int transOrder = 0;
                 bool addMannFlag = false;
@@ -515,16 +515,16 @@ namespace checkras
                             rsWrGate.UpdateBatch(ADODB.AffectEnum.adAffectCurrent);
                         }
 
-                        jctTf = 0;
-                        brTf = 0;
-                        multicTf = 0;
+                        bridgeNum = 0;
+                        culvGroupNum = 0;
+                        convNum = 0;
                         description = "";
 
                         tstrb = tstr.Substring(23, (tstr.Length - 23)).Trim();
                         sa = tstrb.Split(Convert.ToChar(","));
                         prevXtrs = xtrs;
                         prevStruc = pStruc;
-                        mLn = 0;
+                        nodeType = 0;
                         xtrs = -9999f;
                         rlenLob = -9999f;
                         rlenChl = -9999f;
@@ -532,15 +532,15 @@ namespace checkras
                         csWritten = false;
                         hasWeir = false;
                         hasAbutmentSkew = false;
-                        if (sa[0] != "") mLn = Convert.ToInt32(sa[0]);
+                        if (sa[0] != "") nodeType = Convert.ToInt32(sa[0]);
                         if (sa[1] != "") xtrs = Convert.ToSingle(sa[1].Replace("*", ""));
                         if (sa[2] != "") rlenLob = Convert.ToSingle(sa[2]);
                         if (sa[3] != "") rlenChl = Convert.ToSingle(sa[3]);
                         if (sa[4] != "") rlenRob = Convert.ToSingle(sa[4]);
                         transOrder = transOrder + 1;
                         addMannFlag = false;
-                        if (mLn == 6) mLn = 1;
-                        switch (mLn)
+                        if (nodeType == 6) nodeType = 1;
+                        switch (nodeType)
                         {
                             case 1:
                                 pStruc = "";
@@ -560,7 +560,7 @@ namespace checkras
                             case 6:
                                 break;
                             default:
-                                pStruc = Convert.ToString(mLn);
+                                pStruc = Convert.ToString(nodeType);
                                 break;
                         }
                         if (pStruc != "")
@@ -1004,7 +1004,7 @@ namespace checkras
                             if (sa[0] != "") bankStaL = Convert.ToSingle(sa[0]);
                             if (sa[1] != "") bankStaR = Convert.ToSingle(sa[1]);
                         }
-                        if (mLn != 1) {
+                        if (nodeType != 1) {
                             csWritten = true;
                             rsCs.AddNew(missing, missing);
                             rsCs.Fields["River"].Value = pRiver;
@@ -1032,7 +1032,7 @@ namespace checkras
                             if (sa[0] != "") bankStaL = Convert.ToSingle(sa[0]);
                             if (sa[1] != "") bankStaR = Convert.ToSingle(sa[1]);
                         }
-                        if (mLn != 1) {
+                        if (nodeType != 1) {
                             csWritten = true;
                             rsCs.AddNew(missing, missing);
                             rsCs.Fields["River"].Value = pRiver;
@@ -1670,8 +1670,8 @@ namespace checkras
                         switch (typeM)
                         {
                             case 1:
-                                multicTf++;
-                                if (multicTf == 1)
+                                convNum++;
+                                if (convNum == 1)
                                 {
                                     typeType = "Left Conv";
                                 }
@@ -1682,13 +1682,13 @@ namespace checkras
                                 break;
 
                             case 2:
-                                brTf++;
-                                typeType = "Culv Group#" + Convert.ToString(brTf).Trim();
+                                culvGroupNum++;
+                                typeType = "Culv Group#" + Convert.ToString(culvGroupNum).Trim();
                                 break;
 
                             case 3:
-                                jctTf++;
-                                typeType = "Bridge #" + Convert.ToString(jctTf).Trim();
+                                bridgeNum++;
+                                typeType = "Bridge #" + Convert.ToString(bridgeNum).Trim();
                                 break;
                             default:
                                 typeType = Convert.ToString(typeM);
@@ -1702,10 +1702,10 @@ namespace checkras
                         rsMo.Fields["openType"].Value = typeType.Replace("'", "");
                         if (typeType.IndexOf("Bridge #")!=-1)
                         {
-                            rsMo.Fields["group"].Value = jctTf; 
+                            rsMo.Fields["group"].Value = bridgeNum; 
                         }else if (typeType.IndexOf("Culv Group#") != -1)
                         {
-                            rsMo.Fields["group"].Value = brTf; 
+                            rsMo.Fields["group"].Value = culvGroupNum; 
                         }
                         rsMo.Fields["leftStagnUp"].Value = leftStagnUp;
                         rsMo.Fields["rightStagnUp"].Value = rightStagnUp;
