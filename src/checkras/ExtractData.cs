@@ -152,8 +152,8 @@ namespace checkras
                 ArrayList darray = new ArrayList();
                 ArrayList larray = new ArrayList();
                 int j2 = 0;
-                int lwStatus = -9999, lwWaterSurfaceCriteria = -9999;
-                float lwWaterSurfaceLengthCriteria = -9999F, lwElev = -9999F;
+                int lwType = -9999, lwWaterSurfaceCriteria = -9999;
+                float lwStation = -9999F, lwElev = -9999F;
                 int lwCount = -9999;
                 bool brFlagFriction = false, brFlagWeight = false, brFlagPressure = false;
                 float eliner = -9999F;
@@ -229,7 +229,7 @@ namespace checkras
 
                     if (tstr.IndexOf("Lateral Weir Type=") != -1)
                     {
-                        lwStatus = Convert.ToInt32(tstr.Substring(18, (tstr.Length - 18)).Trim());
+                        lwType = Convert.ToInt32(tstr.Substring(18, (tstr.Length - 18)).Trim());
                     }
 
                     if (tstr.IndexOf("Lateral Weir SE=") != -1)
@@ -244,7 +244,7 @@ namespace checkras
                             else
                             {
                                 tstrb = tstr.Substring(i, 16);
-                                lwWaterSurfaceLengthCriteria = Convert.ToSingle(tstrb.Substring(0, 8));
+                                lwStation = Convert.ToSingle(tstrb.Substring(0, 8));
                                 lwElev = Convert.ToSingle(tstrb.Substring(8, 8));
 
                                 rsLw.AddNew(missing, missing);
@@ -252,8 +252,8 @@ namespace checkras
                                 rsLw.Fields["reach"].Value = pReach;
                                 rsLw.Fields["rs"].Value = xtrs;
                                 rsLw.Fields["status"].Value = lwWaterSurfaceCriteria;
-                                rsLw.Fields["type"].Value = lwStatus;
-                                rsLw.Fields["station"].Value = lwWaterSurfaceLengthCriteria;
+                                rsLw.Fields["type"].Value = lwType;
+                                rsLw.Fields["station"].Value = lwStation;
                                 rsLw.Fields["elevation"].Value = lwElev;
                                 rsLw.UpdateBatch(ADODB.AffectEnum.adAffectCurrent);
                             }
@@ -821,25 +821,25 @@ namespace checkras
                     if (tstr.IndexOf("Levee=") != -1 && tstr.Substring(0, 6) == "Levee=") {
                         tstrb = tstr.Substring(6, (tstr.Length - 6)).Trim();
                         sa = tstrb.Split(Convert.ToChar(","));
-                        float bridgeLeftLeveeStartStation = -9999F;
-                        float bridgeLeftLeveeEndStation = -9999F;
-                        float bridgeLeftLeveeElevation = -9999F;
-                        float bridgeRightLeveeStartStation = -9999F;
-                        float bridgeRightLeveeEndStation = -9999F;
-                        float bridgeRightLeveeElevation = -9999F;
-                        if (sa[0] != "") bridgeLeftLeveeStartStation = Convert.ToSingle(sa[0]);
-                        if (sa[1] != "") bridgeLeftLeveeEndStation = Convert.ToSingle(sa[1]);
-                        if (sa[2] != "") bridgeLeftLeveeElevation = Convert.ToSingle(sa[2]);
-                        if (sa[3] != "") bridgeRightLeveeStartStation = Convert.ToSingle(sa[3]);
-                        if (sa[4] != "") bridgeRightLeveeEndStation = Convert.ToSingle(sa[4]);
-                        if (sa[5] != "") bridgeRightLeveeElevation = Convert.ToSingle(sa[5]);
+                        float leveeOptL = -9999F;
+                        float leveeStaL = -9999F;
+                        float leveeElvL = -9999F;
+                        float leveeOptR = -9999F;
+                        float leveeStaR = -9999F;
+                        float leveeElvR = -9999F;
+                        if (sa[0] != "") leveeOptL = Convert.ToSingle(sa[0]);
+                        if (sa[1] != "") leveeStaL = Convert.ToSingle(sa[1]);
+                        if (sa[2] != "") leveeElvL = Convert.ToSingle(sa[2]);
+                        if (sa[3] != "") leveeOptR = Convert.ToSingle(sa[3]);
+                        if (sa[4] != "") leveeStaR = Convert.ToSingle(sa[4]);
+                        if (sa[5] != "") leveeElvR = Convert.ToSingle(sa[5]);
                         rsGm.MoveLast(); //just added
-                        rsGm.Fields["leveeOptL"].Value = bridgeLeftLeveeStartStation;
-                        rsGm.Fields["leveeStaL"].Value = bridgeLeftLeveeEndStation;
-                        rsGm.Fields["leveeElvL"].Value = bridgeLeftLeveeElevation;
-                        rsGm.Fields["leveeOptR"].Value = bridgeRightLeveeStartStation;
-                        rsGm.Fields["leveeStaR"].Value = bridgeRightLeveeEndStation;
-                        rsGm.Fields["leveeElvR"].Value = bridgeRightLeveeElevation;
+                        rsGm.Fields["leveeOptL"].Value = leveeOptL;
+                        rsGm.Fields["leveeStaL"].Value = leveeStaL;
+                        rsGm.Fields["leveeElvL"].Value = leveeElvL;
+                        rsGm.Fields["leveeOptR"].Value = leveeOptR;
+                        rsGm.Fields["leveeStaR"].Value = leveeStaR;
+                        rsGm.Fields["leveeElvR"].Value = leveeElvR;
                         rsGm.UpdateBatch(ADODB.AffectEnum.adAffectCurrent);
                     }//levee
 
