@@ -156,7 +156,7 @@ namespace checkras
                 float lwStation = -9999F, lwElev = -9999F;
                 int lwCount = -9999;
                 bool brFlagFriction = false, brFlagWeight = false, brFlagPressure = false;
-                float eliner = -9999F;
+                float ineffCount = -9999F;
                 totLines = 0L;
                 long numlines = 0L;
                 while ((tstr = reader.ReadLine()) != null)
@@ -168,14 +168,14 @@ namespace checkras
                     if ((tstr.IndexOf("#XS Ineff=") != -1) && (tstr.Substring(0, 10) == "#XS Ineff=")){
                         tstrb = tstr.Substring(10, tstr.Length - 10).Trim();
                         sa = tstrb.Split(Convert.ToChar(","));
-                        eliner = Convert.ToSingle(sa[0]);
+                        ineffCount = Convert.ToSingle(sa[0]);
                     }
                     if (tstr.IndexOf("Permanent Ineff=") != -1)
                     {
                         bool tiFlag = false;
-                        if (eliner > 0)
+                        if (ineffCount > 0)
                         {
-                            ln = eliner / 8.0F;
+                            ln = ineffCount / 8.0F;
                             nl = Convert.ToInt32(ln);
                             hp = 0;
                             k = 0;
@@ -189,7 +189,7 @@ namespace checkras
                                 for (i = 0; i < 72; i += 9)
                                 {
                                     k += 1; //keep track of items read
-                                    if (k > eliner) break;
+                                    if (k > ineffCount) break;
                                     //parse data
                                     if ((i + 9) <= tstr.Length) tstrb = tstr.Substring(i, 9);
                                     else tstrb = tstr.Substring(i, tstr.Length - i);
@@ -608,25 +608,25 @@ namespace checkras
                     //station-elevation
                     if (tstr.IndexOf("#Sta/Elev=") != -1) {
                         int icount = 0;
-                        float tstr1 = -9999.0F;
+                        float grCount = -9999.0F;
                         float topCross = -9999.0F;
                         prex = "";
                         if (tstr.Substring(0, 10) == "#Sta/Elev=") {
                             tstrb = tstr.Substring(10, (tstr.Length - 10)).Trim();
-                            tstr1 = Convert.ToSingle(tstrb);
+                            grCount = Convert.ToSingle(tstrb);
                         } else if (tstr.Substring(0, 15) == "BR U #Sta/Elev=") {
                             prex = "-UP";
                             tstrb = tstr.Substring(15, (tstr.Length - 15)).Trim();
-                            tstr1 = Convert.ToSingle(tstrb);
+                            grCount = Convert.ToSingle(tstrb);
                             hasBrUpGround = true;
                         } else if (tstr.Substring(0, 15) == "BR D #Sta/Elev=") {
                             prex = "-DN";
                             tstrb = tstr.Substring(15, (tstr.Length - 15)).Trim();
-                            tstr1 = Convert.ToSingle(tstrb);
+                            grCount = Convert.ToSingle(tstrb);
                             hasBrDnGround = true;
                         }
 
-                        ln = tstr1 / 5.0F;
+                        ln = grCount / 5.0F;
                         nl = Convert.ToInt32(ln);
                         hp = 0;
                         k = 0;
@@ -640,7 +640,7 @@ namespace checkras
                             toolStripProgressBar1.PerformStep();
                             for (i = 0; i <= 65; i += 16) {
                                 k += 1; //keep track of items read
-                                if(!(k <= tstr1)) break;//no more sta/elev pairs
+                                if(!(k <= grCount)) break;//no more sta/elev pairs
                                 if (i < 65) tstrb = tstr.Substring(i, 16);
                                 else tstrb = tstr.Substring(i, (tstr.Length - i));
                                 if (tstrb == "") break;
@@ -844,18 +844,18 @@ namespace checkras
                     }//levee
 
                     //add block obstruct for bridge and inline weir
-                    int blockOpt = 0, tstrblen = 0;
-                    float tstrblanks = -9999F, tstrblankstop = -9999F, tstrblanksgrelev = -9999F, grElev = -9999F;
+                    int blockOpt = 0, blockCount = 0;
+                    float blockStaL = -9999F, blockStaR = -9999F, blockElev = -9999F, grElev = -9999F;
                     string tstrblanksStaL = "";
                     string tstrblanksStaR = "";
                     string tstrblanksElv = "";
                     if (tstr.IndexOf("#Block Obstruct=") != -1 && tstr.Substring(0, 16) == "#Block Obstruct=") {
                         tstrb = tstr.Substring(16, (tstr.Length - 16)).Trim();
                         sa = tstrb.Split(Convert.ToChar(","));
-                        tstrblen = Convert.ToInt32(sa[0]);
+                        blockCount = Convert.ToInt32(sa[0]);
                         blockOpt = Convert.ToInt32(sa[1]);
 
-                        ln = tstrblen / 3.0F;
+                        ln = blockCount / 3.0F;
                         nl = Convert.ToInt32(ln);
                         hp = 0;
                         k = 0;
@@ -867,29 +867,29 @@ namespace checkras
                             toolStripProgressBar1.PerformStep();
                             for (i = 0; i < 72; i += 24) {
                                 k += 1; //keep track of items read
-                                if (k > tstrblen) break;
+                                if (k > blockCount) break;
                                 //parse data
                                 tstrb = tstr.Substring(i, (tstr.Length - i));
                                 if (tstrb != "") {
-                                    tstrblanks = -9999F;
-                                    tstrblankstop = -9999F;
-                                    tstrblanksgrelev = -9999F;
+                                    blockStaL = -9999F;
+                                    blockStaR = -9999F;
+                                    blockElev = -9999F;
                                     tstrblanksStaL = tstrb.Substring(0, 8).Trim();
                                     tstrblanksStaR = tstrb.Substring(8, 8).Trim();
                                     tstrblanksElv = tstrb.Substring(16, 8).Trim();
-                                    if (tstrblanksStaL != "") tstrblanks = Convert.ToSingle(tstrblanksStaL);
-                                    if (tstrblanksStaR != "") tstrblankstop = Convert.ToSingle(tstrblanksStaR);
-                                    if (tstrblanksElv != "") tstrblanksgrelev = Convert.ToSingle(tstrblanksElv);
+                                    if (tstrblanksStaL != "") blockStaL = Convert.ToSingle(tstrblanksStaL);
+                                    if (tstrblanksStaR != "") blockStaR = Convert.ToSingle(tstrblanksStaR);
+                                    if (tstrblanksElv != "") blockElev = Convert.ToSingle(tstrblanksElv);
                                     //get grelev
-                                    grElev = getGrElev(pointArray, tstrblanks, tstrblankstop);
+                                    grElev = getGrElev(pointArray, blockStaL, blockStaR);
                                     rsBo.AddNew(missing, missing);
                                     rsBo.Fields["River"].Value = pRiver;
                                     rsBo.Fields["Reach"].Value = pReach;
                                     rsBo.Fields["RS"].Value = xtrs;
                                     rsBo.Fields["Struc"].Value = pStruc;
-                                    rsBo.Fields["STATIONL"].Value = tstrblanks;
-                                    rsBo.Fields["STATIONR"].Value = tstrblankstop;
-                                    rsBo.Fields["ELEVATION"].Value = tstrblanksgrelev;
+                                    rsBo.Fields["STATIONL"].Value = blockStaL;
+                                    rsBo.Fields["STATIONR"].Value = blockStaR;
+                                    rsBo.Fields["ELEVATION"].Value = blockElev;
                                     rsBo.Fields["GRELEV"].Value = grElev;
                                     rsBo.UpdateBatch(ADODB.AffectEnum.adAffectCurrent);
                                 }
@@ -906,11 +906,11 @@ namespace checkras
                         sa = tstrb.Split(Convert.ToChar(","));
                         int iCount = 0;
                         float inLen = Convert.ToSingle(sa[0]);
-                        int inEone = -9999;
-                        if (sa[1] != "") inEone = Convert.ToInt32(sa[1]);
+                        int ineffOpt = -9999;
+                        if (sa[1] != "") ineffOpt = Convert.ToInt32(sa[1]);
                         rsGm.MoveLast(); //add the value to the xs
                         rsGm.Fields["ineffnum"].Value = Convert.ToInt32(inLen);
-                        rsGm.Fields["ineffopt"].Value = inEone;
+                        rsGm.Fields["ineffopt"].Value = ineffOpt;
                         rsGm.UpdateBatch(ADODB.AffectEnum.adAffectCurrent);
                         ln = inLen / 3.0F;
                         nl = Convert.ToInt32(ln);
@@ -1627,7 +1627,7 @@ namespace checkras
                         } //multiplebarrel
                     }//multibarrel
                     //you must read for the rating curve
-                    float tstre = -9999F;
+                    float ratingValue = -9999F;
                     if (tstr.IndexOf("XS Rating Curve=") != -1 && tstr.Substring(0, 16) == "XS Rating Curve=") {
                         int count = -9999;
                         tstrb = tstr.Substring(16, (tstr.Length - 16)).Trim();
@@ -1643,14 +1643,14 @@ namespace checkras
                                 if ((i + 8) <= tstr.Length) tstrb = tstr.Substring(i, 8);
                                 else tstrb = tstr.Substring(i, (tstr.Length - i));
                                 if (tstrb == "") break;
-                                tstre = Convert.ToSingle(tstrb.Trim());
+                                ratingValue = Convert.ToSingle(tstrb.Trim());
 
                                 rsRc.AddNew(missing, missing);
                                 rsRc.Fields["River"].Value = pRiver;
                                 rsRc.Fields["Reach"].Value = pReach;
                                 rsRc.Fields["RS"].Value = xtrs;
                                 rsRc.Fields["Struc"].Value = pStruc;
-                                rsRc.Fields["value"].Value = tstre;
+                                rsRc.Fields["value"].Value = ratingValue;
                                 rsRc.UpdateBatch(ADODB.AffectEnum.adAffectCurrent);
                             }
                         } //
@@ -1730,11 +1730,11 @@ namespace checkras
                         } //for
 
                     } //tableelev
-                    float tstrf = -9999F;
+                    float vertNSta = -9999F;
                     if (tstr.IndexOf("Vertical n for Station=") != -1 && tstr.Substring(0, 23) == "Vertical n for Station=") {
                         float[] tableMan = new Single[tableCount];
                         tstrb = tstr.Substring(23, (tstr.Length - 23)).Trim();
-                        tstrf = Convert.ToSingle(tstrb);
+                        vertNSta = Convert.ToSingle(tstrb);
                         //table val
                         tstr = reader.ReadLine(); //read the next line with item values
                         toolStripProgressBar1.PerformStep();
@@ -1755,7 +1755,7 @@ namespace checkras
                             rsNv.Fields["RS"].Value = xtrs;
                             rsNv.Fields["Struc"].Value = pStruc;
                             rsNv.Fields["VerticalElevation"].Value = tableElv[i];
-                            rsNv.Fields["VerticalSta"].Value = tstrf;
+                            rsNv.Fields["VerticalSta"].Value = vertNSta;
                             rsNv.Fields["VerticalNValue"].Value = tableMan[i];
                             rsNv.UpdateBatch(ADODB.AffectEnum.adAffectCurrent);
                         }
