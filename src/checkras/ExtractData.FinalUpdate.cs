@@ -13,7 +13,6 @@ namespace checkras
 		{
 			try
 			{
-				object objMissing = System.Reflection.Missing.Value;
 				object recAffected;
 
 				Recordset rs = new ADODB.Recordset();
@@ -22,7 +21,6 @@ namespace checkras
 				Recordset rs3 = new ADODB.Recordset();
 				Recordset rsgr = new ADODB.Recordset();
 				Recordset rsineff = new ADODB.Recordset();
-				Recordset rsTmp = new ADODB.Recordset();
 				Recordset rsCenterSta = new ADODB.Recordset();
 
 				string strSQL="";
