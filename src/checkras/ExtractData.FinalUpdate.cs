@@ -40,7 +40,7 @@ namespace checkras
 				float rsVal = -9999;
 				System.Int16 oddeven=0;
 
-				float tempRsVal = -9999;
+				float robElev = -9999;
 
 				float tempEleval = -9999;
 
@@ -308,7 +308,7 @@ namespace checkras
 						}
 
 						tempEleval =-9999;
-						tempRsVal=-9999;
+						robElev=-9999;
 
 						if(struc =="")
 						{
@@ -342,7 +342,7 @@ namespace checkras
 						if(! rsgr.BOF && ! rsgr.EOF)
 						{
 							rsgr.MoveFirst();
-							tempRsVal = (float) rsgr.Fields["elevation"].Value;
+							robElev = (float) rsgr.Fields["elevation"].Value;
 			
 						}
 						rsgr.Close();
@@ -351,11 +351,11 @@ namespace checkras
 
 						if(struc =="")
 						{
-							strSQL="Update hecrasOutput Set lob_elev=" + tempEleval + ",rob_elev=" + tempRsVal + " Where river='" + riv + "' And reach='" + reach + "' And rs=" + rsVal;
+							strSQL="Update hecrasOutput Set lob_elev=" + tempEleval + ",rob_elev=" + robElev + " Where river='" + riv + "' And reach='" + reach + "' And rs=" + rsVal;
 						}
 						else
 						{
-							strSQL="Update hecrasOutput Set lob_elev=" + tempEleval + ",rob_elev=" + tempRsVal + " Where river='"+ riv +  "' And reach='" + reach + "' And rs=" + rsVal + " And struc='" + struc + "'";
+							strSQL="Update hecrasOutput Set lob_elev=" + tempEleval + ",rob_elev=" + robElev + " Where river='"+ riv +  "' And reach='" + reach + "' And rs=" + rsVal + " And struc='" + struc + "'";
 						}
 						mCon.Execute(strSQL,out recAffected,0) ;
 
@@ -503,7 +503,7 @@ namespace checkras
 
 						rsCenterSta.Close();
 
-						ArrayList myarray1 = new ArrayList();
+						ArrayList grPoints = new ArrayList();
 
 						if(struc =="")
 						{
@@ -523,19 +523,19 @@ namespace checkras
 							{
 								ls = (float) rsgr.Fields["station"].Value;
 								rsSta = (float) rsgr.Fields["elevation"].Value;
-								Point3 myARea =new Point3();
-								myARea.x = ls;
-								myARea.High = rsSta;
-								myARea.Low = -9999;
-								myarray1.Add(myARea);
+								Point3 point =new Point3();
+								point.x = ls;
+								point.High = rsSta;
+								point.Low = -9999;
+								grPoints.Add(point);
 								rsgr.MoveNext();
 							}
 						}
 						rsgr.Close();
 
-						if(myarray1.Count > 0)
+						if(grPoints.Count > 0)
 						{
-							string[] s1=getGrElevForIneff(myarray1, leftStaInEff, rightStaInEff).Split(new char[]{'|'});
+							string[] s1=getGrElevForIneff(grPoints, leftStaInEff, rightStaInEff).Split(new char[]{'|'});
 
 							rs1Val = System.Convert.ToSingle(s1[0]);
 							rs2Val = System.Convert.ToSingle(s1[1]);
