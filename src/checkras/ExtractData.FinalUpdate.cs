@@ -584,8 +584,8 @@ namespace checkras
 
 				Recordset rs = new ADODB.Recordset();
 			
-				float leftEle=-9999f;
-				float rightEle=-9999f;
+				float bankStaL=-9999f;
+				float bankStaR=-9999f;
 		
 			
 				rs.Open("Select * From CS", mCon, CursorTypeEnum.adOpenKeyset, LockTypeEnum.adLockBatchOptimistic,0);
@@ -600,8 +600,8 @@ namespace checkras
 						if (myStruc.IndexOf("UP") != -1)
 						{
 						
-							leftEle = -9999;
-							rightEle =-9999;
+							bankStaL = -9999;
+							bankStaR =-9999;
 
 							if(!rs.BOF)
 							{
@@ -609,19 +609,19 @@ namespace checkras
 						
 								if(rs.Fields["bankstaL"].Value != System.DBNull.Value)
 								{
-									leftEle=System.Convert.ToSingle(rs.Fields["bankstaL"].Value);
+									bankStaL=System.Convert.ToSingle(rs.Fields["bankstaL"].Value);
 								}
 
 								if(rs.Fields["bankstaR"].Value != System.DBNull.Value)
 								{
-									rightEle = System.Convert.ToSingle(rs.Fields["bankstaR"].Value);
+									bankStaR = System.Convert.ToSingle(rs.Fields["bankstaR"].Value);
 								}
 
 								//move record to the current record
 								rs.MoveNext();
 
-								rs.Fields["bankStaL"].Value = leftEle;
-								rs.Fields["bankStaR"].Value = rightEle;
+								rs.Fields["bankStaL"].Value = bankStaL;
+								rs.Fields["bankStaR"].Value = bankStaR;
 
 								rs.UpdateBatch(AffectEnum.adAffectCurrent);
 				
@@ -631,8 +631,8 @@ namespace checkras
 
 						if (myStruc.IndexOf("DN") != -1)
 						{
-							leftEle = -9999;
-							rightEle =-9999;
+							bankStaL = -9999;
+							bankStaR =-9999;
 
 							if(!rs.EOF)
 							{
@@ -640,18 +640,18 @@ namespace checkras
 
 								if(rs.Fields["bankstaL"].Value != System.DBNull.Value)
 								{
-									leftEle=System.Convert.ToSingle(rs.Fields["bankstaL"].Value);
+									bankStaL=System.Convert.ToSingle(rs.Fields["bankstaL"].Value);
 								}
 								if(rs.Fields["bankstaR"].Value != System.DBNull.Value)
 								{
-									rightEle = System.Convert.ToSingle(rs.Fields["bankstaR"].Value);
+									bankStaR = System.Convert.ToSingle(rs.Fields["bankstaR"].Value);
 								}
 
 								//move record to the current record
 								rs.MovePrevious();
 
-								rs.Fields["bankStaL"].Value = leftEle;
-								rs.Fields["bankStaR"].Value = rightEle;
+								rs.Fields["bankStaL"].Value = bankStaL;
+								rs.Fields["bankStaR"].Value = bankStaR;
 								rs.UpdateBatch(AffectEnum.adAffectCurrent);
 				
 							}
