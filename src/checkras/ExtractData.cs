@@ -14,8 +14,7 @@ namespace checkras
         {
             try
             {
-                string file = curDbPath;
-                string connectionString = "Provider=Microsoft.Jet.OLEDB.4.0;" + "Data Source=" + file;
+                string connectionString = "Provider=Microsoft.Jet.OLEDB.4.0;" + "Data Source=" + curDbPath;
                 string strQuery = "Select * From GR";
                 object ra;
                 //Missing arguments
