@@ -23,7 +23,6 @@ namespace checkras
             {
                 string SQL = "";
                 object temp;
-                object RowsAffected = Missing.Value;
 
                 ADODB.Recordset Recordset = new ADODB.Recordset();
                 ADODB.Recordset rs = new ADODB.Recordset();
