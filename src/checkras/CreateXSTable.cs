@@ -24,7 +24,7 @@ namespace checkras
                 string SQL = "";
                 object temp;
 
-                ADODB.Recordset Recordset = new ADODB.Recordset();
+                ADODB.Recordset rsIneff = new ADODB.Recordset();
                 ADODB.Recordset rs = new ADODB.Recordset();
                 ADODB.Recordset RsLevee = new ADODB.Recordset();
 
@@ -184,20 +184,20 @@ namespace checkras
                 RsLevee.Close();
 
                 SQL = "Select river,reach,rs,struc,count(rs) as numRec From ineff Group By river,reach,rs,struc";
-                Recordset.Open(SQL, mCon, CursorTypeEnum.adOpenKeyset, LockTypeEnum.adLockOptimistic, 0);
-                if (!Recordset.EOF && !Recordset.BOF)
+                rsIneff.Open(SQL, mCon, CursorTypeEnum.adOpenKeyset, LockTypeEnum.adLockOptimistic, 0);
+                if (!rsIneff.EOF && !rsIneff.BOF)
                 {
-                    Recordset.MoveFirst();
+                    rsIneff.MoveFirst();
 
-                    while (!Recordset.EOF)
+                    while (!rsIneff.EOF)
                     {
                         SQL = "Update ineff Set num = ? Where river=? And reach=? And rs = ? And struc = ?";
-                        executeParameterized(mCon, SQL, Recordset.Fields["numRec"].Value, Recordset.Fields["river"].Value,
-                            Recordset.Fields["reach"].Value, Recordset.Fields["rs"].Value, Recordset.Fields["struc"].Value);
-                        Recordset.MoveNext();
+                        executeParameterized(mCon, SQL, rsIneff.Fields["numRec"].Value, rsIneff.Fields["river"].Value,
+                            rsIneff.Fields["reach"].Value, rsIneff.Fields["rs"].Value, rsIneff.Fields["struc"].Value);
+                        rsIneff.MoveNext();
                     }
                 }
-                Recordset.Close();
+                rsIneff.Close();
 
                 SQL =
                     "INSERT INTO [XS] ([ID],[river],[reach],[Rs],[Struc],[profile],wsel,convRatio,topWidAct,effStaL,effStaR,qLob,qRob,qchl,critWs,velhead,qtotal,egslope,centerSta,lob_elev,rob_elev,MAXCHLDEPTH,Top_W_Act_Left,Top_W_Act_Right,Sta_WS_Lft,Sta_WS_Rgt,Top_W_Left,Top_W_Right,rlenLob,rlenChl,rlenRob,bankstal,bankstar,grrdStalst,grrdStaLast,grrdElvlst,grrdElvLast,grStalst,grStaLast,grElvlst,grElvLast,secno_1,secno_2,opt_block,opt_levee_l,opt_levee_r,elev_levee_L,elev_levee_R,sta_levee_L,sta_levee_R,ineffnum,ineffopt,leveeelvgrl,leveeelvgrr) " +
