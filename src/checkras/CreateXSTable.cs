@@ -32,8 +32,8 @@ namespace checkras
 
                 string CurRiver = "";
                 string CurReach = "";
-                float doubleCurRs = -9999;
-                float doubleL = -9999;
+                float curRs = -9999;
+                float leveeSta = -9999;
                 float elevGrLow = -9999;
                 float elevGrLowSta = -9999;
                 float elevGrLowElev = -9999;
@@ -53,11 +53,11 @@ namespace checkras
                     {
                         CurRiver = (string)RsLevee.Fields["river"].Value;
                         CurReach = (string)RsLevee.Fields["reach"].Value;
-                        doubleCurRs = (float)RsLevee.Fields["rs"].Value;
-                        doubleL = (float)RsLevee.Fields["leveeStaL"].Value;
+                        curRs = (float)RsLevee.Fields["rs"].Value;
+                        leveeSta = (float)RsLevee.Fields["leveeStaL"].Value;
 
                         SQL = "Select * From gr Where river=? And reach=? And rs=? And station=?";
-                        openParameterized(rs, mCon, SQL, CurRiver, CurReach, doubleCurRs, doubleL);
+                        openParameterized(rs, mCon, SQL, CurRiver, CurReach, curRs, leveeSta);
                         if (!rs.EOF && !rs.BOF)
                         {
                             rs.MoveFirst();
@@ -73,7 +73,7 @@ namespace checkras
                             elevGrHigh = -9999;
                             countLevee = 0;
                             SQL = "Select * From gr Where river=? And reach=? And rs=?";
-                            openParameterized(rs, mCon, SQL, CurRiver, CurReach, doubleCurRs);
+                            openParameterized(rs, mCon, SQL, CurRiver, CurReach, curRs);
                             if (!rs.EOF && !rs.BOF)
                             {
                                 rs.MoveFirst();
@@ -81,12 +81,12 @@ namespace checkras
                                 {
                                     elevGrHighSta = (float)rs.Fields["station"].Value;
                                     elevGrHighElev = (float)rs.Fields["elevation"].Value;
-                                    if (elevGrHighSta < doubleL)
+                                    if (elevGrHighSta < leveeSta)
                                     {
                                         elevGrLowSta = elevGrHighSta;
                                         elevGrLowElev = elevGrHighElev;
                                     }
-                                    if (elevGrHighSta > doubleL)
+                                    if (elevGrHighSta > leveeSta)
                                     {
                                         countLevee = countLevee + 1;
                                         if (countLevee == 1)
@@ -101,7 +101,7 @@ namespace checkras
                             rs.Close();
                             if (elevGrLowSta != -9999 && elevGrHigh != -9999)
                             {
-                                elevGrHighElev = interplate(elevGrLowSta, elevGrHigh, elevGrLowElev, elevGrLow, doubleL);
+                                elevGrHighElev = interplate(elevGrLowSta, elevGrHigh, elevGrLowElev, elevGrLow, leveeSta);
                                 RsLevee.Fields["leveeElvGrL"].Value = elevGrHighElev;
                                 RsLevee.UpdateBatch(AffectEnum.adAffectAll);
                             }
@@ -121,11 +121,11 @@ namespace checkras
                     {
                         CurRiver = (string)RsLevee.Fields["river"].Value;
                         CurReach = (string)RsLevee.Fields["reach"].Value;
-                        doubleCurRs = (float)RsLevee.Fields["rs"].Value;
-                        doubleL = (float)RsLevee.Fields["leveeStaR"].Value;
+                        curRs = (float)RsLevee.Fields["rs"].Value;
+                        leveeSta = (float)RsLevee.Fields["leveeStaR"].Value;
 
                         SQL = "Select * From gr Where river=? And reach=? And rs=? And station=?";
-                        openParameterized(rs, mCon, SQL, CurRiver, CurReach, doubleCurRs, doubleL);
+                        openParameterized(rs, mCon, SQL, CurRiver, CurReach, curRs, leveeSta);
                         if (!rs.EOF && !rs.BOF)
                         {
                             rs.MoveFirst();
@@ -142,7 +142,7 @@ namespace checkras
                             countLevee = 0;
 
                             SQL = "Select * From gr Where river=? And reach=? And rs=?";
-                            openParameterized(rs, mCon, SQL, CurRiver, CurReach, doubleCurRs);
+                            openParameterized(rs, mCon, SQL, CurRiver, CurReach, curRs);
 
                             if (!rs.EOF && !rs.BOF)
                             {
@@ -151,13 +151,13 @@ namespace checkras
                                 {
                                     elevGrHighSta = (float)rs.Fields["station"].Value;
                                     elevGrHighElev = (float)rs.Fields["elevation"].Value;
-                                    if (elevGrHighSta < doubleL)
+                                    if (elevGrHighSta < leveeSta)
                                     {
                                         elevGrLowSta = elevGrHighSta;
                                         elevGrLowElev = elevGrHighElev;
                                     }
 
-                                    if (elevGrHighSta > doubleL)
+                                    if (elevGrHighSta > leveeSta)
                                     {
                                         countLevee = countLevee + 1;
                                         if (countLevee == 1)
@@ -173,7 +173,7 @@ namespace checkras
 
                             if (elevGrLowSta != -9999 && elevGrHigh != -9999)
                             {
-                                elevGrHighElev = interplate(elevGrLowSta, elevGrHigh, elevGrLowElev, elevGrLow, doubleL);
+                                elevGrHighElev = interplate(elevGrLowSta, elevGrHigh, elevGrLowElev, elevGrLow, leveeSta);
                                 RsLevee.Fields["leveeElvGrR"].Value = elevGrHighElev;
                                 RsLevee.UpdateBatch(AffectEnum.adAffectAll);
                             }
