@@ -1,4 +1,3 @@
-#define DEBUG
 using System;
 using System.Collections;
 using System.IO;
