@@ -421,22 +421,22 @@ namespace checkras
                 }
                 strNprofile = strIn.Substring(EEj, strIn.Length - EEj);
                 if (strNprofile == "") { break; }  //empty line
-                int EE0ft = -9999;
+                int EEmethod = -9999;
                 if ((strNprofile.Substring(0, 8)).Trim() != "")
                 {
-                  EE0ft = Convert.ToInt32(strNprofile.Substring(0, 8).Trim());
+                  EEmethod = Convert.ToInt32(strNprofile.Substring(0, 8).Trim());
                 }
                 if ((strNprofile.Substring(8, 8)).Trim() != "")
                 {
-                  Single EEmethod = Convert.ToSingle(strNprofile.Substring(8, 8).Trim());
+                  Single EEvalue1 = Convert.ToSingle(strNprofile.Substring(8, 8).Trim());
                 }
                 if ((strNprofile.Substring(16, 8)).Trim() != "")
                 {
-                  Single EEvalue1 = Convert.ToSingle(strNprofile.Substring(16, 8).Trim());
+                  Single EEvalue2 = Convert.ToSingle(strNprofile.Substring(16, 8).Trim());
                 }
 
                 //Encroach=0 (none) is not marked.
-                if (EE0ft >= 1)
+                if (EEmethod >= 1)
                 {
                   profileStatus[EEstart] = true;
                 }
