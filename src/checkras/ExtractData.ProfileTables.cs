@@ -218,7 +218,7 @@ namespace checkras
         if (profileFW != "")
         {
           Recordset rsFW = new Recordset();
-          Recordset rsGr = new Recordset();
+          Recordset rsStruc = new Recordset();
           Recordset rsTmp = new Recordset();
           string strSQLFW = "";
           string strSQLArea = "";
@@ -310,21 +310,21 @@ namespace checkras
           mCon.Execute(strSQLFW, out intRecordsAffected, 0);
 
           strSQLFW = "Select * From struc";
-          rsGr.Open(strSQLFW, mCon, CursorTypeEnum.adOpenDynamic, LockTypeEnum.adLockBatchOptimistic, 0);
-          if (!rsGr.EOF && !rsGr.BOF)
+          rsStruc.Open(strSQLFW, mCon, CursorTypeEnum.adOpenDynamic, LockTypeEnum.adLockBatchOptimistic, 0);
+          if (!rsStruc.EOF && !rsStruc.BOF)
           {
-            rsGr.MoveFirst();
-            while (!rsGr.EOF)
+            rsStruc.MoveFirst();
+            while (!rsStruc.EOF)
             {
-              strRiver = (string)rsGr.Fields["river"].Value;
-              strReach = (string)rsGr.Fields["reach"].Value;
-              dblRs = (float)rsGr.Fields["rs"].Value;
-              strSQLFW = "Update fw Set LAbutStU=" + rsGr.Fields["LAbutStU"].Value + ",RAbutStU=" + rsGr.Fields["RAbutStU"].Value + ",LAbutStD=" + rsGr.Fields["LAbutStD"].Value + ",RAbutStD=" + rsGr.Fields["RAbutStD"].Value + " Where river='" + sqlQuote(strRiver) + "' And reach='" + sqlQuote(strReach) + "' And rs=" + dblRs;
+              strRiver = (string)rsStruc.Fields["river"].Value;
+              strReach = (string)rsStruc.Fields["reach"].Value;
+              dblRs = (float)rsStruc.Fields["rs"].Value;
+              strSQLFW = "Update fw Set LAbutStU=" + rsStruc.Fields["LAbutStU"].Value + ",RAbutStU=" + rsStruc.Fields["RAbutStU"].Value + ",LAbutStD=" + rsStruc.Fields["LAbutStD"].Value + ",RAbutStD=" + rsStruc.Fields["RAbutStD"].Value + " Where river='" + sqlQuote(strRiver) + "' And reach='" + sqlQuote(strReach) + "' And rs=" + dblRs;
               mCon.Execute(strSQLFW, out intRecordsAffected, 0);
-              rsGr.MoveNext();
+              rsStruc.MoveNext();
             }
           }
-          rsGr.Close();
+          rsStruc.Close();
         }
         return true;
       }
