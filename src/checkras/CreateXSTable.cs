@@ -219,7 +219,7 @@ namespace checkras
         {
             try
             {
-                ADODB.Recordset rsSt = new ADODB.Recordset();
+                ADODB.Recordset rsEncr = new ADODB.Recordset();
                 ADODB.Recordset rs = new ADODB.Recordset();
                 ADODB.Recordset rsRes = new ADODB.Recordset();
                 ADODB.Recordset rsst = new ADODB.Recordset();
@@ -312,21 +312,21 @@ namespace checkras
                         stStaINTERVALRIGHT = -9999;
                         SQL = "Select * From ENCR WHERE [River]=? AND [Reach]=?" +
                             " AND [RS]=? Order By value1,value2";
-                        openParameterized(rsSt, mCon, SQL, curRiver, curReach, curRs);
-                        if (!rsSt.EOF && !rsSt.BOF)
+                        openParameterized(rsEncr, mCon, SQL, curRiver, curReach, curRs);
+                        if (!rsEncr.EOF && !rsEncr.BOF)
                         {
-                            rsSt.MoveLast();
-                            stStaINTERVALLEFT = System.Convert.ToSingle(rsSt.Fields["value1"].Value);
-                            stStaINTERVALRIGHT = System.Convert.ToSingle(rsSt.Fields["value2"].Value);
+                            rsEncr.MoveLast();
+                            stStaINTERVALLEFT = System.Convert.ToSingle(rsEncr.Fields["value1"].Value);
+                            stStaINTERVALRIGHT = System.Convert.ToSingle(rsEncr.Fields["value2"].Value);
                         }
-                        rsSt.Close();
+                        rsEncr.Close();
                         computeGrRdData(strucName, mCon, rs, rsRes, stStaINTERVALLEFT, stStaINTERVALRIGHT, 
                             staL, staR, staSTLEFT, staSTRIGHT, curRiver, curReach, curRs, curStruc);
                     }
                     rs.Close();
                 }
                 rsRes.Close();
-                rsSt = null;
+                rsEncr = null;
                 rs = null;
                 rsst = null;
                 rsRes = null;
@@ -344,7 +344,7 @@ namespace checkras
         {
             try
             {
-                ADODB.Recordset rsSt = new ADODB.Recordset();
+                ADODB.Recordset rsEncr = new ADODB.Recordset();
                 ADODB.Recordset rs = new ADODB.Recordset();
                 ADODB.Recordset rsst = new ADODB.Recordset();
 
@@ -399,21 +399,21 @@ namespace checkras
                         stStaINTERVALRIGHT = -9999;
                         SQL = "Select * From ENCR WHERE [River]=? AND [Reach]=?" +
                             " AND [RS]=? Order By value1,value2";
-                        openParameterized(rsSt, mCon, SQL, curRiver, curReach, curRs);
-                        if (!rsSt.EOF && !rsSt.BOF)
+                        openParameterized(rsEncr, mCon, SQL, curRiver, curReach, curRs);
+                        if (!rsEncr.EOF && !rsEncr.BOF)
                         {
-                            rsSt.MoveLast();
-                            stStaINTERVALLEFT = System.Convert.ToSingle(rsSt.Fields["value1"].Value);
-                            stStaINTERVALRIGHT = System.Convert.ToSingle(rsSt.Fields["value2"].Value);
+                            rsEncr.MoveLast();
+                            stStaINTERVALLEFT = System.Convert.ToSingle(rsEncr.Fields["value1"].Value);
+                            stStaINTERVALRIGHT = System.Convert.ToSingle(rsEncr.Fields["value2"].Value);
                         }
-                        rsSt.Close();
+                        rsEncr.Close();
 
                         computeGrRdDataMultipleOpen(mCon, rs, stStaINTERVALLEFT, stStaINTERVALRIGHT,
                             staL, staR, staSTLEFT, staSTRIGHT, curRiver, curReach, curRs, curStruc, openType);
                     }
                     rs.Close();
                 }
-                rsSt = null;
+                rsEncr = null;
                 rs = null;
                 rsst = null;
                 return true;
