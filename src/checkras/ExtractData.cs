@@ -1658,39 +1658,39 @@ namespace checkras
                     if (tstr.IndexOf("BC Mult=") != -1 && tstr.Substring(0, 8) == "BC Mult=") {
                         tstrb = tstr.Substring(8, (tstr.Length - 8)).Trim();
                         sa = tstrb.Split(Convert.ToChar(","));
-                        int typeM;
-                        typeM = Convert.ToUInt16(sa[0]);
-                        string typeType;
+                        int openTypeNum;
+                        openTypeNum = Convert.ToUInt16(sa[0]);
+                        string openType;
                         float leftStagnUp = Convert.ToSingle(sa[1]);
                         float rightStagnUp = Convert.ToSingle(sa[2]);
                         float leftStagnDn = Convert.ToSingle(sa[3]);
                         float rightStagnDn = Convert.ToSingle(sa[4]);
 
-                        switch (typeM)
+                        switch (openTypeNum)
                         {
                             case 1:
                                 convNum++;
                                 if (convNum == 1)
                                 {
-                                    typeType = "Left Conv";
+                                    openType = "Left Conv";
                                 }
                                 else
                                 {
-                                    typeType = "Right Conv";
+                                    openType = "Right Conv";
                                 }
                                 break;
 
                             case 2:
                                 culvGroupNum++;
-                                typeType = "Culv Group#" + Convert.ToString(culvGroupNum).Trim();
+                                openType = "Culv Group#" + Convert.ToString(culvGroupNum).Trim();
                                 break;
 
                             case 3:
                                 bridgeNum++;
-                                typeType = "Bridge #" + Convert.ToString(bridgeNum).Trim();
+                                openType = "Bridge #" + Convert.ToString(bridgeNum).Trim();
                                 break;
                             default:
-                                typeType = Convert.ToString(typeM);
+                                openType = Convert.ToString(openTypeNum);
                                 break;
                         }
 
@@ -1698,11 +1698,11 @@ namespace checkras
                         rsMo.Fields["River"].Value = pRiver;
                         rsMo.Fields["Reach"].Value = pReach;
                         rsMo.Fields["RS"].Value = xtrs;
-                        rsMo.Fields["openType"].Value = typeType.Replace("'", "");
-                        if (typeType.IndexOf("Bridge #")!=-1)
+                        rsMo.Fields["openType"].Value = openType.Replace("'", "");
+                        if (openType.IndexOf("Bridge #")!=-1)
                         {
                             rsMo.Fields["group"].Value = bridgeNum; 
-                        }else if (typeType.IndexOf("Culv Group#") != -1)
+                        }else if (openType.IndexOf("Culv Group#") != -1)
                         {
                             rsMo.Fields["group"].Value = culvGroupNum; 
                         }
