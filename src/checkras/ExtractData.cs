@@ -143,7 +143,7 @@ namespace checkras
                 toolStripProgressBar1.Maximum =  System.Convert.ToUInt16(totLines);
                 toolStripProgressBar1.Step = 1;
                 toolStripProgressBar1.Value = 1;
-                string jctRivr = "";
+                string jctName = "";
                 string jctDesc = "";
                 string jctRchDn = "";
                 //arraylists for junction data
@@ -263,7 +263,7 @@ namespace checkras
                     //junction data, add when read past id in blank line.
                     if (tstr.IndexOf("Junct Name=") != -1)
                     {
-                        if (jctRivr != "")
+                        if (jctName != "")
                         {
                             if (larray.Count == jarray.Count)
                             {
@@ -273,7 +273,7 @@ namespace checkras
                                 {
                                     j2++;
                                     rsJn.AddNew(missing, missing);
-                                    rsJn.Fields["junctionName"].Value = jctRivr;
+                                    rsJn.Fields["junctionName"].Value = jctName;
                                     rsJn.Fields["junctionDesc"].Value = jctDesc;
                                     rsJn.Fields["junctionUp"].Value = sUp;
                                     rsJn.Fields["junctionDn"].Value = jctRchDn;
@@ -289,7 +289,7 @@ namespace checkras
                                 {
                                     j2++;
                                     rsJn.AddNew(missing, missing);
-                                    rsJn.Fields["junctionName"].Value = jctRivr;
+                                    rsJn.Fields["junctionName"].Value = jctName;
                                     rsJn.Fields["junctionDesc"].Value = jctDesc;
                                     rsJn.Fields["junctionDn"].Value = sDn;
                                     rsJn.Fields["junctionUp"].Value = jUp;
@@ -303,7 +303,7 @@ namespace checkras
                             jarray = new ArrayList();
                             darray = new ArrayList();
                             larray = new ArrayList();
-                            jctRivr = tstr.Substring(11, (tstr.Length - 11)).Trim();
+                            jctName = tstr.Substring(11, (tstr.Length - 11)).Trim();
                         }
                     }
 
@@ -333,7 +333,7 @@ namespace checkras
                     }
 
                     if (tstr.IndexOf("River Reach=") != -1) {
-                        if (jctRivr != "")
+                        if (jctName != "")
                         {
                             if (larray.Count == jarray.Count)
                             {
@@ -343,7 +343,7 @@ namespace checkras
                                 {
                                     j2++;
                                     rsJn.AddNew(missing, missing);
-                                    rsJn.Fields["junctionName"].Value = jctRivr;
+                                    rsJn.Fields["junctionName"].Value = jctName;
                                     rsJn.Fields["junctionDesc"].Value = jctDesc;
                                     rsJn.Fields["junctionUp"].Value = sUp;
                                     rsJn.Fields["junctionDn"].Value = jctRchDn;
@@ -359,7 +359,7 @@ namespace checkras
                                 {
                                     j2++;
                                     rsJn.AddNew(missing, missing);
-                                    rsJn.Fields["junctionName"].Value = jctRivr;
+                                    rsJn.Fields["junctionName"].Value = jctName;
                                     rsJn.Fields["junctionDesc"].Value = jctDesc;
                                     rsJn.Fields["junctionDn"].Value = sDn;
                                     rsJn.Fields["junctionUp"].Value = jUp;
@@ -368,7 +368,7 @@ namespace checkras
                                 }
                             }
                         }
-                        jctRivr = ""; //reset riverJn, track if there is a match
+                        jctName = ""; //reset riverJn, track if there is a match
                         if (tstr.Substring(0, 12) == "River Reach=") {
                             tstrb = tstr.Substring(12, (tstr.Length - 12)).Trim();
                             sa = tstrb.Split(Convert.ToChar(","));
