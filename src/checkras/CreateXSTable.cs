@@ -23,9 +23,8 @@ namespace checkras
             {
                 string SQL = "";
                 object temp;
-                object RowsAffected = Missing.Value;
 
-                ADODB.Recordset Recordset = new ADODB.Recordset();
+                ADODB.Recordset rsIneff = new ADODB.Recordset();
                 ADODB.Recordset rs = new ADODB.Recordset();
                 ADODB.Recordset RsLevee = new ADODB.Recordset();
 
@@ -33,8 +32,8 @@ namespace checkras
 
                 string CurRiver = "";
                 string CurReach = "";
-                float doubleCurRs = -9999;
-                float doubleL = -9999;
+                float curRs = -9999;
+                float leveeSta = -9999;
                 float elevGrLow = -9999;
                 float elevGrLowSta = -9999;
                 float elevGrLowElev = -9999;
@@ -54,11 +53,11 @@ namespace checkras
                     {
                         CurRiver = (string)RsLevee.Fields["river"].Value;
                         CurReach = (string)RsLevee.Fields["reach"].Value;
-                        doubleCurRs = (float)RsLevee.Fields["rs"].Value;
-                        doubleL = (float)RsLevee.Fields["leveeStaL"].Value;
+                        curRs = (float)RsLevee.Fields["rs"].Value;
+                        leveeSta = (float)RsLevee.Fields["leveeStaL"].Value;
 
                         SQL = "Select * From gr Where river=? And reach=? And rs=? And station=?";
-                        openParameterized(rs, mCon, SQL, CurRiver, CurReach, doubleCurRs, doubleL);
+                        openParameterized(rs, mCon, SQL, CurRiver, CurReach, curRs, leveeSta);
                         if (!rs.EOF && !rs.BOF)
                         {
                             rs.MoveFirst();
@@ -74,7 +73,7 @@ namespace checkras
                             elevGrHigh = -9999;
                             countLevee = 0;
                             SQL = "Select * From gr Where river=? And reach=? And rs=?";
-                            openParameterized(rs, mCon, SQL, CurRiver, CurReach, doubleCurRs);
+                            openParameterized(rs, mCon, SQL, CurRiver, CurReach, curRs);
                             if (!rs.EOF && !rs.BOF)
                             {
                                 rs.MoveFirst();
@@ -82,12 +81,12 @@ namespace checkras
                                 {
                                     elevGrHighSta = (float)rs.Fields["station"].Value;
                                     elevGrHighElev = (float)rs.Fields["elevation"].Value;
-                                    if (elevGrHighSta < doubleL)
+                                    if (elevGrHighSta < leveeSta)
                                     {
                                         elevGrLowSta = elevGrHighSta;
                                         elevGrLowElev = elevGrHighElev;
                                     }
-                                    if (elevGrHighSta > doubleL)
+                                    if (elevGrHighSta > leveeSta)
                                     {
                                         countLevee = countLevee + 1;
                                         if (countLevee == 1)
@@ -102,7 +101,7 @@ namespace checkras
                             rs.Close();
                             if (elevGrLowSta != -9999 && elevGrHigh != -9999)
                             {
-                                elevGrHighElev = interplate(elevGrLowSta, elevGrHigh, elevGrLowElev, elevGrLow, doubleL);
+                                elevGrHighElev = interplate(elevGrLowSta, elevGrHigh, elevGrLowElev, elevGrLow, leveeSta);
                                 RsLevee.Fields["leveeElvGrL"].Value = elevGrHighElev;
                                 RsLevee.UpdateBatch(AffectEnum.adAffectAll);
                             }
@@ -122,11 +121,11 @@ namespace checkras
                     {
                         CurRiver = (string)RsLevee.Fields["river"].Value;
                         CurReach = (string)RsLevee.Fields["reach"].Value;
-                        doubleCurRs = (float)RsLevee.Fields["rs"].Value;
-                        doubleL = (float)RsLevee.Fields["leveeStaR"].Value;
+                        curRs = (float)RsLevee.Fields["rs"].Value;
+                        leveeSta = (float)RsLevee.Fields["leveeStaR"].Value;
 
                         SQL = "Select * From gr Where river=? And reach=? And rs=? And station=?";
-                        openParameterized(rs, mCon, SQL, CurRiver, CurReach, doubleCurRs, doubleL);
+                        openParameterized(rs, mCon, SQL, CurRiver, CurReach, curRs, leveeSta);
                         if (!rs.EOF && !rs.BOF)
                         {
                             rs.MoveFirst();
@@ -143,7 +142,7 @@ namespace checkras
                             countLevee = 0;
 
                             SQL = "Select * From gr Where river=? And reach=? And rs=?";
-                            openParameterized(rs, mCon, SQL, CurRiver, CurReach, doubleCurRs);
+                            openParameterized(rs, mCon, SQL, CurRiver, CurReach, curRs);
 
                             if (!rs.EOF && !rs.BOF)
                             {
@@ -152,13 +151,13 @@ namespace checkras
                                 {
                                     elevGrHighSta = (float)rs.Fields["station"].Value;
                                     elevGrHighElev = (float)rs.Fields["elevation"].Value;
-                                    if (elevGrHighSta < doubleL)
+                                    if (elevGrHighSta < leveeSta)
                                     {
                                         elevGrLowSta = elevGrHighSta;
                                         elevGrLowElev = elevGrHighElev;
                                     }
 
-                                    if (elevGrHighSta > doubleL)
+                                    if (elevGrHighSta > leveeSta)
                                     {
                                         countLevee = countLevee + 1;
                                         if (countLevee == 1)
@@ -174,7 +173,7 @@ namespace checkras
 
                             if (elevGrLowSta != -9999 && elevGrHigh != -9999)
                             {
-                                elevGrHighElev = interplate(elevGrLowSta, elevGrHigh, elevGrLowElev, elevGrLow, doubleL);
+                                elevGrHighElev = interplate(elevGrLowSta, elevGrHigh, elevGrLowElev, elevGrLow, leveeSta);
                                 RsLevee.Fields["leveeElvGrR"].Value = elevGrHighElev;
                                 RsLevee.UpdateBatch(AffectEnum.adAffectAll);
                             }
@@ -185,20 +184,20 @@ namespace checkras
                 RsLevee.Close();
 
                 SQL = "Select river,reach,rs,struc,count(rs) as numRec From ineff Group By river,reach,rs,struc";
-                Recordset.Open(SQL, mCon, CursorTypeEnum.adOpenKeyset, LockTypeEnum.adLockOptimistic, 0);
-                if (!Recordset.EOF && !Recordset.BOF)
+                rsIneff.Open(SQL, mCon, CursorTypeEnum.adOpenKeyset, LockTypeEnum.adLockOptimistic, 0);
+                if (!rsIneff.EOF && !rsIneff.BOF)
                 {
-                    Recordset.MoveFirst();
+                    rsIneff.MoveFirst();
 
-                    while (!Recordset.EOF)
+                    while (!rsIneff.EOF)
                     {
                         SQL = "Update ineff Set num = ? Where river=? And reach=? And rs = ? And struc = ?";
-                        executeParameterized(mCon, SQL, Recordset.Fields["numRec"].Value, Recordset.Fields["river"].Value,
-                            Recordset.Fields["reach"].Value, Recordset.Fields["rs"].Value, Recordset.Fields["struc"].Value);
-                        Recordset.MoveNext();
+                        executeParameterized(mCon, SQL, rsIneff.Fields["numRec"].Value, rsIneff.Fields["river"].Value,
+                            rsIneff.Fields["reach"].Value, rsIneff.Fields["rs"].Value, rsIneff.Fields["struc"].Value);
+                        rsIneff.MoveNext();
                     }
                 }
-                Recordset.Close();
+                rsIneff.Close();
 
                 SQL =
                     "INSERT INTO [XS] ([ID],[river],[reach],[Rs],[Struc],[profile],wsel,convRatio,topWidAct,effStaL,effStaR,qLob,qRob,qchl,critWs,velhead,qtotal,egslope,centerSta,lob_elev,rob_elev,MAXCHLDEPTH,Top_W_Act_Left,Top_W_Act_Right,Sta_WS_Lft,Sta_WS_Rgt,Top_W_Left,Top_W_Right,rlenLob,rlenChl,rlenRob,bankstal,bankstar,grrdStalst,grrdStaLast,grrdElvlst,grrdElvLast,grStalst,grStaLast,grElvlst,grElvLast,secno_1,secno_2,opt_block,opt_levee_l,opt_levee_r,elev_levee_L,elev_levee_R,sta_levee_L,sta_levee_R,ineffnum,ineffopt,leveeelvgrl,leveeelvgrr) " +
@@ -220,7 +219,7 @@ namespace checkras
         {
             try
             {
-                ADODB.Recordset rsSt = new ADODB.Recordset();
+                ADODB.Recordset rsEncr = new ADODB.Recordset();
                 ADODB.Recordset rs = new ADODB.Recordset();
                 ADODB.Recordset rsRes = new ADODB.Recordset();
                 ADODB.Recordset rsst = new ADODB.Recordset();
@@ -313,21 +312,21 @@ namespace checkras
                         stStaINTERVALRIGHT = -9999;
                         SQL = "Select * From ENCR WHERE [River]=? AND [Reach]=?" +
                             " AND [RS]=? Order By value1,value2";
-                        openParameterized(rsSt, mCon, SQL, curRiver, curReach, curRs);
-                        if (!rsSt.EOF && !rsSt.BOF)
+                        openParameterized(rsEncr, mCon, SQL, curRiver, curReach, curRs);
+                        if (!rsEncr.EOF && !rsEncr.BOF)
                         {
-                            rsSt.MoveLast();
-                            stStaINTERVALLEFT = System.Convert.ToSingle(rsSt.Fields["value1"].Value);
-                            stStaINTERVALRIGHT = System.Convert.ToSingle(rsSt.Fields["value2"].Value);
+                            rsEncr.MoveLast();
+                            stStaINTERVALLEFT = System.Convert.ToSingle(rsEncr.Fields["value1"].Value);
+                            stStaINTERVALRIGHT = System.Convert.ToSingle(rsEncr.Fields["value2"].Value);
                         }
-                        rsSt.Close();
+                        rsEncr.Close();
                         computeGrRdData(strucName, mCon, rs, rsRes, stStaINTERVALLEFT, stStaINTERVALRIGHT, 
                             staL, staR, staSTLEFT, staSTRIGHT, curRiver, curReach, curRs, curStruc);
                     }
                     rs.Close();
                 }
                 rsRes.Close();
-                rsSt = null;
+                rsEncr = null;
                 rs = null;
                 rsst = null;
                 rsRes = null;
@@ -345,7 +344,7 @@ namespace checkras
         {
             try
             {
-                ADODB.Recordset rsSt = new ADODB.Recordset();
+                ADODB.Recordset rsEncr = new ADODB.Recordset();
                 ADODB.Recordset rs = new ADODB.Recordset();
                 ADODB.Recordset rsst = new ADODB.Recordset();
 
@@ -400,21 +399,21 @@ namespace checkras
                         stStaINTERVALRIGHT = -9999;
                         SQL = "Select * From ENCR WHERE [River]=? AND [Reach]=?" +
                             " AND [RS]=? Order By value1,value2";
-                        openParameterized(rsSt, mCon, SQL, curRiver, curReach, curRs);
-                        if (!rsSt.EOF && !rsSt.BOF)
+                        openParameterized(rsEncr, mCon, SQL, curRiver, curReach, curRs);
+                        if (!rsEncr.EOF && !rsEncr.BOF)
                         {
-                            rsSt.MoveLast();
-                            stStaINTERVALLEFT = System.Convert.ToSingle(rsSt.Fields["value1"].Value);
-                            stStaINTERVALRIGHT = System.Convert.ToSingle(rsSt.Fields["value2"].Value);
+                            rsEncr.MoveLast();
+                            stStaINTERVALLEFT = System.Convert.ToSingle(rsEncr.Fields["value1"].Value);
+                            stStaINTERVALRIGHT = System.Convert.ToSingle(rsEncr.Fields["value2"].Value);
                         }
-                        rsSt.Close();
+                        rsEncr.Close();
 
                         computeGrRdDataMultipleOpen(mCon, rs, stStaINTERVALLEFT, stStaINTERVALRIGHT,
                             staL, staR, staSTLEFT, staSTRIGHT, curRiver, curReach, curRs, curStruc, openType);
                     }
                     rs.Close();
                 }
-                rsSt = null;
+                rsEncr = null;
                 rs = null;
                 rsst = null;
                 return true;

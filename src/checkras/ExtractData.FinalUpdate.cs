@@ -13,7 +13,6 @@ namespace checkras
 		{
 			try
 			{
-				object objMissing = System.Reflection.Missing.Value;
 				object recAffected;
 
 				Recordset rs = new ADODB.Recordset();
@@ -22,7 +21,6 @@ namespace checkras
 				Recordset rs3 = new ADODB.Recordset();
 				Recordset rsgr = new ADODB.Recordset();
 				Recordset rsineff = new ADODB.Recordset();
-				Recordset rsTmp = new ADODB.Recordset();
 				Recordset rsCenterSta = new ADODB.Recordset();
 
 				string strSQL="";
@@ -42,7 +40,7 @@ namespace checkras
 				float rsVal = -9999;
 				System.Int16 oddeven=0;
 
-				float tempRsVal = -9999;
+				float robElev = -9999;
 
 				float tempEleval = -9999;
 
@@ -310,7 +308,7 @@ namespace checkras
 						}
 
 						tempEleval =-9999;
-						tempRsVal=-9999;
+						robElev=-9999;
 
 						if(struc =="")
 						{
@@ -344,7 +342,7 @@ namespace checkras
 						if(! rsgr.BOF && ! rsgr.EOF)
 						{
 							rsgr.MoveFirst();
-							tempRsVal = (float) rsgr.Fields["elevation"].Value;
+							robElev = (float) rsgr.Fields["elevation"].Value;
 			
 						}
 						rsgr.Close();
@@ -353,11 +351,11 @@ namespace checkras
 
 						if(struc =="")
 						{
-							strSQL="Update hecrasOutput Set lob_elev=" + tempEleval + ",rob_elev=" + tempRsVal + " Where river='" + riv + "' And reach='" + reach + "' And rs=" + rsVal;
+							strSQL="Update hecrasOutput Set lob_elev=" + tempEleval + ",rob_elev=" + robElev + " Where river='" + riv + "' And reach='" + reach + "' And rs=" + rsVal;
 						}
 						else
 						{
-							strSQL="Update hecrasOutput Set lob_elev=" + tempEleval + ",rob_elev=" + tempRsVal + " Where river='"+ riv +  "' And reach='" + reach + "' And rs=" + rsVal + " And struc='" + struc + "'";
+							strSQL="Update hecrasOutput Set lob_elev=" + tempEleval + ",rob_elev=" + robElev + " Where river='"+ riv +  "' And reach='" + reach + "' And rs=" + rsVal + " And struc='" + struc + "'";
 						}
 						mCon.Execute(strSQL,out recAffected,0) ;
 
@@ -505,7 +503,7 @@ namespace checkras
 
 						rsCenterSta.Close();
 
-						ArrayList myarray1 = new ArrayList();
+						ArrayList grPoints = new ArrayList();
 
 						if(struc =="")
 						{
@@ -525,19 +523,19 @@ namespace checkras
 							{
 								ls = (float) rsgr.Fields["station"].Value;
 								rsSta = (float) rsgr.Fields["elevation"].Value;
-								Point3 myARea =new Point3();
-								myARea.x = ls;
-								myARea.High = rsSta;
-								myARea.Low = -9999;
-								myarray1.Add(myARea);
+								Point3 point =new Point3();
+								point.x = ls;
+								point.High = rsSta;
+								point.Low = -9999;
+								grPoints.Add(point);
 								rsgr.MoveNext();
 							}
 						}
 						rsgr.Close();
 
-						if(myarray1.Count > 0)
+						if(grPoints.Count > 0)
 						{
-							string[] s1=getGrElevForIneff(myarray1, leftStaInEff, rightStaInEff).Split(new char[]{'|'});
+							string[] s1=getGrElevForIneff(grPoints, leftStaInEff, rightStaInEff).Split(new char[]{'|'});
 
 							rs1Val = System.Convert.ToSingle(s1[0]);
 							rs2Val = System.Convert.ToSingle(s1[1]);
@@ -586,8 +584,8 @@ namespace checkras
 
 				Recordset rs = new ADODB.Recordset();
 			
-				float leftEle=-9999f;
-				float rightEle=-9999f;
+				float bankStaL=-9999f;
+				float bankStaR=-9999f;
 		
 			
 				rs.Open("Select * From CS", mCon, CursorTypeEnum.adOpenKeyset, LockTypeEnum.adLockBatchOptimistic,0);
@@ -602,8 +600,8 @@ namespace checkras
 						if (myStruc.IndexOf("UP") != -1)
 						{
 						
-							leftEle = -9999;
-							rightEle =-9999;
+							bankStaL = -9999;
+							bankStaR =-9999;
 
 							if(!rs.BOF)
 							{
@@ -611,19 +609,19 @@ namespace checkras
 						
 								if(rs.Fields["bankstaL"].Value != System.DBNull.Value)
 								{
-									leftEle=System.Convert.ToSingle(rs.Fields["bankstaL"].Value);
+									bankStaL=System.Convert.ToSingle(rs.Fields["bankstaL"].Value);
 								}
 
 								if(rs.Fields["bankstaR"].Value != System.DBNull.Value)
 								{
-									rightEle = System.Convert.ToSingle(rs.Fields["bankstaR"].Value);
+									bankStaR = System.Convert.ToSingle(rs.Fields["bankstaR"].Value);
 								}
 
 								//move record to the current record
 								rs.MoveNext();
 
-								rs.Fields["bankStaL"].Value = leftEle;
-								rs.Fields["bankStaR"].Value = rightEle;
+								rs.Fields["bankStaL"].Value = bankStaL;
+								rs.Fields["bankStaR"].Value = bankStaR;
 
 								rs.UpdateBatch(AffectEnum.adAffectCurrent);
 				
@@ -633,8 +631,8 @@ namespace checkras
 
 						if (myStruc.IndexOf("DN") != -1)
 						{
-							leftEle = -9999;
-							rightEle =-9999;
+							bankStaL = -9999;
+							bankStaR =-9999;
 
 							if(!rs.EOF)
 							{
@@ -642,18 +640,18 @@ namespace checkras
 
 								if(rs.Fields["bankstaL"].Value != System.DBNull.Value)
 								{
-									leftEle=System.Convert.ToSingle(rs.Fields["bankstaL"].Value);
+									bankStaL=System.Convert.ToSingle(rs.Fields["bankstaL"].Value);
 								}
 								if(rs.Fields["bankstaR"].Value != System.DBNull.Value)
 								{
-									rightEle = System.Convert.ToSingle(rs.Fields["bankstaR"].Value);
+									bankStaR = System.Convert.ToSingle(rs.Fields["bankstaR"].Value);
 								}
 
 								//move record to the current record
 								rs.MovePrevious();
 
-								rs.Fields["bankStaL"].Value = leftEle;
-								rs.Fields["bankStaR"].Value = rightEle;
+								rs.Fields["bankStaL"].Value = bankStaL;
+								rs.Fields["bankStaR"].Value = bankStaR;
 								rs.UpdateBatch(AffectEnum.adAffectCurrent);
 				
 							}

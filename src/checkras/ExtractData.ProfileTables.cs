@@ -1,4 +1,3 @@
-#define DEBUG
 using System;
 using System.Collections;
 using System.IO;
@@ -219,7 +218,7 @@ namespace checkras
         if (profileFW != "")
         {
           Recordset rsFW = new Recordset();
-          Recordset rsGr = new Recordset();
+          Recordset rsStruc = new Recordset();
           Recordset rsTmp = new Recordset();
           string strSQLFW = "";
           string strSQLArea = "";
@@ -311,21 +310,21 @@ namespace checkras
           mCon.Execute(strSQLFW, out intRecordsAffected, 0);
 
           strSQLFW = "Select * From struc";
-          rsGr.Open(strSQLFW, mCon, CursorTypeEnum.adOpenDynamic, LockTypeEnum.adLockBatchOptimistic, 0);
-          if (!rsGr.EOF && !rsGr.BOF)
+          rsStruc.Open(strSQLFW, mCon, CursorTypeEnum.adOpenDynamic, LockTypeEnum.adLockBatchOptimistic, 0);
+          if (!rsStruc.EOF && !rsStruc.BOF)
           {
-            rsGr.MoveFirst();
-            while (!rsGr.EOF)
+            rsStruc.MoveFirst();
+            while (!rsStruc.EOF)
             {
-              strRiver = (string)rsGr.Fields["river"].Value;
-              strReach = (string)rsGr.Fields["reach"].Value;
-              dblRs = (float)rsGr.Fields["rs"].Value;
-              strSQLFW = "Update fw Set LAbutStU=" + rsGr.Fields["LAbutStU"].Value + ",RAbutStU=" + rsGr.Fields["RAbutStU"].Value + ",LAbutStD=" + rsGr.Fields["LAbutStD"].Value + ",RAbutStD=" + rsGr.Fields["RAbutStD"].Value + " Where river='" + sqlQuote(strRiver) + "' And reach='" + sqlQuote(strReach) + "' And rs=" + dblRs;
+              strRiver = (string)rsStruc.Fields["river"].Value;
+              strReach = (string)rsStruc.Fields["reach"].Value;
+              dblRs = (float)rsStruc.Fields["rs"].Value;
+              strSQLFW = "Update fw Set LAbutStU=" + rsStruc.Fields["LAbutStU"].Value + ",RAbutStU=" + rsStruc.Fields["RAbutStU"].Value + ",LAbutStD=" + rsStruc.Fields["LAbutStD"].Value + ",RAbutStD=" + rsStruc.Fields["RAbutStD"].Value + " Where river='" + sqlQuote(strRiver) + "' And reach='" + sqlQuote(strReach) + "' And rs=" + dblRs;
               mCon.Execute(strSQLFW, out intRecordsAffected, 0);
-              rsGr.MoveNext();
+              rsStruc.MoveNext();
             }
           }
-          rsGr.Close();
+          rsStruc.Close();
         }
         return true;
       }
@@ -422,22 +421,22 @@ namespace checkras
                 }
                 strNprofile = strIn.Substring(EEj, strIn.Length - EEj);
                 if (strNprofile == "") { break; }  //empty line
-                int EE0ft = -9999;
+                int EEmethod = -9999;
                 if ((strNprofile.Substring(0, 8)).Trim() != "")
                 {
-                  EE0ft = Convert.ToInt32(strNprofile.Substring(0, 8).Trim());
+                  EEmethod = Convert.ToInt32(strNprofile.Substring(0, 8).Trim());
                 }
                 if ((strNprofile.Substring(8, 8)).Trim() != "")
                 {
-                  Single EEmethod = Convert.ToSingle(strNprofile.Substring(8, 8).Trim());
+                  Single EEvalue1 = Convert.ToSingle(strNprofile.Substring(8, 8).Trim());
                 }
                 if ((strNprofile.Substring(16, 8)).Trim() != "")
                 {
-                  Single EEvalue1 = Convert.ToSingle(strNprofile.Substring(16, 8).Trim());
+                  Single EEvalue2 = Convert.ToSingle(strNprofile.Substring(16, 8).Trim());
                 }
 
                 //Encroach=0 (none) is not marked.
-                if (EE0ft >= 1)
+                if (EEmethod >= 1)
                 {
                   profileStatus[EEstart] = true;
                 }

@@ -14,8 +14,7 @@ namespace checkras
         {
             try
             {
-                string file = curDbPath;
-                string connectionString = "Provider=Microsoft.Jet.OLEDB.4.0;" + "Data Source=" + file;
+                string connectionString = "Provider=Microsoft.Jet.OLEDB.4.0;" + "Data Source=" + curDbPath;
                 string strQuery = "Select * From GR";
                 object ra;
                 //Missing arguments
@@ -103,7 +102,7 @@ namespace checkras
                 System.IO.StreamReader reader = new System.IO.StreamReader(geomFile);
                 string[] sa;
                 string tstrb;
-                int mLn = 0;
+                int nodeType = 0;
                 float ln = 0.0F;
                 int hp = 0;
                 int nl = 0;
@@ -112,25 +111,25 @@ namespace checkras
                 string pReach = "";
                 string pStruc = "";
                 string prevStruc = "";
-                float xtrs = -9999F, prevXtrs = -9999F, cros = -9999F, st1 = -9999F, wd = -9999F;
-                float em = -9999F, st = -9999F, iw = -9999F, bnLOB = -9999F, bnR = -9999F;
+                float xtrs = -9999F, prevXtrs = -9999F, bankStaL = -9999F, bankStaR = -9999F, rlenLob = -9999F;
+                float rlenChl = -9999F, rlenRob = -9999F, rlenLobDn = -9999F, rlenChlDn = -9999F, rlenRobDn = -9999F;
                 float expn = -9999F, contrctn = -9999F;
                 string prex = "";
                 string description = "";
                 float lastSta = -9999F, firstSta = -9999F, topElev = -9999f;
-                int jctTf=0, brTf=0, multicTf = 0;
-                bool addXsFlag = false, addRiverFlag = false, addReachFlag = false;
+                int bridgeNum=0, culvGroupNum=0, convNum = 0;
+                bool hasAbutmentSkew = false, hasBrDnGround = false, hasBrUpGround = false;
                 int transOrder = 0;
                 bool addMannFlag = false;
-                bool hasReclacedXS = false;
+                bool hasLid = false;
                 bool hasWeir = false;
-                bool hasTable = false;
+                bool hasBlock = false;
                 int tableCount = -9999;
                 float[] tableElv = null;
                 Point3 ptr3 = new Point3();
                 ArrayList mainPointArray = new ArrayList();
                 ArrayList pointArray = new ArrayList();
-                bool firstIneff = false;
+                bool csWritten = false;
                 //read past the lines for a total count
                 totLines = 0L;
                 while ((tstr=reader.ReadLine()) != null){
@@ -144,7 +143,7 @@ namespace checkras
                 toolStripProgressBar1.Maximum =  System.Convert.ToUInt16(totLines);
                 toolStripProgressBar1.Step = 1;
                 toolStripProgressBar1.Value = 1;
-                string jctRivr = "";
+                string jctName = "";
                 string jctDesc = "";
                 string jctRchDn = "";
                 //arraylists for junction data
@@ -152,11 +151,11 @@ namespace checkras
                 ArrayList darray = new ArrayList();
                 ArrayList larray = new ArrayList();
                 int j2 = 0;
-                int lwStatus = -9999, lwWaterSurfaceCriteria = -9999;
-                float lwWaterSurfaceLengthCriteria = -9999F, lwElev = -9999F;
+                int lwType = -9999, lwWaterSurfaceCriteria = -9999;
+                float lwStation = -9999F, lwElev = -9999F;
                 int lwCount = -9999;
                 bool brFlagFriction = false, brFlagWeight = false, brFlagPressure = false;
-                float eliner = -9999F;
+                float ineffCount = -9999F;
                 totLines = 0L;
                 long numlines = 0L;
                 while ((tstr = reader.ReadLine()) != null)
@@ -168,14 +167,14 @@ namespace checkras
                     if ((tstr.IndexOf("#XS Ineff=") != -1) && (tstr.Substring(0, 10) == "#XS Ineff=")){
                         tstrb = tstr.Substring(10, tstr.Length - 10).Trim();
                         sa = tstrb.Split(Convert.ToChar(","));
-                        eliner = Convert.ToSingle(sa[0]);
+                        ineffCount = Convert.ToSingle(sa[0]);
                     }
                     if (tstr.IndexOf("Permanent Ineff=") != -1)
                     {
                         bool tiFlag = false;
-                        if (eliner > 0)
+                        if (ineffCount > 0)
                         {
-                            ln = eliner / 8.0F;
+                            ln = ineffCount / 8.0F;
                             nl = Convert.ToInt32(ln);
                             hp = 0;
                             k = 0;
@@ -189,7 +188,7 @@ namespace checkras
                                 for (i = 0; i < 72; i += 9)
                                 {
                                     k += 1; //keep track of items read
-                                    if (k > eliner) break;
+                                    if (k > ineffCount) break;
                                     //parse data
                                     if ((i + 9) <= tstr.Length) tstrb = tstr.Substring(i, 9);
                                     else tstrb = tstr.Substring(i, tstr.Length - i);
@@ -214,12 +213,12 @@ namespace checkras
 
                     if (tstr.IndexOf("#Block Obstruct=") != -1)
                     {
-                        hasTable = true;
+                        hasBlock = true;
                     }
 
                     if (tstr.IndexOf("#XS Lid=") != -1)
                     {
-                        hasReclacedXS = true;
+                        hasLid = true;
                     }
 
                     if (tstr.IndexOf("Lateral Weir WSCriteria=") != -1)
@@ -229,7 +228,7 @@ namespace checkras
 
                     if (tstr.IndexOf("Lateral Weir Type=") != -1)
                     {
-                        lwStatus = Convert.ToInt32(tstr.Substring(18, (tstr.Length - 18)).Trim());
+                        lwType = Convert.ToInt32(tstr.Substring(18, (tstr.Length - 18)).Trim());
                     }
 
                     if (tstr.IndexOf("Lateral Weir SE=") != -1)
@@ -244,7 +243,7 @@ namespace checkras
                             else
                             {
                                 tstrb = tstr.Substring(i, 16);
-                                lwWaterSurfaceLengthCriteria = Convert.ToSingle(tstrb.Substring(0, 8));
+                                lwStation = Convert.ToSingle(tstrb.Substring(0, 8));
                                 lwElev = Convert.ToSingle(tstrb.Substring(8, 8));
 
                                 rsLw.AddNew(missing, missing);
@@ -252,8 +251,8 @@ namespace checkras
                                 rsLw.Fields["reach"].Value = pReach;
                                 rsLw.Fields["rs"].Value = xtrs;
                                 rsLw.Fields["status"].Value = lwWaterSurfaceCriteria;
-                                rsLw.Fields["type"].Value = lwStatus;
-                                rsLw.Fields["station"].Value = lwWaterSurfaceLengthCriteria;
+                                rsLw.Fields["type"].Value = lwType;
+                                rsLw.Fields["station"].Value = lwStation;
                                 rsLw.Fields["elevation"].Value = lwElev;
                                 rsLw.UpdateBatch(ADODB.AffectEnum.adAffectCurrent);
                             }
@@ -264,7 +263,7 @@ namespace checkras
                     //junction data, add when read past id in blank line.
                     if (tstr.IndexOf("Junct Name=") != -1)
                     {
-                        if (jctRivr != "")
+                        if (jctName != "")
                         {
                             if (larray.Count == jarray.Count)
                             {
@@ -274,7 +273,7 @@ namespace checkras
                                 {
                                     j2++;
                                     rsJn.AddNew(missing, missing);
-                                    rsJn.Fields["junctionName"].Value = jctRivr;
+                                    rsJn.Fields["junctionName"].Value = jctName;
                                     rsJn.Fields["junctionDesc"].Value = jctDesc;
                                     rsJn.Fields["junctionUp"].Value = sUp;
                                     rsJn.Fields["junctionDn"].Value = jctRchDn;
@@ -290,7 +289,7 @@ namespace checkras
                                 {
                                     j2++;
                                     rsJn.AddNew(missing, missing);
-                                    rsJn.Fields["junctionName"].Value = jctRivr;
+                                    rsJn.Fields["junctionName"].Value = jctName;
                                     rsJn.Fields["junctionDesc"].Value = jctDesc;
                                     rsJn.Fields["junctionDn"].Value = sDn;
                                     rsJn.Fields["junctionUp"].Value = jUp;
@@ -304,7 +303,7 @@ namespace checkras
                             jarray = new ArrayList();
                             darray = new ArrayList();
                             larray = new ArrayList();
-                            jctRivr = tstr.Substring(11, (tstr.Length - 11)).Trim();
+                            jctName = tstr.Substring(11, (tstr.Length - 11)).Trim();
                         }
                     }
 
@@ -334,7 +333,7 @@ namespace checkras
                     }
 
                     if (tstr.IndexOf("River Reach=") != -1) {
-                        if (jctRivr != "")
+                        if (jctName != "")
                         {
                             if (larray.Count == jarray.Count)
                             {
@@ -344,7 +343,7 @@ namespace checkras
                                 {
                                     j2++;
                                     rsJn.AddNew(missing, missing);
-                                    rsJn.Fields["junctionName"].Value = jctRivr;
+                                    rsJn.Fields["junctionName"].Value = jctName;
                                     rsJn.Fields["junctionDesc"].Value = jctDesc;
                                     rsJn.Fields["junctionUp"].Value = sUp;
                                     rsJn.Fields["junctionDn"].Value = jctRchDn;
@@ -360,7 +359,7 @@ namespace checkras
                                 {
                                     j2++;
                                     rsJn.AddNew(missing, missing);
-                                    rsJn.Fields["junctionName"].Value = jctRivr;
+                                    rsJn.Fields["junctionName"].Value = jctName;
                                     rsJn.Fields["junctionDesc"].Value = jctDesc;
                                     rsJn.Fields["junctionDn"].Value = sDn;
                                     rsJn.Fields["junctionUp"].Value = jUp;
@@ -369,7 +368,7 @@ namespace checkras
                                 }
                             }
                         }
-                        jctRivr = ""; //reset riverJn, track if there is a match
+                        jctName = ""; //reset riverJn, track if there is a match
                         if (tstr.Substring(0, 12) == "River Reach=") {
                             tstrb = tstr.Substring(12, (tstr.Length - 12)).Trim();
                             sa = tstrb.Split(Convert.ToChar(","));
@@ -391,8 +390,8 @@ namespace checkras
                         brFlagFriction = false;
                         brFlagWeight = false;
                         brFlagPressure = false;
-                        hasTable = false;
-                        hasReclacedXS = false;
+                        hasBlock = false;
+                        hasLid = false;
 
                         if (!addMannFlag && numMans > 0 && pStruc != "")
                         {
@@ -423,7 +422,7 @@ namespace checkras
                             }
                         }//if nummans
 
-                        if ((!firstIneff) && xtrs != -9999F)
+                        if ((!csWritten) && xtrs != -9999F)
                         {
                             if (pStruc != "")
                             {  //fill in lengths for both sides of struct if there is one
@@ -432,17 +431,17 @@ namespace checkras
                                 rsCs.Fields["Reach"].Value = pReach;
                                 rsCs.Fields["RS"].Value = xtrs;
                                 rsCs.Fields["Struc"].Value = pStruc + "-UP";
-                                rsCs.Fields["RLEN LOB"].Value = wd;
-                                rsCs.Fields["RLEN CHL"].Value = em;
-                                rsCs.Fields["RLEN ROB"].Value = st;
-                                rsCs.Fields["BANKSTAL"].Value = cros;
-                                rsCs.Fields["BANKSTAR"].Value = st1;
+                                rsCs.Fields["RLEN LOB"].Value = rlenLob;
+                                rsCs.Fields["RLEN CHL"].Value = rlenChl;
+                                rsCs.Fields["RLEN ROB"].Value = rlenRob;
+                                rsCs.Fields["BANKSTAL"].Value = bankStaL;
+                                rsCs.Fields["BANKSTAR"].Value = bankStaR;
                                 rsCs.Fields["EXP"].Value = expn;
                                 rsCs.Fields["CONTR"].Value = contrctn;
                                 rsCs.Fields["ORDER"].Value = transOrder;
-                                if (hasTable) rsCs.Fields["blockOption"].Value = 1;
-                                if (hasReclacedXS) rsCs.Fields["lidOption"].Value = 1;
-                                rsCs.Fields["abutmentSkew"].Value = addXsFlag;
+                                if (hasBlock) rsCs.Fields["blockOption"].Value = 1;
+                                if (hasLid) rsCs.Fields["lidOption"].Value = 1;
+                                rsCs.Fields["abutmentSkew"].Value = hasAbutmentSkew;
                                 rsCs.UpdateBatch(ADODB.AffectEnum.adAffectCurrent);
 
                                 rsCs.AddNew(missing, missing);
@@ -450,17 +449,17 @@ namespace checkras
                                 rsCs.Fields["Reach"].Value = pReach;
                                 rsCs.Fields["RS"].Value = xtrs;
                                 rsCs.Fields["Struc"].Value = pStruc + "-DN";
-                                rsCs.Fields["RLEN LOB"].Value = iw;
-                                rsCs.Fields["RLEN CHL"].Value = bnLOB;
-                                rsCs.Fields["RLEN ROB"].Value = bnR;
-                                rsCs.Fields["BANKSTAL"].Value = cros;
-                                rsCs.Fields["BANKSTAR"].Value = st1;
+                                rsCs.Fields["RLEN LOB"].Value = rlenLobDn;
+                                rsCs.Fields["RLEN CHL"].Value = rlenChlDn;
+                                rsCs.Fields["RLEN ROB"].Value = rlenRobDn;
+                                rsCs.Fields["BANKSTAL"].Value = bankStaL;
+                                rsCs.Fields["BANKSTAR"].Value = bankStaR;
                                 rsCs.Fields["EXP"].Value = expn;
                                 rsCs.Fields["CONTR"].Value = contrctn;
                                 rsCs.Fields["ORDER"].Value = transOrder;
-                                if (hasTable) rsCs.Fields["blockOption"].Value = 1;
-                                if (hasReclacedXS) rsCs.Fields["lidOption"].Value = 1;
-                                rsCs.Fields["abutmentSkew"].Value = addXsFlag;
+                                if (hasBlock) rsCs.Fields["blockOption"].Value = 1;
+                                if (hasLid) rsCs.Fields["lidOption"].Value = 1;
+                                rsCs.Fields["abutmentSkew"].Value = hasAbutmentSkew;
                                 rsCs.UpdateBatch(ADODB.AffectEnum.adAffectCurrent);
                             }
                             else
@@ -470,16 +469,16 @@ namespace checkras
                                 rsCs.Fields["Reach"].Value = pReach;
                                 rsCs.Fields["RS"].Value = xtrs;
                                 rsCs.Fields["Struc"].Value = pStruc;
-                                rsCs.Fields["RLEN LOB"].Value = wd;
-                                rsCs.Fields["RLEN CHL"].Value = em;
-                                rsCs.Fields["RLEN ROB"].Value = st;
-                                rsCs.Fields["BANKSTAL"].Value = cros;
-                                rsCs.Fields["BANKSTAR"].Value = st1;
+                                rsCs.Fields["RLEN LOB"].Value = rlenLob;
+                                rsCs.Fields["RLEN CHL"].Value = rlenChl;
+                                rsCs.Fields["RLEN ROB"].Value = rlenRob;
+                                rsCs.Fields["BANKSTAL"].Value = bankStaL;
+                                rsCs.Fields["BANKSTAR"].Value = bankStaR;
                                 rsCs.Fields["EXP"].Value = expn;
                                 rsCs.Fields["CONTR"].Value = contrctn;
                                 rsCs.Fields["ORDER"].Value = transOrder;
-                                if (hasTable) rsCs.Fields["blockOption"].Value = 1;
-                                if (hasReclacedXS) rsCs.Fields["lidOption"].Value = 1;
+                                if (hasBlock) rsCs.Fields["blockOption"].Value = 1;
+                                if (hasLid) rsCs.Fields["lidOption"].Value = 1;
                                 rsCs.UpdateBatch(ADODB.AffectEnum.adAffectCurrent);
                             }
                         }//if pStruc
@@ -515,32 +514,32 @@ namespace checkras
                             rsWrGate.UpdateBatch(ADODB.AffectEnum.adAffectCurrent);
                         }
 
-                        jctTf = 0;
-                        brTf = 0;
-                        multicTf = 0;
+                        bridgeNum = 0;
+                        culvGroupNum = 0;
+                        convNum = 0;
                         description = "";
 
                         tstrb = tstr.Substring(23, (tstr.Length - 23)).Trim();
                         sa = tstrb.Split(Convert.ToChar(","));
                         prevXtrs = xtrs;
                         prevStruc = pStruc;
-                        mLn = 0;
+                        nodeType = 0;
                         xtrs = -9999f;
-                        wd = -9999f;
-                        em = -9999f;
-                        st = -9999f;
-                        firstIneff = false;
+                        rlenLob = -9999f;
+                        rlenChl = -9999f;
+                        rlenRob = -9999f;
+                        csWritten = false;
                         hasWeir = false;
-                        addXsFlag = false;
-                        if (sa[0] != "") mLn = Convert.ToInt32(sa[0]);
+                        hasAbutmentSkew = false;
+                        if (sa[0] != "") nodeType = Convert.ToInt32(sa[0]);
                         if (sa[1] != "") xtrs = Convert.ToSingle(sa[1].Replace("*", ""));
-                        if (sa[2] != "") wd = Convert.ToSingle(sa[2]);
-                        if (sa[3] != "") em = Convert.ToSingle(sa[3]);
-                        if (sa[4] != "") st = Convert.ToSingle(sa[4]);
+                        if (sa[2] != "") rlenLob = Convert.ToSingle(sa[2]);
+                        if (sa[3] != "") rlenChl = Convert.ToSingle(sa[3]);
+                        if (sa[4] != "") rlenRob = Convert.ToSingle(sa[4]);
                         transOrder = transOrder + 1;
                         addMannFlag = false;
-                        if (mLn == 6) mLn = 1;
-                        switch (mLn)
+                        if (nodeType == 6) nodeType = 1;
+                        switch (nodeType)
                         {
                             case 1:
                                 pStruc = "";
@@ -560,13 +559,13 @@ namespace checkras
                             case 6:
                                 break;
                             default:
-                                pStruc = Convert.ToString(mLn);
+                                pStruc = Convert.ToString(nodeType);
                                 break;
                         }
                         if (pStruc != "")
                         {
-                            addReachFlag = false;
-                            addRiverFlag = false;
+                            hasBrUpGround = false;
+                            hasBrDnGround = false;
                         }
 
                         //add records to xs
@@ -595,7 +594,7 @@ namespace checkras
                     }//typerm
 
                     if (tstr.IndexOf("Abutment Skew #Up #Dn=") != -1 && tstr.Substring(0, 22) == "Abutment Skew #Up #Dn=") {
-                        addXsFlag = true;
+                        hasAbutmentSkew = true;
                     }   
 
                     //description records
@@ -608,25 +607,25 @@ namespace checkras
                     //station-elevation
                     if (tstr.IndexOf("#Sta/Elev=") != -1) {
                         int icount = 0;
-                        float tstr1 = -9999.0F;
+                        float grCount = -9999.0F;
                         float topCross = -9999.0F;
                         prex = "";
                         if (tstr.Substring(0, 10) == "#Sta/Elev=") {
                             tstrb = tstr.Substring(10, (tstr.Length - 10)).Trim();
-                            tstr1 = Convert.ToSingle(tstrb);
+                            grCount = Convert.ToSingle(tstrb);
                         } else if (tstr.Substring(0, 15) == "BR U #Sta/Elev=") {
                             prex = "-UP";
                             tstrb = tstr.Substring(15, (tstr.Length - 15)).Trim();
-                            tstr1 = Convert.ToSingle(tstrb);
-                            addReachFlag = true;
+                            grCount = Convert.ToSingle(tstrb);
+                            hasBrUpGround = true;
                         } else if (tstr.Substring(0, 15) == "BR D #Sta/Elev=") {
                             prex = "-DN";
                             tstrb = tstr.Substring(15, (tstr.Length - 15)).Trim();
-                            tstr1 = Convert.ToSingle(tstrb);
-                            addRiverFlag = true;
+                            grCount = Convert.ToSingle(tstrb);
+                            hasBrDnGround = true;
                         }
 
-                        ln = tstr1 / 5.0F;
+                        ln = grCount / 5.0F;
                         nl = Convert.ToInt32(ln);
                         hp = 0;
                         k = 0;
@@ -640,7 +639,7 @@ namespace checkras
                             toolStripProgressBar1.PerformStep();
                             for (i = 0; i <= 65; i += 16) {
                                 k += 1; //keep track of items read
-                                if(!(k <= tstr1)) break;//no more sta/elev pairs
+                                if(!(k <= grCount)) break;//no more sta/elev pairs
                                 if (i < 65) tstrb = tstr.Substring(i, 16);
                                 else tstrb = tstr.Substring(i, (tstr.Length - i));
                                 if (tstrb == "") break;
@@ -672,7 +671,7 @@ namespace checkras
                             } //for i
                             topElev = topCross;
                         } // next hp
-                        if (!addRiverFlag && prevStruc != "" && prevStruc != "InlineWeir" && mainPointArray.Count > 0)
+                        if (!hasBrDnGround && prevStruc != "" && prevStruc != "InlineWeir" && mainPointArray.Count > 0)
                         {
                             foreach (Point3 ptr in mainPointArray)
                             {
@@ -687,7 +686,7 @@ namespace checkras
                                 rsGr.UpdateBatch(ADODB.AffectEnum.adAffectCurrent);
                             }
                         }
-                        if (!addReachFlag && prevStruc != "" && mainPointArray.Count > 0)
+                        if (!hasBrUpGround && prevStruc != "" && mainPointArray.Count > 0)
                         {
                             foreach (Point3 ptr in pointArray)
                             {
@@ -821,41 +820,41 @@ namespace checkras
                     if (tstr.IndexOf("Levee=") != -1 && tstr.Substring(0, 6) == "Levee=") {
                         tstrb = tstr.Substring(6, (tstr.Length - 6)).Trim();
                         sa = tstrb.Split(Convert.ToChar(","));
-                        float bridgeLeftLeveeStartStation = -9999F;
-                        float bridgeLeftLeveeEndStation = -9999F;
-                        float bridgeLeftLeveeElevation = -9999F;
-                        float bridgeRightLeveeStartStation = -9999F;
-                        float bridgeRightLeveeEndStation = -9999F;
-                        float bridgeRightLeveeElevation = -9999F;
-                        if (sa[0] != "") bridgeLeftLeveeStartStation = Convert.ToSingle(sa[0]);
-                        if (sa[1] != "") bridgeLeftLeveeEndStation = Convert.ToSingle(sa[1]);
-                        if (sa[2] != "") bridgeLeftLeveeElevation = Convert.ToSingle(sa[2]);
-                        if (sa[3] != "") bridgeRightLeveeStartStation = Convert.ToSingle(sa[3]);
-                        if (sa[4] != "") bridgeRightLeveeEndStation = Convert.ToSingle(sa[4]);
-                        if (sa[5] != "") bridgeRightLeveeElevation = Convert.ToSingle(sa[5]);
+                        float leveeOptL = -9999F;
+                        float leveeStaL = -9999F;
+                        float leveeElvL = -9999F;
+                        float leveeOptR = -9999F;
+                        float leveeStaR = -9999F;
+                        float leveeElvR = -9999F;
+                        if (sa[0] != "") leveeOptL = Convert.ToSingle(sa[0]);
+                        if (sa[1] != "") leveeStaL = Convert.ToSingle(sa[1]);
+                        if (sa[2] != "") leveeElvL = Convert.ToSingle(sa[2]);
+                        if (sa[3] != "") leveeOptR = Convert.ToSingle(sa[3]);
+                        if (sa[4] != "") leveeStaR = Convert.ToSingle(sa[4]);
+                        if (sa[5] != "") leveeElvR = Convert.ToSingle(sa[5]);
                         rsGm.MoveLast(); //just added
-                        rsGm.Fields["leveeOptL"].Value = bridgeLeftLeveeStartStation;
-                        rsGm.Fields["leveeStaL"].Value = bridgeLeftLeveeEndStation;
-                        rsGm.Fields["leveeElvL"].Value = bridgeLeftLeveeElevation;
-                        rsGm.Fields["leveeOptR"].Value = bridgeRightLeveeStartStation;
-                        rsGm.Fields["leveeStaR"].Value = bridgeRightLeveeEndStation;
-                        rsGm.Fields["leveeElvR"].Value = bridgeRightLeveeElevation;
+                        rsGm.Fields["leveeOptL"].Value = leveeOptL;
+                        rsGm.Fields["leveeStaL"].Value = leveeStaL;
+                        rsGm.Fields["leveeElvL"].Value = leveeElvL;
+                        rsGm.Fields["leveeOptR"].Value = leveeOptR;
+                        rsGm.Fields["leveeStaR"].Value = leveeStaR;
+                        rsGm.Fields["leveeElvR"].Value = leveeElvR;
                         rsGm.UpdateBatch(ADODB.AffectEnum.adAffectCurrent);
                     }//levee
 
                     //add block obstruct for bridge and inline weir
-                    int blockOpt = 0, tstrblen = 0;
-                    float tstrblanks = -9999F, tstrblankstop = -9999F, tstrblanksgrelev = -9999F, grElev = -9999F;
+                    int blockOpt = 0, blockCount = 0;
+                    float blockStaL = -9999F, blockStaR = -9999F, blockElev = -9999F, grElev = -9999F;
                     string tstrblanksStaL = "";
                     string tstrblanksStaR = "";
                     string tstrblanksElv = "";
                     if (tstr.IndexOf("#Block Obstruct=") != -1 && tstr.Substring(0, 16) == "#Block Obstruct=") {
                         tstrb = tstr.Substring(16, (tstr.Length - 16)).Trim();
                         sa = tstrb.Split(Convert.ToChar(","));
-                        tstrblen = Convert.ToInt32(sa[0]);
+                        blockCount = Convert.ToInt32(sa[0]);
                         blockOpt = Convert.ToInt32(sa[1]);
 
-                        ln = tstrblen / 3.0F;
+                        ln = blockCount / 3.0F;
                         nl = Convert.ToInt32(ln);
                         hp = 0;
                         k = 0;
@@ -867,29 +866,29 @@ namespace checkras
                             toolStripProgressBar1.PerformStep();
                             for (i = 0; i < 72; i += 24) {
                                 k += 1; //keep track of items read
-                                if (k > tstrblen) break;
+                                if (k > blockCount) break;
                                 //parse data
                                 tstrb = tstr.Substring(i, (tstr.Length - i));
                                 if (tstrb != "") {
-                                    tstrblanks = -9999F;
-                                    tstrblankstop = -9999F;
-                                    tstrblanksgrelev = -9999F;
+                                    blockStaL = -9999F;
+                                    blockStaR = -9999F;
+                                    blockElev = -9999F;
                                     tstrblanksStaL = tstrb.Substring(0, 8).Trim();
                                     tstrblanksStaR = tstrb.Substring(8, 8).Trim();
                                     tstrblanksElv = tstrb.Substring(16, 8).Trim();
-                                    if (tstrblanksStaL != "") tstrblanks = Convert.ToSingle(tstrblanksStaL);
-                                    if (tstrblanksStaR != "") tstrblankstop = Convert.ToSingle(tstrblanksStaR);
-                                    if (tstrblanksElv != "") tstrblanksgrelev = Convert.ToSingle(tstrblanksElv);
+                                    if (tstrblanksStaL != "") blockStaL = Convert.ToSingle(tstrblanksStaL);
+                                    if (tstrblanksStaR != "") blockStaR = Convert.ToSingle(tstrblanksStaR);
+                                    if (tstrblanksElv != "") blockElev = Convert.ToSingle(tstrblanksElv);
                                     //get grelev
-                                    grElev = getGrElev(pointArray, tstrblanks, tstrblankstop);
+                                    grElev = getGrElev(pointArray, blockStaL, blockStaR);
                                     rsBo.AddNew(missing, missing);
                                     rsBo.Fields["River"].Value = pRiver;
                                     rsBo.Fields["Reach"].Value = pReach;
                                     rsBo.Fields["RS"].Value = xtrs;
                                     rsBo.Fields["Struc"].Value = pStruc;
-                                    rsBo.Fields["STATIONL"].Value = tstrblanks;
-                                    rsBo.Fields["STATIONR"].Value = tstrblankstop;
-                                    rsBo.Fields["ELEVATION"].Value = tstrblanksgrelev;
+                                    rsBo.Fields["STATIONL"].Value = blockStaL;
+                                    rsBo.Fields["STATIONR"].Value = blockStaR;
+                                    rsBo.Fields["ELEVATION"].Value = blockElev;
                                     rsBo.Fields["GRELEV"].Value = grElev;
                                     rsBo.UpdateBatch(ADODB.AffectEnum.adAffectCurrent);
                                 }
@@ -906,11 +905,11 @@ namespace checkras
                         sa = tstrb.Split(Convert.ToChar(","));
                         int iCount = 0;
                         float inLen = Convert.ToSingle(sa[0]);
-                        int inEone = -9999;
-                        if (sa[1] != "") inEone = Convert.ToInt32(sa[1]);
+                        int ineffOpt = -9999;
+                        if (sa[1] != "") ineffOpt = Convert.ToInt32(sa[1]);
                         rsGm.MoveLast(); //add the value to the xs
                         rsGm.Fields["ineffnum"].Value = Convert.ToInt32(inLen);
-                        rsGm.Fields["ineffopt"].Value = inEone;
+                        rsGm.Fields["ineffopt"].Value = ineffOpt;
                         rsGm.UpdateBatch(ADODB.AffectEnum.adAffectCurrent);
                         ln = inLen / 3.0F;
                         nl = Convert.ToInt32(ln);
@@ -963,8 +962,8 @@ namespace checkras
                         if (tstr.Substring(0, 9) == "Bank Sta=") {
                             tstrb = tstr.Substring(9, (tstr.Length - 9)).Trim();
                             sa = tstrb.Split(Convert.ToChar(","));
-                            cros = Convert.ToSingle(sa[0]);
-                            st1 = Convert.ToSingle(sa[1]);
+                            bankStaL = Convert.ToSingle(sa[0]);
+                            bankStaR = Convert.ToSingle(sa[1]);
                         }
                         if (!addMannFlag && numMans > 0)
                         {
@@ -1001,25 +1000,25 @@ namespace checkras
                         tstrb = tstr.Substring(11, (tstr.Length - 11)).Trim();
                         sa = tstrb.Split(Convert.ToChar(","));
                         if (sa.Length >= 1) {
-                            if (sa[0] != "") cros = Convert.ToSingle(sa[0]);
-                            if (sa[1] != "") st1 = Convert.ToSingle(sa[1]);
+                            if (sa[0] != "") bankStaL = Convert.ToSingle(sa[0]);
+                            if (sa[1] != "") bankStaR = Convert.ToSingle(sa[1]);
                         }
-                        if (mLn != 1) {
-                            firstIneff = true;
+                        if (nodeType != 1) {
+                            csWritten = true;
                             rsCs.AddNew(missing, missing);
                             rsCs.Fields["River"].Value = pRiver;
                             rsCs.Fields["Reach"].Value = pReach;
                             rsCs.Fields["RS"].Value = xtrs;
                             rsCs.Fields["Struc"].Value = pStruc + "-UP";
-                            rsCs.Fields["RLEN LOB"].Value = wd;
-                            rsCs.Fields["RLEN CHL"].Value = em;
-                            rsCs.Fields["RLEN ROB"].Value = st;
+                            rsCs.Fields["RLEN LOB"].Value = rlenLob;
+                            rsCs.Fields["RLEN CHL"].Value = rlenChl;
+                            rsCs.Fields["RLEN ROB"].Value = rlenRob;
                             rsCs.Fields["EXP"].Value = expn;
                             rsCs.Fields["CONTR"].Value = contrctn;
                             rsCs.Fields["ORDER"].Value = transOrder;
-                            if (hasTable) rsCs.Fields["blockOption"].Value = 1;
-                            if (hasReclacedXS) rsCs.Fields["lidOption"].Value = 1;
-                            rsCs.Fields["abutmentSkew"].Value = addXsFlag;
+                            if (hasBlock) rsCs.Fields["blockOption"].Value = 1;
+                            if (hasLid) rsCs.Fields["lidOption"].Value = 1;
+                            rsCs.Fields["abutmentSkew"].Value = hasAbutmentSkew;
                             rsCs.UpdateBatch(ADODB.AffectEnum.adAffectCurrent);
 
                         }
@@ -1029,25 +1028,25 @@ namespace checkras
                         tstrb = tstr.Substring(11, (tstr.Length - 11)).Trim();
                         sa = tstrb.Split(Convert.ToChar(","));
                         if (sa.Length >= 1) {
-                            if (sa[0] != "") cros = Convert.ToSingle(sa[0]);
-                            if (sa[1] != "") st1 = Convert.ToSingle(sa[1]);
+                            if (sa[0] != "") bankStaL = Convert.ToSingle(sa[0]);
+                            if (sa[1] != "") bankStaR = Convert.ToSingle(sa[1]);
                         }
-                        if (mLn != 1) {
-                            firstIneff = true;
+                        if (nodeType != 1) {
+                            csWritten = true;
                             rsCs.AddNew(missing, missing);
                             rsCs.Fields["River"].Value = pRiver;
                             rsCs.Fields["Reach"].Value = pReach;
                             rsCs.Fields["RS"].Value = xtrs;
                             rsCs.Fields["Struc"].Value = pStruc + "-DN";
-                            rsCs.Fields["RLEN LOB"].Value = iw;
-                            rsCs.Fields["RLEN CHL"].Value = bnLOB;
-                            rsCs.Fields["RLEN ROB"].Value = bnR;
+                            rsCs.Fields["RLEN LOB"].Value = rlenLobDn;
+                            rsCs.Fields["RLEN CHL"].Value = rlenChlDn;
+                            rsCs.Fields["RLEN ROB"].Value = rlenRobDn;
                             rsCs.Fields["EXP"].Value = expn;
                             rsCs.Fields["CONTR"].Value = contrctn;
                             rsCs.Fields["ORDER"].Value = transOrder;
-                            if (hasTable) rsCs.Fields["blockOption"].Value = 1;
-                            if (hasReclacedXS) rsCs.Fields["lidOption"].Value = 1;
-                            rsCs.Fields["abutmentSkew"].Value = addXsFlag;
+                            if (hasBlock) rsCs.Fields["blockOption"].Value = 1;
+                            if (hasLid) rsCs.Fields["lidOption"].Value = 1;
+                            rsCs.Fields["abutmentSkew"].Value = hasAbutmentSkew;
                             rsCs.UpdateBatch(ADODB.AffectEnum.adAffectCurrent);
 
                         }
@@ -1331,7 +1330,7 @@ namespace checkras
                         //now write to bridge table... to fill in data
                         if (pStruc != "")
                         {
-                            firstIneff = true;
+                            csWritten = true;
                             rsCs.AddNew(missing, missing);
                             rsCs.Fields["River"].Value = pRiver;
                             rsCs.Fields["Reach"].Value = pReach;
@@ -1343,9 +1342,9 @@ namespace checkras
                             rsCs.Fields["EXP"].Value = expn;
                             rsCs.Fields["CONTR"].Value = contrctn;
                             rsCs.Fields["ORDER"].Value = transOrder;
-                            rsCs.Fields["abutmentSkew"].Value = addXsFlag;
+                            rsCs.Fields["abutmentSkew"].Value = hasAbutmentSkew;
                             rsCs.UpdateBatch(ADODB.AffectEnum.adAffectCurrent);
-                            firstIneff = true;
+                            csWritten = true;
                             rsCs.AddNew(missing, missing);
                             rsCs.Fields["River"].Value = pRiver;
                             rsCs.Fields["Reach"].Value = pReach;
@@ -1354,9 +1353,9 @@ namespace checkras
                             rsCs.Fields["EXP"].Value = expn;
                             rsCs.Fields["CONTR"].Value = contrctn;
                             rsCs.Fields["ORDER"].Value = transOrder;
-                            if (hasTable) rsCs.Fields["blockOption"].Value = 1;
-                            if (hasReclacedXS) rsCs.Fields["lidOption"].Value = 1;
-                            rsCs.Fields["abutmentSkew"].Value = addXsFlag;
+                            if (hasBlock) rsCs.Fields["blockOption"].Value = 1;
+                            if (hasLid) rsCs.Fields["lidOption"].Value = 1;
+                            rsCs.Fields["abutmentSkew"].Value = hasAbutmentSkew;
                             rsCs.UpdateBatch(ADODB.AffectEnum.adAffectCurrent);
                         }
                         //now write out manns for skew
@@ -1627,7 +1626,7 @@ namespace checkras
                         } //multiplebarrel
                     }//multibarrel
                     //you must read for the rating curve
-                    float tstre = -9999F;
+                    float ratingValue = -9999F;
                     if (tstr.IndexOf("XS Rating Curve=") != -1 && tstr.Substring(0, 16) == "XS Rating Curve=") {
                         int count = -9999;
                         tstrb = tstr.Substring(16, (tstr.Length - 16)).Trim();
@@ -1643,14 +1642,14 @@ namespace checkras
                                 if ((i + 8) <= tstr.Length) tstrb = tstr.Substring(i, 8);
                                 else tstrb = tstr.Substring(i, (tstr.Length - i));
                                 if (tstrb == "") break;
-                                tstre = Convert.ToSingle(tstrb.Trim());
+                                ratingValue = Convert.ToSingle(tstrb.Trim());
 
                                 rsRc.AddNew(missing, missing);
                                 rsRc.Fields["River"].Value = pRiver;
                                 rsRc.Fields["Reach"].Value = pReach;
                                 rsRc.Fields["RS"].Value = xtrs;
                                 rsRc.Fields["Struc"].Value = pStruc;
-                                rsRc.Fields["value"].Value = tstre;
+                                rsRc.Fields["value"].Value = ratingValue;
                                 rsRc.UpdateBatch(ADODB.AffectEnum.adAffectCurrent);
                             }
                         } //
@@ -1659,39 +1658,39 @@ namespace checkras
                     if (tstr.IndexOf("BC Mult=") != -1 && tstr.Substring(0, 8) == "BC Mult=") {
                         tstrb = tstr.Substring(8, (tstr.Length - 8)).Trim();
                         sa = tstrb.Split(Convert.ToChar(","));
-                        int typeM;
-                        typeM = Convert.ToUInt16(sa[0]);
-                        string typeType;
+                        int openTypeNum;
+                        openTypeNum = Convert.ToUInt16(sa[0]);
+                        string openType;
                         float leftStagnUp = Convert.ToSingle(sa[1]);
                         float rightStagnUp = Convert.ToSingle(sa[2]);
                         float leftStagnDn = Convert.ToSingle(sa[3]);
                         float rightStagnDn = Convert.ToSingle(sa[4]);
 
-                        switch (typeM)
+                        switch (openTypeNum)
                         {
                             case 1:
-                                multicTf++;
-                                if (multicTf == 1)
+                                convNum++;
+                                if (convNum == 1)
                                 {
-                                    typeType = "Left Conv";
+                                    openType = "Left Conv";
                                 }
                                 else
                                 {
-                                    typeType = "Right Conv";
+                                    openType = "Right Conv";
                                 }
                                 break;
 
                             case 2:
-                                brTf++;
-                                typeType = "Culv Group#" + Convert.ToString(brTf).Trim();
+                                culvGroupNum++;
+                                openType = "Culv Group#" + Convert.ToString(culvGroupNum).Trim();
                                 break;
 
                             case 3:
-                                jctTf++;
-                                typeType = "Bridge #" + Convert.ToString(jctTf).Trim();
+                                bridgeNum++;
+                                openType = "Bridge #" + Convert.ToString(bridgeNum).Trim();
                                 break;
                             default:
-                                typeType = Convert.ToString(typeM);
+                                openType = Convert.ToString(openTypeNum);
                                 break;
                         }
 
@@ -1699,13 +1698,13 @@ namespace checkras
                         rsMo.Fields["River"].Value = pRiver;
                         rsMo.Fields["Reach"].Value = pReach;
                         rsMo.Fields["RS"].Value = xtrs;
-                        rsMo.Fields["openType"].Value = typeType.Replace("'", "");
-                        if (typeType.IndexOf("Bridge #")!=-1)
+                        rsMo.Fields["openType"].Value = openType.Replace("'", "");
+                        if (openType.IndexOf("Bridge #")!=-1)
                         {
-                            rsMo.Fields["group"].Value = jctTf; 
-                        }else if (typeType.IndexOf("Culv Group#") != -1)
+                            rsMo.Fields["group"].Value = bridgeNum; 
+                        }else if (openType.IndexOf("Culv Group#") != -1)
                         {
-                            rsMo.Fields["group"].Value = brTf; 
+                            rsMo.Fields["group"].Value = culvGroupNum; 
                         }
                         rsMo.Fields["leftStagnUp"].Value = leftStagnUp;
                         rsMo.Fields["rightStagnUp"].Value = rightStagnUp;
@@ -1730,11 +1729,11 @@ namespace checkras
                         } //for
 
                     } //tableelev
-                    float tstrf = -9999F;
+                    float vertNSta = -9999F;
                     if (tstr.IndexOf("Vertical n for Station=") != -1 && tstr.Substring(0, 23) == "Vertical n for Station=") {
                         float[] tableMan = new Single[tableCount];
                         tstrb = tstr.Substring(23, (tstr.Length - 23)).Trim();
-                        tstrf = Convert.ToSingle(tstrb);
+                        vertNSta = Convert.ToSingle(tstrb);
                         //table val
                         tstr = reader.ReadLine(); //read the next line with item values
                         toolStripProgressBar1.PerformStep();
@@ -1755,7 +1754,7 @@ namespace checkras
                             rsNv.Fields["RS"].Value = xtrs;
                             rsNv.Fields["Struc"].Value = pStruc;
                             rsNv.Fields["VerticalElevation"].Value = tableElv[i];
-                            rsNv.Fields["VerticalSta"].Value = tstrf;
+                            rsNv.Fields["VerticalSta"].Value = vertNSta;
                             rsNv.Fields["VerticalNValue"].Value = tableMan[i];
                             rsNv.UpdateBatch(ADODB.AffectEnum.adAffectCurrent);
                         }
@@ -1765,26 +1764,26 @@ namespace checkras
                         sa = tstrb.Split(Convert.ToChar(","));
                         expn = Convert.ToSingle(sa[0]);
                         contrctn = Convert.ToSingle(sa[1]);
-                        firstIneff = true;
+                        csWritten = true;
                         rsCs.AddNew(missing, missing);
                         rsCs.Fields["River"].Value = pRiver;
                         rsCs.Fields["Reach"].Value = pReach;
                         rsCs.Fields["RS"].Value = xtrs;
                         rsCs.Fields["STRUC"].Value = pStruc;
-                        rsCs.Fields["RLEN LOB"].Value = wd;
-                        rsCs.Fields["RLEN CHL"].Value = em;
-                        rsCs.Fields["RLEN ROB"].Value = st;
-                        rsCs.Fields["BANKSTAL"].Value = cros;
-                        rsCs.Fields["BANKSTAR"].Value = st1;
+                        rsCs.Fields["RLEN LOB"].Value = rlenLob;
+                        rsCs.Fields["RLEN CHL"].Value = rlenChl;
+                        rsCs.Fields["RLEN ROB"].Value = rlenRob;
+                        rsCs.Fields["BANKSTAL"].Value = bankStaL;
+                        rsCs.Fields["BANKSTAR"].Value = bankStaR;
                         rsCs.Fields["EXP"].Value = expn;
                         rsCs.Fields["CONTR"].Value = contrctn;
                         rsCs.Fields["ORDER"].Value = transOrder;
-                        if (hasTable) rsCs.Fields["blockOption"].Value = 1;
-                        if (hasReclacedXS) rsCs.Fields["lidOption"].Value = 1;
+                        if (hasBlock) rsCs.Fields["blockOption"].Value = 1;
+                        if (hasLid) rsCs.Fields["lidOption"].Value = 1;
                         rsCs.UpdateBatch(ADODB.AffectEnum.adAffectCurrent);
-                        iw = wd;
-                        bnLOB = em;
-                        bnR = st;
+                        rlenLobDn = rlenLob;
+                        rlenChlDn = rlenChl;
+                        rlenRobDn = rlenRob;
                     }
                     if (tstr.IndexOf("BR Coef=") != -1) { //this is the last record to ad
                         numBridge++;
@@ -1860,9 +1859,9 @@ namespace checkras
                         if (sa[12].Trim() != "") deckSpillHt = Convert.ToSingle(sa[12]);
                         if (sa[13].Trim() != "") deckDeshd = Convert.ToSingle(sa[13]);
 
-                        wd = deckRoadwayWidth;
-                        st = deckRoadwayWidth;
-                        em = deckRoadwayWidth;
+                        rlenLob = deckRoadwayWidth;
+                        rlenRob = deckRoadwayWidth;
+                        rlenChl = deckRoadwayWidth;
 
                         //this is the bulk of the deck node
                         string weirShape = "";
