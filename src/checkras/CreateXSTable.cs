@@ -101,7 +101,7 @@ namespace checkras
                             rs.Close();
                             if (elevGrLowSta != -9999 && elevGrHigh != -9999)
                             {
-                                elevGrHighElev = interplate(elevGrLowSta, elevGrHigh, elevGrLowElev, elevGrLow, leveeSta);
+                                elevGrHighElev = interpolate(elevGrLowSta, elevGrHigh, elevGrLowElev, elevGrLow, leveeSta);
                                 RsLevee.Fields["leveeElvGrL"].Value = elevGrHighElev;
                                 RsLevee.UpdateBatch(AffectEnum.adAffectAll);
                             }
@@ -173,7 +173,7 @@ namespace checkras
 
                             if (elevGrLowSta != -9999 && elevGrHigh != -9999)
                             {
-                                elevGrHighElev = interplate(elevGrLowSta, elevGrHigh, elevGrLowElev, elevGrLow, leveeSta);
+                                elevGrHighElev = interpolate(elevGrLowSta, elevGrHigh, elevGrLowElev, elevGrLow, leveeSta);
                                 RsLevee.Fields["leveeElvGrR"].Value = elevGrHighElev;
                                 RsLevee.UpdateBatch(AffectEnum.adAffectAll);
                             }

@@ -351,7 +351,7 @@ namespace checkras
                             if (rs2.Fields["elevation"].Value == System.DBNull.Value)
                             {
                                 if (laststa == sta) { h = h1; }
-                                else { h = interplate(laststa, grNextX, h1, h3, sta); }
+                                else { h = interpolate(laststa, grNextX, h1, h3, sta); }
                                 
                                 rs2.Fields["elevation"].Value = h;
                                 
@@ -368,8 +368,8 @@ namespace checkras
                                 }
                                 else if (cx1 <= sta && sta <= cx2)
                                 {
-                                    hiest = interplate(cx1, cx2, rdhi, nexthi, sta);
-                                    loest = interplate(cx1, cx2, rdlo, nextlo, sta);
+                                    hiest = interpolate(cx1, cx2, rdhi, nexthi, sta);
+                                    loest = interpolate(cx1, cx2, rdlo, nextlo, sta);
                                 }
 
                                 rs2.Fields["hi"].Value = hiest;

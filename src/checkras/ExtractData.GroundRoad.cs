@@ -182,9 +182,9 @@ namespace checkras
                                         }
                                         else
                                         {
-                                            interpElev = interplate(pt0.x, sta, pt0.y, elev, encrStaL);
-                                            interpHi = interplate(pt0.x, sta, pt3.High, hi, encrStaL);
-                                            interpLo = interplate(pt0.x, sta, pt3.Low, lo, encrStaL);
+                                            interpElev = interpolate(pt0.x, sta, pt0.y, elev, encrStaL);
+                                            interpHi = interpolate(pt0.x, sta, pt3.High, hi, encrStaL);
+                                            interpLo = interpolate(pt0.x, sta, pt3.Low, lo, encrStaL);
                                         }
                                         cur4 = new Point4();
                                         if (cur4 != null)

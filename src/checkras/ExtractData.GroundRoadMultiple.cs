@@ -222,9 +222,9 @@ namespace checkras
                                             }
                                             else
                                             {
-                                                ctrStaElvMn = interplate(pt2.x, ctrStaL, pt2.y, ctrElvL, encrStaL);
-                                                encrStaElvHi = interplate(pt2.x, ctrStaL, pt3.High, ctrLoHi, encrStaL);
-                                                encrStaElvMn = interplate(pt2.x, ctrStaL, pt3.Low, ctrLoLo, encrStaL);
+                                                ctrStaElvMn = interpolate(pt2.x, ctrStaL, pt2.y, ctrElvL, encrStaL);
+                                                encrStaElvHi = interpolate(pt2.x, ctrStaL, pt3.High, ctrLoHi, encrStaL);
+                                                encrStaElvMn = interpolate(pt2.x, ctrStaL, pt3.Low, ctrLoLo, encrStaL);
                                             }
 
                                             xySec = new Point4();
@@ -366,9 +366,9 @@ namespace checkras
                                                 }
                                                 else
                                                 {
-                                                    ctrStaElvMn = interplate(pt2.x, ctrStaL, pt2.y, ctrElvL, encrStaL);
-                                                    encrStaElvHi = interplate(pt2.x, ctrStaL, pt3.High, ctrLoHi, encrStaL);
-                                                    encrStaElvMn = interplate(pt2.x, ctrStaL, pt3.Low, ctrLoLo, encrStaL);
+                                                    ctrStaElvMn = interpolate(pt2.x, ctrStaL, pt2.y, ctrElvL, encrStaL);
+                                                    encrStaElvHi = interpolate(pt2.x, ctrStaL, pt3.High, ctrLoHi, encrStaL);
+                                                    encrStaElvMn = interpolate(pt2.x, ctrStaL, pt3.Low, ctrLoLo, encrStaL);
                                                 }
 
                                                 xySec = new Point4();
@@ -686,9 +686,9 @@ namespace checkras
                                             }
                                             else
                                             {  //Project to Left Bank Station
-                                                ctrStaElvMn = interplate(pt2.x, ctrStaL, pt2.y, ctrElvL, encrStaL);
-                                                encrStaElvHi = interplate(pt2.x, ctrStaL, pt3.High, ctrLoHi, encrStaL);
-                                                encrStaElvMn = interplate(pt2.x, ctrStaL, pt3.Low, ctrLoLo, encrStaL);
+                                                ctrStaElvMn = interpolate(pt2.x, ctrStaL, pt2.y, ctrElvL, encrStaL);
+                                                encrStaElvHi = interpolate(pt2.x, ctrStaL, pt3.High, ctrLoHi, encrStaL);
+                                                encrStaElvMn = interpolate(pt2.x, ctrStaL, pt3.Low, ctrLoLo, encrStaL);
                                             }
 
                                             xySec = new Point4();
@@ -832,9 +832,9 @@ namespace checkras
                                                 }
                                                 else
                                                 {  //Project to Right Bank Station                                                        
-                                                    ctrStaElvMn = interplate(pt2.x, ctrStaL, pt2.y, ctrElvL, encrStaL);
-                                                    encrStaElvHi = interplate(pt2.x, ctrStaL, pt3.High, ctrLoHi, encrStaL);
-                                                    encrStaElvMn = interplate(pt2.x, ctrStaL, pt3.Low, ctrLoLo, encrStaL);
+                                                    ctrStaElvMn = interpolate(pt2.x, ctrStaL, pt2.y, ctrElvL, encrStaL);
+                                                    encrStaElvHi = interpolate(pt2.x, ctrStaL, pt3.High, ctrLoHi, encrStaL);
+                                                    encrStaElvMn = interpolate(pt2.x, ctrStaL, pt3.Low, ctrLoLo, encrStaL);
                                                 }
 
                                                 xySec = new Point4();

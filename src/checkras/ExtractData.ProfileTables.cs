@@ -34,7 +34,7 @@ namespace checkras
         Point3 p2 = (Point3)points[i];
         if (station >= p1.x && station <= p2.x)
         {
-          return interplate(p1.x, p2.x, p1.High, p2.High, station);
+          return interpolate(p1.x, p2.x, p1.High, p2.High, station);
         }
       }
       return -9999;
@@ -99,7 +99,7 @@ namespace checkras
         LineC = (pnt1.y * pnt2.x - pnt1.x * pnt2.y) / (pnt2.x - pnt1.x);
       }
     }
-    private static float interplate(float X1, float X2, float Y1, float Y2, float x)
+    private static float interpolate(float X1, float X2, float Y1, float Y2, float x)
     {
       float dX, dY, m, y;
       dX = X2 - X1;
