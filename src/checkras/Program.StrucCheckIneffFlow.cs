@@ -54,8 +54,8 @@ namespace checkras
 				float openHeight = -9999f;
 				string gateName = "";
 				string sql;
-				string subtype = "";
-				string xsect_type2 = "";
+				string messageId = "";
+				string message = "";
 				string permRiver;
 				string permReach;
 				float permRs;
@@ -408,87 +408,87 @@ namespace checkras
 								}
 								if (rightTotal > 1 && strucItem2.numStruc == 1 && Operators.CompareString(frequency, highestFrequency, false).Equals(0) && groupName.Contains("-UP"))
 								{
-									subtype = "ST IF 10S3L";
-									xsect_type2 = getMessage(messageArrayList, subtype).Replace("$profilename$", frequency).Replace("$Structure$", groupName);
-									updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno3) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", subtype, xsect_type2);
+									messageId = "ST IF 10S3L";
+									message = getMessage(messageArrayList, messageId).Replace("$profilename$", frequency).Replace("$Structure$", groupName);
+									updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno3) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", messageId, message);
 								}
 								if (leftTotal > 1 && strucItem2.numStruc == 1 && Operators.CompareString(frequency, highestFrequency, false).Equals(0) && groupName.Contains("-UP"))
 								{
-									subtype = "ST IF 10S3R";
-									xsect_type2 = getMessage(messageArrayList, subtype).Replace("$profilename$", frequency).Replace("$Structure$", groupName);
-									updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno3) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", subtype, xsect_type2);
+									messageId = "ST IF 10S3R";
+									message = getMessage(messageArrayList, messageId).Replace("$profilename$", frequency).Replace("$Structure$", groupName);
+									updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno3) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", messageId, message);
 								}
 								if (rightStal != -9999f)
 								{
 									if (leftElev >= wsel3 && lMntPrDU == mntPrDU && Operators.CompareString(lowestFrequency_weir, frequency, false).Equals(0))
 									{
-										subtype = "ST IF 03S3L";
-										xsect_type2 = getMessage(messageArrayList, subtype).Replace("$profilename$", frequency).Replace("$strucname$", groupName).Replace("$wsel3$", Conversions.ToString(wsel3)).Replace("$ineffelr$", Conversions.ToString(leftElev)).Replace("$ineffstal$", Conversions.ToString(leftStar)).Replace("$ineffstar$", Conversions.ToString(rightStal))
+										messageId = "ST IF 03S3L";
+										message = getMessage(messageArrayList, messageId).Replace("$profilename$", frequency).Replace("$strucname$", groupName).Replace("$wsel3$", Conversions.ToString(wsel3)).Replace("$ineffelr$", Conversions.ToString(leftElev)).Replace("$ineffstal$", Conversions.ToString(leftStar)).Replace("$ineffstar$", Conversions.ToString(rightStal))
 											.Replace("$lmntprdu$", Conversions.ToString(lMntPrDU));
-										updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno3) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", subtype, xsect_type2);
+										updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno3) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", messageId, message);
 									}
 									if (leftElev < wsel3 && lMntPrDU == mntPrDU && Operators.CompareString(highestFrequency_sf, frequency, false).Equals(0))
 									{
-										subtype = "ST IF 09S3L";
-										xsect_type2 = getMessage(messageArrayList, subtype).Replace("$profilename$", frequency).Replace("$strucname$", groupName).Replace("$wsel3$", Conversions.ToString(wsel3)).Replace("$ineffell$", Conversions.ToString(leftElev)).Replace("$ineffstal$", Conversions.ToString(leftStar)).Replace("$ineffstar$", Conversions.ToString(rightStal))
+										messageId = "ST IF 09S3L";
+										message = getMessage(messageArrayList, messageId).Replace("$profilename$", frequency).Replace("$strucname$", groupName).Replace("$wsel3$", Conversions.ToString(wsel3)).Replace("$ineffell$", Conversions.ToString(leftElev)).Replace("$ineffstal$", Conversions.ToString(leftStar)).Replace("$ineffstar$", Conversions.ToString(rightStal))
 											.Replace("$lmntprdu$", Conversions.ToString(lMntPrDU));
-										updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno3) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", subtype, xsect_type2);
+										updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno3) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", messageId, message);
 									}
 									if (leftElev >= wsel3 && lMntPrDU > mntPrDU && Operators.CompareString(lowestFrequency_weir, frequency, false).Equals(0))
 									{
-										subtype = "ST IF 04S3L";
-										xsect_type2 = getMessage(messageArrayList, subtype).Replace("$profilename$", frequency).Replace("$strucname$", groupName).Replace("$wsel3$", Conversions.ToString(wsel3)).Replace("$ineffelr$", Conversions.ToString(leftElev)).Replace("$ineffstal$", Conversions.ToString(leftStar)).Replace("$ineffstar$", Conversions.ToString(rightStal));
-										updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno3) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", subtype, xsect_type2);
+										messageId = "ST IF 04S3L";
+										message = getMessage(messageArrayList, messageId).Replace("$profilename$", frequency).Replace("$strucname$", groupName).Replace("$wsel3$", Conversions.ToString(wsel3)).Replace("$ineffelr$", Conversions.ToString(leftElev)).Replace("$ineffstal$", Conversions.ToString(leftStar)).Replace("$ineffstar$", Conversions.ToString(rightStal));
+										updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno3) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", messageId, message);
 									}
 									if (rightStal < abutStaRU && strucIndex == 1)
 									{
-										subtype = "ST IF 05S3R";
-										xsect_type2 = getMessage(messageArrayList, subtype).Replace("$profilename$", frequency).Replace("$strucname$", groupName).Replace("$ineffstar$", Conversions.ToString(rightStal)).Replace("$abutstar$", Conversions.ToString(abutStaRU));
-										updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno3) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", subtype, xsect_type2);
+										messageId = "ST IF 05S3R";
+										message = getMessage(messageArrayList, messageId).Replace("$profilename$", frequency).Replace("$strucname$", groupName).Replace("$ineffstar$", Conversions.ToString(rightStal)).Replace("$abutstar$", Conversions.ToString(abutStaRU));
+										updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno3) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", messageId, message);
 									}
 									if (rightStal < rIfStaCompU && Operators.CompareString(frequency, highestFrequency_sf, false).Equals(0) && upDist < openHeight)
 									{
-										subtype = "ST IF 06S3R";
-										xsect_type2 = getMessage(messageArrayList, subtype).Replace("$profilename$", frequency).Replace("$strucname$", groupName).Replace("$ineffstar$", Conversions.ToString(rightStal)).Replace("$compineffstar$", Conversions.ToString(rIfStaCompU)).Replace("$updist$", Conversions.ToString(upDist))
+										messageId = "ST IF 06S3R";
+										message = getMessage(messageArrayList, messageId).Replace("$profilename$", frequency).Replace("$strucname$", groupName).Replace("$ineffstar$", Conversions.ToString(rightStal)).Replace("$compineffstar$", Conversions.ToString(rIfStaCompU)).Replace("$updist$", Conversions.ToString(upDist))
 											.Replace("$openheight$", Conversions.ToString(openHeight));
-										updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno3) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", subtype, xsect_type2);
+										updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno3) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", messageId, message);
 									}
 								}
 								if (leftStar != -9999f)
 								{
 									if (rightElev >= wsel3 && rMntPrDU == mntPrDU && Operators.CompareString(lowestFrequency_weir, frequency, false).Equals(0))
 									{
-										subtype = "ST IF 03S3R";
-										xsect_type2 = getMessage(messageArrayList, subtype).Replace("$profilename$", frequency).Replace("$strucname$", groupName).Replace("$wsel3$", Conversions.ToString(wsel3)).Replace("$ineffell$", Conversions.ToString(rightElev)).Replace("$ineffstal$", Conversions.ToString(leftStar)).Replace("$ineffstar$", Conversions.ToString(rightStal))
+										messageId = "ST IF 03S3R";
+										message = getMessage(messageArrayList, messageId).Replace("$profilename$", frequency).Replace("$strucname$", groupName).Replace("$wsel3$", Conversions.ToString(wsel3)).Replace("$ineffell$", Conversions.ToString(rightElev)).Replace("$ineffstal$", Conversions.ToString(leftStar)).Replace("$ineffstar$", Conversions.ToString(rightStal))
 											.Replace("$rmntprdu$", Conversions.ToString(rMntPrDU));
-										updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno3) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", subtype, xsect_type2);
+										updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno3) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", messageId, message);
 									}
 									if (rightElev < wsel3 && rMntPrDU == mntPrDU && Operators.CompareString(highestFrequency_sf, frequency, false).Equals(0))
 									{
-										subtype = "ST IF 09S3R";
-										xsect_type2 = getMessage(messageArrayList, subtype).Replace("$profilename$", frequency).Replace("$strucname$", groupName).Replace("$wsel3$", Conversions.ToString(wsel3)).Replace("$ineffelr$", Conversions.ToString(rightElev)).Replace("$ineffstal$", Conversions.ToString(leftStar)).Replace("$ineffstar$", Conversions.ToString(rightStal))
+										messageId = "ST IF 09S3R";
+										message = getMessage(messageArrayList, messageId).Replace("$profilename$", frequency).Replace("$strucname$", groupName).Replace("$wsel3$", Conversions.ToString(wsel3)).Replace("$ineffelr$", Conversions.ToString(rightElev)).Replace("$ineffstal$", Conversions.ToString(leftStar)).Replace("$ineffstar$", Conversions.ToString(rightStal))
 											.Replace("$rmntprdu$", Conversions.ToString(rMntPrDU));
-										updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno3) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", subtype, xsect_type2);
+										updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno3) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", messageId, message);
 									}
 									if (rightElev >= wsel3 && rMntPrDU > mntPrDU && Operators.CompareString(lowestFrequency_weir, frequency, false).Equals(0))
 									{
-										subtype = "ST IF 04S3R";
-										xsect_type2 = getMessage(messageArrayList, subtype).Replace("$profilename$", frequency).Replace("$strucname$", groupName).Replace("$wsel3$", Conversions.ToString(wsel3)).Replace("$ineffell$", Conversions.ToString(rightElev)).Replace("$ineffstal$", Conversions.ToString(leftStar)).Replace("$ineffstar$", Conversions.ToString(rightStal))
+										messageId = "ST IF 04S3R";
+										message = getMessage(messageArrayList, messageId).Replace("$profilename$", frequency).Replace("$strucname$", groupName).Replace("$wsel3$", Conversions.ToString(wsel3)).Replace("$ineffell$", Conversions.ToString(rightElev)).Replace("$ineffstal$", Conversions.ToString(leftStar)).Replace("$ineffstar$", Conversions.ToString(rightStal))
 											.Replace("$rmntprdu$", Conversions.ToString(rMntPrDU));
-										updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno3) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", subtype, xsect_type2);
+										updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno3) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", messageId, message);
 									}
 									if (leftStar > abutStaLU && strucIndex == 1)
 									{
-										subtype = "ST IF 05S3L";
-										xsect_type2 = getMessage(messageArrayList, subtype).Replace("$profilename$", frequency).Replace("$strucname$", groupName).Replace("$ineffstal$", Conversions.ToString(leftStar)).Replace("$abutstal$", Conversions.ToString(abutStaLU));
-										updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno3) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", subtype, xsect_type2);
+										messageId = "ST IF 05S3L";
+										message = getMessage(messageArrayList, messageId).Replace("$profilename$", frequency).Replace("$strucname$", groupName).Replace("$ineffstal$", Conversions.ToString(leftStar)).Replace("$abutstal$", Conversions.ToString(abutStaLU));
+										updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno3) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", messageId, message);
 									}
 									if (leftStar > lIfStaCompU && Operators.CompareString(frequency, highestFrequency_sf, false).Equals(0) && upDist < openHeight)
 									{
-										subtype = "ST IF 06S3L";
-										xsect_type2 = getMessage(messageArrayList, subtype).Replace("$profilename$", frequency).Replace("$strucname$", groupName).Replace("$ineffstal$", Conversions.ToString(leftStar)).Replace("$compineffstal$", Conversions.ToString(lIfStaCompU)).Replace("$updist$", Conversions.ToString(upDist))
+										messageId = "ST IF 06S3L";
+										message = getMessage(messageArrayList, messageId).Replace("$profilename$", frequency).Replace("$strucname$", groupName).Replace("$ineffstal$", Conversions.ToString(leftStar)).Replace("$compineffstal$", Conversions.ToString(lIfStaCompU)).Replace("$updist$", Conversions.ToString(upDist))
 											.Replace("$openheight$", Conversions.ToString(openHeight));
-										updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno3) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", subtype, xsect_type2);
+										updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno3) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", messageId, message);
 									}
 								}
 							}
@@ -542,114 +542,114 @@ namespace checkras
 								}
 								if (rightTotal > 1 && strucItem2.numStruc == 1 && Operators.CompareString(frequency, highestFrequency, false).Equals(0) && groupName.Contains("-DN"))
 								{
-									subtype = "ST IF 10S2L";
-									xsect_type2 = getMessage(messageArrayList, subtype).Replace("$profilename$", frequency).Replace("$Structure$", groupName);
-									updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno2) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", subtype, xsect_type2);
+									messageId = "ST IF 10S2L";
+									message = getMessage(messageArrayList, messageId).Replace("$profilename$", frequency).Replace("$Structure$", groupName);
+									updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno2) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", messageId, message);
 								}
 								if (leftTotal > 1 && strucItem2.numStruc == 1 && Operators.CompareString(frequency, highestFrequency, false).Equals(0) && groupName.Contains("-DN"))
 								{
-									subtype = "ST IF 10S2R";
-									xsect_type2 = getMessage(messageArrayList, subtype).Replace("$profilename$", frequency).Replace("$Structure$", groupName);
-									updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno2) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", subtype, xsect_type2);
+									messageId = "ST IF 10S2R";
+									message = getMessage(messageArrayList, messageId).Replace("$profilename$", frequency).Replace("$Structure$", groupName);
+									updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno2) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", messageId, message);
 								}
 								if (rightStal != -9999f)
 								{
 									if (leftElev >= wsel2 && lMntPrDU == mntPrDU && Operators.CompareString(lowestFrequency_weir, frequency, false).Equals(0))
 									{
-										subtype = "ST IF 03S2L";
-										xsect_type2 = getMessage(messageArrayList, subtype).Replace("$profilename$", frequency).Replace("$strucname$", groupName).Replace("$wsel2$", Conversions.ToString(wsel2)).Replace("$ineffelr$", Conversions.ToString(leftElev)).Replace("$ineffstal$", Conversions.ToString(leftStar)).Replace("$ineffstar$", Conversions.ToString(rightStal))
+										messageId = "ST IF 03S2L";
+										message = getMessage(messageArrayList, messageId).Replace("$profilename$", frequency).Replace("$strucname$", groupName).Replace("$wsel2$", Conversions.ToString(wsel2)).Replace("$ineffelr$", Conversions.ToString(leftElev)).Replace("$ineffstal$", Conversions.ToString(leftStar)).Replace("$ineffstar$", Conversions.ToString(rightStal))
 											.Replace("$lmntprdu$", Conversions.ToString(lMntPrDU));
-										updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno2) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", subtype, xsect_type2);
+										updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno2) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", messageId, message);
 									}
 									if (leftElev < wsel2 && lMntPrDU == mntPrDU && Operators.CompareString(highestFrequency_sf, frequency, false).Equals(0))
 									{
-										subtype = "ST IF 09S2L";
-										xsect_type2 = getMessage(messageArrayList, subtype).Replace("$profilename$", frequency).Replace("$strucname$", groupName).Replace("$wsel2$", Conversions.ToString(wsel2)).Replace("$ineffell$", Conversions.ToString(leftElev)).Replace("$ineffstal$", Conversions.ToString(leftStar)).Replace("$ineffstar$", Conversions.ToString(rightStal))
+										messageId = "ST IF 09S2L";
+										message = getMessage(messageArrayList, messageId).Replace("$profilename$", frequency).Replace("$strucname$", groupName).Replace("$wsel2$", Conversions.ToString(wsel2)).Replace("$ineffell$", Conversions.ToString(leftElev)).Replace("$ineffstal$", Conversions.ToString(leftStar)).Replace("$ineffstar$", Conversions.ToString(rightStal))
 											.Replace("$lmntprdu$", Conversions.ToString(lMntPrDU));
-										updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno2) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", subtype, xsect_type2);
+										updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno2) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", messageId, message);
 									}
 									if (leftElev >= wsel2 && lMntPrDU > mntPrDU && Operators.CompareString(lowestFrequency_weir, frequency, false).Equals(0))
 									{
-										subtype = "ST IF 04S2L";
-										xsect_type2 = getMessage(messageArrayList, subtype).Replace("$profilename$", frequency).Replace("$strucname$", groupName).Replace("$wsel2$", Conversions.ToString(wsel2)).Replace("$ineffelr$", Conversions.ToString(leftElev)).Replace("$ineffstal$", Conversions.ToString(leftStar)).Replace("$ineffstar$", Conversions.ToString(rightStal))
+										messageId = "ST IF 04S2L";
+										message = getMessage(messageArrayList, messageId).Replace("$profilename$", frequency).Replace("$strucname$", groupName).Replace("$wsel2$", Conversions.ToString(wsel2)).Replace("$ineffelr$", Conversions.ToString(leftElev)).Replace("$ineffstal$", Conversions.ToString(leftStar)).Replace("$ineffstar$", Conversions.ToString(rightStal))
 											.Replace("$lmntprdu$", Conversions.ToString(lMntPrDU));
-										updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno2) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", subtype, xsect_type2);
+										updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno2) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", messageId, message);
 									}
 									if (rightStal < abutStaRD && strucIndex == 1)
 									{
-										subtype = "ST IF 05S2R";
-										xsect_type2 = getMessage(messageArrayList, subtype).Replace("$profilename$", profileNA).Replace("$strucname$", groupName).Replace("$ineffstar$", Conversions.ToString(rightStal)).Replace("$abutstar$", Conversions.ToString(abutStaRD));
-										updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno2) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", subtype, xsect_type2);
+										messageId = "ST IF 05S2R";
+										message = getMessage(messageArrayList, messageId).Replace("$profilename$", profileNA).Replace("$strucname$", groupName).Replace("$ineffstar$", Conversions.ToString(rightStal)).Replace("$abutstar$", Conversions.ToString(abutStaRD));
+										updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno2) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", messageId, message);
 									}
 									if (rightStal < rIfStaCompU && Operators.CompareString(frequency, highestFrequency_sf, false).Equals(0) && dnDist < openHeight)
 									{
-										subtype = "ST IF 06S2R";
-										xsect_type2 = getMessage(messageArrayList, subtype).Replace("$profilename$", profileNA).Replace("$strucname$", groupName).Replace("$ineffstar$", Conversions.ToString(rightStal)).Replace("$compineffstar$", Conversions.ToString(rIfStaCompU)).Replace("$dndist$", Conversions.ToString(dnDist))
+										messageId = "ST IF 06S2R";
+										message = getMessage(messageArrayList, messageId).Replace("$profilename$", profileNA).Replace("$strucname$", groupName).Replace("$ineffstar$", Conversions.ToString(rightStal)).Replace("$compineffstar$", Conversions.ToString(rIfStaCompU)).Replace("$dndist$", Conversions.ToString(dnDist))
 											.Replace("$openheight$", Conversions.ToString(openHeight));
-										updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno2) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", subtype, xsect_type2);
+										updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno2) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", messageId, message);
 									}
 								}
 								if (leftStar != -9999f)
 								{
 									if (rightElev >= wsel2 && rMntPrDU == mntPrDU && Operators.CompareString(lowestFrequency_weir, frequency, false).Equals(0))
 									{
-										subtype = "ST IF 03S2R";
-										xsect_type2 = getMessage(messageArrayList, subtype).Replace("$profilename$", frequency).Replace("$strucname$", groupName).Replace("$wsel2$", Conversions.ToString(wsel2)).Replace("$ineffell$", Conversions.ToString(rightElev)).Replace("$ineffstal$", Conversions.ToString(leftStar)).Replace("$ineffstar$", Conversions.ToString(rightStal))
+										messageId = "ST IF 03S2R";
+										message = getMessage(messageArrayList, messageId).Replace("$profilename$", frequency).Replace("$strucname$", groupName).Replace("$wsel2$", Conversions.ToString(wsel2)).Replace("$ineffell$", Conversions.ToString(rightElev)).Replace("$ineffstal$", Conversions.ToString(leftStar)).Replace("$ineffstar$", Conversions.ToString(rightStal))
 											.Replace("$rmntprdu$", Conversions.ToString(rMntPrDU));
-										updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno2) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", subtype, xsect_type2);
+										updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno2) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", messageId, message);
 									}
 									if (rightElev < wsel2 && rMntPrDU == mntPrDU && Operators.CompareString(highestFrequency_sf, frequency, false).Equals(0))
 									{
-										subtype = "ST IF 09S2R";
-										xsect_type2 = getMessage(messageArrayList, subtype).Replace("$profilename$", frequency).Replace("$strucname$", groupName).Replace("$wsel2$", Conversions.ToString(wsel2)).Replace("$ineffelr$", Conversions.ToString(rightElev)).Replace("$ineffstal$", Conversions.ToString(leftStar)).Replace("$ineffstar$", Conversions.ToString(rightStal))
+										messageId = "ST IF 09S2R";
+										message = getMessage(messageArrayList, messageId).Replace("$profilename$", frequency).Replace("$strucname$", groupName).Replace("$wsel2$", Conversions.ToString(wsel2)).Replace("$ineffelr$", Conversions.ToString(rightElev)).Replace("$ineffstal$", Conversions.ToString(leftStar)).Replace("$ineffstar$", Conversions.ToString(rightStal))
 											.Replace("$rmntprdu$", Conversions.ToString(rMntPrDU));
-										updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno2) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", subtype, xsect_type2);
+										updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno2) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", messageId, message);
 									}
 									if (rightElev >= wsel2 && rMntPrDU > mntPrDU && Operators.CompareString(lowestFrequency_weir, frequency, false).Equals(0))
 									{
-										subtype = "ST IF 04S2R";
-										xsect_type2 = getMessage(messageArrayList, subtype).Replace("$profilename$", profileNA).Replace("$strucname$", groupName).Replace("$wsel2$", Conversions.ToString(wsel2)).Replace("$ineffell$", Conversions.ToString(rightElev)).Replace("$ineffstal$", Conversions.ToString(leftStar)).Replace("$ineffstar$", Conversions.ToString(rightStal))
+										messageId = "ST IF 04S2R";
+										message = getMessage(messageArrayList, messageId).Replace("$profilename$", profileNA).Replace("$strucname$", groupName).Replace("$wsel2$", Conversions.ToString(wsel2)).Replace("$ineffell$", Conversions.ToString(rightElev)).Replace("$ineffstal$", Conversions.ToString(leftStar)).Replace("$ineffstar$", Conversions.ToString(rightStal))
 											.Replace("$rmntprdu$", Conversions.ToString(rMntPrDU));
-										updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno2) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", subtype, xsect_type2);
+										updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno2) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", messageId, message);
 									}
 									if (leftStar > abutStaLD && strucIndex == 1)
 									{
-										subtype = "ST IF 05S2L";
-										xsect_type2 = getMessage(messageArrayList, subtype).Replace("$profilename$", frequency).Replace("$strucname$", groupName).Replace("$ineffstal$", Conversions.ToString(leftStar)).Replace("$abutstal$", Conversions.ToString(abutStaLD));
-										updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno2) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", subtype, xsect_type2);
+										messageId = "ST IF 05S2L";
+										message = getMessage(messageArrayList, messageId).Replace("$profilename$", frequency).Replace("$strucname$", groupName).Replace("$ineffstal$", Conversions.ToString(leftStar)).Replace("$abutstal$", Conversions.ToString(abutStaLD));
+										updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno2) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", messageId, message);
 									}
 									if (leftStar > lIfStaCompU && Operators.CompareString(frequency, highestFrequency_sf, false).Equals(0) && dnDist < openHeight)
 									{
-										subtype = "ST IF 06S2L";
-										xsect_type2 = getMessage(messageArrayList, subtype).Replace("$profilename$", frequency).Replace("$strucname$", groupName).Replace("$ineffstal$", Conversions.ToString(leftStar)).Replace("$compineffstal$", Conversions.ToString(lIfStaCompU)).Replace("$dndist$", Conversions.ToString(dnDist))
+										messageId = "ST IF 06S2L";
+										message = getMessage(messageArrayList, messageId).Replace("$profilename$", frequency).Replace("$strucname$", groupName).Replace("$ineffstal$", Conversions.ToString(leftStar)).Replace("$compineffstal$", Conversions.ToString(lIfStaCompU)).Replace("$dndist$", Conversions.ToString(dnDist))
 											.Replace("$openheight$", Conversions.ToString(openHeight));
-										updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno2) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", subtype, xsect_type2);
+										updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno2) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", messageId, message);
 									}
 								}
 							}
 							if (leftIneff1 != -9999f && strucIndex == 1 && secno1_1 == 1f && secno1_2 != 3f)
 							{
-								subtype = "ST IF 07S1L";
-								xsect_type2 = getMessage(messageArrayList, subtype).Replace("$profilename$", frequency).Replace("$strucname$", groupName);
-								updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno1) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", subtype, xsect_type2);
+								messageId = "ST IF 07S1L";
+								message = getMessage(messageArrayList, messageId).Replace("$profilename$", frequency).Replace("$strucname$", groupName);
+								updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno1) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", messageId, message);
 							}
 							if (!(rightIneff1 == -9999f) & strucIndex == 1 && secno1_1 == 1f && secno1_2 != 3f)
 							{
-								subtype = "ST IF 07S1R";
-								xsect_type2 = getMessage(messageArrayList, subtype).Replace("$profilename$", frequency).Replace("$strucname$", groupName);
-								updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno1) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", subtype, xsect_type2);
+								messageId = "ST IF 07S1R";
+								message = getMessage(messageArrayList, messageId).Replace("$profilename$", frequency).Replace("$strucname$", groupName);
+								updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno1) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", messageId, message);
 							}
 							if (!(leftIneff4 == -9999f) & strucIndex == 1 && secno4_1 == 4f && secno4_2 != 2f)
 							{
-								subtype = "ST IF 07S4L";
-								xsect_type2 = getMessage(messageArrayList, subtype).Replace("$profilename$", frequency).Replace("$strucname$", groupName);
-								updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno4) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", subtype, xsect_type2);
+								messageId = "ST IF 07S4L";
+								message = getMessage(messageArrayList, messageId).Replace("$profilename$", frequency).Replace("$strucname$", groupName);
+								updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno4) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", messageId, message);
 							}
 							if (!(rightIneff4 == -9999f) & strucIndex == 1 && secno4_1 == 4f && secno4_2 != 2f)
 							{
-								subtype = "ST IF 07S4R";
-								xsect_type2 = getMessage(messageArrayList, subtype).Replace("$profilename$", frequency).Replace("$strucname$", groupName);
-								updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno4) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", subtype, xsect_type2);
+								messageId = "ST IF 07S4R";
+								message = getMessage(messageArrayList, messageId).Replace("$profilename$", frequency).Replace("$strucname$", groupName);
+								updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno4) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", messageId, message);
 							}
 							permRiver = "";
 							permReach = "";
@@ -667,15 +667,15 @@ namespace checkras
 								permRs = Conversions.ToSingle(parts[2]);
 								if (Operators.CompareString(river, permRiver, false) == 0 && Operators.CompareString(reach, permReach, false) == 0 && permRs == secno3 && strucIndex == 1 && groupName.Contains("-UP"))
 								{
-									subtype = "ST IF 08S3";
-									xsect_type2 = getMessage(messageArrayList, subtype).Replace("$profilename$", frequency).Replace("$strucname$", groupName);
-									updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno3) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", subtype, xsect_type2);
+									messageId = "ST IF 08S3";
+									message = getMessage(messageArrayList, messageId).Replace("$profilename$", frequency).Replace("$strucname$", groupName);
+									updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno3) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", messageId, message);
 								}
 								if (Operators.CompareString(river, permRiver, false) == 0 && Operators.CompareString(reach, permReach, false) == 0 && permRs == secno2 && strucIndex == 1 && groupName.Contains("-DN"))
 								{
-									subtype = "ST IF 08S2";
-									xsect_type2 = getMessage(messageArrayList, subtype).Replace("$profilename$", frequency).Replace("$strucname$", groupName);
-									updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno2) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", subtype, xsect_type2);
+									messageId = "ST IF 08S2";
+									message = getMessage(messageArrayList, messageId).Replace("$profilename$", frequency).Replace("$strucname$", groupName);
+									updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(secno2) + "|" + Conversions.ToString(rs), struc, "STRUCTURE CHECK", messageId, message);
 								}
 							}
 						}
@@ -683,128 +683,128 @@ namespace checkras
 						{
 							if (ineffStaLU == -9999f && struc2.Contains("-UP"))
 							{
-								subtype = "ST IF 01S3L";
-								xsect_type2 = getMessage(messageArrayList, subtype).Replace("$profilename$", highestFrequency_sf).Replace("$strucname$", struc)
+								messageId = "ST IF 01S3L";
+								message = getMessage(messageArrayList, messageId).Replace("$profilename$", highestFrequency_sf).Replace("$strucname$", struc)
 									.Replace("$groupname$", groupName)
 									.Replace("$lmntprdu$", Conversions.ToString(lMntPrDU));
-								updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(rs), struc, "STRUCTURE CHECK", subtype, xsect_type2);
+								updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(rs), struc, "STRUCTURE CHECK", messageId, message);
 							}
 							if (ineffStaRU == -9999f && struc2.Contains("-UP"))
 							{
-								subtype = "ST IF 01S3R";
-								xsect_type2 = getMessage(messageArrayList, subtype).Replace("$profilename$", highestFrequency_sf).Replace("$strucname$", struc)
+								messageId = "ST IF 01S3R";
+								message = getMessage(messageArrayList, messageId).Replace("$profilename$", highestFrequency_sf).Replace("$strucname$", struc)
 									.Replace("$groupname$", groupName)
 									.Replace("$rmntprdu$", Conversions.ToString(rMntPrDU));
-								updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(rs), struc, "STRUCTURE CHECK", subtype, xsect_type2);
+								updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(rs), struc, "STRUCTURE CHECK", messageId, message);
 							}
 							if (ineffStaLD == -9999f && struc2.Contains("-DN"))
 							{
-								subtype = "ST IF 01S2L";
-								xsect_type2 = getMessage(messageArrayList, subtype).Replace("$profilename$", lowestFrequency_weir).Replace("$strucname$", struc)
+								messageId = "ST IF 01S2L";
+								message = getMessage(messageArrayList, messageId).Replace("$profilename$", lowestFrequency_weir).Replace("$strucname$", struc)
 									.Replace("$groupname$", groupName)
 									.Replace("$wsel$", Conversions.ToString(wsel2));
-								updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(rs), struc, "STRUCTURE CHECK", subtype, xsect_type2);
+								updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(rs), struc, "STRUCTURE CHECK", messageId, message);
 							}
 							if (ineffStaRD == -9999f && struc2.Contains("-DN"))
 							{
-								subtype = "ST IF 01S2R";
-								xsect_type2 = getMessage(messageArrayList, subtype).Replace("$profilename$", lowestFrequency_weir).Replace("$strucname$", struc)
+								messageId = "ST IF 01S2R";
+								message = getMessage(messageArrayList, messageId).Replace("$profilename$", lowestFrequency_weir).Replace("$strucname$", struc)
 									.Replace("$groupname$", groupName)
 									.Replace("$wsel$", Conversions.ToString(wsel2));
-								updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(rs), struc, "STRUCTURE CHECK", subtype, xsect_type2);
+								updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(rs), struc, "STRUCTURE CHECK", messageId, message);
 							}
 						}
 						if (Operators.CompareString(lowestFrequency_weir, "", false) != 0)
 						{
 							if (ineffStaLU == -9999f && struc2.Contains("-UP"))
 							{
-								subtype = "ST IF 02S3L";
-								xsect_type2 = getMessage(messageArrayList, subtype).Replace("$profilename$", lowestFrequency_weir).Replace("$strucname$", groupName)
+								messageId = "ST IF 02S3L";
+								message = getMessage(messageArrayList, messageId).Replace("$profilename$", lowestFrequency_weir).Replace("$strucname$", groupName)
 									.Replace("$groupname$", groupName)
 									.Replace("$lmntprdu$", Conversions.ToString(lMntPrDU));
-								updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(rs), struc, "STRUCTURE CHECK", subtype, xsect_type2);
+								updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(rs), struc, "STRUCTURE CHECK", messageId, message);
 							}
 							if (ineffStaRU == -9999f && struc2.Contains("-UP"))
 							{
-								subtype = "ST IF 02S3R";
-								xsect_type2 = getMessage(messageArrayList, subtype).Replace("$profilename$", lowestFrequency_weir).Replace("$strucname$", struc)
+								messageId = "ST IF 02S3R";
+								message = getMessage(messageArrayList, messageId).Replace("$profilename$", lowestFrequency_weir).Replace("$strucname$", struc)
 									.Replace("$groupname$", groupName)
 									.Replace("$rmntprdu$", Conversions.ToString(rMntPrDU));
-								updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(rs), struc, "STRUCTURE CHECK", subtype, xsect_type2);
+								updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(rs), struc, "STRUCTURE CHECK", messageId, message);
 							}
 							if (ineffStaLD == -9999f && struc2.Contains("-DN"))
 							{
-								subtype = "ST IF 02S2L";
-								xsect_type2 = getMessage(messageArrayList, subtype).Replace("$profilename$", lowestFrequency_weir).Replace("$strucname$", struc)
+								messageId = "ST IF 02S2L";
+								message = getMessage(messageArrayList, messageId).Replace("$profilename$", lowestFrequency_weir).Replace("$strucname$", struc)
 									.Replace("$groupname$", groupName)
 									.Replace("$wsel$", Conversions.ToString(wsel2))
 									.Replace("$LeftIneffSta$", Conversions.ToString(ineffStaLD));
-								updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(rs), struc, "STRUCTURE CHECK", subtype, xsect_type2);
+								updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(rs), struc, "STRUCTURE CHECK", messageId, message);
 							}
 							if (ineffStaRD == -9999f && struc2.Contains("-DN"))
 							{
-								subtype = "ST IF 02S2R";
-								xsect_type2 = getMessage(messageArrayList, subtype).Replace("$profilename$", lowestFrequency_weir).Replace("$strucname$", struc)
+								messageId = "ST IF 02S2R";
+								message = getMessage(messageArrayList, messageId).Replace("$profilename$", lowestFrequency_weir).Replace("$strucname$", struc)
 									.Replace("$groupname$", groupName)
 									.Replace("$wsel$", Conversions.ToString(wsel2))
 									.Replace("$RightIneffSta$", Conversions.ToString(ineffStaRD));
-								updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(rs), struc, "STRUCTURE CHECK", subtype, xsect_type2);
+								updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(rs), struc, "STRUCTURE CHECK", messageId, message);
 							}
 						}
 						if (Operators.CompareString(highestFrequency_gate, "", false) != 0 && Operators.CompareString(highestFrequency_gate, frequency, false) == 0)
 						{
 							if (ineffStaLD == -9999f && struc2.Contains("-DN"))
 							{
-								subtype = "ST IF 01S2Lg";
-								xsect_type2 = getMessage(messageArrayList, subtype).Replace("$profilename$", highestFrequency_gate).Replace("$strucname$", struc)
+								messageId = "ST IF 01S2Lg";
+								message = getMessage(messageArrayList, messageId).Replace("$profilename$", highestFrequency_gate).Replace("$strucname$", struc)
 									.Replace("$groupname$", groupName)
 									.Replace("$gateid$", gateName)
 									.Replace("$wsel$", Conversions.ToString(wsel2));
-								updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(rs), struc, "STRUCTURE CHECK", subtype, xsect_type2);
+								updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(rs), struc, "STRUCTURE CHECK", messageId, message);
 							}
 							if (ineffStaRD == -9999f && struc2.Contains("-DN"))
 							{
-								subtype = "ST IF 01S2Rg";
-								xsect_type2 = getMessage(messageArrayList, subtype).Replace("$profilename$", highestFrequency_gate).Replace("$strucname$", struc)
+								messageId = "ST IF 01S2Rg";
+								message = getMessage(messageArrayList, messageId).Replace("$profilename$", highestFrequency_gate).Replace("$strucname$", struc)
 									.Replace("$gateid$", gateName)
 									.Replace("$groupname$", groupName)
 									.Replace("$wsel$", Conversions.ToString(wsel2));
-								updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(rs), struc, "STRUCTURE CHECK", subtype, xsect_type2);
+								updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(rs), struc, "STRUCTURE CHECK", messageId, message);
 							}
 							if (ineffStaLU == -9999f && struc2.Contains("-UP"))
 							{
-								subtype = "ST IF 01S3Lg";
-								xsect_type2 = getMessage(messageArrayList, subtype).Replace("$profilename$", highestFrequency_gate).Replace("$strucname$", struc)
+								messageId = "ST IF 01S3Lg";
+								message = getMessage(messageArrayList, messageId).Replace("$profilename$", highestFrequency_gate).Replace("$strucname$", struc)
 									.Replace("$groupname$", groupName)
 									.Replace("$gateid$", gateName)
 									.Replace("$lmntprdu$", Conversions.ToString(lMntPrDU));
-								updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(rs), struc, "STRUCTURE CHECK", subtype, xsect_type2);
+								updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(rs), struc, "STRUCTURE CHECK", messageId, message);
 							}
 							if (ineffStaRU == -9999f && struc2.Contains("-UP"))
 							{
-								subtype = "ST IF 01S3Rg";
-								xsect_type2 = getMessage(messageArrayList, subtype).Replace("$profilename$", highestFrequency_gate).Replace("$strucname$", struc)
+								messageId = "ST IF 01S3Rg";
+								message = getMessage(messageArrayList, messageId).Replace("$profilename$", highestFrequency_gate).Replace("$strucname$", struc)
 									.Replace("$gateid$", gateName)
 									.Replace("$groupname$", groupName)
 									.Replace("$rmntprdu$", Conversions.ToString(rMntPrDU));
-								updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(rs), struc, "STRUCTURE CHECK", subtype, xsect_type2);
+								updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(rs), struc, "STRUCTURE CHECK", messageId, message);
 							}
 							if (ineffStaLU == -9999f && struc2.Contains("-UP"))
 							{
-								subtype = "ST IF 02S3Lg";
-								xsect_type2 = getMessage(messageArrayList, subtype).Replace("$profilename$", highestFrequency_gate).Replace("$strucname$", groupName).Replace("$gateid$", gateName)
+								messageId = "ST IF 02S3Lg";
+								message = getMessage(messageArrayList, messageId).Replace("$profilename$", highestFrequency_gate).Replace("$strucname$", groupName).Replace("$gateid$", gateName)
 									.Replace("$groupname$", groupName)
 									.Replace("$lmntprdu$", Conversions.ToString(lMntPrDU));
-								updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(rs), struc, "STRUCTURE CHECK", subtype, xsect_type2);
+								updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(rs), struc, "STRUCTURE CHECK", messageId, message);
 							}
 							if (ineffStaRU == -9999f && struc2.Contains("-UP"))
 							{
-								subtype = "ST IF 02S3Rg";
-								xsect_type2 = getMessage(messageArrayList, subtype).Replace("$profilename$", highestFrequency_gate).Replace("$strucname$", struc)
+								messageId = "ST IF 02S3Rg";
+								message = getMessage(messageArrayList, messageId).Replace("$profilename$", highestFrequency_gate).Replace("$strucname$", struc)
 									.Replace("$gateid$", gateName)
 									.Replace("$groupname$", groupName)
 									.Replace("$rmntprdu$", Conversions.ToString(rMntPrDU));
-								updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(rs), struc, "STRUCTURE CHECK", subtype, xsect_type2);
+								updateReportRecord(reportRec, oMissing, river, reach, Conversions.ToString(rs), struc, "STRUCTURE CHECK", messageId, message);
 							}
 						}
 					}
