@@ -136,7 +136,7 @@ namespace checkras
             float blockStaLeft = -9999;
             float blockStaRight = -9999;
 
-            string newTempID = "";
+            string messageId = "";
             try
             {
                 sql = "Select * From report";
@@ -760,15 +760,15 @@ namespace checkras
                             {
                                 if (xs_ineffGrElevL != -9999 && xs_wsel > xs_ineffGrElevL && xs_wsel <= xs_ineffelvl)
                                 {
-                                    newTempID = "XS IF 01L";
-                                    largeMessage = getMessage(allMessages, newTempID);
+                                    messageId = "XS IF 01L";
+                                    largeMessage = getMessage(allMessages, messageId);
                                     largeMessage = largeMessage.Replace("$assignedname$", loopFrequency);
                                     largeMessage = largeMessage.Replace("$wsel$", xs_wsel.ToString());
                                     largeMessage = largeMessage.Replace("$grelv$", xs_ineffGrElevL.ToString());
                                     largeMessage = largeMessage.Replace("$ineffell$", xs_ineffelvl.ToString());
                                     message = largeMessage;
 
-                                    updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
+                                    updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, messageId, message);
                                 }
                             }
 
@@ -880,14 +880,14 @@ namespace checkras
                             {
                                 if (xs_ineffGrElevR != -9999 && xs_wsel > xs_ineffGrElevR && xs_wsel <= xs_ineffelvr)
                                 {
-                                    newTempID = "XS IF 01R";
-                                    largeMessage = getMessage(allMessages, newTempID);
+                                    messageId = "XS IF 01R";
+                                    largeMessage = getMessage(allMessages, messageId);
                                     largeMessage = largeMessage.Replace("$assignedname$", loopFrequency);
                                     largeMessage = largeMessage.Replace("$wsel$", xs_wsel.ToString());
                                     largeMessage = largeMessage.Replace("$grelv$", xs_ineffGrElevR.ToString());
                                     largeMessage = largeMessage.Replace("$ineffelr$", xs_ineffelvr.ToString());
                                     message = largeMessage;
-                                    updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
+                                    updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, messageId, message);
 
                                 }
                             }
@@ -1436,20 +1436,20 @@ namespace checkras
 
                         if (xs_ineffopt != -9999 && lidOption.Contains("DL"))
                         {
-                            newTempID = "XS DF 01L";
-                            largeMessage = getMessage(allMessages, newTempID);
+                            messageId = "XS DF 01L";
+                            largeMessage = getMessage(allMessages, messageId);
                             largeMessage = largeMessage.Replace("$assignedname$", lowestFrequency);
                             message = largeMessage;
-                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
+                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, messageId, message);
                         }
 
                         if (xs_ineffopt != -9999 && lidOption.Contains("DR"))
                         {
-                            newTempID = "XS DF 01R";
-                            largeMessage = getMessage(allMessages, newTempID);
+                            messageId = "XS DF 01R";
+                            largeMessage = getMessage(allMessages, messageId);
                             largeMessage = largeMessage.Replace("$assignedname$", lowestFrequency);
                             message = largeMessage;
-                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
+                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, messageId, message);
                         }
 
                         if (oldTempID != tempID)
@@ -1697,10 +1697,10 @@ namespace checkras
                                     if (reacheOverLapFlag)
                                     {
 
-                                        newTempID = "XS BO 01L";
-                                        largeMessage = getMessage(allMessages, newTempID);
+                                        messageId = "XS BO 01L";
+                                        largeMessage = getMessage(allMessages, messageId);
                                         message = largeMessage;
-                                        updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
+                                        updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, messageId, message);
                                     }
                                 }
                                 else if (lstblokOptLeft.Count > 1)
@@ -1756,10 +1756,10 @@ namespace checkras
 
                                         if (reacheOverLapFlag)
                                         {
-                                            newTempID = "XS BO 02L";
-                                            largeMessage = getMessage(allMessages, newTempID);
+                                            messageId = "XS BO 02L";
+                                            largeMessage = getMessage(allMessages, messageId);
                                             message = largeMessage;
-                                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
+                                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, messageId, message);
                                         }
                                     }
                                 }
@@ -1790,10 +1790,10 @@ namespace checkras
 
                                     if (reacheOverLapFlagRight)
                                     {
-                                        newTempID = "XS BO 01R";
-                                        largeMessage = getMessage(allMessages, newTempID);
+                                        messageId = "XS BO 01R";
+                                        largeMessage = getMessage(allMessages, messageId);
                                         message = largeMessage;
-                                        updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
+                                        updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, messageId, message);
                                     }
                                 }
                                 else if (lstblokOptRight.Count > 1)
@@ -1846,10 +1846,10 @@ namespace checkras
 
                                         if (reacheOverLapFlagRight)
                                         {
-                                            newTempID = "XS BO 02R";
-                                            largeMessage = getMessage(allMessages, newTempID);
+                                            messageId = "XS BO 02R";
+                                            largeMessage = getMessage(allMessages, messageId);
                                             message = largeMessage;
-                                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
+                                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, messageId, message);
                                         }
                                     }
                                 }
@@ -1859,51 +1859,51 @@ namespace checkras
                         //XS DT 01
                         if (xs_rlenlob != -9999 && xs_rlenchl != -9999 && xs_rlenrob != -9999 && (xs_rlenlob - xs_rlenchl) > 25 && (xs_rlenrob - xs_rlenchl) > 25 && xs_struc == "")
                         {
-                            newTempID = "XS DT 01";
-                            largeMessage = getMessage(allMessages, newTempID);
+                            messageId = "XS DT 01";
+                            largeMessage = getMessage(allMessages, messageId);
                             largeMessage = largeMessage.Replace("$lob$", xs_rlenlob.ToString());
                             largeMessage = largeMessage.Replace("$chl$", xs_rlenchl.ToString());
                             largeMessage = largeMessage.Replace("$rob$", xs_rlenrob.ToString());
                             message = largeMessage;
-                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
+                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, messageId, message);
                         }
 
                         //XS DT 02R
                         if (xs_rlenrob != -9999 && xs_rlenchl != -9999 && (xs_rlenrob / xs_rlenchl) > 2)
                         {
-                            newTempID = "XS DT 02R";
-                            largeMessage = getMessage(allMessages, newTempID);
+                            messageId = "XS DT 02R";
+                            largeMessage = getMessage(allMessages, messageId);
                             largeMessage = largeMessage.Replace("$rob$", xs_rlenrob.ToString());
                             largeMessage = largeMessage.Replace("$chl$", xs_rlenchl.ToString());
                             message = largeMessage;
-                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
+                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, messageId, message);
                         }
 
                         //XS DT 02L
                         if (xs_rlenlob != -9999 && xs_rlenchl != -9999 && (xs_rlenlob / xs_rlenchl) > 2)
                         {
-                            newTempID = "XS DT 02L";
-                            largeMessage = getMessage(allMessages, newTempID);
+                            messageId = "XS DT 02L";
+                            largeMessage = getMessage(allMessages, messageId);
                             largeMessage = largeMessage.Replace("$lob$", xs_rlenlob.ToString());
                             largeMessage = largeMessage.Replace("$chl$", xs_rlenchl.ToString());
                             message = largeMessage;
-                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
+                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, messageId, message);
                         }
 
                         if (xs_ineffNumLeft > 1)
                         {
-                            newTempID = "XS IF 02L";
-                            largeMessage = getMessage(allMessages, newTempID);
+                            messageId = "XS IF 02L";
+                            largeMessage = getMessage(allMessages, messageId);
                             message = largeMessage;
-                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
+                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, messageId, message);
                         }
 
                         if (xs_ineffNumRight > 1)
                         {
-                            newTempID = "XS IF 02R";
-                            largeMessage = getMessage(allMessages, newTempID);
+                            messageId = "XS IF 02R";
+                            largeMessage = getMessage(allMessages, messageId);
                             message = largeMessage;
-                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
+                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, messageId, message);
                         }
 
                         if (ineffLeftNames.Count > 0)
@@ -1920,12 +1920,12 @@ namespace checkras
                             }
                             if (xs_bankstal < xs_stal && xs_stal != -9999)
                             {
-                                newTempID = "XS IF 03L";
-                                largeMessage = getMessage(allMessages, newTempID);
+                                messageId = "XS IF 03L";
+                                largeMessage = getMessage(allMessages, messageId);
                                 largeMessage = largeMessage.Replace("$ineffstal$", xs_stal.ToString());
                                 largeMessage = largeMessage.Replace("$bankstal$", xs_bankstal.ToString());
                                 message = largeMessage;
-                                updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
+                                updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, messageId, message);
                             }
                         }
 
@@ -1944,82 +1944,82 @@ namespace checkras
                             }
                             if (xs_bankstar > xs_star && xs_star != -9999)
                             {
-                                newTempID = "XS IF 03R";
-                                largeMessage = getMessage(allMessages, newTempID);
+                                messageId = "XS IF 03R";
+                                largeMessage = getMessage(allMessages, messageId);
                                 largeMessage = largeMessage.Replace("$ineffstar$", xs_star.ToString());
                                 largeMessage = largeMessage.Replace("$bankstar$", xs_bankstar.ToString());
                                 message = largeMessage;
-                                updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
+                                updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, messageId, message);
                             }
                         }
 
                         if (lidOption.Contains("EL") && xs_struc == "" && xs_effstal == xs_grrdStalst)
                         {
-                            newTempID = "XS EC 01L";
-                            largeMessage = getMessage(allMessages, newTempID);
+                            messageId = "XS EC 01L";
+                            largeMessage = getMessage(allMessages, messageId);
                             largeMessage = largeMessage.Replace("$assignedname$", lowestFrequency);
                             largeMessage = largeMessage.Replace("$wsel$", xs_wsel.ToString());
                             largeMessage = largeMessage.Replace("$grelv$", xs_grrdElvlst.ToString());
                             message = largeMessage;
-                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
+                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, messageId, message);
                         }
 
 
 
                         if (lidOption.Contains("ER") && xs_struc == "" && xs_effstar == xs_grrdStaLast)
                         {
-                            newTempID = "XS EC 01R";
-                            largeMessage = getMessage(allMessages, newTempID);
+                            messageId = "XS EC 01R";
+                            largeMessage = getMessage(allMessages, messageId);
                             largeMessage = largeMessage.Replace("$assignedname$", lowestFrequency);
                             largeMessage = largeMessage.Replace("$wsel$", xs_wsel.ToString());
                             largeMessage = largeMessage.Replace("$grelv$", xs_grrdElvLast.ToString());
                             message = largeMessage;
-                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
+                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, messageId, message);
                         }
 
                         if (lidOption.Contains("EL") && xs_struc.Contains("-UP") && xs_effstal == xs_grStalst)
                         {
-                            newTempID = "XS EC 01BUL";
-                            largeMessage = getMessage(allMessages, newTempID);
+                            messageId = "XS EC 01BUL";
+                            largeMessage = getMessage(allMessages, messageId);
                             largeMessage = largeMessage.Replace("$assignedname$", lowestFrequency);
                             largeMessage = largeMessage.Replace("$wsel$", xs_wsel.ToString());
 
                             largeMessage = largeMessage.Replace("$grelv$", xs_grElvlst.ToString());
                             message = largeMessage;
-                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
+                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, messageId, message);
                         }
 
                         if (lidOption.Contains("ER") && xs_struc.Contains("-UP") && xs_effstar == xs_grStaLast)
                         {
-                            newTempID = "XS EC 01BUR";
-                            largeMessage = getMessage(allMessages, newTempID);
+                            messageId = "XS EC 01BUR";
+                            largeMessage = getMessage(allMessages, messageId);
                             largeMessage = largeMessage.Replace("$assignedname$", lowestFrequency);
                             largeMessage = largeMessage.Replace("$wsel$", xs_wsel.ToString());
                             largeMessage = largeMessage.Replace("$grelv$", xs_grElvLast.ToString());
                             message = largeMessage;
-                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
+                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, messageId, message);
                         }
 
                         if (lidOption.Contains("EL") && xs_struc.Contains("-DN") && xs_effstal == xs_grStalst)
                         {
-                            newTempID = "XS EC 01BDL";
-                            largeMessage = getMessage(allMessages, newTempID);
+                            messageId = "XS EC 01BDL";
+                            largeMessage = getMessage(allMessages, messageId);
                             largeMessage = largeMessage.Replace("$assignedname$", lowestFrequency);
                             largeMessage = largeMessage.Replace("$wsel$", xs_wsel.ToString());
                             largeMessage = largeMessage.Replace("$grelv$", xs_grElvlst.ToString());
                             message = largeMessage;
-                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
+                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, messageId, message);
                         }
 
                         if (lidOption.Contains("ER") && xs_struc.Contains("-DN") && xs_effstar == xs_grStaLast)
                         {
-                            newTempID = "XS EC 01BDR";
-                            largeMessage = getMessage(allMessages, newTempID);
+                            messageId = "XS EC 01BDR";
+                            largeMessage = getMessage(allMessages, messageId);
                             largeMessage = largeMessage.Replace("$assignedname$", lowestFrequency);
                             largeMessage = largeMessage.Replace("$wsel$", xs_wsel.ToString());
                             largeMessage = largeMessage.Replace("$grelv$", xs_grElvLast.ToString());
                             message = largeMessage;
-                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
+                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, messageId, message);
                         }
 
                         if (xs_wsel == xs_critws && xs_ineffopt != -9999 && xs_struc == "")
@@ -2033,21 +2033,21 @@ namespace checkras
 
                             if (flag)
                             {
-                                newTempID = "XS CD 01";
-                                largeMessage = getMessage(allMessages, newTempID);
+                                messageId = "XS CD 01";
+                                largeMessage = getMessage(allMessages, messageId);
                                 largeMessage = largeMessage.Replace("$assignedname$", lowestFrequency);
                                 message = largeMessage;
-                                updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
+                                updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, messageId, message);
                             }
                         }
 
                         if (xs_critws != -9999 && xs_nchl < 0.025 && xs_struc == "" && xs_nchl != -9999)
                         {
-                            newTempID = "XS CD 02";
-                            largeMessage = getMessage(allMessages, newTempID);
+                            messageId = "XS CD 02";
+                            largeMessage = getMessage(allMessages, messageId);
                             largeMessage = largeMessage.Replace("$assignedname$", lowestFrequency);
                             message = largeMessage;
-                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
+                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, messageId, message);
                         }
                         //xs_rlenchl
                         if (xs_rlenchl > 500)
@@ -2064,13 +2064,13 @@ namespace checkras
                         if (xs_sta_levee_l != -9999 && xs_elev_levee_l < xs_wsel)
                         {
 
-                            newTempID = "XS LV 04L";
-                            largeMessage = getMessage(allMessages, newTempID);
+                            messageId = "XS LV 04L";
+                            largeMessage = getMessage(allMessages, messageId);
                             largeMessage = largeMessage.Replace("$assignedname$", lowestFrequency);
                             largeMessage = largeMessage.Replace("$wselev$", xs_wsel.ToString());
                             largeMessage = largeMessage.Replace("$leveel$", xs_elev_levee_l.ToString());
                             message = largeMessage;
-                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
+                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, messageId, message);
                         }
 
                         if (xs_sta_levee_r != -9999 && xs_elev_levee_r < xs_wsel)
@@ -2078,13 +2078,13 @@ namespace checkras
 
 
 
-                            newTempID = "XS LV 04R";
-                            largeMessage = getMessage(allMessages, newTempID);
+                            messageId = "XS LV 04R";
+                            largeMessage = getMessage(allMessages, messageId);
                             largeMessage = largeMessage.Replace("$assignedname$", lowestFrequency);
                             largeMessage = largeMessage.Replace("$wselev$", xs_wsel.ToString());
                             largeMessage = largeMessage.Replace("$leveer$", xs_elev_levee_r.ToString());
                             message = largeMessage;
-                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
+                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, messageId, message);
                         }
 
                         wselMin = -9999;
@@ -2114,8 +2114,8 @@ namespace checkras
 
 
 
-                                    newTempID = "XS LV 05L";
-                                    largeMessage = getMessage(allMessages, newTempID);
+                                    messageId = "XS LV 05L";
+                                    largeMessage = getMessage(allMessages, messageId);
                                     largeMessage = largeMessage.Replace("$assignednameMin$", frequencyMin);
                                     largeMessage = largeMessage.Replace("$assignednameMax$", lowestFrequency);
                                     largeMessage = largeMessage.Replace("$wselMax$", xs_wsel.ToString());
@@ -2123,7 +2123,7 @@ namespace checkras
                                     largeMessage = largeMessage.Replace("$grelv$", leveeElvGrL.ToString());
                                     largeMessage = largeMessage.Replace("$leveeelvl$", xs_elev_levee_l.ToString());
                                     message = largeMessage;
-                                    updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
+                                    updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, messageId, message);
                                 }
                             }
 
@@ -2150,8 +2150,8 @@ namespace checkras
 
 
 
-                                    newTempID = "XS LV 05R";
-                                    largeMessage = getMessage(allMessages, newTempID);
+                                    messageId = "XS LV 05R";
+                                    largeMessage = getMessage(allMessages, messageId);
                                     largeMessage = largeMessage.Replace("$assignednameMin$", frequencyMin);
                                     largeMessage = largeMessage.Replace("$assignednameMax$", lowestFrequency);
                                     largeMessage = largeMessage.Replace("$wselMax$", xs_wsel.ToString());
@@ -2159,7 +2159,7 @@ namespace checkras
                                     largeMessage = largeMessage.Replace("$grelv$", leveeElvGrR.ToString());
                                     largeMessage = largeMessage.Replace("$leveeelvr$", xs_elev_levee_r.ToString());
                                     message = largeMessage;
-                                    updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
+                                    updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, messageId, message);
                                 }
                             }
                         }
@@ -2189,12 +2189,12 @@ namespace checkras
 
                 if (critFlowFlag && fsmIndex != 1)
                 {
-                    newTempID = "XS FS 01";
-                    largeMessage = getMessage(allMessages, newTempID);
+                    messageId = "XS FS 01";
+                    largeMessage = getMessage(allMessages, messageId);
                     largeMessage = largeMessage.Replace("$streamname$", xs_riv);
                     largeMessage = largeMessage.Replace("$frictionslopename$", fsmName.ToString());
                     message = largeMessage;
-                    updateReportRecord(rsReport, missingValue, "", "", "", "", checkType, newTempID, message);
+                    updateReportRecord(rsReport, missingValue, "", "", "", "", checkType, messageId, message);
                 }
 
                 xs_dist = -9999;
@@ -2485,10 +2485,10 @@ namespace checkras
                                 {
                                     if ((string)item == xs_riv + "=" + xs_reach + "=" + xs_xsrs.ToString().Trim())
                                     {
-                                        newTempID = "XS GD 01";
-                                        largeMessage = getMessage(allMessages, newTempID);
+                                        messageId = "XS GD 01";
+                                        largeMessage = getMessage(allMessages, messageId);
                                         message = largeMessage;
-                                        updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
+                                        updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, messageId, message);
                                         break;
                                     }
                                 }
@@ -2505,11 +2505,11 @@ namespace checkras
                             {
                                 if (dif < 3.5)
                                 {
-                                    newTempID = "XS LV 03L";
-                                    largeMessage = getMessage(allMessages, newTempID);
+                                    messageId = "XS LV 03L";
+                                    largeMessage = getMessage(allMessages, messageId);
                                     largeMessage = largeMessage.Replace("$lfrbrd$", System.Math.Round(dif, 2).ToString());
                                     message = largeMessage;
-                                    updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
+                                    updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, messageId, message);
                                 }
                             }
                         }
@@ -2524,11 +2524,11 @@ namespace checkras
                             {
                                 if (dif < 3.5)
                                 {
-                                    newTempID = "XS LV 03R";
-                                    largeMessage = getMessage(allMessages, newTempID);
+                                    messageId = "XS LV 03R";
+                                    largeMessage = getMessage(allMessages, messageId);
                                     largeMessage = largeMessage.Replace("$rfrbrd$", System.Math.Round(dif, 2).ToString());
                                     message = largeMessage;
-                                    updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
+                                    updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, messageId, message);
                                 }
                             }
                         }
@@ -2541,11 +2541,11 @@ namespace checkras
                             {
                                 if (dif < 3)
                                 {
-                                    newTempID = "XS LV 01L";
-                                    largeMessage = getMessage(allMessages, newTempID);
+                                    messageId = "XS LV 01L";
+                                    largeMessage = getMessage(allMessages, messageId);
                                     largeMessage = largeMessage.Replace("$lfrbrd$", System.Math.Round(dif, 2).ToString());
                                     message = largeMessage;
-                                    updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
+                                    updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, messageId, message);
                                 }
                             }
                         }
@@ -2558,11 +2558,11 @@ namespace checkras
                             {
                                 if (dif < 3)
                                 {
-                                    newTempID = "XS LV 01R";
-                                    largeMessage = getMessage(allMessages, newTempID);
+                                    messageId = "XS LV 01R";
+                                    largeMessage = getMessage(allMessages, messageId);
                                     largeMessage = largeMessage.Replace("$rfrbrd$", System.Math.Round(dif, 2).ToString());
                                     message = largeMessage;
-                                    updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
+                                    updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, messageId, message);
                                 }
                             }
                         }
@@ -2575,11 +2575,11 @@ namespace checkras
                             {
                                 if (dif < 4)
                                 {
-                                    newTempID = "XS LV 02L";
-                                    largeMessage = getMessage(allMessages, newTempID);
+                                    messageId = "XS LV 02L";
+                                    largeMessage = getMessage(allMessages, messageId);
                                     largeMessage = largeMessage.Replace("$lfrbrd$", System.Math.Round(dif, 2).ToString());
                                     message = largeMessage;
-                                    updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
+                                    updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, messageId, message);
                                 }
                             }
                         }
@@ -2592,11 +2592,11 @@ namespace checkras
                             {
                                 if (dif < 4)
                                 {
-                                    newTempID = "XS LV 02R";
-                                    largeMessage = getMessage(allMessages, newTempID);
+                                    messageId = "XS LV 02R";
+                                    largeMessage = getMessage(allMessages, messageId);
                                     largeMessage = largeMessage.Replace("$rfrbrd$", System.Math.Round(dif, 2).ToString());
                                     message = largeMessage;
-                                    updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
+                                    updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, messageId, message);
                                 }
                             }
                         }
@@ -2607,34 +2607,34 @@ namespace checkras
                         {
                             if (xs_secnoMinusOne == 99 && xs_secno == 99 && xs_qrobMinusOne == -9999 && xs_qlob == -9999)
                             {
-                                newTempID = "XS DC 04L";
-                                largeMessage = getMessage(allMessages, newTempID);
+                                messageId = "XS DC 04L";
+                                largeMessage = getMessage(allMessages, messageId);
                                 largeMessage = largeMessage.Replace("$presecno$", xs_xsrs.ToString());
                                 largeMessage = largeMessage.Replace("$secno$", prevRs.ToString());
                                 message = largeMessage;
-                                updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, prevRs.ToString(), xs_struc, checkType, newTempID, message);
+                                updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, prevRs.ToString(), xs_struc, checkType, messageId, message);
                             }
 
                             if (xs_secnoMinusOne == 99 && xs_secno == 99 && xs_qlobMinusOne == -9999 && xs_qrob == -9999)
                             {
-                                newTempID = "XS DC 04R";
-                                largeMessage = getMessage(allMessages, newTempID);
+                                messageId = "XS DC 04R";
+                                largeMessage = getMessage(allMessages, messageId);
                                 largeMessage = largeMessage.Replace("$presecno$", xs_xsrs.ToString());
                                 largeMessage = largeMessage.Replace("$secno$", prevRs.ToString());
                                 message = largeMessage;
-                                updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, prevRs.ToString(), xs_struc, checkType, newTempID, message);
+                                updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, prevRs.ToString(), xs_struc, checkType, messageId, message);
                             }
 
                             if (xs_secno != 4 && xs_secno != 3 && xs_secno != 2 && xs_struc == "" && xs_rlenchlMinusOne / xs_TOPWIDACT > 1.1 && xs_wselMinusOne != xs_critwsMinusOne && xs_critws == xs_wsel && xs_rlenchlMinusOne > 500)
                             {
-                                newTempID = "XS LC 01";
-                                largeMessage = getMessage(allMessages, newTempID);
+                                messageId = "XS LC 01";
+                                largeMessage = getMessage(allMessages, messageId);
                                 largeMessage = largeMessage.Replace("$ratioVal$", System.Math.Round((xs_rlenchlMinusOne / xs_TOPWIDACT), 2).ToString());
                                 largeMessage = largeMessage.Replace("$secnocritical$", xs_xsrs.ToString());
                                 largeMessage = largeMessage.Replace("$Assigned_Name$", frequencyNA);
 
                                 message = largeMessage;
-                                updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, prevRs.ToString(), xs_struc, checkType, newTempID, message);
+                                updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, prevRs.ToString(), xs_struc, checkType, messageId, message);
                             }
 
                             if (xs_secnoMinusOne == 99 && xs_secno == 99)
@@ -2668,12 +2668,12 @@ namespace checkras
                                 {
                                     if (difVal > 0.5 && (convRatioVal >= 0.7 && convRatioVal <= 1.4) && (maxChanDepthRatioVal >= 0.9 && maxChanDepthRatioVal <= 1.1) && (topWidthVal >= 0.5 && topWidthVal <= 2) && (xs_rlenchlMinusOne / 500f) > 1.1)
                                     {
-                                        newTempID = "XS SP 01";
-                                        largeMessage = getMessage(allMessages, newTempID);
+                                        messageId = "XS SP 01";
+                                        largeMessage = getMessage(allMessages, messageId);
                                         largeMessage = largeMessage.Replace("$secnoup$", prevRs.ToString());
                                         largeMessage = largeMessage.Replace("$secnodn$", xs_xsrs.ToString());
                                         message = largeMessage;
-                                        updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
+                                        updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, messageId, message);
                                     }
                                 }
                             }
@@ -2975,11 +2975,11 @@ namespace checkras
                                 {
                                     if (changeWsItem.idStr == currentId && profileName == changeWsItem.profile)
                                     {
-                                        newTempID = "XS CW 01";
-                                        largeMessage = getMessage(allMessages, newTempID);
+                                        messageId = "XS CW 01";
+                                        largeMessage = getMessage(allMessages, messageId);
                                         largeMessage = largeMessage.Replace("$assignedname$", loopFrequency);
                                         message = largeMessage;
-                                        updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
+                                        updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, messageId, message);
                                     }
                                 }
                             }
@@ -2988,22 +2988,22 @@ namespace checkras
                             {
                                 if (xs_qTotalMinusOne != -9999 && xs_Qtotal != -9999 && xs_Qtotal < xs_qTotalMinusOne && lateralWeirNames.Count <= 0)
                                 {
-                                    newTempID = "XS DC 01";
-                                    largeMessage = getMessage(allMessages, newTempID);
+                                    messageId = "XS DC 01";
+                                    largeMessage = getMessage(allMessages, messageId);
                                     largeMessage = largeMessage.Replace("$assignedname$", loopFrequency);
                                     message = largeMessage;
-                                    updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
+                                    updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, messageId, message);
                                 }
 
                                 if (xs_qTotalMinusOne != -9999 && xs_Qtotal != -9999 && xs_Qtotal != xs_qTotalMinusOne)
                                 {
                                     if (xs_secno == 3 || xs_secno == 2)
                                     {
-                                        newTempID = "XS DC 03";
-                                        largeMessage = getMessage(allMessages, newTempID);
+                                        messageId = "XS DC 03";
+                                        largeMessage = getMessage(allMessages, messageId);
                                         largeMessage = largeMessage.Replace("$assignedname$", loopFrequency);
                                         message = largeMessage;
-                                        updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, newTempID, message);
+                                        updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, xs_xsrs.ToString(), xs_struc, checkType, messageId, message);
                                     }
                                 }
                             }
@@ -3029,63 +3029,63 @@ namespace checkras
 
                 if (allQTotalIsTheSame)
                 {
-                    newTempID = "XS DC 02";
-                    largeMessage = getMessage(allMessages, newTempID);
+                    messageId = "XS DC 02";
+                    largeMessage = getMessage(allMessages, messageId);
                     largeMessage = largeMessage.Replace("$assignedname$", lowestFrequency);
                     message = largeMessage;
-                    updateReportRecord(rsReport, missingValue, "", "", "", "", checkType, newTempID, message);
+                    updateReportRecord(rsReport, missingValue, "", "", "", "", checkType, messageId, message);
                 }
 
                 if (stdStepTolV > 0.01)
                 {
-                    newTempID = "XS CT 01";
-                    largeMessage = getMessage(allMessages, newTempID);
+                    messageId = "XS CT 01";
+                    largeMessage = getMessage(allMessages, messageId);
                     largeMessage = largeMessage.Replace("$wstol$", stdStepTolV.ToString());
                     message = largeMessage;
-                    updateReportRecord(rsReport, missingValue, "", "", "", "", checkType, newTempID, message);
+                    updateReportRecord(rsReport, missingValue, "", "", "", "", checkType, messageId, message);
                 }
 
                 if (criticalTolV > 0.01)
                 {
-                    newTempID = "XS CT 02";
-                    largeMessage = getMessage(allMessages, newTempID);
+                    messageId = "XS CT 02";
+                    largeMessage = getMessage(allMessages, messageId);
                     largeMessage = largeMessage.Replace("$cdtol$", criticalTolV.ToString());
                     message = largeMessage;
-                    updateReportRecord(rsReport, missingValue, "", "", "", "", checkType, newTempID, message);
+                    updateReportRecord(rsReport, missingValue, "", "", "", "", checkType, messageId, message);
                 }
 
                 if (numStdStepTrials < 20)
                 {
-                    newTempID = "XS CT 03";
-                    largeMessage = getMessage(allMessages, newTempID);
+                    messageId = "XS CT 03";
+                    largeMessage = getMessage(allMessages, messageId);
                     largeMessage = largeMessage.Replace("$maxnoiter$", numStdStepTrials.ToString());
                     message = largeMessage;
-                    updateReportRecord(rsReport, missingValue, "", "", "", "", checkType, newTempID, message);
+                    updateReportRecord(rsReport, missingValue, "", "", "", "", checkType, messageId, message);
                 }
 
                 if (flowTolRatioV > 0.001)
                 {
-                    newTempID = "XS CT 04";
-                    largeMessage = getMessage(allMessages, newTempID);
+                    messageId = "XS CT 04";
+                    largeMessage = getMessage(allMessages, messageId);
                     largeMessage = largeMessage.Replace("$flowtol$", flowTolRatioV.ToString());
                     message = largeMessage;
-                    updateReportRecord(rsReport, missingValue, "", "", "", "", checkType, newTempID, message);
+                    updateReportRecord(rsReport, missingValue, "", "", "", "", checkType, messageId, message);
                 }
 
                 if (flowType == "Supercritical Flow")
                 {
-                    newTempID = "XS FR 01";
-                    largeMessage = getMessage(allMessages, newTempID);
+                    messageId = "XS FR 01";
+                    largeMessage = getMessage(allMessages, messageId);
                     message = largeMessage;
-                    updateReportRecord(rsReport, missingValue, "", "", "", "", checkType, newTempID, message);
+                    updateReportRecord(rsReport, missingValue, "", "", "", "", checkType, messageId, message);
                 }
 
                 if (flowType == "Mixed Flow")
                 {
-                    newTempID = "XS FR 02";
-                    largeMessage = getMessage(allMessages, newTempID);
+                    messageId = "XS FR 02";
+                    largeMessage = getMessage(allMessages, messageId);
                     message = largeMessage;
-                    updateReportRecord(rsReport, missingValue, "", "", "", "", checkType, newTempID, message);
+                    updateReportRecord(rsReport, missingValue, "", "", "", "", checkType, messageId, message);
                 }
 
 
@@ -3095,76 +3095,76 @@ namespace checkras
                     {
                         if (boundaryItem.dnType == 1 && !(flowType.Contains("Supercritical")))
                         {
-                            newTempID = "XS SW 01DK";
-                            largeMessage = getMessage(allMessages, newTempID);
+                            messageId = "XS SW 01DK";
+                            largeMessage = getMessage(allMessages, messageId);
                             largeMessage = largeMessage.Replace("$streamname$", boundaryItem.river + ", " + boundaryItem.reach);
                             largeMessage = largeMessage.Replace("$Assigned_Name$", boundaryItem.frequency);
                             message = largeMessage;
-                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, lastRs.ToString(), xs_struc, checkType, newTempID, message);
+                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, lastRs.ToString(), xs_struc, checkType, messageId, message);
                         }
 
                         if (boundaryItem.upType == 1 && !(flowType.Contains("Subcritical")))
                         {
-                            newTempID = "XS SW 01UK";
-                            largeMessage = getMessage(allMessages, newTempID);
+                            messageId = "XS SW 01UK";
+                            largeMessage = getMessage(allMessages, messageId);
                             largeMessage = largeMessage.Replace("$streamname$", boundaryItem.river + ", " + boundaryItem.reach);
                             largeMessage = largeMessage.Replace("$Assigned_Name$", boundaryItem.frequency);
                             message = largeMessage;
-                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, firstRs.ToString(), xs_struc, checkType, newTempID, message);
+                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, firstRs.ToString(), xs_struc, checkType, messageId, message);
                         }
 
                         if (boundaryItem.dnType == 2)
                         {
-                            newTempID = "XS SW 01DC";
-                            largeMessage = getMessage(allMessages, newTempID);
+                            messageId = "XS SW 01DC";
+                            largeMessage = getMessage(allMessages, messageId);
                             largeMessage = largeMessage.Replace("$streamname$", boundaryItem.river + ", " + boundaryItem.reach);
                             largeMessage = largeMessage.Replace("$ffn$", boundaryItem.profile);
                             message = largeMessage;
-                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, lastRs.ToString(), xs_struc, checkType, newTempID, message);
+                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, lastRs.ToString(), xs_struc, checkType, messageId, message);
 
                         }
 
                         if (boundaryItem.upType == 3 && flowType.Contains("Supercritical") && boundaryItem.upSlope != -9999 && firstWsel > firstCritws)
                         {
-                            newTempID = "XS SW 01US";
-                            largeMessage = getMessage(allMessages, newTempID);
+                            messageId = "XS SW 01US";
+                            largeMessage = getMessage(allMessages, messageId);
                             largeMessage = largeMessage.Replace("$streamname$", boundaryItem.river + ", " + boundaryItem.reach);
                             largeMessage = largeMessage.Replace("$Assigned_Name$", boundaryItem.frequency);
                             message = largeMessage;
-                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, firstRs.ToString(), xs_struc, checkType, newTempID, message);
+                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, firstRs.ToString(), xs_struc, checkType, messageId, message);
                         }
 
                         if (boundaryItem.dnType == 4 && !(flowType.Contains("Supercritical")))
                         {
-                            newTempID = "XS SW 01DR";
-                            largeMessage = getMessage(allMessages, newTempID);
+                            messageId = "XS SW 01DR";
+                            largeMessage = getMessage(allMessages, messageId);
                             largeMessage = largeMessage.Replace("$streamname$", boundaryItem.river + ", " + boundaryItem.reach);
                             largeMessage = largeMessage.Replace("$Assigned_Name$", boundaryItem.frequency);
                             message = largeMessage;
-                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, lastRs.ToString(), xs_struc, checkType, newTempID, message);
+                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, lastRs.ToString(), xs_struc, checkType, messageId, message);
                         }
 
 
                         if (boundaryItem.upType == 4 && !(flowType.Contains("Subcritical")))
                         {
-                            newTempID = "XS SW 01UR";
-                            largeMessage = getMessage(allMessages, newTempID);
+                            messageId = "XS SW 01UR";
+                            largeMessage = getMessage(allMessages, messageId);
                             largeMessage = largeMessage.Replace("$streamname$", boundaryItem.river + ", " + boundaryItem.reach);
                             largeMessage = largeMessage.Replace("$Assigned_Name$", boundaryItem.frequency);
                             message = largeMessage;
-                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, firstRs.ToString(), xs_struc, checkType, newTempID, message);
+                            updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, firstRs.ToString(), xs_struc, checkType, messageId, message);
                         }
 
                         if (boundaryItem.dnDischargeStatus == true || boundaryItem.dnWsElevStatus == true)
                         {
                             if (boundaryItem.dnType == 4 && !(flowType.Contains("Supercritical")))
                             {
-                                newTempID = "XS RC 01D";
-                                largeMessage = getMessage(allMessages, newTempID);
+                                messageId = "XS RC 01D";
+                                largeMessage = getMessage(allMessages, messageId);
                                 largeMessage = largeMessage.Replace("$streamname$", boundaryItem.river + ", " + boundaryItem.reach);
                                 largeMessage = largeMessage.Replace("$Assigned_Name$", boundaryItem.frequency);
                                 message = largeMessage;
-                                updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, lastRs.ToString(), xs_struc, checkType, newTempID, message);
+                                updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, lastRs.ToString(), xs_struc, checkType, messageId, message);
                             }
                         }
 
@@ -3172,12 +3172,12 @@ namespace checkras
                         {
                             if (boundaryItem.upType == 4 && !(flowType.Contains("Subcritical")))
                             {
-                                newTempID = "XS RC 01U";
-                                largeMessage = getMessage(allMessages, newTempID);
+                                messageId = "XS RC 01U";
+                                largeMessage = getMessage(allMessages, messageId);
                                 largeMessage = largeMessage.Replace("$streamname$", boundaryItem.river + ", " + boundaryItem.reach);
                                 largeMessage = largeMessage.Replace("$Assigned_Name$", boundaryItem.frequency);
                                 message = largeMessage;
-                                updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, firstRs.ToString(), xs_struc, checkType, newTempID, message);
+                                updateReportRecord(rsReport, missingValue, xs_riv, xs_reach, firstRs.ToString(), xs_struc, checkType, messageId, message);
                             }
                         }
                     }
@@ -3185,24 +3185,24 @@ namespace checkras
 
                 if (junctionNames.Count > 0)
                 {
-                    newTempID = "XS JT 01";
-                    largeMessage = getMessage(allMessages, newTempID);
+                    messageId = "XS JT 01";
+                    largeMessage = getMessage(allMessages, messageId);
                     message = largeMessage;
-                    updateReportRecord(rsReport, missingValue, "", "", "", "", checkType, newTempID, message);
+                    updateReportRecord(rsReport, missingValue, "", "", "", "", checkType, messageId, message);
 
-                    newTempID = "XS JT 02";
+                    messageId = "XS JT 02";
                     foreach (junctionNameClass item in junctionNames)
                     {
                         junctionName = item.junctionName;
                         junctionUp = item.riverReach1;
                         junctionDn = item.riverReach2;
 
-                        largeMessage = getMessage(allMessages, newTempID);
+                        largeMessage = getMessage(allMessages, messageId);
                         largeMessage = largeMessage.Replace("$junctionname$", junctionName);
                         largeMessage = largeMessage.Replace("$riverreach1$", junctionUp);
                         largeMessage = largeMessage.Replace("$riverreach2$", junctionDn);
                         message = largeMessage;
-                        updateReportRecord(rsReport, missingValue, "", "", "", "", checkType, newTempID, message);
+                        updateReportRecord(rsReport, missingValue, "", "", "", "", checkType, messageId, message);
                     }
                 }
 
