@@ -71,7 +71,7 @@ namespace checkras
             int bridgePref = -9999;
             int ds_x = -9999;
             int us_x = -9999;
-            string fwMessages = "FLOODWAY CHECK";
+            string checkType = "FLOODWAY CHECK";
             try
             {
                 sqlString = "Select * From report";
@@ -647,7 +647,7 @@ namespace checkras
                     reportStr += "<td class='sum'>" + fwSum.lateralWeirstation + "</td>";
                     reportStr += "</tr>";
                     reportStr += "</table>";
-                    updateReportRecord(rsReport, missing, "", "", "", "", fwMessages, "", reportStr);
+                    updateReportRecord(rsReport, missing, "", "", "", "", checkType, "", reportStr);
 
                     lAbutStaUp[0] = -9999;
                     rAbutStaUp[0] = -9999;
@@ -925,7 +925,7 @@ namespace checkras
                                     msgStrIndex = "FW ST 01S2";
                                     msgStr = getMessage(messageArray, msgStrIndex);
                                     reportStr = msgStr;
-                                    updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                    updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                 }
                                 if (method[1] == 2 || method[1] == 3)
                                 {
@@ -933,7 +933,7 @@ namespace checkras
                                     msgStr = getMessage(messageArray, msgStrIndex);
                                     msgStr = msgStr.Replace("$encmthd$", method[1].ToString());
                                     reportStr = msgStr;
-                                    updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                    updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                 }
                                 if (effStaLeft[0] < lAbutStaDn[1] && encrStaLeft[1] > lAbutStaDn[1] && encrStaLeft[1] != -9999)
                                 {
@@ -943,7 +943,7 @@ namespace checkras
                                     msgStr = msgStr.Replace("$abutstal$", lAbutStaDn[1].ToString());
                                     msgStr = msgStr.Replace("$encstal$", encrStaLeft[1].ToString());
                                     reportStr = msgStr;
-                                    updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                    updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                 }
                                 if (effStaRight[0] > rAbutStaDn[1] && encrStaRight[1] < rAbutStaDn[1] && encrStaRight[1] != -9999)
                                 {
@@ -953,7 +953,7 @@ namespace checkras
                                     msgStr = msgStr.Replace("$abutstar$", rAbutStaDn[1].ToString());
                                     msgStr = msgStr.Replace("$encstar$", encrStaRight[1].ToString());
                                     reportStr = msgStr;
-                                    updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                    updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                 }
                                 if (encrStaLeft[1] > staLob[1] && encrStaLeft[1] != -9999)
                                 {
@@ -963,7 +963,7 @@ namespace checkras
                                     msgStr = msgStr.Replace("$encstal$", encrStaLeft[1].ToString());
                                     msgStr = msgStr.Replace("$stalob$", staLob[1].ToString());
                                     reportStr = msgStr;
-                                    updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                    updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                 }
                                 if (encrStaRight[1] < staRob[1] && encrStaRight[1] != -9999)
                                 {
@@ -973,7 +973,7 @@ namespace checkras
                                     msgStr = msgStr.Replace("$encstar$", encrStaRight[1].ToString());
                                     msgStr = msgStr.Replace("$starob$", staRob[1].ToString());
                                     reportStr = msgStr;
-                                    updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                    updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                 }
                                 if (method[1] != -9999)
                                 {
@@ -983,7 +983,7 @@ namespace checkras
                                         msgStr = getMessage(messageArray, msgStrIndex);
                                         msgStr = msgStr.Replace("$encmthd$", method[1].ToString());
                                         reportStr = msgStr;
-                                        updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                        updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                     }
                                 }
                                 if (surchargeVal[1] < -0.09)
@@ -992,7 +992,7 @@ namespace checkras
                                     msgStr = getMessage(messageArray, msgStrIndex);
                                     msgStr = msgStr.Replace("$negsurchrg$", surchargeVal[1].ToString());
                                     reportStr = msgStr;
-                                    updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                    updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                 }
                                 if (surchargeVal[1] > aSurcharge)
                                 {
@@ -1001,7 +1001,7 @@ namespace checkras
                                     msgStr = msgStr.Replace("$surcharge$", surchargeVal[1].ToString());
                                     msgStr = msgStr.Replace("$allowsurchrg$", aSurcharge.ToString());
                                     reportStr = msgStr;
-                                    updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                    updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                 }
                                 if (encrStaLeft[1] < effStaLeft[0] && effStaLeft[0] < staLob[1] && method[1] == 1 && encrStaLeft[1] != -9999)
                                 {
@@ -1012,7 +1012,7 @@ namespace checkras
                                     msgStr = msgStr.Replace("$stalob$", staLob[1].ToString());
                                     msgStr = msgStr.Replace("$ineffstal$", effStaLeft[0].ToString());
                                     reportStr = msgStr;
-                                    updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                    updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                 }
                                 if (encrStaRight[1] > effStaRight[0] && effStaRight[0] > staRob[1] && method[1] == 1 && encrStaRight[1] != -9999)
                                 {
@@ -1023,7 +1023,7 @@ namespace checkras
                                     msgStr = msgStr.Replace("$starob$", staRob[1].ToString());
                                     msgStr = msgStr.Replace("$ineffstar$", effStaRight[0].ToString());
                                     reportStr = msgStr;
-                                    updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                    updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                 }
                             }
                             if (bridgePref == 3)
@@ -1048,7 +1048,7 @@ namespace checkras
                                     msgStrIndex = "FW ST 01S3";
                                     msgStr = getMessage(messageArray, msgStrIndex);
                                     reportStr = msgStr;
-                                    updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                    updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                 }
                                 if (method[1] == 2 || method[1] == 3)
                                 {
@@ -1056,7 +1056,7 @@ namespace checkras
                                     msgStr = getMessage(messageArray, msgStrIndex);
                                     msgStr = msgStr.Replace("$encmthd$", method[1].ToString());
                                     reportStr = msgStr;
-                                    updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                    updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                 }
                                 if (encrStaLeft[1] > staLob[1] && encrStaLeft[1] != -9999)
                                 {
@@ -1066,7 +1066,7 @@ namespace checkras
                                     msgStr = msgStr.Replace("$encstal$", encrStaLeft[1].ToString());
                                     msgStr = msgStr.Replace("$stalob$", staLob[1].ToString());
                                     reportStr = msgStr;
-                                    updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                    updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                 }
                                 if (encrStaRight[1] < staRob[1] && encrStaRight[1] != -9999)
                                 {
@@ -1076,7 +1076,7 @@ namespace checkras
                                     msgStr = msgStr.Replace("$encstar$", encrStaRight[1].ToString());
                                     msgStr = msgStr.Replace("$starob$", staRob[1].ToString());
                                     reportStr = msgStr;
-                                    updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                    updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                 }
                                 if (method[1] != -9999)
                                 {
@@ -1086,7 +1086,7 @@ namespace checkras
                                         msgStr = getMessage(messageArray, msgStrIndex);
                                         msgStr = msgStr.Replace("$encmthd$", method[1].ToString());
                                         reportStr = msgStr;
-                                        updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                        updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                     }
                                 }
                                 if (surchargeVal[1] < -0.09)
@@ -1095,7 +1095,7 @@ namespace checkras
                                     msgStr = getMessage(messageArray, msgStrIndex);
                                     msgStr = msgStr.Replace("$negsurchrg$", surchargeVal[1].ToString());
                                     reportStr = msgStr;
-                                    updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                    updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                 }
                                 if (surchargeVal[1] > aSurcharge)
                                 {
@@ -1104,7 +1104,7 @@ namespace checkras
                                     msgStr = msgStr.Replace("$surcharge$", surchargeVal[1].ToString());
                                     msgStr = msgStr.Replace("$allowsurchrg$", aSurcharge.ToString());
                                     reportStr = msgStr;
-                                    updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                    updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                 }
                                 if (encrStaLeft[1] < effStaLeft[0] && effStaLeft[0] < staLob[1] && method[1] == 1 && encrStaLeft[1] != -9999)
                                 {
@@ -1115,7 +1115,7 @@ namespace checkras
                                     msgStr = msgStr.Replace("$stalob$", staLob[1].ToString());
                                     msgStr = msgStr.Replace("$ineffstal$", effStaLeft[0].ToString());
                                     reportStr = msgStr;
-                                    updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                    updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                 }
                                 if (encrStaRight[1] > effStaRight[0] && effStaRight[0] > staRob[1] && method[1] == 1 && encrStaRight[1] != -9999)
                                 {
@@ -1126,7 +1126,7 @@ namespace checkras
                                     msgStr = msgStr.Replace("$starob$", staRob[1].ToString());
                                     msgStr = msgStr.Replace("$ineffstar$", effStaRight[0].ToString());
                                     reportStr = msgStr;
-                                    updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                    updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                 }
                             }
                             //check for blocked bridge stations
@@ -1143,7 +1143,7 @@ namespace checkras
                                         msgStr = msgStr.Replace("$abutstal$", lAbutStaUp[1].ToString());
                                         msgStr = msgStr.Replace("$encstal$", encrStaLeft[1].ToString());
                                         reportStr = msgStr;
-                                        updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                        updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                     }
                                     if (encrStaRight[1] < rAbutStaUp[1] && effStaRight[0] > rAbutStaUp[1] && encrStaRight[1] != -9999)
                                     {
@@ -1154,7 +1154,7 @@ namespace checkras
                                         msgStr = msgStr.Replace("$abutstar$", rAbutStaUp[1].ToString());
                                         msgStr = msgStr.Replace("$encstar$", encrStaRight[1].ToString());
                                         reportStr = msgStr;
-                                        updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                        updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                     }
                                     if (encrStaLeft[1] > staLob[1] && staLob[1] < lAbutStaUp[1] && encrStaLeft[1] != -9999)
                                     {
@@ -1164,7 +1164,7 @@ namespace checkras
                                         msgStr = msgStr.Replace("$encstal$", encrStaLeft[1].ToString());
                                         msgStr = msgStr.Replace("$stalob$", staLob[1].ToString());
                                         reportStr = msgStr;
-                                        updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                        updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                     }
                                     if (encrStaRight[1] < staRob[1] && staRob[1] > rAbutStaUp[1] && encrStaRight[1] != -9999)
                                     {
@@ -1174,7 +1174,7 @@ namespace checkras
                                         msgStr = msgStr.Replace("$encstar$", encrStaRight[1].ToString());
                                         msgStr = msgStr.Replace("$starob$", staRob[1].ToString());
                                         reportStr = msgStr;
-                                        updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                        updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                     }
 
                                     if (struc.IndexOf("Bridge") != -1)
@@ -1187,7 +1187,7 @@ namespace checkras
                                             msgStr = msgStr.Replace("$strucname$", struc);
                                             msgStr = msgStr.Replace("$negsurchrg$", surchargeVal[1].ToString());
                                             reportStr = msgStr;
-                                            updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                            updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                         }
                                         if (surchargeVal[1] > aSurcharge)
                                         {
@@ -1196,7 +1196,7 @@ namespace checkras
                                             msgStr = msgStr.Replace("$surcharge$", surchargeVal[1].ToString());
                                             msgStr = msgStr.Replace("$allowsurchrg$", aSurcharge.ToString());
                                             reportStr = msgStr;
-                                            updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                            updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                         }
                                     }
                                     //bridge upstream
@@ -1208,7 +1208,7 @@ namespace checkras
                                         msgStr = msgStr.Replace("$abutstal$", lAbutStaUp[1].ToString());
                                         msgStr = msgStr.Replace("$encstal$", encrStaLeftBr[1].ToString());
                                         reportStr = msgStr;
-                                        updateReportRecord(rsReport, missing, river, reach, bridgeRs.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                        updateReportRecord(rsReport, missing, river, reach, bridgeRs.ToString(), struc, checkType, msgStrIndex, reportStr);
                                     }
                                     if (effStaRightBr[0] > rAbutStaUp[1] && encrStaRightBr[1] < rAbutStaUp[1] && encrStaRightBr[1] != -9999)
                                     {
@@ -1218,7 +1218,7 @@ namespace checkras
                                         msgStr = msgStr.Replace("$abutstar$", rAbutStaUp[1].ToString());
                                         msgStr = msgStr.Replace("$encstar$", encrStaRightBr[1].ToString());
                                         reportStr = msgStr;
-                                        updateReportRecord(rsReport, missing, river, reach, bridgeRs.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                        updateReportRecord(rsReport, missing, river, reach, bridgeRs.ToString(), struc, checkType, msgStrIndex, reportStr);
                                     }
                                 }
                                 if (struc.IndexOf("-DN") != -1)
@@ -1232,7 +1232,7 @@ namespace checkras
                                         msgStr = msgStr.Replace("$abutstal$", lAbutStaDn[1].ToString());
                                         msgStr = msgStr.Replace("$encstal$", encrStaLeft[1].ToString());
                                         reportStr = msgStr;
-                                        updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                        updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                     }
                                     if (encrStaRight[1] < rAbutStaDn[1] && effStaRight[0] > rAbutStaDn[1] && encrStaRight[1] != -9999)
                                     {
@@ -1243,7 +1243,7 @@ namespace checkras
                                         msgStr = msgStr.Replace("$abutstar$", rAbutStaDn[1].ToString());
                                         msgStr = msgStr.Replace("$encstar$", encrStaRight[1].ToString());
                                         reportStr = msgStr;
-                                        updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                        updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                     }
                                     if (encrStaLeft[1] > staLob[1] && effStaLeft[0] > staLob[1] && staLob[1] < lAbutStaDn[1] && encrStaLeft[1] != -9999)
                                     {
@@ -1253,7 +1253,7 @@ namespace checkras
                                         msgStr = msgStr.Replace("$encstal$", encrStaLeft[1].ToString());
                                         msgStr = msgStr.Replace("$stalob$", staLob[1].ToString());
                                         reportStr = msgStr;
-                                        updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                        updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                     }
                                     if (encrStaRight[1] < staRob[1] && effStaRight[0] < staRob[1] && staRob[1] > rAbutStaDn[1] && encrStaRight[1] != -9999)
                                     {
@@ -1263,7 +1263,7 @@ namespace checkras
                                         msgStr = msgStr.Replace("$encstar$", encrStaRight[1].ToString());
                                         msgStr = msgStr.Replace("$starob$", staRob[1].ToString());
                                         reportStr = msgStr;
-                                        updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                        updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                     }
                                     if (struc.IndexOf("Bridge") != -1)
                                     {
@@ -1275,7 +1275,7 @@ namespace checkras
                                             msgStr = msgStr.Replace("$strucname$", struc);
                                             msgStr = msgStr.Replace("$negsurchrg$", surchargeVal[1].ToString());
                                             reportStr = msgStr;
-                                            updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                            updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                         }
                                         if (surchargeVal[1] > aSurcharge)
                                         {
@@ -1284,7 +1284,7 @@ namespace checkras
                                             msgStr = msgStr.Replace("$surcharge$", surchargeVal[1].ToString());
                                             msgStr = msgStr.Replace("$allowsurchrg$", aSurcharge.ToString());
                                             reportStr = msgStr;
-                                            updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                            updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                         }
                                     }
                                 }
@@ -1307,7 +1307,7 @@ namespace checkras
                                             msgStrIndex = "FW EM 01";
                                             msgStr = getMessage(messageArray, msgStrIndex);
                                             reportStr = msgStr;
-                                            updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                            updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                         }
                                         if (method[1] == 2 || method[1] == 3)
                                         {
@@ -1315,7 +1315,7 @@ namespace checkras
                                             msgStr = getMessage(messageArray, msgStrIndex);
                                             msgStr = msgStr.Replace("$encmethod$", method[1].ToString());
                                             reportStr = msgStr;
-                                            updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                            updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                         }
                                         // check encroachments
                                         if (encrStaLeft[1] > staLob[1] && encrStaLeft[1] != -9999)
@@ -1325,7 +1325,7 @@ namespace checkras
                                             msgStr = msgStr.Replace("$stalob$", staLob[1].ToString());
                                             msgStr = msgStr.Replace("$encrstal$", encrStaLeft[1].ToString());
                                             reportStr = msgStr;
-                                            updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                            updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                         }
                                         if (lobElev[0] > wsel[0])
                                         {
@@ -1334,7 +1334,7 @@ namespace checkras
                                             msgStr = msgStr.Replace("$lobelev$", lobElev[0].ToString());
                                             msgStr = msgStr.Replace("$wsel$", wsel[0].ToString());
                                             reportStr = msgStr;
-                                            updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                            updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                         }
                                         if (encrStaRight[1] < staRob[1] && encrStaRight[1] != -9999 && staRob[1] != -9999)
                                         {
@@ -1343,7 +1343,7 @@ namespace checkras
                                             msgStr = msgStr.Replace("$encrstar$", encrStaRight[1].ToString());
                                             msgStr = msgStr.Replace("$starob$", staRob[1].ToString());
                                             reportStr = msgStr;
-                                            updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                            updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                         }
                                         if (robElev[0] > wsel[0])
                                         {
@@ -1352,7 +1352,7 @@ namespace checkras
                                             msgStr = msgStr.Replace("$wsel$", wsel[0].ToString());
                                             msgStr = msgStr.Replace("$robelev$", robElev[0].ToString());
                                             reportStr = msgStr;
-                                            updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                            updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                         }
                                         if (encrStaLeft[1] < effStaLeft[0] && staLob[1] > effStaLeft[0] && method[1] != -9999 && encrStaLeft[1] != -9999)
                                         {
@@ -1362,7 +1362,7 @@ namespace checkras
                                             msgStr = msgStr.Replace("$stalob$", staLob[1].ToString());
                                             msgStr = msgStr.Replace("$encstal$", encrStaLeft[1].ToString());
                                             reportStr = msgStr;
-                                            updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                            updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                         }
                                         if (encrStaRight[1] > effStaRight[0] && staRob[1] < effStaRight[0] && method[1] != -9999 && encrStaRight[1] != -9999)
                                         {
@@ -1372,7 +1372,7 @@ namespace checkras
                                             msgStr = msgStr.Replace("$starob$", staRob[1].ToString());
                                             msgStr = msgStr.Replace("$encstar$", encrStaRight[1].ToString());
                                             reportStr = msgStr;
-                                            updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                            updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                         }
                                         if (encrStaLeft[1] < staLob[1] && effStaLeft[0] > staLob[1] && encrStaLeft[1] != -9999)
                                         {
@@ -1382,7 +1382,7 @@ namespace checkras
                                             msgStr = msgStr.Replace("$stalob$", staLob[1].ToString());
                                             msgStr = msgStr.Replace("$encstal$", encrStaLeft[1].ToString());
                                             reportStr = msgStr;
-                                            updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                            updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                         }
                                         if (encrStaRight[1] > staRob[1] && effStaRight[0] < staRob[1] && encrStaRight[1] != -9999)
                                         {
@@ -1392,7 +1392,7 @@ namespace checkras
                                             msgStr = msgStr.Replace("$starob$", staRob[1].ToString());
                                             msgStr = msgStr.Replace("$encstar$", encrStaRight[1].ToString());
                                             reportStr = msgStr;
-                                            updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                            updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                         }
                                         if (effStaLeft[1] > staLob[1] && encrStaLeft[1] < staLob[1] && encrStaLeft[1] != -9999)
                                         {
@@ -1402,7 +1402,7 @@ namespace checkras
                                             msgStr = msgStr.Replace("$stalob$", staLob[1].ToString());
                                             msgStr = msgStr.Replace("$encstal$", encrStaLeft[1].ToString());
                                             reportStr = msgStr;
-                                            updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                            updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                         }
                                         if (effStaRight[1] < staRob[1] && encrStaRight[1] > staRob[1] && encrStaRight[1] != -9999)
                                         {
@@ -1412,21 +1412,21 @@ namespace checkras
                                             msgStr = msgStr.Replace("$starob$", staRob[1].ToString());
                                             msgStr = msgStr.Replace("$encstar$", encrStaRight[1].ToString());
                                             reportStr = msgStr;
-                                            updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                            updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                         }
                                         if (slopeLeft[1] == 2 && lobElev[0] < wsel[0])
                                         {
                                             msgStrIndex = "FW FW 03L";
                                             msgStr = getMessage(messageArray, msgStrIndex);
                                             reportStr = msgStr;
-                                            updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                            updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                         }
                                         if (slopeRight[1] == 1 && robElev[0] < wsel[0])
                                         {
                                             msgStrIndex = "FW FW 03R";
                                             msgStr = getMessage(messageArray, msgStrIndex);
                                             reportStr = msgStr;
-                                            updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                            updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                         }
                                         //check surcharge
                                         if (surchargeVal[1] != -9999 && surchargeVal[1] < -0.1)
@@ -1434,7 +1434,7 @@ namespace checkras
                                             msgStrIndex = "FW SC 01";
                                             msgStr = getMessage(messageArray, msgStrIndex);
                                             reportStr = msgStr;
-                                            updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                            updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                         }
                                         if (surchargeVal[1] != -9999 && surchargeVal[1] > aSurcharge)
                                         {
@@ -1443,7 +1443,7 @@ namespace checkras
                                             msgStr = msgStr.Replace("$surcharge$", surchargeVal[1].ToString());
                                             msgStr = msgStr.Replace("$allowsurchrg$", aSurcharge.ToString());
                                             reportStr = msgStr;
-                                            updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                            updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                         }
                                     }
                                     break;
@@ -1456,7 +1456,7 @@ namespace checkras
                                     msgStrIndex = "FW SC 03";
                                     msgStr = getMessage(messageArray, msgStrIndex);
                                     reportStr = msgStr;
-                                    updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                    updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                 }
                             }
                             //compare existing and floodway HECRAS methods
@@ -1467,7 +1467,7 @@ namespace checkras
                                     msgStrIndex = "FW EM 04";
                                     msgStr = getMessage(messageArray, msgStrIndex);
                                     reportStr = msgStr;
-                                    updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                    updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                 }
                                 if (encValue1[1] > aSurcharge && encValue1[1] != -9999)
                                 {
@@ -1476,21 +1476,21 @@ namespace checkras
                                     msgStr = msgStr.Replace("$aSurchrg$", aSurcharge.ToString());
                                     msgStr = msgStr.Replace("$targsurchrg$", encValue1[1].ToString());
                                     reportStr = msgStr;
-                                    updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                    updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                 }
                                 if (equalConvReduction != -1 && method[1] == 5)
                                 {
                                     msgStrIndex = "FW EM 07M4";
                                     msgStr = getMessage(messageArray, msgStrIndex);
                                     reportStr = msgStr;
-                                    updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                    updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                 }
                                 if (equalConvReduction != -1 && method[1] == 4)
                                 {
                                     msgStrIndex = "FW EM 07M5";
                                     msgStr = getMessage(messageArray, msgStrIndex);
                                     reportStr = msgStr;
-                                    updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                    updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                 }
                                 if (method[1] == 1 || method[1] == 5)
                                 {
@@ -1500,7 +1500,7 @@ namespace checkras
                                         msgStr = getMessage(messageArray, msgStrIndex);
                                         msgStr = msgStr.Replace("$encmethod$", method[1].ToString());
                                         reportStr = msgStr;
-                                        updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                        updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                     }
                                 }
                                 if (method[1] == 4 && encValue1[1] == -9999 && encValue2[1] == -9999)
@@ -1509,7 +1509,7 @@ namespace checkras
                                     msgStr = getMessage(messageArray, msgStrIndex);
                                     msgStr = msgStr.Replace("$encmethod$", method[1].ToString());
                                     reportStr = msgStr;
-                                    updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                    updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                 }
                                 if (method[1] == 5)
                                 {
@@ -1520,7 +1520,7 @@ namespace checkras
                                         msgStr = msgStr.Replace("$encstal$", encrStaLeft[1].ToString());
                                         msgStr = msgStr.Replace("$effstal$", effStaLeft[0].ToString());
                                         reportStr = msgStr;
-                                        updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                        updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                     }
                                     if (encrStaRight[1] > effStaRight[0] && encrStaRight[1] != -9999)
                                     {
@@ -1529,7 +1529,7 @@ namespace checkras
                                         msgStr = msgStr.Replace("$encstar$", encrStaRight[1].ToString());
                                         msgStr = msgStr.Replace("$effstar$", effStaRight[0].ToString());
                                         reportStr = msgStr;
-                                        updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                        updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                     }
                                     if (encValue1[1] > encValue2[1])
                                     {
@@ -1538,7 +1538,7 @@ namespace checkras
                                         msgStr = msgStr.Replace("$encval2$", encValue2[1].ToString());
                                         msgStr = msgStr.Replace("$encval1$", encValue1[1].ToString());
                                         reportStr = msgStr;
-                                        updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                        updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                     }
                                 }
                                 //fw encroachment
@@ -1550,7 +1550,7 @@ namespace checkras
                                         msgStr = getMessage(messageArray, msgStrIndex);
                                         msgStr = msgStr.Replace("$method$", method[1].ToString());
                                         reportStr = msgStr;
-                                        updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                        updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                                     }
                                 }
                             }
@@ -1560,7 +1560,7 @@ namespace checkras
                                 msgStrIndex = "FW FD 01";
                                 msgStr = getMessage(messageArray, msgStrIndex);
                                 reportStr = msgStr;
-                                updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                                updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                             }
                         }
                         prevRiver = river;
@@ -1589,7 +1589,7 @@ namespace checkras
                         msgStr = msgStr.Replace("$convtotalfw$", convTotal[1].ToString());
                         msgStr = msgStr.Replace("$convtotalna$", convTotal[0].ToString());
                         reportStr = msgStr;
-                        updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                        updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                     }
                     if (wsel[0] == wsel[1])
                     {
@@ -1597,7 +1597,7 @@ namespace checkras
                         msgStr = getMessage(messageArray, msgStrIndex);
                         msgStr = msgStr.Replace("$streamname$", river + ", " + reach);
                         reportStr = msgStr;
-                        updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                        updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                     }
                     //get info from boundary
                     foreach (boundaryClass bound in boundaryArray)
@@ -1620,7 +1620,7 @@ namespace checkras
                         msgStr = msgStr.Replace("$knownws100yr$", knownWsDn.ToString());
                         msgStr = msgStr.Replace("$allowsurchrg$", aSurcharge.ToString());
                         reportStr = msgStr;
-                        updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                        updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                     }
                 }
                 if (method[1] == 4 || method[1] == 5)
@@ -1635,7 +1635,7 @@ namespace checkras
                         msgStr = msgStr.Replace("$convtotalfw$", convTotal[1].ToString());
                         msgStr = msgStr.Replace("$convtotalna$", convTotal[0].ToString());
                         reportStr = msgStr;
-                        updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                        updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                     }
                     //get info from boundary
                     foreach (boundaryClass bound in boundaryArray)
@@ -1660,7 +1660,7 @@ namespace checkras
                         msgStr = msgStr.Replace("$targSurchrg$", encValue1[1].ToString());
                         msgStr = msgStr.Replace("$allowsurchrg$", aSurcharge.ToString());
                         reportStr = msgStr;
-                        updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                        updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                     }
                     if (knownWsDn != -9999 && knownWsUp != -9999 && encValue1[1] > aSurcharge)
                     {
@@ -1672,7 +1672,7 @@ namespace checkras
                         msgStr = msgStr.Replace("$targSurchrg$", encValue1[1].ToString());
                         msgStr = msgStr.Replace("$allowsurchrg$", aSurcharge.ToString());
                         reportStr = msgStr;
-                        updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                        updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                     }
                     if (check != -9999 && encValue1[1] <= aSurcharge && wsel[0] + encValue1[1] < wsel[1])
                     {
@@ -1684,7 +1684,7 @@ namespace checkras
                         msgStr = msgStr.Replace("$targsurchrg$", encValue1[1].ToString());
                         msgStr = msgStr.Replace("$allowsurchrg$", aSurcharge.ToString());
                         reportStr = msgStr;
-                        updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, fwMessages, msgStrIndex, reportStr);
+                        updateReportRecord(rsReport, missing, river, reach, rs0.ToString(), struc, checkType, msgStrIndex, reportStr);
                     }
                 }
                 rsReport.Close();
